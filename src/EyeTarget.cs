@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+
+/// <summary>
+/// 視線を向ける対象を格納するコンポーネント
+/// </summary>
+public class EyeTarget : MonoBehaviour
+{
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// A marker component with no behaviour of its own.
+/// </summary>
+public class LiveStageSplit : MonoBehaviour
+{
+	void Awake()
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ParticleTest : MonoBehaviour
+{
+	void Awake()
+	{
+		
+	}
+
+	void Start()
+	{
+		
+	}
+}

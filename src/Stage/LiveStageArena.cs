@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Stage
+{
+    /// <summary>
+    /// An arena stage that uses only the base stage behaviour.
+    /// </summary>
+    public class LiveStageArena : LiveStageModelBase
+    {
+    }
+}

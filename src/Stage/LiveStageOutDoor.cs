@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Stage
+{
+	// アウトドアのStageObject
+	public class LiveStageOutDoor : LiveStageModelBase
+	{
+	}
+}

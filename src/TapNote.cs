@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// タップノーツ
+/// </summary>
+public class TapNote : NoteBase
+{
+
+}

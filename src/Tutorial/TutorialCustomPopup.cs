@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+using LL.Models;
+
+namespace Tutorial {
+
+	/// <summary>
+	/// Base popup that opens nothing and finishes at once. Subclasses override Open to show custom
+	/// content.
+	/// </summary>
+	public class TutorialCustomPopup : MonoBehaviour {
+		public virtual void Open(Scenario scenario, Action completedEvent) {
+			completedEvent();
+		}
+	}
+}

@@ -1,0 +1,105 @@
+namespace VELBEVEX.Network
+{
+	using System;
+
+	// フレンド一覧取得
+	public class NwCmdFriendList : NwCmdBase
+	{
+		/// <summary>
+		/// Starts as an empty delegate, so invoking it with no listeners attached never throws.
+		/// </summary>
+		public Action<NwDataFriendList.OutParameter> SucceededEvent = delegate {};
+
+		NwDataFriendList data;
+
+		#region Constructors
+
+		public NwCmdFriendList() {
+			data = new NwDataFriendList();
+			this.urlData = new NwCmdBase.UrlData (data.ApiName, data.ApiNumber);
+		}
+
+		public NwCmdFriendList(int page_count) {
+			data = new NwDataFriendList(page_count);
+			this.urlData = new NwCmdBase.UrlData (data.ApiName, data.ApiNumber);
+		}
+
+		/// <summary>
+		/// The given data object is stored by reference and shared with the caller.
+		/// </summary>
+		public NwCmdFriendList(NwDataFriendList data) {
+			this.data = data;
+			this.urlData = new NwCmdBase.UrlData (this.data.ApiName, this.data.ApiNumber);
+		}
+
+		#endregion
+
+		public NwDataFriendList Data {
+			get { return data; }
+		}
+
+		protected override void AddHkeys() {
+			this.hkeys = data.HkeyNames;
+		}
+
+		protected override void AddPost() {
+			data.SetPostData (this);
+		}
+
+		protected override void AddHeader() {
+			data.SetHeaderData (this);
+		}
+
+		public override NetworkError Parse(byte[] bytes)
+		{
+			NetworkError error =  null;
+			try {
+				// Listener exceptions from Result are caught here too and reported as a
+				// ParseError.
+				data.SetOutParam(Parser, bytes);
+				error = Result();
+			}
+			catch(Exception) {
+				error = new NetworkError(NetworkError.ClientType.ParseError, data.ApiNumber);
+			}
+			return error;
+		}
+
+		public override NetworkError Parse(string text)
+		{
+			NetworkError error = null;
+			try {
+				data.SetOutParam(Parser, text);
+				error = Result();
+			}
+			catch {
+				error = new NetworkError(NetworkError.ClientType.ParseError, data.ApiNumber);
+			}
+			return error;
+		}
+
+		NetworkError Result() {
+			NetworkError error = null;
+			if (data.Error == null) {
+				if (data.OutParam != null) {
+					SucceededEvent(data.OutParam);
+				} else {
+					// No server error and no payload is treated as a transport error; listeners
+					// are not called.
+					error = new NetworkError(NetworkError.ClientType.WWWError, data.ApiNumber);
+				}
+			} else {
+				error = new NetworkError(data.Error, data.ApiNumber);
+			}
+			return error;
+		}
+
+		/// <summary>
+		/// Bypasses Result's checks, so OutParam may reach listeners as null.
+		/// </summary>
+		public override void SetJsonData(string json) {
+			data.SetJsonData(json);
+			SucceededEvent(data.OutParam);
+		}
+	}
+}

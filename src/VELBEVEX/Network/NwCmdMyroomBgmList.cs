@@ -1,0 +1,128 @@
+using System;
+using MsgPack;
+
+namespace VELBEVEX.Network
+{
+	/// <summary>
+	/// Request command for NwDataMyroomBgmList; it has no argument constructor, so any request
+	/// fields come from the data object's own defaults.
+	/// </summary>
+	public class NwCmdMyroomBgmList : NwCmdBase
+	{
+		public Action<NwDataMyroomBgmList.OutParameter> SucceededEvent;
+		NwDataMyroomBgmList data;
+
+		public NwCmdMyroomBgmList() :
+			base()
+		{
+			// No-op default so the event can be invoked without a null check; callers replace it
+			// to receive the list.
+			SucceededEvent = (arg0)=>
+			{
+			};
+
+			data = new NwDataMyroomBgmList();
+			urlData = new UrlData(data.ApiName, data.ApiNumber);
+		}
+		
+		public NwCmdMyroomBgmList(NwDataMyroomBgmList data) :
+			base()
+		{
+			SucceededEvent = (arg0)=>
+			{
+			};
+
+			// The data object is kept by reference, not copied.
+			this.data = data;
+			urlData = new UrlData(this.data.ApiName, this.data.ApiNumber);
+		}
+		public NwDataMyroomBgmList Data
+		{
+			get
+			{
+				return data;
+			}
+		}
+
+
+		protected override void AddHkeys()
+		{
+			hkeys = data.HkeyNames;
+		}
+
+		protected override void AddPost()
+		{
+			data.SetPostData(this);
+		}
+		
+		protected override void AddHeader()
+		{
+		    data.SetHeaderData(this);
+		}
+
+		public override NetworkError Parse(byte[] bytes)
+		{
+			NetworkError err = null;
+		
+			try
+			{
+			    data.SetOutParam(Parser, bytes);
+			    err = Result();
+			}
+			catch(Exception)
+			{
+			    err = new NetworkError(NetworkError.ClientType.ParseError, data.ApiNumber);
+			}
+			
+			return err;
+		}
+		
+		public override NetworkError Parse(string text)
+		{
+			NetworkError err = null;
+			
+			try
+			{
+			    data.SetOutParam(Parser, text);
+			    err = Result();
+			}
+			catch
+			{
+			    err = new NetworkError(NetworkError.ClientType.ParseError, data.ApiNumber);
+			}
+			
+			return err;
+		}
+		private NetworkError Result()
+		{
+			NetworkError err = null;
+		
+			// Server error first, then a null OutParam becomes WWWError; the event fires only when
+			// both checks pass.
+			if (data.Error == null)
+			{
+			    if (data.OutParam != null)
+			    {
+			        SucceededEvent(data.OutParam);
+			    }
+			    else
+			    {
+			        err = new NetworkError(NetworkError.ClientType.WWWError, data.ApiNumber);
+			    }
+			}
+			else
+			{
+			    err = new NetworkError(data.Error, data.ApiNumber);
+			}
+			
+			return err;
+		}
+		
+		public override void SetJsonData(string json)
+		{
+			data.SetJsonData(json);
+			// This path skips the error and null checks and raises the event directly.
+			SucceededEvent(data.OutParam);
+		}
+	}
+}
