@@ -1,0 +1,144 @@
+using UnityEngine;
+using VELBEVEX.Network;
+
+/// <summary>
+/// Detail of one card the user owns (/card/detail/).
+/// </summary>
+public class NwDataCardDetail : NwDataBase
+{
+	InParameter inParam;
+	OutParameter outParam;
+
+	public NwDataCardDetail()
+	{
+		Initialize();
+	}
+
+	public NwDataCardDetail(string card_id)
+	{
+		Initialize();
+
+		this.inParam.card_id = card_id;
+	}
+
+	public override string ApiName
+	{
+		get{ return "/card/detail/";}
+	}
+
+	public override int ApiNumber
+	{
+		get{ return 602;}
+	}
+
+	public InParameter InParam
+	{
+		get{ return inParam;}
+	}
+
+	public OutParameter OutParam
+	{
+		get{ return outParam;}
+	}
+
+	/// <summary>
+	/// Appends to hkeyNames without clearing; run it only once per instance.
+	/// </summary>
+	public void Initialize()
+	{
+		inParam = new InParameter();
+
+		hkeyNames.Add("uid");
+		hkeyNames.Add("cver");
+		hkeyNames.Add("hkeys");
+		hkeyNames.Add("atime");
+		hkeyNames.Add("device");
+		hkeyNames.Add("User-Agent");
+		hkeyNames.Add("apstage");
+		hkeyNames.Add("hash");
+		hkeyNames.Add("sid");
+		hkeyNames.Add("api_version");
+
+		hkeyNames.Add("card_id");
+	}
+
+	/// <summary>
+	/// Nothing is posted; every parameter goes in the headers.
+	/// </summary>
+	public void SetPostData(NwCmdBase cmd)
+	{
+	}
+
+	public void SetHeaderData(NwCmdBase cmd)
+	{
+		cmd.SetHeaderStrParam("card_id", inParam.card_id);
+	}
+
+	public override void SetOutParam(NwParseBase parser, byte[] bytes)
+	{
+		NwParseBase.Result<OutParameter> result = parser.ToObject<NwParseBase.Result<OutParameter>>(bytes);
+		this.outParam = result.data;
+		this.error = result.error;
+	}
+
+	public override void SetOutParam(NwParseBase parser, string text)
+	{
+		NwParseBase.Result<OutParameter> result = parser.ToObject<NwParseBase.Result<OutParameter>>(text);
+		this.outParam = result.data;
+		this.error = result.error;
+	}
+
+	/// <summary>
+	/// Reads a bare OutParameter (no envelope), as the tutorial's stored replies are.
+	/// </summary>
+	public void SetJsonData(string json)
+	{
+		this.outParam = JsonUtility.FromJson<OutParameter>(json);
+	}
+
+	/// <summary>
+	/// Request parameters, sent as headers of the same names.
+	/// </summary>
+	public class InParameter
+	{
+		public string card_id;
+	}
+
+	/// <summary>
+	/// Reply data.
+	/// </summary>
+	[System.Serializable]
+	public class OutParameter
+	{
+		public CardData card_data;
+
+		[System.Serializable]
+		public class CardData
+		{
+			public string card_id;
+			public string card_name;
+			public bool is_lock;
+			public int next_exp;
+			public string skill_name;
+			public string skill_description;
+			public bool has_voice;
+			public EvolutionData evolution_data;
+
+			[System.Serializable]
+			public class EvolutionData
+			{
+				public int next_evolution_type;
+				public Material[] material_list;
+
+				[System.Serializable]
+				public class Material
+				{
+					public int material_id;
+					public string material_name;
+					public int possession_count;
+					public int need_count;
+				}
+			}
+		}
+	}
+}

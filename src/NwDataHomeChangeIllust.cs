@@ -1,0 +1,115 @@
+using UnityEngine;
+using VELBEVEX.Network;
+
+/// <summary>
+/// Changes the card shown on the home screen (/home/change_illust/).
+/// </summary>
+public class NwDataHomeChangeIllust : NwDataBase
+{
+	InParameter inParam;
+	OutParameter outParam;
+
+	public NwDataHomeChangeIllust()
+	{
+		Initialize();
+	}
+
+	public NwDataHomeChangeIllust(string illust_card_id)
+	{
+		Initialize();
+
+		this.inParam.illust_card_id = illust_card_id;
+	}
+
+	public override string ApiName
+	{
+		get{ return "/home/change_illust/";}
+	}
+
+	public override int ApiNumber
+	{
+		get{ return 303;}
+	}
+
+	public InParameter InParam
+	{
+		get{ return inParam;}
+	}
+
+	public OutParameter OutParam
+	{
+		get{ return outParam;}
+	}
+
+	/// <summary>
+	/// Appends to hkeyNames without clearing; run it only once per instance.
+	/// </summary>
+	public void Initialize()
+	{
+		inParam = new InParameter();
+
+		hkeyNames.Add("uid");
+		hkeyNames.Add("cver");
+		hkeyNames.Add("hkeys");
+		hkeyNames.Add("atime");
+		hkeyNames.Add("device");
+		hkeyNames.Add("User-Agent");
+		hkeyNames.Add("apstage");
+		hkeyNames.Add("hash");
+		hkeyNames.Add("sid");
+		hkeyNames.Add("api_version");
+
+		hkeyNames.Add("illust_card_id");
+	}
+
+	/// <summary>
+	/// Nothing is posted; every parameter goes in the headers.
+	/// </summary>
+	public void SetPostData(NwCmdBase cmd)
+	{
+	}
+
+	public void SetHeaderData(NwCmdBase cmd)
+	{
+		cmd.SetHeaderStrParam("illust_card_id", inParam.illust_card_id);
+	}
+
+	public override void SetOutParam(NwParseBase parser, byte[] bytes)
+	{
+		NwParseBase.Result<OutParameter> result = parser.ToObject<NwParseBase.Result<OutParameter>>(bytes);
+		this.outParam = result.data;
+		this.error = result.error;
+	}
+
+	public override void SetOutParam(NwParseBase parser, string text)
+	{
+		NwParseBase.Result<OutParameter> result = parser.ToObject<NwParseBase.Result<OutParameter>>(text);
+		this.outParam = result.data;
+		this.error = result.error;
+	}
+
+	/// <summary>
+	/// Reads a bare OutParameter (no envelope), as the tutorial's stored replies are.
+	/// </summary>
+	public void SetJsonData(string json)
+	{
+		this.outParam = JsonUtility.FromJson<OutParameter>(json);
+	}
+
+	/// <summary>
+	/// Request parameters, sent as headers of the same names.
+	/// </summary>
+	public class InParameter
+	{
+		public string illust_card_id;
+	}
+
+	/// <summary>
+	/// Reply data.
+	/// </summary>
+	[System.Serializable]
+	public class OutParameter
+	{
+		public string illust_card_id;
+	}
+}

@@ -1,0 +1,124 @@
+using UnityEngine;
+using VELBEVEX.Network;
+
+/// <summary>
+/// Description and bonus series of a music (/live/detail/).
+/// </summary>
+public class NwDataLiveDetail : NwDataBase
+{
+	InParameter inParam;
+	OutParameter outParam;
+
+	public NwDataLiveDetail()
+	{
+		Initialize();
+	}
+
+	public NwDataLiveDetail(int select_master_id)
+	{
+		Initialize();
+
+		this.inParam.select_master_id = select_master_id;
+	}
+
+	public override string ApiName
+	{
+		get{ return "/live/detail/";}
+	}
+
+	public override int ApiNumber
+	{
+		get{ return 801;}
+	}
+
+	public InParameter InParam
+	{
+		get{ return inParam;}
+	}
+
+	public OutParameter OutParam
+	{
+		get{ return outParam;}
+	}
+
+	/// <summary>
+	/// Appends to hkeyNames without clearing; run it only once per instance.
+	/// </summary>
+	public void Initialize()
+	{
+		inParam = new InParameter();
+
+		hkeyNames.Add("uid");
+		hkeyNames.Add("cver");
+		hkeyNames.Add("hkeys");
+		hkeyNames.Add("atime");
+		hkeyNames.Add("device");
+		hkeyNames.Add("User-Agent");
+		hkeyNames.Add("apstage");
+		hkeyNames.Add("hash");
+		hkeyNames.Add("sid");
+		hkeyNames.Add("api_version");
+
+		hkeyNames.Add("select_master_id");
+	}
+
+	/// <summary>
+	/// Nothing is posted; every parameter goes in the headers.
+	/// </summary>
+	public void SetPostData(NwCmdBase cmd)
+	{
+	}
+
+	public void SetHeaderData(NwCmdBase cmd)
+	{
+		cmd.SetHeaderIntParam("select_master_id", inParam.select_master_id);
+	}
+
+	public override void SetOutParam(NwParseBase parser, byte[] bytes)
+	{
+		NwParseBase.Result<OutParameter> result = parser.ToObject<NwParseBase.Result<OutParameter>>(bytes);
+		this.outParam = result.data;
+		this.error = result.error;
+	}
+
+	public override void SetOutParam(NwParseBase parser, string text)
+	{
+		NwParseBase.Result<OutParameter> result = parser.ToObject<NwParseBase.Result<OutParameter>>(text);
+		this.outParam = result.data;
+		this.error = result.error;
+	}
+
+	/// <summary>
+	/// Reads a bare OutParameter (no envelope), as the tutorial's stored replies are.
+	/// </summary>
+	public void SetJsonData(string json)
+	{
+		this.outParam = JsonUtility.FromJson<OutParameter>(json);
+	}
+
+	/// <summary>
+	/// Request parameters, sent as headers of the same names.
+	/// </summary>
+	public class InParameter
+	{
+		public int select_master_id;
+	}
+
+	/// <summary>
+	/// Reply data.
+	/// </summary>
+	[System.Serializable]
+	public class OutParameter
+	{
+		public string description;
+		public BonusSeries[] bonus_series_list;
+
+		[System.Serializable]
+		public class BonusSeries
+		{
+			public string series_name;
+			public int brand_id;
+			public string series_card_ids;
+		}
+	}
+}
