@@ -88,15 +88,21 @@ namespace Server
 			get { return UnityEngine.Resources.Load<NwConfig>("NwConfig"); }
 		}
 
+		/// <summary>
+		/// Every NwData class (a subclass of NwDataBase with an OutParameter) of the game's
+		/// assembly, found by name so that the server builds whichever of them are in the build.
+		/// </summary>
 		static Dictionary<string, Type> FindApis()
 		{
 			var result = new Dictionary<string, Type>();
-			foreach (Type t in typeof(NwDataBase).Assembly.GetTypes()) {
+			Assembly game = typeof(NwConfig).Assembly;
+			Type dataBase = game.GetType("NwDataBase");
+			foreach (Type t in dataBase == null ? Type.EmptyTypes : game.GetTypes()) {
 				Type outType = t.GetNestedType("OutParameter");
-				if (!t.IsSubclassOf(typeof(NwDataBase)) || t.IsAbstract || outType == null || t.GetConstructor(Type.EmptyTypes) == null) {
+				if (!t.IsSubclassOf(dataBase) || t.IsAbstract || outType == null || t.GetConstructor(Type.EmptyTypes) == null) {
 					continue;
 				}
-				string name = ((NwDataBase)Activator.CreateInstance(t)).ApiName;
+				string name = (string)t.GetProperty("ApiName").GetValue(Activator.CreateInstance(t));
 				if (!string.IsNullOrEmpty(name) && !result.ContainsKey(name)) {
 					result.Add(name, outType);
 				}
@@ -162,7 +168,7 @@ namespace Server
 				using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file))) {
 					JsonElement error;
 					if (doc.RootElement.ValueKind == JsonValueKind.Object && doc.RootElement.TryGetProperty("error", out error)) {
-						return Envelope(JsonSerializer.Deserialize<NwParseBase.Error>(error.GetRawText(), JsonOptions), null);
+						return Envelope(Error(error.GetProperty("code").GetInt32(), error.GetProperty("message").GetString()), null);
 					}
 					data = JsonSerializer.Deserialize(doc.RootElement.GetRawText(), outType, JsonOptions) ?? data;
 				}
@@ -191,7 +197,7 @@ namespace Server
 			case "/user/login/":
 				string pwd = headers["pwd"] ?? string.Empty;
 				if (string.IsNullOrEmpty(uid) || Decrypt(pwd, UserToken(uid)) != UserPassword(uid)) {
-					return Envelope(new NwParseBase.Error { code = LoginPasswordError, message = "Wrong user id or password." }, null);
+					return Envelope(Error(LoginPasswordError, "Wrong user id or password."), null);
 				}
 				Set(data, "sid", encrypt.EncryptByToken(Guid.NewGuid().ToString("N"), fixedKey));
 				Set(data, "uid", uid);
@@ -201,7 +207,12 @@ namespace Server
 			return Envelope(null, data);
 		}
 
-		static Dictionary<string, object> Envelope(NwParseBase.Error error, object data)
+		static Dictionary<string, object> Error(int code, string message)
+		{
+			return new Dictionary<string, object> { { "code", code }, { "message", message } };
+		}
+
+		static Dictionary<string, object> Envelope(Dictionary<string, object> error, object data)
 		{
 			return new Dictionary<string, object> { { "error", error }, { "data", data } };
 		}

@@ -1,4 +1,4 @@
-using UnityEngine;
+using System.Runtime.InteropServices;
 
 namespace VELBEVEX.Network
 {
@@ -37,9 +37,9 @@ namespace VELBEVEX.Network
 		/// </summary>
 		public int ApiVersion { get; set; }
 
-		public string DeviceName { get { return SystemInfo.deviceModel; } }
-		public string OSVersion { get { return SystemInfo.operatingSystem; } }
-		public string UserAgent { get { return "UnityPlayer/" + Application.unityVersion + " (" + SystemInfo.operatingSystem + ")"; } }
+		public string DeviceName { get { return "PC " + RuntimeInformation.OSArchitecture; } }
+		public string OSVersion { get { return RuntimeInformation.OSDescription; } }
+		public string UserAgent { get { return "UnityPlayer (" + RuntimeInformation.OSDescription + ")"; } }
 
 		/// <summary>
 		/// A session is open (the login reply gave a session id).
