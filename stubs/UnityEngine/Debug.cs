@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Debug: log lines go to standard output.
+// Stand-in for UnityEngine.Debug: log lines go to standard output and to Application.logMessageReceived.
 using System;
 
 namespace UnityEngine
@@ -7,17 +7,30 @@ namespace UnityEngine
 	{
 		public static void Log(object message)
 		{
-			Console.WriteLine(message);
+			Write(LogType.Log, "", message);
 		}
 
 		public static void LogWarning(object message)
 		{
-			Console.WriteLine("Warning: " + message);
+			Write(LogType.Warning, "Warning: ", message);
 		}
 
 		public static void LogError(object message)
 		{
-			Console.WriteLine("Error: " + message);
+			Write(LogType.Error, "Error: ", message);
+		}
+
+		public static void LogException(Exception exception)
+		{
+			Console.WriteLine("Exception: " + exception);
+			Application.RaiseLog(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
+		}
+
+		private static void Write(LogType type, string prefix, object message)
+		{
+			string text = message == null ? "Null" : message.ToString();
+			Console.WriteLine(prefix + text);
+			Application.RaiseLog(text, "", type);
 		}
 	}
 }

@@ -1,0 +1,115 @@
+// Stand-in for UnityEngine.Input: mouse, key and touch state, fed by the player or tests.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// Press/Release calls between frames take effect in the next frame: GetMouseButtonDown/Up
+	/// are true during that one frame, GetMouseButton/GetKey while held.
+	/// </summary>
+	public static class Input
+	{
+		private static readonly Dictionary<int, int> downFrame = new Dictionary<int, int>();
+		private static readonly Dictionary<int, int> upFrame = new Dictionary<int, int>();
+		private static readonly HashSet<int> held = new HashSet<int>();
+		private static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+
+		public static Vector3 mousePosition { get; set; }
+
+		public static bool multiTouchEnabled { get; set; } = true;
+
+		public static Touch[] touches { get; set; } = new Touch[0];
+
+		public static int touchCount
+		{
+			get { return touches.Length; }
+		}
+
+		/// <summary>Presses a mouse button at a screen position.</summary>
+		public static void PressMouseButton(int button, Vector3 position)
+		{
+			mousePosition = position;
+			held.Add(button);
+			downFrame[button] = Time.frameCount + 1;
+		}
+
+		public static void ReleaseMouseButton(int button)
+		{
+			held.Remove(button);
+			upFrame[button] = Time.frameCount + 1;
+		}
+
+		/// <summary>Holds or releases a key.</summary>
+		public static void SetKey(KeyCode key, bool pressed)
+		{
+			if (pressed)
+			{
+				keys.Add(key);
+			}
+			else
+			{
+				keys.Remove(key);
+			}
+		}
+
+		public static bool GetMouseButton(int button)
+		{
+			return held.Contains(button);
+		}
+
+		public static bool GetMouseButtonDown(int button)
+		{
+			int f;
+			return downFrame.TryGetValue(button, out f) && f == Time.frameCount;
+		}
+
+		public static bool GetMouseButtonUp(int button)
+		{
+			int f;
+			return upFrame.TryGetValue(button, out f) && f == Time.frameCount;
+		}
+
+		public static bool GetKey(KeyCode key)
+		{
+			return keys.Contains(key);
+		}
+
+		internal static void Reset()
+		{
+			downFrame.Clear();
+			upFrame.Clear();
+			held.Clear();
+			keys.Clear();
+			mousePosition = Vector3.zero;
+			multiTouchEnabled = true;
+			touches = new Touch[0];
+		}
+	}
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+
+		public Vector2 position { get; set; }
+
+		public TouchPhase phase { get; set; }
+	}
+
+	public enum TouchPhase
+	{
+		Began = 0,
+		Moved = 1,
+		Stationary = 2,
+		Ended = 3,
+		Canceled = 4
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		Backspace = 8,
+		Return = 13,
+		Escape = 27,
+		Space = 32
+	}
+}

@@ -1,0 +1,153 @@
+// Stand-in for UnityEngine.JsonUtility: JSON with Unity's serialization rules (fields only).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// Public fields and [SerializeField] non-public fields, not [NonSerialized], not readonly, of
+	/// serializable types (primitives, strings, enums as numbers, arrays, List&lt;T&gt;, Unity
+	/// structs and [Serializable] classes); no properties, no dictionaries. Missing JSON members
+	/// leave the field as it is.
+	/// </summary>
+	public static class JsonUtility
+	{
+		private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
+		{
+			ContractResolver = new UnityContractResolver(),
+			ObjectCreationHandling = ObjectCreationHandling.Replace,
+			NullValueHandling = NullValueHandling.Include,
+			MissingMemberHandling = MissingMemberHandling.Ignore,
+			ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+			FloatParseHandling = FloatParseHandling.Double
+		};
+
+		public static string ToJson(object obj)
+		{
+			return ToJson(obj, false);
+		}
+
+		public static string ToJson(object obj, bool prettyPrint)
+		{
+			if (obj == null)
+			{
+				return "";
+			}
+			return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Settings);
+		}
+
+		public static T FromJson<T>(string json)
+		{
+			return (T)FromJson(json, typeof(T));
+		}
+
+		public static object FromJson(string json, Type type)
+		{
+			if (string.IsNullOrEmpty(json))
+			{
+				return null;
+			}
+			if (typeof(Object).IsAssignableFrom(type))
+			{
+				throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+			}
+			try
+			{
+				object result = Activator.CreateInstance(type, true);
+				JsonConvert.PopulateObject(json, result, Settings);
+				return result;
+			}
+			catch (JsonException e)
+			{
+				throw new ArgumentException("JSON parse error: " + e.Message, e);
+			}
+		}
+
+		public static void FromJsonOverwrite(string json, object objectToOverwrite)
+		{
+			if (string.IsNullOrEmpty(json))
+			{
+				return;
+			}
+			try
+			{
+				JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
+			}
+			catch (JsonException e)
+			{
+				throw new ArgumentException("JSON parse error: " + e.Message, e);
+			}
+		}
+
+		private sealed class UnityContractResolver : DefaultContractResolver
+		{
+			protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+			{
+				List<MemberInfo> members = new List<MemberInfo>();
+				Stack<Type> chain = new Stack<Type>();
+				for (Type t = objectType; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(ScriptableObject); t = t.BaseType)
+				{
+					chain.Push(t);
+				}
+				foreach (Type t in chain)
+				{
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						bool marked = f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+						if (marked && !f.IsNotSerialized && !f.IsInitOnly && IsSerializable(f.FieldType))
+						{
+							members.Add(f);
+						}
+					}
+				}
+				return members;
+			}
+
+			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+			{
+				JsonProperty p = base.CreateProperty(member, memberSerialization);
+				p.Readable = true;
+				p.Writable = true;
+				return p;
+			}
+
+			protected override JsonObjectContract CreateObjectContract(Type objectType)
+			{
+				JsonObjectContract c = base.CreateObjectContract(objectType);
+				if (c.DefaultCreator == null && !objectType.IsAbstract)
+				{
+					c.DefaultCreator = () => Activator.CreateInstance(objectType, true);
+				}
+				return c;
+			}
+
+			private static bool IsSerializable(Type t)
+			{
+				if (t.IsPrimitive || t.IsEnum || t == typeof(string))
+				{
+					return true;
+				}
+				if (typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t))
+				{
+					return false;
+				}
+				if (t.IsArray)
+				{
+					return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType());
+				}
+				if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+				{
+					return IsSerializable(t.GetGenericArguments()[0]);
+				}
+				if (t.Namespace == "UnityEngine" && t.IsValueType)
+				{
+					return true;
+				}
+				return t.IsSerializable && !t.IsAbstract && !t.IsInterface && !t.FullName.StartsWith("System.");
+			}
+		}
+	}
+}

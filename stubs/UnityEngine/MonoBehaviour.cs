@@ -1,0 +1,54 @@
+// Stand-in for UnityEngine.MonoBehaviour: scripts driven by the frame loop, with coroutines.
+using System.Collections;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool awoken;
+		internal bool started;
+
+		/// <summary>Starts a coroutine; it runs at once up to its first yield.</summary>
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (owner == null || !owner.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				return null;
+			}
+			return Coroutines.Start(this, routine, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName)
+		{
+			System.Reflection.MethodInfo m = LifeCycle.FindMethod(GetType(), methodName);
+			if (m == null)
+			{
+				return null;
+			}
+			object r = m.Invoke(this, null);
+			IEnumerator e = r as IEnumerator;
+			return e == null ? null : StartCoroutine(e);
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			Coroutines.Stop(this, routine);
+		}
+
+		public void StopCoroutine(IEnumerator routine)
+		{
+			Coroutines.Stop(this, routine);
+		}
+
+		public void StopAllCoroutines()
+		{
+			Coroutines.StopAll(this);
+		}
+
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+	}
+}
