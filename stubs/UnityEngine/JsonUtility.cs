@@ -15,15 +15,28 @@ namespace UnityEngine
 	/// </summary>
 	public static class JsonUtility
 	{
-		private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
+		private static readonly JsonSerializerSettings Settings = NewSettings(false);
+
+		/// <summary>For data assets: an Object field holds the Resources path of the asset it refers to.</summary>
+		private static readonly JsonSerializerSettings AssetSettings = NewSettings(true);
+
+		private static JsonSerializerSettings NewSettings(bool assetReferences)
 		{
-			ContractResolver = new UnityContractResolver(),
+			JsonSerializerSettings settings = new JsonSerializerSettings
+			{
+				ContractResolver = new UnityContractResolver(assetReferences),
 			ObjectCreationHandling = ObjectCreationHandling.Replace,
 			NullValueHandling = NullValueHandling.Include,
 			MissingMemberHandling = MissingMemberHandling.Ignore,
 			ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
-			FloatParseHandling = FloatParseHandling.Double
-		};
+				FloatParseHandling = FloatParseHandling.Double
+			};
+			if (assetReferences)
+			{
+				settings.Converters.Add(new AssetReferenceConverter());
+			}
+			return settings;
+		}
 
 		public static string ToJson(object obj)
 		{
@@ -82,8 +95,49 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Fills a data asset from its JSON; Object fields are read as Resources paths.</summary>
+		internal static void FromJsonOverwriteAsset(string json, object asset)
+		{
+			JsonConvert.PopulateObject(json, asset, AssetSettings);
+		}
+
+		private sealed class AssetReferenceConverter : JsonConverter
+		{
+			public override bool CanConvert(Type objectType)
+			{
+				return typeof(Object).IsAssignableFrom(objectType);
+			}
+
+			public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+			{
+				if (reader.TokenType == JsonToken.String)
+				{
+					return Resources.Load((string)reader.Value, objectType);
+				}
+				serializer.Deserialize(reader);
+				return null;
+			}
+
+			public override bool CanWrite
+			{
+				get { return false; }
+			}
+
+			public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+			{
+				throw new NotSupportedException();
+			}
+		}
+
 		private sealed class UnityContractResolver : DefaultContractResolver
 		{
+			private readonly bool assetReferences;
+
+			internal UnityContractResolver(bool assetReferences)
+			{
+				this.assetReferences = assetReferences;
+			}
+
 			protected override List<MemberInfo> GetSerializableMembers(Type objectType)
 			{
 				List<MemberInfo> members = new List<MemberInfo>();
@@ -124,13 +178,17 @@ namespace UnityEngine
 				return c;
 			}
 
-			private static bool IsSerializable(Type t)
+			private bool IsSerializable(Type t)
 			{
 				if (t.IsPrimitive || t.IsEnum || t == typeof(string))
 				{
 					return true;
 				}
-				if (typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t))
+				if (typeof(Object).IsAssignableFrom(t))
+				{
+					return assetReferences;
+				}
+				if (typeof(Delegate).IsAssignableFrom(t))
 				{
 					return false;
 				}

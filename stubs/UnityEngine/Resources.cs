@@ -3,13 +3,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
 	/// <summary>
 	/// Load&lt;T&gt;(path): an asset registered under the path (a prefab's component when T is a
 	/// component type); else a ScriptableObject from Resources/&lt;path&gt;.json (its serialized
-	/// fields, JsonUtility rules); else a TextAsset from a .txt, .json, .bytes, .csv or .xml file;
+	/// fields, JsonUtility rules; an Object field holds the Resources path of the asset it refers
+	/// to, and "m_Script" may name the class); else a TextAsset from a .txt, .json, .bytes, .csv or .xml file;
 	/// else null. Loaded assets are kept, so loading again gives the same object.
 	/// </summary>
 	public static class Resources
@@ -17,6 +19,7 @@ namespace UnityEngine
 		private static readonly string[] TextExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml" };
 		private static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
 		private static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+		private static readonly Dictionary<string, Object> loading = new Dictionary<string, Object>();
 		private static string rootPath;
 
 		/// <summary>The folder holding the data assets; by default Resources beside the program. Settable.</summary>
@@ -61,8 +64,8 @@ namespace UnityEngine
 					return ((GameObject)asset).GetComponent(type);
 				}
 			}
-			string key = type.FullName + ":" + path;
-			if (loaded.TryGetValue(key, out asset) && asset)
+			string key = path;
+			if (loaded.TryGetValue(key, out asset) && asset && type.IsInstanceOfType(asset))
 			{
 				return asset;
 			}
@@ -78,13 +81,32 @@ namespace UnityEngine
 		internal static Object LoadFile(string file, Type type)
 		{
 			string name = Path.GetFileName(file);
-			bool data = !type.IsAbstract && type != typeof(Object) && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject) && type != typeof(TextAsset);
+			Object pending;
+			if (loading.TryGetValue(file, out pending))
+			{
+				return type.IsInstanceOfType(pending) ? pending : null;
+			}
+			bool data = type != typeof(Object) && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject) && type != typeof(TextAsset);
 			if (data && File.Exists(file + ".json"))
 			{
-				ScriptableObject so = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.Construct(type) : null;
-				Object asset = so ?? (Object)Activator.CreateInstance(type, true);
-				JsonUtility.FromJsonOverwrite(File.ReadAllText(file + ".json"), asset);
+				string json = File.ReadAllText(file + ".json");
+				Type concrete = ScriptType(json, type);
+				if (concrete == null)
+				{
+					return null;
+				}
+				ScriptableObject so = typeof(ScriptableObject).IsAssignableFrom(concrete) ? ScriptableObject.Construct(concrete) : null;
+				Object asset = so ?? (Object)Activator.CreateInstance(concrete, true);
 				asset.name = name;
+				loading[file] = asset;
+				try
+				{
+					JsonUtility.FromJsonOverwriteAsset(json, asset);
+				}
+				finally
+				{
+					loading.Remove(file);
+				}
 				if (so != null)
 				{
 					so.Enable();
@@ -100,6 +122,24 @@ namespace UnityEngine
 				}
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// The class to create: the one named by a top-level "m_Script" member (as Unity's asset
+		/// files name their script) when it fits the asked type, else the asked type if concrete.
+		/// </summary>
+		private static Type ScriptType(string json, Type type)
+		{
+			JToken script = JObject.Parse(json)["m_Script"];
+			if (script != null)
+			{
+				Type named = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType((string)script)).FirstOrDefault(t => t != null);
+				if (named != null && type.IsAssignableFrom(named) && !named.IsAbstract)
+				{
+					return named;
+				}
+			}
+			return type.IsAbstract || type == typeof(ScriptableObject) ? null : type;
 		}
 
 		public static T[] LoadAll<T>(string path) where T : Object
