@@ -18,6 +18,9 @@ namespace UnityEngine
 			RequestHeaderEncodingSelector = (name, request) => Encoding.UTF8,
 		}) { Timeout = Timeout.InfiniteTimeSpan };
 
+		const int FrameMilliseconds = 17;
+
+		int waitedFrame = -1;
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		readonly Task task;
 		byte[] result = new byte[0];
@@ -45,9 +48,21 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 
+		/// <summary>
+		/// Frames of the engine loop take no real time, so while the request is pending the first
+		/// poll in each frame waits up to one frame of real time (1/60 s) for it: time-outs
+		/// counted in frames then last as many real seconds.
+		/// </summary>
 		public bool isDone
 		{
-			get { return task.IsCompleted; }
+			get
+			{
+				if (!task.IsCompleted && waitedFrame != Time.frameCount) {
+					waitedFrame = Time.frameCount;
+					((IAsyncResult)task).AsyncWaitHandle.WaitOne(FrameMilliseconds);
+				}
+				return task.IsCompleted;
+			}
 		}
 
 		public float progress
