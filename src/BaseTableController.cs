@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UniRx;
 using UniLinq;
 using Card;
+using UniRx.Triggers;
 
 /// <summary>
 /// テーブルの初期化に関するスクリプト

@@ -2,11 +2,9 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Adx2;
 using CRI.Adx2;
 using UniRx;
 using UniRx.Triggers;
-using UnityStandardAssets.ImageEffects;
 
 /// <summary>
 /// BGM再生管理を行う

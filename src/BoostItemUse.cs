@@ -2,6 +2,7 @@ using VELBEVEX;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
+using Icon;
 
 /// <summary>
 /// Popup body for using an event boost item: one view shows either the use confirmation or the

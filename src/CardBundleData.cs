@@ -1,4 +1,5 @@
 using UnityEngine;
+using Card;
 
 /// <summary>
 /// カードバンドル情報クラス

@@ -1,15 +1,12 @@
 using System;
 using CRI.Adx2;
 using VELBEVEX;
-using LH.GameDefine;
 using VELBEVEX.Network;
-using LH.Scene;
 using System.Collections.Generic;
-using LH.Asset;
-using VELBEVEX.Network.Base;
 using UniLinq;
 using UnityEngine;
 using UniRx;
+using Card;
 
 public class CardDataManager : SingletonClass<CardDataManager>
 {

@@ -1,5 +1,4 @@
 using System.Linq;
-using ValraLix.Net.API;
 
 /// <summary>
 /// カード情報.

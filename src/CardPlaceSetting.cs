@@ -1,5 +1,4 @@
 using System;
-using ValraLix.Net.API;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using VELBEVEX;
 using UniRx;
 using UnityEngine;

@@ -9,7 +9,6 @@ using UniLinq;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
-using UnityEngine.Experimental.Director;
 using Random = UnityEngine.Random;
 
 /// <summary>

@@ -1,10 +1,11 @@
 using System;
-using DG.Tweening;
 using VELBEVEX;
 using VELBEVEX.Network;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
+using UniRx.Triggers;
+using Card;
 
 public class ConfirmPopUpController : BasePopUpController
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using UniRx.Triggers;
 
 public class CornerEffect : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using UniRx;
 using UniRx.Triggers;
-using UniqueLibrary;
 using UniLinq;
 using AnimatorExtension;
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using VELBEVEX.Network;
 using UniRx;
 using UniRx.Triggers;
-using UniqueLibrary;
 
 public class DeckEditController : BaseDeckController
 {

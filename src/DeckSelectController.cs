@@ -9,6 +9,7 @@ using UniRx;
 using UniRx.Triggers;
 using AnimatorExtension;
 using VELBEVEX.Network;
+using Card;
 #endregion
 
 public class DeckSelectController : BaseDeckController

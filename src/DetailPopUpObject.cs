@@ -1,4 +1,3 @@
-using LH.Server.Entities;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,11 +6,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using VELBEVEX;
 using VELBEVEX.Network;
-using WebAvailability;
 using RichTextUtility;
 using Enhance;
-using VELBEVEX.Network.Entities;
-using ModelCore;
 using UniRx;
 
 /// <summary>

@@ -1,11 +1,9 @@
-using LH.Server.Entities;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using VELBEVEX;
 using VELBEVEX.Network;
 using System;
-using Extensions;
 using RichTextUtility;
 using System.Linq;
 

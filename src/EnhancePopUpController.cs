@@ -1,4 +1,3 @@
-using DG.Tweening;
 using VELBEVEX;
 using UnityEngine;
 using UnityEngine.UI;

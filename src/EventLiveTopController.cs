@@ -6,7 +6,6 @@ using UniRx.Triggers;
 using UniLinq;
 using VELBEVEX.Network;
 using VELBEVEX;
-using LH.MsgPack;
 
 public class EventLiveTopController : MenuObject
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Icon;
 using VELBEVEX;
-using NwDataHome.OutParameter;
+using static NwDataHome.OutParameter;
 using Scenario;
 using UniRx;
 using UnityEngine;

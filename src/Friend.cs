@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DalreLia;
 using UnityEngine;
 using UnityEngine.UI;
 using VELBEVEX;
@@ -8,7 +7,6 @@ using VELBEVEX.Network;
 using UnityEngine.SceneManagement;
 using MonoBehaviourExtension;
 
-using GU3_94_METHOD;
 using UniRx;
 using UniRx.Triggers;
 

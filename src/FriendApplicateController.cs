@@ -1,14 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DalreLia;
 using UnityEngine;
 using UnityEngine.UI;
 using VELBEVEX;
 using VELBEVEX.Network;
-using DalreLia.Resolution;
 
-using GU3_94_METHOD;
 
 /// <summary>
 /// フレンド申請コントローラー

@@ -1,7 +1,6 @@
 using VELBEVEX;
 using UnityEngine;
 using UnityEngine.UI;
-using CardResource;
 using RichTextUtility;
 
 /// <summary>

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using MsgPack;
 using VELBEVEX;
-using LH.Error;
 using VELBEVEX.Network;
 using UnityEngine.UI;
 using UniLinq;
-using CardResource;
 
 /// <summary>
 /// フレンド申請のロジックを管理しているクラス

@@ -1,4 +1,5 @@
 using UnityEngine;
+using AnimatorExtension;
 
 public class GetScoreLabel : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using CA;
 using CRI.Adx2;
 using UniRx;
 using UniRx.Triggers;

@@ -5,6 +5,7 @@ using UniRx;
 using UniRx.Triggers;
 using System;
 using UniLinq;
+using Card;
 
 /// <summary>
 /// Paged list of home-screen illustrations for the favourite character; entry 0 is always the

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using VELBEVEX;
 using VELBEVEX.Network;
 using UniRx;
+using Card;
 
 public class IllustCardController : MonoBehaviour
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System;
 using UniRx;
 using UniRx.Triggers;
+using Card;
 
 /// <summary>
 /// ホーム画面の立ち絵表示用クラス

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using Live;
 using Live.MiniGame;
-using VELBEVEX.Misc;
 using UniRx;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Live.Graphic;
 using UniLinq;
 using UnityEngine;
 using UnityEngine.UI;

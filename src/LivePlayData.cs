@@ -1,4 +1,3 @@
-using JsonData;
 
 /// <summary>
 /// ライブプレイ関連のデータを管理する静的クラス

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using CriPVR;
 
 /// <summary>
 /// Handles one half of the screen, chosen by isLeft, and forwards press, flick and release to the

@@ -10,7 +10,6 @@ using System.IO;
 using UnityEngine;
 using CRI.Adx2;
 using UniRx;
-using CM;
 using VELBEVEX.Network;
 using AssetBundleBuilder;
 

@@ -1,5 +1,5 @@
 using Icon;
-using NwDataHome.OutParameter;
+using static NwDataHome.OutParameter;
 using UnityEngine;
 using UnityEngine.UI;
 

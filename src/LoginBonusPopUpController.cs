@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using VELBEVEX;
-using NwDataHome.OutParameter;
+using static NwDataHome.OutParameter;
 using Scenario;
 using UniRx;
 using UnityEngine;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
+using MonoBehaviourExtension;
 
 
 public class LongTapNote : NoteBase

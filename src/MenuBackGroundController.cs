@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using Collection.QuestPoint;
 
 /// <summary>
 /// Singleton that owns the menu background image, its cross-fade clone and the decorative objects

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LH.Custom;
 
 /// <summary>
 /// メニューシーン内のカメラマネージャー

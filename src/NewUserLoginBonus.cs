@@ -1,5 +1,5 @@
 using System;
-using NwDataHome.OutParameter;
+using static NwDataHome.OutParameter;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using VELBEVEX.Network;
-using VELBEVEX.Network.DataClass;
 using UnityEngine;
 
 /// <summary>

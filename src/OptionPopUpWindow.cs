@@ -1,4 +1,3 @@
-using CA;
 using UniLinq;
 using UnityEngine;
 

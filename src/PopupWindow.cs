@@ -1,7 +1,5 @@
-using CielaSpike;
 using CRI.Adx2;
 using VELBEVEX;
-using MasterDB;
 using MonoBehaviourExtension;
 using System;
 using UniLinq;

@@ -1,4 +1,3 @@
-using CielaSpike;
 using VELBEVEX;
 using System;
 using System.Collections.Generic;

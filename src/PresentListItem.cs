@@ -1,6 +1,6 @@
 using System;
 using VELBEVEX;
-using NwDataPresentList.OutParameter;
+using static NwDataPresentList.OutParameter;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using CA;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LoveliveSimulation;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using VELBEVEX;
-using VELBEVEX.System.JsonData;
 
 /// <summary>
 /// QRコード読み取り登録スクリプト

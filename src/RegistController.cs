@@ -1,7 +1,6 @@
 using VELBEVEX;
 using VELBEVEX.Network;
 
-using MiniJSON;
 
 using System;
 using System.Collections.Generic;

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using UniRx.Triggers;
+using VELBEVEX;
 
 /// <summary>
 /// Nickname entry in two stages, input then confirm, shown inside a popup window.

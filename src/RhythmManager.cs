@@ -1,5 +1,3 @@
-using C;
-using CustomLogic;
 using Live;
 using System;
 using System.Collections;

@@ -1,17 +1,11 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
 using UniRx;
 using Live;
-using Live.UI;
-using Message;
-using LL.MasterData;
-using LL.UI;
 using VELBEVEX;
-using LH.DisplayAsset;
 using CRI.Adx2;
 using Tutorial;
 using MonoBehaviourExtension;

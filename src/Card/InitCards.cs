@@ -1,4 +1,3 @@
-using ApplicationLibrary;
 using System;
 using System.Collections.Generic;
 

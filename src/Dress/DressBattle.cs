@@ -3,19 +3,14 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
-using GameStateManagement;
 using CRI.Adx2;
 using VELBEVEX;
-using LH.Extension;
 using VELBEVEX.Network;
 using MonoBehaviourExtension;
-using MsgPack.Serialization;
 using Stage;
 using UniRx;
 using UniRx.Triggers;
-using UnityEngine.Experimental.Director;
 
 namespace Dress
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ZenmeTix;
 using CRI.Adx2;
 using MonoBehaviourExtension;
 

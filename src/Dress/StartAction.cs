@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using CRI.Adx2;
 using Stage;
+using MonoBehaviourExtension;
 using Object = UnityEngine.Object;
 
 

@@ -1,4 +1,3 @@
-using CielaSpike;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,16 +5,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using UniRx.Triggers;
-using Cute;
 using Purchase;
 using VELBEVEX;
 using VELBEVEX.Network;
 using Tutorial;
-using Resources;
 using RichTextUtility;
 using Manual;
 using Gacha;
-using Timeline;
 
 namespace Gacha
 {

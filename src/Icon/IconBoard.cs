@@ -1,4 +1,3 @@
-using DG.Tweening;
 
 using VELBEVEX;
 
@@ -8,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Utage;
 using UnityEngine.UI;
 
 namespace Icon

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using VELBEVEX;
 using VELBEVEX.Network;
-using LH.UI;
 using UniRx;
 
 namespace ItemExchange

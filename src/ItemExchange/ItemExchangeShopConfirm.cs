@@ -4,7 +4,6 @@ using UniRx;
 using System;
 using Icon;
 using VELBEVEX;
-using Coffee.UIExtensions;
 
 namespace ItemExchange
 {

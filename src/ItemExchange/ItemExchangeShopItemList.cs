@@ -7,7 +7,6 @@ using VELBEVEX.Network;
 using Icon;
 using Card;
 using ItemExchange;
-using Coffee.UIExtensions;
 
 namespace ItemExchange
 {

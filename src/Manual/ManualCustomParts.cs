@@ -1,4 +1,3 @@
-using ManuralTable;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -8,6 +8,7 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UniRx.Triggers;
 using Random = UnityEngine.Random;
 
 namespace MyRoom

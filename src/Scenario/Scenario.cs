@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Conditions;
 using CRI.Adx2;
 using VELBEVEX;
-using VELBEVEX.Core;
-using VELBEVEX.Media;
 using VELBEVEX.Network;
-using VELBEVEX.Network.Json.Network.NwData;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

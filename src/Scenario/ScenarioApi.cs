@@ -1,9 +1,6 @@
-using VELBEVEX.Extensions.String;
 using VELBEVEX.Network;
 using UnityEngine;
 using System;
-using VELBEVEX.Extensions.Dictionary;
-using VELBEVEX.Network.Json.Network.NwData;
 
 namespace Scenario
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using VELBEVEX.Extensions.String;
 
 namespace Scenario
 {

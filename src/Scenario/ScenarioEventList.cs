@@ -5,7 +5,6 @@ using UnityEngine;
 using UniRx;
 using VELBEVEX;
 using VELBEVEX.Network;
-using LH.Collections;
 
 namespace Scenario
 {

@@ -1,6 +1,5 @@
 using VELBEVEX;
 using MsgPack;
-using MsgPack.Serialization;
 using System;
 using UniRx;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using VELBEVEX;
 using MsgPack;
-using MsgPack.Serialization;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using VELBEVEX;
 using VELBEVEX.Network;
 using MsgPack;
-using MsgPack.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using System;
 using VELBEVEX;
-using Pr;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

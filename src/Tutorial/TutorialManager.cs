@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UniRx;
 using UniRx.Triggers;
+using MonoBehaviourExtension;
 
 namespace Tutorial
 {

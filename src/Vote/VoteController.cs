@@ -1,5 +1,4 @@
 using VELBEVEX;
-using LH.MasterData;
 using VELBEVEX.Network;
 using System.Collections.Generic;
 using System;

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using VELBEVEX;
 using VELBEVEX.Network;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using UniLinq;
 using UniRx;
 using UniRx.Triggers;
 using UniRxExtension;
-using CielaSpike;
-using CielaSpike.GoogleSpreadsheetCsvDL;
 
 
 namespace Vote

@@ -3,7 +3,6 @@ namespace Enhance.Synthesis
 	using UnityEngine;
 	using UniRx;
 	using UnityEngine.UI;
-	using Repository;
 
 	/// <summary>
 	/// One selectable slot for a single unit of a material item; tapping it asks the owner's

@@ -4,7 +4,6 @@ namespace Enhance.Synthesis
 	using System.Linq;
 	using Icon;
 	using UnityEngine;
-	using UnityEngine.Assertions;
 	using UniRx;
 	using UniRx.Triggers;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnityEngine.Networking;
 using MsgPack;
-using MsgPack.Serialization;
 using VELBEVEX;
 using VELBEVEX.Network;
 using System;

@@ -1,7 +1,6 @@
 namespace VELBEVEX.Network
 {
 	using UnityEngine;
-	using TextType;
 	using System;
     using System.Globalization;
 

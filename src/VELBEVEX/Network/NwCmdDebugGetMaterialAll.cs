@@ -1,6 +1,5 @@
 using System;
 #if UNITY_EDITOR
-using MessagePack;
 #else
 using MsgPack;
 #endif

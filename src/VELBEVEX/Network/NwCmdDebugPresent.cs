@@ -1,4 +1,3 @@
-using VELBEVEX.Network.NwData;
 using System;
 using UnityEngine;
 

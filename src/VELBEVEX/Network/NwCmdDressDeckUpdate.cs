@@ -1,4 +1,3 @@
-using VELBEVEX.Network.NwData;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CielaSpike;
 using VELBEVEX.Network;
 using System;
 

@@ -1,5 +1,4 @@
 using System;
-using VELBEVEX.Network.DataClass;
 using UnityEngine;
 
 namespace VELBEVEX.Network
