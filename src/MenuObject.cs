@@ -18,7 +18,7 @@ public abstract class MenuObject : MonoBehaviour
     [SerializeField] private Menu.ChangeType headerType = Menu.ChangeType.Show;
     [SerializeField] private Menu.ChangeType homeButtonType = Menu.ChangeType.Hide;
     [SerializeField] private Menu.ChangeType titleBoardType = Menu.ChangeType.Hide;
-    [SerializeField] private BgmType bgmType = BgmType.NONE;
+    [SerializeField] private BgmType bgmType = BgmType.None;
 
     public TransitionObject[] objs;
 

@@ -1,0 +1,6 @@
+/// <summary>
+/// The camera of the background canvases.
+/// </summary>
+public class BgCamera : SingletonMonoBehaviour<BgCamera>
+{
+}

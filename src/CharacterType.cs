@@ -1,0 +1,7 @@
+/// <summary>
+/// Ways a character model is shown.
+/// </summary>
+public enum CharacterType
+{
+	Profile,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Deck bonus kinds. The value indexes the bonus images.
+/// </summary>
+public enum DeckBonus
+{
+	Series,
+	Genre,
+	Brand,
+	Oshimen,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Note lanes.
+/// </summary>
+public enum LaneType
+{
+	Top,
+	Middle,
+	Bottom,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Live stages.
+/// </summary>
+public enum LiveStageType
+{
+	StageOutdoors,
+}

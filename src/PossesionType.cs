@@ -1,0 +1,7 @@
+/// <summary>
+/// Narrowing of the collection list by possession.
+/// </summary>
+public enum PossesionType
+{
+	Possesion,
+}

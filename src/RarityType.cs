@@ -1,0 +1,7 @@
+/// <summary>
+/// Rarity of a home illustration.
+/// </summary>
+public enum RarityType
+{
+	Ex,
+}

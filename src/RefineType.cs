@@ -1,0 +1,11 @@
+/// <summary>
+/// Card sort keys. The value indexes the sort setting's flags.
+/// </summary>
+public enum RefineType
+{
+	GetData,
+	Rare,
+	Level,
+	AP,
+	BP,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Easing curves of a TweenData.
+/// </summary>
+public enum TweenType
+{
+	LinearIn,
+	EaseInQuad,
+	EaseOutQuad,
+}
