@@ -85,32 +85,20 @@ namespace Game.Tests
 			Assert.NotEqual("123456789", rj.DecryptByFixedIV(cipher, "other token"));
 		}
 
-		public class Saved : PackerObject<Saved>
-		{
-			[SerializeField]
-			private string userId = string.Empty;
-
-			public string UserId { get { return userId; } set { userId = value; } }
-
-			public override void Update(Saved data)
-			{
-				userId = data.userId;
-			}
-		}
-
 		[Fact]
 		public void TheStoredAccountLoadsBackAsNetworkManagerSavedIt()
 		{
 			EngineLoop.Reset();
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "nwdata-" + Guid.NewGuid().ToString("N"));
-			var saved = new Saved { UserId = "836877860" };
+			var saved = new NetworkSaveData { UserId = "836877860", Password = "pw" };
 			var json = Convert.ToBase64String(saved.Data);
 			PlayerPrefs.SetInt("length", json.Length);
 
-			var loaded = new Saved();
+			var loaded = new NetworkSaveData();
 			loaded.Data = Helper.GetLoadByteData(Encrypter.Encrypt(json), "length");
 
 			Assert.Equal("836877860", loaded.UserId);
+			Assert.Equal("pw", loaded.Password);
 			EngineLoop.Reset();
 		}
 	}
