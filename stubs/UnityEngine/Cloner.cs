@@ -158,7 +158,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			return t.IsValueType || (t.IsSerializable && t != typeof(object) && !t.FullName.StartsWith("System."));
+			return t.IsValueType || (t.IsDefined(typeof(SerializableAttribute), false) && t != typeof(object) && !t.FullName.StartsWith("System."));
 		}
 
 		private static object CopyValue(Type type, object value, Dictionary<object, object> map, int depth)

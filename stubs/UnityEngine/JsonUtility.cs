@@ -151,7 +151,7 @@ namespace UnityEngine
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
 						bool marked = f.IsPublic || f.IsDefined(typeof(SerializeField), true);
-						if (marked && !f.IsNotSerialized && !f.IsInitOnly && IsSerializable(f.FieldType))
+						if (marked && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && IsSerializable(f.FieldType))
 						{
 							members.Add(f);
 						}
@@ -204,7 +204,7 @@ namespace UnityEngine
 				{
 					return true;
 				}
-				return t.IsSerializable && !t.IsAbstract && !t.IsInterface && !t.FullName.StartsWith("System.");
+				return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.IsInterface && !t.FullName.StartsWith("System.");
 			}
 		}
 	}

@@ -7,6 +7,7 @@ namespace UnityEngine
 		private Vector2 anchorMaxValue = new Vector2(0.5f, 0.5f);
 		private Vector2 pivotValue = new Vector2(0.5f, 0.5f);
 		private Vector2 sizeDeltaValue = new Vector2(100f, 100f);
+		private Vector2 anchoredPositionValue;
 
 		internal override void CopyFrom(Transform other)
 		{
@@ -18,7 +19,25 @@ namespace UnityEngine
 				anchorMaxValue = r.anchorMaxValue;
 				pivotValue = r.pivotValue;
 				sizeDeltaValue = r.sizeDeltaValue;
+				anchoredPositionValue = r.anchoredPositionValue;
 			}
+			else
+			{
+				anchoredPositionValue = other.localPositionValue;
+			}
+		}
+
+		/// <summary>The local position follows from anchoredPosition, which stays when the parent changes.</summary>
+		internal override Vector3 GetLocalPosition()
+		{
+			Vector2 p = AnchorReference + anchoredPositionValue;
+			return new Vector3(p.x, p.y, localPositionValue.z);
+		}
+
+		internal override void SetLocalPosition(Vector3 value)
+		{
+			anchoredPositionValue = (Vector2)value - AnchorReference;
+			localPositionValue = new Vector3(0f, 0f, value.z);
 		}
 
 		private Rect ParentRect
@@ -44,18 +63,18 @@ namespace UnityEngine
 
 		public Vector2 anchoredPosition
 		{
-			get { return (Vector2)localPosition - AnchorReference; }
-			set
-			{
-				Vector2 p = AnchorReference + value;
-				localPosition = new Vector3(p.x, p.y, localPosition.z);
-			}
+			get { return anchoredPositionValue; }
+			set { anchoredPositionValue = value; }
 		}
 
 		public Vector3 anchoredPosition3D
 		{
 			get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-			set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); }
+			set
+			{
+				anchoredPositionValue = value;
+				localPositionValue = new Vector3(0f, 0f, value.z);
+			}
 		}
 
 		public Vector2 sizeDelta
@@ -67,19 +86,19 @@ namespace UnityEngine
 		public Vector2 anchorMin
 		{
 			get { return anchorMinValue; }
-			set { Vector2 a = anchoredPosition; anchorMinValue = value; anchoredPosition = a; }
+			set { anchorMinValue = value; }
 		}
 
 		public Vector2 anchorMax
 		{
 			get { return anchorMaxValue; }
-			set { Vector2 a = anchoredPosition; anchorMaxValue = value; anchoredPosition = a; }
+			set { anchorMaxValue = value; }
 		}
 
 		public Vector2 pivot
 		{
 			get { return pivotValue; }
-			set { Vector2 a = anchoredPosition; pivotValue = value; anchoredPosition = a; }
+			set { pivotValue = value; }
 		}
 
 		/// <summary>The rectangle in local space: parent's size between the anchors plus sizeDelta, placed by the pivot.</summary>

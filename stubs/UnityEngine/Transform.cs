@@ -191,8 +191,18 @@ namespace UnityEngine
 
 		public Vector3 localPosition
 		{
-			get { return localPositionValue; }
-			set { localPositionValue = value; }
+			get { return GetLocalPosition(); }
+			set { SetLocalPosition(value); }
+		}
+
+		internal virtual Vector3 GetLocalPosition()
+		{
+			return localPositionValue;
+		}
+
+		internal virtual void SetLocalPosition(Vector3 value)
+		{
+			localPositionValue = value;
 		}
 
 		public Quaternion localRotation
