@@ -11,7 +11,7 @@ namespace UnityEngine
 		/// <summary>Starts a coroutine; it runs at once up to its first yield.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			if (owner == null || !owner.activeInHierarchy)
+			if (destroyed || owner == null || !owner.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;

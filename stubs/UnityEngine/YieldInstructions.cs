@@ -104,8 +104,6 @@ namespace UnityEngine
 		{
 			get { return done ? 1f : 0f; }
 		}
-
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public class ResourceRequest : AsyncOperation
