@@ -1,0 +1,48 @@
+// Stand-in for CRI Mana's CriManaMovieControllerForUI component: owns a movie player from Awake on.
+using UnityEngine;
+
+public class CriManaMovieControllerForUI : MonoBehaviour
+{
+	public string moviePath;
+	public bool loop;
+	public bool playOnStart;
+
+	public CriMana.Player player { get; private set; }
+
+	protected virtual void Awake()
+	{
+		player = new CriMana.Player();
+	}
+
+	protected virtual void Start()
+	{
+		if (playOnStart)
+		{
+			Play();
+		}
+	}
+
+	protected virtual void OnDestroy()
+	{
+		if (player != null)
+		{
+			player.Dispose();
+		}
+		player = null;
+	}
+
+	public void Play()
+	{
+		player.Start();
+	}
+
+	public void Stop()
+	{
+		player.Stop();
+	}
+
+	public void Pause(bool sw)
+	{
+		player.Pause(sw);
+	}
+}

@@ -1,0 +1,50 @@
+// Stand-in for UnityEngine.Purchasing.ConfigurationBuilder: collects the products and store settings.
+using System.Collections.Generic;
+
+namespace UnityEngine.Purchasing
+{
+	public class ConfigurationBuilder
+	{
+		private class StoreConfiguration : IMicrosoftConfiguration, IGooglePlayConfiguration
+		{
+			public bool useMockBillingSystem { get; set; }
+
+			public string PublicKey { get; private set; }
+
+			public void SetPublicKey(string key)
+			{
+				PublicKey = key;
+			}
+		}
+
+		private readonly StoreConfiguration configuration = new StoreConfiguration();
+		private readonly List<ProductDefinition> products = new List<ProductDefinition>();
+
+		private ConfigurationBuilder(StandardPurchasingModule module)
+		{
+			this.module = module;
+		}
+
+		public StandardPurchasingModule module { get; private set; }
+
+		public HashSet<ProductDefinition> productDefinitions { get { return new HashSet<ProductDefinition>(products); } }
+
+		internal List<ProductDefinition> Products { get { return products; } }
+
+		public static ConfigurationBuilder Instance(StandardPurchasingModule first, params object[] rest)
+		{
+			return new ConfigurationBuilder(first);
+		}
+
+		public T Configure<T>() where T : IStoreConfiguration
+		{
+			return (T)(object)configuration;
+		}
+
+		public ConfigurationBuilder AddProduct(string id, ProductType type)
+		{
+			products.Add(new ProductDefinition(id, type));
+			return this;
+		}
+	}
+}

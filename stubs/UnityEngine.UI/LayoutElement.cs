@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.UI.LayoutElement: the sizes a layout group would read.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class LayoutElement : UIBehaviour
+	{
+		public bool ignoreLayout;
+		public float minWidth = -1f;
+		public float minHeight = -1f;
+		public float preferredWidth = -1f;
+		public float preferredHeight = -1f;
+		public float flexibleWidth = -1f;
+		public float flexibleHeight = -1f;
+	}
+}

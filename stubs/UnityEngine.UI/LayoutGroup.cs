@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.UI.LayoutGroup and HorizontalOrVerticalLayoutGroup: hold their settings; nothing is laid out.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public abstract class LayoutGroup : UIBehaviour
+	{
+		public TextAnchor childAlignment;
+	}
+
+	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+	{
+		public float spacing;
+		public bool childForceExpandWidth = true;
+		public bool childForceExpandHeight = true;
+		public bool childControlWidth = true;
+		public bool childControlHeight = true;
+	}
+}

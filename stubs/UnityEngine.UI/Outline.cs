@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.UI.Outline.
+namespace UnityEngine.UI
+{
+	public class Outline : Shadow
+	{
+	}
+}
