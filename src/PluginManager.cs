@@ -6,11 +6,16 @@ using UnityEngine;
 public static class PluginManager
 {
 	/// <summary>
+	/// The version this build reports.
+	/// </summary>
+	const string BundleVersion = "1.6.3";
+
+	/// <summary>
 	/// The app's version as "major.minor.patch".
 	/// </summary>
 	public static string GetBundleVersion()
 	{
-		return Application.version;
+		return BundleVersion;
 	}
 
 	/// <summary>
