@@ -27,8 +27,8 @@ public class DeckDataManager : SingletonClass<DeckDataManager>
 	private List<SeriesMasterData> seriesMaster;
 	private List<DeckOverAllData> deckDatas;
 	private List<DeckOverAllData> dressDeckDatas;
-	private List<Tuple<int, PartsType, string>> candidateCardList = new List<Tuple<int, PartsType, string>>();
-	private Tuple<int, string>? latestCandidateCard;
+	private List<UniRx.Tuple<int, PartsType, string>> candidateCardList = new List<UniRx.Tuple<int, PartsType, string>>();
+	private UniRx.Tuple<int, string>? latestCandidateCard;
 	private PartsType deckCardCategory;
 	private string defaultBottomsCardId = "DFF01-002";
 
@@ -78,9 +78,9 @@ public class DeckDataManager : SingletonClass<DeckDataManager>
 	/// <summary>デッキ編成前の表示用デッキ</summary>
 	public DeckCardData CandidateDeck { get; set; }
 	/// <summary>最新候補カード</summary>
-	public Tuple<int, string>? LatestCandidateCard { get { return latestCandidateCard; } set { latestCandidateCard = value; } }
+	public UniRx.Tuple<int, string>? LatestCandidateCard { get { return latestCandidateCard; } set { latestCandidateCard = value; } }
 	/// <summary>候補カードリスト</summary>
-	public List<Tuple<int, PartsType, string>> CandidateCardList { get { return candidateCardList; } }
+	public List<UniRx.Tuple<int, PartsType, string>> CandidateCardList { get { return candidateCardList; } }
 	/// <summary>デッキカードカテゴリ</summary>
 	public PartsType DeckCardCategory { get { return deckCardCategory; } set { deckCardCategory = value; } }
 	/// <summary>デフォルトのボトムスカードID</summary>
@@ -129,14 +129,14 @@ public class DeckDataManager : SingletonClass<DeckDataManager>
 	{
 		// A candidate is keyed by deck index and slot, so only one pending card per slot per deck
 		// is kept.
-		Tuple<int, PartsType, string> candidate = Tuple.Create(SelectIdx, DeckCardCategory, selectCardId);
+		UniRx.Tuple<int, PartsType, string> candidate = UniRx.Tuple.Create(SelectIdx, DeckCardCategory, selectCardId);
 
 		if (isLatest)
-			latestCandidateCard = Tuple.Create(SelectIdx, selectCardId);
+			latestCandidateCard = UniRx.Tuple.Create(SelectIdx, selectCardId);
 
 		// Tuple is a reference type, so FirstOrDefault yields null when no entry matches.
 		var oldCardData = CandidateCardList.FirstOrDefault(card => card.Item1 == candidate.Item1 && card.Item2 == candidate.Item2);
-		if (!oldCardData.Equals(null) || oldCardData.Equals(default(Tuple<int, PartsType, string>)))
+		if (!oldCardData.Equals(null) || oldCardData.Equals(default(UniRx.Tuple<int, PartsType, string>)))
 			CandidateCardList.Remove(oldCardData);
 
 		//置き換えカードと編成中のカードが同じであれば追加しない

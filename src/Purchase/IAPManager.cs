@@ -35,9 +35,9 @@ namespace Purchase
     private SendReceiptDelegate sendReceiptEvent = (item, payload, succeededEvent, failedEvent) => { };
     private ErrorDelegate errorEvent = (errorType) => { };
 
-    private static IObservable<bool> purchaseObservable;
+    private static UniRx.IObservable<bool> purchaseObservable;
 
-    public static IObservable<bool> OnPurchaseObservable
+    public static UniRx.IObservable<bool> OnPurchaseObservable
     {
       get
       {

@@ -53,11 +53,11 @@ namespace UniRxExtension{
 		/// <summary>
 		/// Subjects are created lazily, so nothing is emitted before someone asks for a stream.
 		/// </summary>
-		public IObservable<float> OnPointerDownAsObservable() {
+		public UniRx.IObservable<float> OnPointerDownAsObservable() {
 			return onPointerDown ?? (onPointerDown = new Subject<float>());
 		}
 
-		public IObservable<Unit> OnPointerUpAsObservable() {
+		public UniRx.IObservable<Unit> OnPointerUpAsObservable() {
 			return onPointerUp ?? (onPointerUp = new Subject<Unit>());
 		}
 

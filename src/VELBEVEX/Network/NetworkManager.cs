@@ -14,7 +14,7 @@ namespace VELBEVEX.Network
 		/// <summary>
 		/// サーバへの接続状態
 		/// </summary>
-		private static IObservable<bool> connectionObservable;
+		private static UniRx.IObservable<bool> connectionObservable;
 		
 		/// <summary>
 		/// ローカル保存データ
@@ -49,7 +49,7 @@ namespace VELBEVEX.Network
 		/// <summary>
 		/// ネットにの接続状態監視用オブジェクト
 		/// </summary>
-		public static IObservable<bool> OnConnectionObservable
+		public static UniRx.IObservable<bool> OnConnectionObservable
 		{
 			get { return connectionObservable; }
 		}

@@ -1,0 +1,63 @@
+// Stand-in for UniRx.ReactiveProperty<T> and IntReactiveProperty: a value that tells its observers when it changes.
+using System;
+using System.Collections.Generic;
+
+namespace UniRx
+{
+	/// <summary>
+	/// A new observer gets the current value at once, then every changed value.
+	/// Dispose completes the observers.
+	/// </summary>
+	public class ReactiveProperty<T> : IObservable<T>, IDisposable
+	{
+		private T value;
+		private readonly Subject<T> changed = new Subject<T>();
+
+		public ReactiveProperty() : this(default(T))
+		{
+		}
+
+		public ReactiveProperty(T initialValue)
+		{
+			value = initialValue;
+		}
+
+		public T Value
+		{
+			get { return value; }
+			set
+			{
+				if (EqualityComparer<T>.Default.Equals(this.value, value))
+				{
+					return;
+				}
+				this.value = value;
+				changed.OnNext(value);
+			}
+		}
+
+		public IDisposable Subscribe(IObserver<T> observer)
+		{
+			IDisposable d = changed.Subscribe(observer);
+			observer.OnNext(value);
+			return d;
+		}
+
+		public void Dispose()
+		{
+			changed.OnCompleted();
+		}
+	}
+
+	[Serializable]
+	public class IntReactiveProperty : ReactiveProperty<int>
+	{
+		public IntReactiveProperty()
+		{
+		}
+
+		public IntReactiveProperty(int initialValue) : base(initialValue)
+		{
+		}
+	}
+}
