@@ -1,0 +1,155 @@
+// Stand-in for what a Unity scene or prefab file holds: the serialized fields the scene list left
+// empty get blank placeholder objects, as the editor would have had them wired.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Player
+{
+	/// <summary>
+	/// Fills the empty serialized fields of the game's components: a Component or GameObject field
+	/// gets a child object named after the field (carrying a component of the field's type), a
+	/// prefab field a prefab of its own; null arrays and lists become empty, null strings "", null
+	/// serializable classes default ones. The game's components on the new objects are filled in turn.
+	/// </summary>
+	public static class Placeholders
+	{
+		const int MaxDepth = 3;
+
+		/// <summary>Fields ("Type.field") holding a prefab rather than a scene object, beside those named "...prefab"/"...Base".</summary>
+		public static readonly HashSet<string> PrefabFields = new HashSet<string>();
+
+		/// <summary>Fills the game's components on root and below.</summary>
+		public static void Fill(GameObject root)
+		{
+			foreach (MonoBehaviour c in root.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				Fill(c, 0);
+			}
+		}
+
+		/// <summary>The serialized fields of the type and its bases (public, or private with [SerializeField]).</summary>
+		public static IEnumerable<FieldInfo> SerializedFields(Type type)
+		{
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsNotSerialized && !f.IsInitOnly)
+					{
+						yield return f;
+					}
+				}
+			}
+		}
+
+		static bool IsGameType(Type t)
+		{
+			return t.Assembly != typeof(GameObject).Assembly;
+		}
+
+		static void Fill(Component c, int depth)
+		{
+			if (!IsGameType(c.GetType()))
+			{
+				return;
+			}
+			foreach (FieldInfo f in SerializedFields(c.GetType()))
+			{
+				object value = f.GetValue(c);
+				Type t = f.FieldType;
+				if (typeof(UnityEngine.Object).IsAssignableFrom(t))
+				{
+					if ((value as UnityEngine.Object) || depth >= MaxDepth)
+					{
+						continue;
+					}
+					UnityEngine.Object made = IsPrefabField(c.GetType(), f) ? MakePrefab(f.Name, t, depth) : MakeChild(c.transform, f.Name, t, depth);
+					if (made != null)
+					{
+						f.SetValue(c, made);
+					}
+				}
+				else if (value == null)
+				{
+					f.SetValue(c, EmptyValue(t));
+				}
+			}
+		}
+
+		static bool IsPrefabField(Type owner, FieldInfo f)
+		{
+			string n = f.Name.ToLowerInvariant();
+			return n.Contains("prefab") || n.EndsWith("base") || PrefabFields.Contains(owner.Name + "." + f.Name) || PrefabFields.Contains(f.DeclaringType.Name + "." + f.Name);
+		}
+
+		/// <summary>An empty value of a plain serialized type; null for types Unity does not serialize.</summary>
+		static object EmptyValue(Type t)
+		{
+			if (t == typeof(string))
+			{
+				return string.Empty;
+			}
+			if (t.IsArray)
+			{
+				return Array.CreateInstance(t.GetElementType(), 0);
+			}
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				return Activator.CreateInstance(t);
+			}
+			if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(t))
+			{
+				return Activator.CreateInstance(t);
+			}
+			return null;
+		}
+
+		/// <summary>A child object named after the field, with a component of the field's type (the object itself for GameObject).</summary>
+		public static UnityEngine.Object MakeChild(Transform parent, string name, Type type, int depth = 0)
+		{
+			if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract))
+			{
+				return null;
+			}
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			return Attach(go, type, depth);
+		}
+
+		/// <summary>A prefab (built inactive, so nothing wakes) holding a component of the type.</summary>
+		public static UnityEngine.Object MakePrefab(string name, Type type, int depth = 0)
+		{
+			if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract))
+			{
+				return null;
+			}
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			UnityEngine.Object made = Attach(go, type, depth);
+			EngineLoop.MakePrefab(go);
+			return made;
+		}
+
+		static UnityEngine.Object Attach(GameObject go, Type type, int depth)
+		{
+			if (type == typeof(GameObject))
+			{
+				return go;
+			}
+			Component c = typeof(Transform).IsAssignableFrom(type) ? go.AddComponent(type) ?? go.transform : go.AddComponent(type);
+			Fill(c, depth + 1);
+			return c;
+		}
+
+		/// <summary>Sets a (possibly private) serialized field by name.</summary>
+		public static void Set(object target, string field, object value)
+		{
+			FieldInfo f = SerializedFields(target.GetType()).First(x => x.Name == field);
+			f.SetValue(target, value);
+		}
+	}
+}
