@@ -1,0 +1,102 @@
+// Stand-in for the scene files "Top" and "Menu" and the prefabs they refer to: the root objects
+// with their components, the serialized fields a scene sets, everything else a blank placeholder.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CRI.Adx2;
+using Tutorial;
+using UnityEngine;
+using VELBEVEX.Network;
+
+namespace Player
+{
+	public static partial class SceneList
+	{
+		static partial void AddScenes()
+		{
+			Scenes["Top"] = BuildTop;
+			Scenes["Menu"] = BuildMenu;
+			BusyChecks.Add(() => NetworkManager.Instance != null && NetworkSetting.Instance.Request != null && NetworkSetting.Instance.Request.IsBusy);
+			BusyChecks.Add(() => LoaderManager.Instance != null && LoaderManager.IsLoading);
+			Placeholders.PrefabFields.Add("Top.registLandalin");
+			Placeholders.PrefabFields.Add("GameGenerator.controller");
+		}
+
+		static void BuildTop()
+		{
+			if (Resources.Load<TutorialManager>("TutorialManager") == null)
+			{
+				Resources.Register("TutorialManager", TutorialManagerPrefab());
+			}
+			GameGenerator generator = new GameObject("GameGenerator").AddComponent<GameGenerator>();
+			generator.controller = GameControllerPrefab();
+
+			GameObject canvas = new GameObject("Canvas");
+			Top top = canvas.AddComponent<Top>();
+			Placeholders.Set(top, "menuSceneName", "Menu");
+			// Dialogs of the title screen start hidden; the code shows them.
+			GameObject registObj = Hidden(canvas.transform, "registObj");
+			Placeholders.Set(top, "registObj", registObj);
+			Placeholders.Set(top, "newGameButton", Placeholders.MakeChild(registObj.transform, "newGameButton", typeof(UnityEngine.UI.Button)));
+			Placeholders.Set(top, "continueGameButton", Placeholders.MakeChild(registObj.transform, "continueGameButton", typeof(UnityEngine.UI.Button)));
+			Placeholders.Set(top, "usePolicyWindow", Hidden(canvas.transform, "usePolicyWindow", typeof(TopUsePolicyWindow)));
+			Placeholders.Set(top, "registGame", Hidden(canvas.transform, "registGame", typeof(RegistGame)));
+			Placeholders.Set(top, "downloadWindow", Hidden(canvas.transform, "downloadWindow", typeof(DownloadWindow)));
+			Placeholders.Fill(canvas);
+		}
+
+		static void BuildMenu()
+		{
+			GameObject canvas = new GameObject("Menu");
+			canvas.AddComponent<Menu>();
+			Placeholders.Fill(canvas);
+		}
+
+		/// <summary>The GameController prefab with the managers that live as long as the app.</summary>
+		static GameController GameControllerPrefab()
+		{
+			GameObject root = new GameObject("GameController");
+			root.SetActive(false);
+			GameController controller = root.AddComponent<GameController>();
+			foreach (Type t in new[] { typeof(NetworkManager), typeof(LoginController), typeof(CriSoundManager), typeof(PopupWindowManager),
+				typeof(TransitionManager), typeof(BgmManager), typeof(TipsManager), typeof(Manual.ManualManager) })
+			{
+				Placeholders.MakeChild(root.transform, t.Name, t);
+			}
+			LoaderManager loader = (LoaderManager)Placeholders.MakeChild(root.transform, "LoaderManager", typeof(LoaderManager));
+			List<CriCpkLoader> cpkLoaders = Enum.GetValues(typeof(BinderType)).Cast<BinderType>().Where(b => b != BinderType.All)
+				.Select(b => (CriCpkLoader)Placeholders.MakeChild(loader.transform, "CriCpkLoader" + b, typeof(CriCpkLoader))).ToList();
+			Placeholders.Set(loader, "cpkLoaderList", cpkLoaders);
+			Placeholders.Fill(root);
+			EngineLoop.MakePrefab(root);
+			return controller;
+		}
+
+		/// <summary>The tutorial's overlay (blocker, message board, popups).</summary>
+		static GameObject TutorialManagerPrefab()
+		{
+			GameObject root = new GameObject("TutorialManager");
+			root.SetActive(false);
+			TutorialManager manager = root.AddComponent<TutorialManager>();
+			GameObject blocker = new GameObject("blockerObject", typeof(Canvas), typeof(CanvasGroup), typeof(CanvasCameraSetter));
+			blocker.transform.SetParent(root.transform, false);
+			Placeholders.Set(manager, "blockerObject", blocker);
+			Placeholders.Fill(root);
+			EngineLoop.MakePrefab(root);
+			return root;
+		}
+
+		static GameObject Hidden(Transform parent, string name)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			go.SetActive(false);
+			return go;
+		}
+
+		static Component Hidden(Transform parent, string name, Type type)
+		{
+			return Hidden(parent, name).AddComponent(type);
+		}
+	}
+}
