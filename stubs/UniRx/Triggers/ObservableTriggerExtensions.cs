@@ -1,5 +1,6 @@
 // Stand-in for UniRx.Triggers.ObservableTriggerExtensions: a component's engine calls as streams, through trigger components added on demand.
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace UniRx.Triggers
 {
@@ -30,6 +31,33 @@ namespace UniRx.Triggers
 				return Observable.Return(Unit.Default);
 			}
 			return OnDestroyAsObservable(component.gameObject);
+		}
+
+		public static IObservable<PointerEventData> OnPointerDownAsObservable(this UIBehaviour component)
+		{
+			if (component == null || component.gameObject == null)
+			{
+				return Observable.Empty<PointerEventData>();
+			}
+			return GetOrAddComponent<ObservablePointerDownTrigger>(component.gameObject).OnPointerDownAsObservable();
+		}
+
+		public static IObservable<PointerEventData> OnPointerUpAsObservable(this UIBehaviour component)
+		{
+			if (component == null || component.gameObject == null)
+			{
+				return Observable.Empty<PointerEventData>();
+			}
+			return GetOrAddComponent<ObservablePointerUpTrigger>(component.gameObject).OnPointerUpAsObservable();
+		}
+
+		public static IObservable<PointerEventData> OnPointerClickAsObservable(this UIBehaviour component)
+		{
+			if (component == null || component.gameObject == null)
+			{
+				return Observable.Empty<PointerEventData>();
+			}
+			return GetOrAddComponent<ObservablePointerClickTrigger>(component.gameObject).OnPointerClickAsObservable();
 		}
 
 		internal static IObservable<Unit> OnDestroyAsObservable(GameObject gameObject)
