@@ -12,6 +12,7 @@ namespace UniRx
 	{
 		private T value;
 		private readonly Subject<T> changed = new Subject<T>();
+		private bool disposed;
 
 		public ReactiveProperty() : this(default(T))
 		{
@@ -38,13 +39,18 @@ namespace UniRx
 
 		public IDisposable Subscribe(IObserver<T> observer)
 		{
-			IDisposable d = changed.Subscribe(observer);
+			if (disposed)
+			{
+				observer.OnCompleted();
+				return Disposable.Empty;
+			}
 			observer.OnNext(value);
-			return d;
+			return changed.Subscribe(observer);
 		}
 
 		public void Dispose()
 		{
+			disposed = true;
 			changed.OnCompleted();
 		}
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UniRx;
 using UniRx.Examples;
 using UnityEngine;
@@ -40,10 +41,20 @@ namespace Game.Tests
 		[Fact]
 		public void LogCallbackSampleRepeatsWarningsAndErrorsOnly()
 		{
-			new GameObject("Sample").AddComponent<Sample04_ConvertFromUnityCallback>();
-			Debug.Log("plain");
-			Debug.LogWarning("careful");
-			Debug.LogError("broken");
+			// The sample's handlers stay on the static event for good; the event is put back afterwards.
+			FieldInfo field = typeof(Application).GetField("logMessageReceived", BindingFlags.Static | BindingFlags.NonPublic);
+			object before = field.GetValue(null);
+			try
+			{
+				new GameObject("Sample").AddComponent<Sample04_ConvertFromUnityCallback>();
+				Debug.Log("plain");
+				Debug.LogWarning("careful");
+				Debug.LogError("broken");
+			}
+			finally
+			{
+				field.SetValue(null, before);
+			}
 			Assert.Equal(3 + 2, logs.Count);
 			Assert.Equal("Warning:careful", logs[1]);
 			Assert.StartsWith("Log:", logs[2]);
