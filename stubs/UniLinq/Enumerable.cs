@@ -38,11 +38,6 @@ namespace UniLinq
 			return Linq.Cast<TResult>(source);
 		}
 
-		public static IEnumerable<int> Range(int start, int count)
-		{
-			return Linq.Range(start, count);
-		}
-
 		public static IEnumerable<TSource> OrderBy<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector)
 		{
 			return Linq.OrderBy(source, keySelector);

@@ -14,10 +14,6 @@ namespace UniRx
 		private readonly Subject<T> changed = new Subject<T>();
 		private bool disposed;
 
-		public ReactiveProperty() : this(default(T))
-		{
-		}
-
 		public ReactiveProperty(T initialValue)
 		{
 			value = initialValue;
@@ -58,10 +54,6 @@ namespace UniRx
 	[Serializable]
 	public class IntReactiveProperty : ReactiveProperty<int>
 	{
-		public IntReactiveProperty()
-		{
-		}
-
 		public IntReactiveProperty(int initialValue) : base(initialValue)
 		{
 		}
