@@ -251,7 +251,7 @@ public class LoaderManager : SingletonMonoBehaviour<LoaderManager> {
         // null.
         Instance.cpkLoaderList[binderType.GetHashCode()].Request(filePath, string.Empty, 
             (err) => {
-                if (err == CriCpkLoader.ErrorStatus.Succeeded)
+                if (err == CriCpkLoader.ErrorStatus.None)
                 {
                     if (completedEvent != null)
                     {
@@ -286,7 +286,7 @@ public class LoaderManager : SingletonMonoBehaviour<LoaderManager> {
         TotalRequestCount++;
         Instance.cpkLoaderList[binderType.GetHashCode()].Request(filePath, fileNames,
             (err) => {
-                if (err == CriCpkLoader.ErrorStatus.Succeeded)
+                if (err == CriCpkLoader.ErrorStatus.None)
                 {
                     // Each name is registered as a sheet only on success, so a failed request
                     // registers nothing.
@@ -308,7 +308,7 @@ public class LoaderManager : SingletonMonoBehaviour<LoaderManager> {
         // On failure endEvent is never called.
         Instance.cpkLoaderList[binderType.GetHashCode()].Bind(filePath, fileName, 
 			(err) => { 
-                if (err == CriCpkLoader.ErrorStatus.Succeeded)
+                if (err == CriCpkLoader.ErrorStatus.None)
                 {
                     Instance.cpkLoaderList[binderType.GetHashCode()].RegistSheet(fileName);
                     endEvent();

@@ -242,7 +242,7 @@ public class LoginController : SingletonMonoBehaviour<LoginController>
 					{
 						TutorialEnd(nickName, completedEvent, errorEvent);
 					}
-					else if (error.ServerErrorType == NetworkError.OtherErrorType.NONE)
+					else if (error.ServerErrorType == NetworkError.OtherErrorType.NICKNAME_IS_INIQUITY)
 					{
 						PopupWindowManager.Open(TextManager.Get(error.ErrorMessage), delegate
 						{

@@ -189,7 +189,7 @@ public class Top : SingletonMonoBehaviour<Top> {
 	void Login() {
 		if(!LoginController.IsLogin) {
 			LoginController.Instance.Login(() => {
-				if(LoginController.IsLoginIxdario) {
+				if(LoginController.IsLoginKtid) {
 					OnLoginCompleted();
 				} else {
 					RegistGame();
