@@ -493,7 +493,7 @@ public class CharacterMotionController : MonoBehaviour
 			}
 			// Index 0 (Default) is never assigned. A type stays available while some of its budget
 			// remains, so the last pick may overshoot its budget.
-			int[] array2 = (from item in (from item in rateTimes.Select((float item, int index) => new anf<int, float>(index, item))
+			int[] array2 = (from item in (from item in rateTimes.Select((float item, int index) => new { Index = index, Value = item })
 					where item.Index != 0
 					where 0f < item.Value
 					select item).ToArray()

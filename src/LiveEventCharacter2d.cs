@@ -107,7 +107,7 @@ public class LiveEventCharacter2d : MonoBehaviour
 
         // Rarity0 is the miss path: the voice plays from the CPK after a 0.5 s delay, while star
         // rarities use the local cue in PlaySound.
-        if (rarity == LiveFanser.Rarity.Rarity0)
+        if (rarity == LiveFanser.Rarity.Failed)
         {
             // ミスの流れ
             LoaderManager.LoadCpkData(CRI.Adx2.BinderType.Music, LiveData.ActiveFanserData.soundPath, LiveData.ActiveFanserData.soundName, (bool isSucceeded) =>
@@ -147,7 +147,7 @@ public class LiveEventCharacter2d : MonoBehaviour
     /// </summary>
     public void PlaySound()
     {
-        if (rarity != LiveFanser.Rarity.Rarity0)
+        if (rarity != LiveFanser.Rarity.Failed)
         {
             var cueId = string.Format(fanser2DFormat, (int)GameData.Instance.UserData.OshimenType, rarity.GetHashCode());
             SingletonMonoBehaviour<CriSoundManager>.Instance.PlayLocal(cueId, false);

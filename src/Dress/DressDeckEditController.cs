@@ -597,8 +597,8 @@ namespace Dress
             // straight up. With the defaults of 10 and 30, a drag of (5, 40) is about 7 degrees
             // off vertical and starts the contest, while (30, 20) is rejected. Take(1) means only
             // the first valid flick starts anything.
-            System.IDisposable stream = observable.Zip(observable2, (Vector3 pos1, Vector3 pos2) => new ni<float, float>(pos2.x - pos1.x, pos2.y - pos1.y))
-                                  .Where((ni<float, float> pos) => pos.y > flickDistanse && deltaAngle > Vector2.Angle(new Vector2(pos.x, pos.y), Vector2.up))
+            System.IDisposable stream = observable.Zip(observable2, (Vector3 pos1, Vector3 pos2) => new Vector2(pos2.x - pos1.x, pos2.y - pos1.y))
+                                  .Where((Vector2 pos) => pos.y > flickDistanse && deltaAngle > Vector2.Angle(new Vector2(pos.x, pos.y), Vector2.up))
                                   .Take(1)
                                   .Subscribe(delegate
                                   {
