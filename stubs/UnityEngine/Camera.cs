@@ -33,20 +33,20 @@ namespace UnityEngine
 			cameras.Add(this);
 		}
 
-		/// <summary>The first enabled camera in an active object (the stand-in has no tags).</summary>
+		/// <summary>The first enabled camera tagged MainCamera; without one, the first enabled camera.</summary>
 		public static Camera main
 		{
 			get
 			{
-				cameras.RemoveAll(c => c == null);
-				foreach (Camera c in cameras)
+				Camera[] all = allCameras;
+				foreach (Camera c in all)
 				{
-					if (c.enabled && c.gameObject.activeInHierarchy)
+					if (c.CompareTag("MainCamera"))
 					{
 						return c;
 					}
 				}
-				return null;
+				return all.Length > 0 ? all[0] : null;
 			}
 		}
 
