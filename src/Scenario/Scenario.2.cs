@@ -138,7 +138,11 @@ namespace Scenario
         /// <summary>
         /// 複数キャラ混在
         /// </summary>
-        Mix = 102
+        Mix = 102,
+        /// <summary>
+        /// No character: an empty stage slot, or an effect placed at a free position.
+        /// </summary>
+        Free = 103
     }
 
     /// <summary>

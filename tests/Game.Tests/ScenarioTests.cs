@@ -1,0 +1,57 @@
+using System.Linq;
+using Scenario;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class ScenarioTests
+	{
+		public ScenarioTests()
+		{
+			EngineLoop.Reset();
+		}
+
+		private static MessageData Message(string text, string name = "")
+		{
+			return JsonUtility.FromJson<MessageData>(Newtonsoft.Json.JsonConvert.SerializeObject(new { message = text, messageName = name }));
+		}
+
+		[Fact]
+		public void InlineCommandsAreStrippedAndFireAtTheirCharacterPosition()
+		{
+			ScenarioMessage message = new ScenarioMessage(Message("Hello<seplay:door> world\n<size:40>Big</size> text<wait:0.5>\nthird\nfourth"));
+
+			Assert.Equal(new[] { "Hello world", "Big text", "third" }, message.PureMessages);
+			Assert.Equal(new[] { 11, 8, 5 }, message.MessageCounts);
+			Assert.Equal(new[] { "door" }, message.SeList);
+			MessageActionData se = message.MessageActionEvents[0];
+			Assert.Equal((ActionType.PlaySe, 0, 5), (se.ActionData.ActionType, se.LineCount, se.Index));
+			MessageActionData wait = message.MessageActionEvents.Last();
+			Assert.Equal((ActionType.WaitTime, 1, 8, 0.5f), (wait.ActionData.ActionType, wait.LineCount, wait.Index, wait.ActionData.ActionSize));
+			Assert.Equal("<size=40>Big</size> text", message.GetViewableMessage(1));
+		}
+
+		[Fact]
+		public void UnknownOrMalformedCommandsAreDroppedWithoutAnAction()
+		{
+			ScenarioMessage message = new ScenarioMessage(Message("a<jump>b<bgmplay>c<bgmplay:theme:x>", "<size=20>Mob</size>"));
+
+			Assert.Equal("abc", message.PureMessages[0]);
+			Assert.Single(message.MessageActionEvents);
+			Assert.Equal(0f, message.MessageActionEvents[0].ActionData.ActionSize);
+			Assert.Equal(new[] { "theme" }, message.BgmList);
+			Assert.Equal("Mob", message.MessageData.MessageName);
+			Assert.Null(message.PureMessages[1]);
+		}
+
+		[Fact]
+		public void ScriptNameFollowsTheTypeChapterAndStory()
+		{
+			Assert.Equal("m003_012", new ScenarioData(ScenarioType.Main, 3, 12, "", false).ScriptName);
+			Assert.Equal("c03_012", new ScenarioData(ScenarioType.Chara, 3, 12, "", false).ScriptName);
+			ScenarioData initial = new ScenarioData(7, 2, "opening");
+			Assert.Equal(("e007_001", true, true), (initial.ScriptName, initial.IsFirstTime, initial.IsInitialEvent));
+		}
+	}
+}
