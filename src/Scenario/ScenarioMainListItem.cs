@@ -187,7 +187,7 @@ namespace Scenario
 				chapterId: chapterId,
 				cornerId: cornerId,
 				storyId: storyId,
-				title: storyTitle,
+				storyTitle: storyTitle,
 				isFirstTime: isFirstTime
 			);
 

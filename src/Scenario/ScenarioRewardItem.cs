@@ -31,7 +31,7 @@ namespace Scenario
 			board.transform.localScale = Vector3.one;
 			board.SetData(itemType, itemId, itemCount, null);
 
-			storyText.text = PlayData.StoryTitle;
+			storyText.text = Scenario.PlayData.StoryTitle;
 			chapterText.text = string.Format(TextManager.Get(TextType.ScenarioList.BoardTitleFormat), Scenario.PlayData.StoryId);
 
 			itemNameText.text = itemName;

@@ -53,5 +53,21 @@ namespace Game.Tests
 			ScenarioData initial = new ScenarioData(7, 2, "opening");
 			Assert.Equal(("e007_001", true, true), (initial.ScriptName, initial.IsFirstTime, initial.IsInitialEvent));
 		}
+
+		[Fact]
+		public void ListPagesSnapToTheArrowTarget()
+		{
+			ScrollRectSnap snap = new GameObject("Scroll").AddComponent<ScrollRectSnap>();
+			snap.Init(5);
+			snap.ScrollFast(1);
+			EngineLoop.Step();
+			Assert.Equal((1, 4), (snap.Page, snap.MaxPage));
+
+			snap.ScrollTo(3);
+			Assert.True(EngineLoop.RunUntil(() => !snap.IsScroll, 300));
+			EngineLoop.Step();
+			Assert.Equal(3, snap.Page);
+			Assert.Equal(0.75f, snap.normalizedPosition.x);
+		}
 	}
 }
