@@ -29,7 +29,7 @@ public class ConfirmUnlockScenarioPopup : MonoBehaviour
 	{
 		haveText.text = string.Format(TextManager.Get(TextType.ScenarioUnlock.HaveNum), possessionCount);
 		descriptionText.text = string.Format(TextManager.Get(TextType.ScenarioUnlock.NeedNumMessage), needCount);
-		var type = isCanUnlock ? TextType.ScenarioUnlock.ConfirmUnlock : TextType.ScenarioUnlock.NotUnlock ;
+		var type = isCanUnlock ? TextType.ScenarioUnlock.UseMessage : TextType.ScenarioUnlock.NumShortageMessage ;
 		attentionText.text = string.Format(TextManager.Get(type), needCount);
 		var board = Instantiate(iconBoard);
 		board.transform.SetParent(iconRoot);
