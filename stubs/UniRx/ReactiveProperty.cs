@@ -12,10 +12,7 @@ namespace UniRx
 	{
 		private T value;
 		private readonly Subject<T> changed = new Subject<T>();
-
-		public ReactiveProperty() : this(default(T))
-		{
-		}
+		private bool disposed;
 
 		public ReactiveProperty(T initialValue)
 		{
@@ -38,13 +35,18 @@ namespace UniRx
 
 		public IDisposable Subscribe(IObserver<T> observer)
 		{
-			IDisposable d = changed.Subscribe(observer);
+			if (disposed)
+			{
+				observer.OnCompleted();
+				return Disposable.Empty;
+			}
 			observer.OnNext(value);
-			return d;
+			return changed.Subscribe(observer);
 		}
 
 		public void Dispose()
 		{
+			disposed = true;
 			changed.OnCompleted();
 		}
 	}
@@ -52,10 +54,6 @@ namespace UniRx
 	[Serializable]
 	public class IntReactiveProperty : ReactiveProperty<int>
 	{
-		public IntReactiveProperty()
-		{
-		}
-
 		public IntReactiveProperty(int initialValue) : base(initialValue)
 		{
 		}
