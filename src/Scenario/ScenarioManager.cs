@@ -7,7 +7,7 @@ using UnityEngine;
 namespace Scenario
 {
 	/// <summary>
-	/// Plays the script of Scenario.ScriptData command by command: actions run to their end,
+	/// Plays the loaded script command by command: actions run to their end,
 	/// messages are revealed on the dialogue board and wait for a tap (or the auto timer); skip
 	/// ends the script at once.
 	/// </summary>
@@ -78,7 +78,7 @@ namespace Scenario
 
 		private IEnumerator PlayScript(Action completedEvent)
 		{
-			List<ScenarioCommand> commands = Scenario.ScriptData.CommandList;
+			List<ScenarioCommand> commands = ScenarioAssetLoader.Script.CommandList;
 			for (int i = 0; i < commands.Count && !isSkip; i++)
 			{
 				CommandProgress = i;
