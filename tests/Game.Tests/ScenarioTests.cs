@@ -1,0 +1,73 @@
+using System.Linq;
+using Scenario;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class ScenarioTests
+	{
+		public ScenarioTests()
+		{
+			EngineLoop.Reset();
+		}
+
+		private static MessageData Message(string text, string name = "")
+		{
+			return JsonUtility.FromJson<MessageData>(Newtonsoft.Json.JsonConvert.SerializeObject(new { message = text, messageName = name }));
+		}
+
+		[Fact]
+		public void InlineCommandsAreStrippedAndFireAtTheirCharacterPosition()
+		{
+			ScenarioMessage message = new ScenarioMessage(Message("Hello<seplay:door> world\n<size:40>Big</size> text<wait:0.5>\nthird\nfourth"));
+
+			Assert.Equal(new[] { "Hello world", "Big text", "third" }, message.PureMessages);
+			Assert.Equal(new[] { 11, 8, 5 }, message.MessageCounts);
+			Assert.Equal(new[] { "door" }, message.SeList);
+			MessageActionData se = message.MessageActionEvents[0];
+			Assert.Equal((ActionType.PlaySe, 0, 5), (se.ActionData.ActionType, se.LineCount, se.Index));
+			MessageActionData wait = message.MessageActionEvents.Last();
+			Assert.Equal((ActionType.WaitTime, 1, 8, 0.5f), (wait.ActionData.ActionType, wait.LineCount, wait.Index, wait.ActionData.ActionSize));
+			Assert.Equal("<size=40>Big</size> text", message.GetViewableMessage(1));
+		}
+
+		[Fact]
+		public void UnknownOrMalformedCommandsAreDroppedWithoutAnAction()
+		{
+			ScenarioMessage message = new ScenarioMessage(Message("a<jump>b<bgmplay>c<bgmplay:theme:x>", "<size=20>Mob</size>"));
+
+			Assert.Equal("abc", message.PureMessages[0]);
+			Assert.Single(message.MessageActionEvents);
+			Assert.Equal(0f, message.MessageActionEvents[0].ActionData.ActionSize);
+			Assert.Equal(new[] { "theme" }, message.BgmList);
+			Assert.Equal("Mob", message.MessageData.MessageName);
+			Assert.Null(message.PureMessages[1]);
+		}
+
+		[Fact]
+		public void ScriptNameFollowsTheTypeChapterAndStory()
+		{
+			Assert.Equal("m003_012", new ScenarioData(ScenarioType.Main, 3, 12, "", false).ScriptName);
+			Assert.Equal("c03_012", new ScenarioData(ScenarioType.Chara, 3, 12, "", false).ScriptName);
+			ScenarioData initial = new ScenarioData(7, 2, "opening");
+			Assert.Equal(("e007_001", true, true), (initial.ScriptName, initial.IsFirstTime, initial.IsInitialEvent));
+		}
+
+		[Fact]
+		public void ListPagesSnapToTheArrowTarget()
+		{
+			ScrollRectSnap snap = new GameObject("Scroll").AddComponent<ScrollRectSnap>();
+			snap.Init(5);
+			snap.ScrollFast(1);
+			EngineLoop.Step();
+			Assert.Equal((1, 4), (snap.Page, snap.MaxPage));
+
+			snap.ScrollTo(3);
+			Assert.True(EngineLoop.RunUntil(() => !snap.IsScroll, 300));
+			EngineLoop.Step();
+			Assert.Equal(3, snap.Page);
+			Assert.Equal(0.75f, snap.normalizedPosition.x);
+		}
+	}
+}
