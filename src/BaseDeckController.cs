@@ -383,7 +383,7 @@ public abstract class BaseDeckController : MenuObject
 
         GameUnit.Name unitType = SingletonClass<GameData>.Instance.UserData.OshimenType;
         CostumeData costumeData = new CostumeData(0, 0);
-        Character.Init(ATTACH_ID, unitType, TYPE, costumeData, null, false);
+        Character.Init(ATTACH_ID, unitType, (int)TYPE, costumeData, null, false);
         Character.SetSpringEnabled(false);
         Character.SetShadowAvailable(true);
         Character.Hide();

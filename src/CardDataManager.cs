@@ -135,7 +135,7 @@ public class CardDataManager : SingletonClass<CardDataManager>
                 {
                     return this.TableSortSetting;
                 }
-                if (Menu.SelectMenu == MenuType.CardEnhanceTable && Enhance.EnhanceTableController.EnhanceType == Card.EnhanceType.SelectSynthesis)
+                if (Menu.SelectMenu == MenuType.CardEnhanceTable && Enhance.EnhanceTableController.EnhanceType == Enhance.EnhanceType.None)
                 {
                     return this.SelectSynthesisSortSetting;
                 }

@@ -130,7 +130,7 @@ public class CollectionListController : BaseTableController
             var card = cardDataList[i];
 
             // Only cards that are not possessed need their base data loaded locally.
-            if (card.Values.PossesionType != PossesionType.Possesion)
+            if ((PossesionType)card.Values.PossesionType != PossesionType.Possesion)
             {
                 SingletonClass<CardDataManager>.Instance.LoadBaseData(card);
             }
@@ -145,7 +145,7 @@ public class CollectionListController : BaseTableController
     {
         // Possessed cards never count as failed loads, because their resources are not loaded
         // here.
-        if (cardDataList[idx].Values.PossesionType == PossesionType.Possesion)
+        if ((PossesionType)cardDataList[idx].Values.PossesionType == PossesionType.Possesion)
         {
             return false;
         }

@@ -42,7 +42,7 @@ public class DetailPopUpController : DetailPopUpObject
         var evolutionData = detailCard.DetailData.EvolutionData;
 
         // A card with no next evolution shows the max image instead of material icons.
-        if (evolutionData.NextEvolutionType != CardResource.EvolutionType.None)
+        if (evolutionData.NextEvolutionType != CardDetailData.NextEvolutionType.None)
         {
             var length = evolutionData.Materials.Length;
             for (var i = 0; i < length; i++)

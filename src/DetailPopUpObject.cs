@@ -288,7 +288,7 @@ public class DetailPopUpObject : BasePopUpController {
 
         //ジャンル
         Card.Genre detailGenre = (Card.Genre)detailCard.Values.Genre;
-        genre.text = detailGenre != Card.Genre.Empty ? TextManager.Get(cardGenre, detailGenre.ToString()) : noData;
+        genre.text = detailGenre != Card.Genre.None ? TextManager.Get(cardGenre, detailGenre.ToString()) : noData;
 
         //搭乗可能人数
         int ride = detailCard.Values.PileCount;

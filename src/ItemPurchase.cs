@@ -116,7 +116,7 @@ public class ItemPurchase : MonoBehaviour
     private void ConfirmedPurchase(NwDataPurchaseItemList.OutParameter.Item itemData, int limitCount)
     {
         // 無料ユーザーには購入前に誕生日を登録させる
-        if (SingletonClass<GameData>.Instance.UserData.ProductRank == VELBEVEX.ProductRank.Rank_Free)
+        if (SingletonClass<GameData>.Instance.UserData.ProductRank == Purchase.ProductRank.Unconfirmed)
         {
             // Free players register a birthday first, and the list is fetched again so the
             // purchase uses a fresh limit count.

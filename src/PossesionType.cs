@@ -3,5 +3,8 @@
 /// </summary>
 public enum PossesionType
 {
-	Possesion,
+	/// <summary>
+	/// Owned in full (0 is unowned and 1 shown grey, see CardIconController.SetCollectionCard).
+	/// </summary>
+	Possesion = 2,
 }

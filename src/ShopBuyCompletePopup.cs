@@ -35,7 +35,7 @@ public class ShopBuyCompletePopup : MonoBehaviour
         icon.transform.SetParent(iconParent);
         icon.transform.localScale = Vector3.one;
         icon.transform.localPosition = Vector3.zero;
-        icon.SetData(iconId, id.ToString());
+        icon.SetData(iconId, id.ToString(), 1);
         icon.HideCount();
     }
 }

@@ -129,7 +129,7 @@ public class ShopBuyConfirmPopup : MonoBehaviour
         icon.transform.SetParent(iconParent);
         icon.transform.localScale = Vector3.one;
         icon.transform.localPosition = Vector3.zero;
-        icon.SetData(itemData.item_type.GetHashCode(), itemData.item_id.ToString());
+        icon.SetData(itemData.item_type.GetHashCode(), itemData.item_id.ToString(), 1);
         icon.HideCount();
 
         tensMinusButton.OnClickAsObservable().Subscribe(_ =>

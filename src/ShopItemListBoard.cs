@@ -122,7 +122,7 @@ public class ShopItemListBoard : MonoBehaviour
 				listRefreshEvent();
 			}
 			else{
-				error.Analyze(() => {
+				NwErrorProcess.Analyze(error, () => {
 					ErrorBuy(error, listRefreshEvent);
 				});
 			}
@@ -164,7 +164,7 @@ public class ShopItemListBoard : MonoBehaviour
 		PopupWindowManager.OpenCustom(go, () => {
 			Destroy(go);
 			compPop = null;
-		}, closeButtonSprite: PopupWindow.ButtonSpriteType.Close);
+		}, buttonSpriteType: PopupWindow.ButtonSpriteType.Close);
 		
 	}
 
@@ -173,7 +173,7 @@ public class ShopItemListBoard : MonoBehaviour
 		popup.Init(iconId, itemData.item_id, () => {
 			PopupWindowManager.OpenCustom(popup.gameObject, () => {
 				Destroy(popup.gameObject);
-			}, closeButtonSprite: PopupWindow.ButtonSpriteType.Close);
+			}, buttonSpriteType: PopupWindow.ButtonSpriteType.Close);
 		});
 	}
 	private void OpenConfirm(Action refreshEvent){
@@ -188,7 +188,7 @@ public class ShopItemListBoard : MonoBehaviour
 			ExecShopItemBuy (itemData.shop_type, itemData.shop_item_id, itemData.possession_count, buyCount, refreshEvent);
 		}, () => {
 			Destroy(popup.gameObject);
-		}, confirmTitleSp, closeButtonSprite: PopupWindow.ButtonSpriteType.Selection);
+		}, confirmTitleSp, buttonSpriteType: PopupWindow.ButtonSpriteType.Selection);
 	}
 
 	/// <summary>

@@ -283,6 +283,11 @@ namespace Card
         /// <summary>
         /// ウルトラレア進化改二
         /// </summary>
-        UltraRareEvolutionDash
+        UltraRareEvolutionDash,
+
+        /// <summary>
+        /// Personal rare: the block after ultra rare (details compare against it).
+        /// </summary>
+        PersonalRare = 19
     }
 }

@@ -236,8 +236,8 @@ namespace Gacha
             CardGetAnimationController.CardGetSituation situation =
                 (SelectGacha.GachaType == GachaType.Premium || 
                     SelectGacha.GachaType == GachaType.LimitedTime)
-                ? CardGetAnimationController.CardGetSituation.UserCardGetFromGacha
-                : CardGetAnimationController.CardGetSituation.EventCardGetFromGacha;
+                ? CardGetAnimationController.CardGetSituation.PremiumGacha
+                : CardGetAnimationController.CardGetSituation.NormalGacha;
             GachaAnimation.PlayAnimation(situation, cardDatas, () =>
             {
                 GetResult(cardDatas, isPresent);

@@ -142,7 +142,7 @@ namespace Gacha
 						// Premium packs show "×count" in the cost line and the ticket kind in
 						// premiumText.
 						var useStr = GetCostText($"×{pack.UseTicket}", premiumEndFontSize);
-						var type = pack.PackId == 3 ? TextType.DricaShop.Premium10Present : TextType.DricaShop.Premium1Present;
+						var type = pack.PackId == 3 ? TextType.DricaShop.PremiumTenPackTicket : TextType.DricaShop.PremiumTicket;
 						var ticketStr = TextManager.Get(type);
 
 						costText = string.Format(tutorialText, useStr, string.Empty);

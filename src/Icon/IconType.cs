@@ -234,6 +234,11 @@ namespace Icon
         ExchangePoint = 62,
 
         /// <summary>
+        /// Dress battle points (number inferred: the point kind after ExchangePoint).
+        /// </summary>
+        DressPoint = 63,
+
+        /// <summary>
         /// 楽曲解禁
         /// </summary>
         ReleaseMusic = 71,

@@ -236,7 +236,7 @@ namespace Purchase
             this.packId = packId;
 
             //商品ランクがUnknownなら生年月日登録基礎表示
-            if (SingletonClass<GameData>.Instance.UserData.ProductRank == ProductRank.Unknown)
+            if (SingletonClass<GameData>.Instance.UserData.ProductRank == ProductRank.Unconfirmed)
             {
                 // A user with no rank must first register a birthday, and the product lookup runs
                 // only after the server confirms it.
