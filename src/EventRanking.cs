@@ -140,7 +140,7 @@ public class EventRanking : MenuObject
             {
                 // bgTex stays null when the asset download failed; systemError is set in that
                 // case.
-                SingletonMonoBehaviour<MenuBackGroundController>.Instance.SetTexture(bgTex, isFade: true, isImmediate: true);
+                SingletonMonoBehaviour<MenuBackGroundController>.Instance.SetTexture(bgTex, isCrossFade: true);
 
                 // Called only after the background is set, because the base Init leads to Update
                 // and the fade-out.
@@ -198,7 +198,7 @@ public class EventRanking : MenuObject
             list.transform.localScale = Vector3.one;
             list.transform.localPosition = Vector3.zero;
             list.Init(userInfo.ranking, userInfo.user_code, userInfo.user_name, userInfo.level,
-                userInfo.event_point, userInfo.oshimen_id, userInfo.illust_card_id, userInfo.is_my_account);
+                userInfo.event_point, userInfo.oshimen_id, userInfo.illust_card_id, userInfo.is_my_account, false);
         }
     }
 

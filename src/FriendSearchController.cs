@@ -192,13 +192,13 @@ public class FriendSearchController : MonoBehaviour {
 		var title   = searchListTitle;
 		var content = listPop.gameObject;
 		// 絶対使わないけど、ちゃんと消しておく
-        listWindow = PopupWindowManager.OpenCustom(content, listCloseReq: delegate {
+        listWindow = PopupWindowManager.OpenCustom(content, okEvent: delegate {
             Friend.isRemainSetting = false;
             listPop.ResetRemainValue();
             Destroy(listPop.gameObject);
 			listWindow = null;
 			listPop = null;
-        }, titleSp: title);
+        }, titleSprite: title);
 
 		listPop.SetScrollValue();
 	}

@@ -181,7 +181,7 @@ public class GoodsAreaZoom : MenuObject
                 });
             },
             () => {
-                PopupWindowManager.Error(SystemErrorType.DownloadAsset, null);
+                PopupWindowManager.Error(SystemErrorType.DownloadAsset);
             }
         );
     }

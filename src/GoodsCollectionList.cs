@@ -129,7 +129,7 @@ public class GoodsCollectionList : MenuObject
         {
             yield return null;
         }
-        LHDebug.Log("Goods Asset Loaded.", null);
+        LHDebug.Log("Goods Asset Loaded.");
         this.InitListGoods();
         if (compEvent != null)
         {
@@ -497,7 +497,7 @@ public class GoodsCollectionList : MenuObject
         // 0-based.
         int roomId = (SingletonClass<MyroomDataManager>.Instance.SelectRoomIndex + 1);
         int posiitonId = (SingletonClass<MyroomDataManager>.Instance.ChangeIndex + 1);
-        LHDebug.Log("room id: " + roomId + ", position id: " + posiitonId + ", poster id: " + data.goods_id, null);
+        LHDebug.Log("room id: " + roomId + ", position id: " + posiitonId + ", poster id: " + data.goods_id);
         NwCmdMyroomGoodsUpdate cmd = new NwCmdMyroomGoodsUpdate(
             roomId,
             posiitonId,

@@ -147,7 +147,7 @@ public class GoodsInfoPopup : MonoBehaviour
 
     public void SetButtonEvent(System.Action okEvent, System.Action cancelEvent)
     {
-        LHDebug.Log("isOriginal :" + isOriginal, null);
+        LHDebug.Log("isOriginal :" + isOriginal);
         this.okButton.OnClickAsObservable().
           Subscribe(_ =>
           {

@@ -94,7 +94,7 @@ public class IllustCardController : MonoBehaviour
 		var popup = Instantiate(confirmPopup);
 		popup.Init(frontTex);
 		var open = PopupWindowManager.OpenCustom(popup.gameObject,
-			onPositive: () =>
+			okEvent: () =>
 			{
 				// The popup is destroyed before the request is sent, so failures are shown by
 				// NwErrorProcess, not in the popup.
@@ -111,12 +111,12 @@ public class IllustCardController : MonoBehaviour
 					if (err == null)
 					{
 						PopupWindowManager.Open(TextManager.Get(TextType.TopIllustChange.Changed),
-							onPositive: () =>
+							okEvent: () =>
 							{
 								// ホーム画面に戻る
 								SingletonMonoBehaviour<Menu>.Instance.ChangeMenu(MenuType.MenuTop);
 							},
-							onNegative: null, type: PopupWindow.ButtonSpriteType.Close, size: PopupWindow.SizeType.Small);
+							noEvent: null, buttonSpriteType: PopupWindow.ButtonSpriteType.Close, sizeType: PopupWindow.SizeType.Small);
 					}
 					else
 					{
@@ -124,10 +124,10 @@ public class IllustCardController : MonoBehaviour
 					}
 				});
 			},
-			onNegative: () =>
+			noEvent: () =>
 			{
 				Destroy(popup.gameObject);
-			}, type: PopupWindow.ButtonSpriteType.Close);
+			}, buttonSpriteType: PopupWindow.ButtonSpriteType.Close);
 		open.SetButtonSprite(0, PopupWindow.ButtonSingleSpriteType.Decision, changeSprite);
 		open.SetButtonSprite(1, PopupWindow.ButtonSingleSpriteType.Close, null);
 	}

@@ -404,7 +404,7 @@ public class MenuBanner : MonoBehaviour {
 				if(Int32.TryParse( linkName, out newsId )){
 					SingletonMonoBehaviour<MenuNewsPopup>.Instance.OpenNewsInfoImmediately(bannerId, newsId);
 				}else{
-					LHDebug.Log("NewsInfo Parse failed : linkName = " + linkName, null);	
+					LHDebug.Log("NewsInfo Parse failed : linkName = " + linkName);	
 				}
 				break;
 			case MenuBanner.ActionType.EventLive:
@@ -418,7 +418,7 @@ public class MenuBanner : MonoBehaviour {
 						MenuTop.PlayEvent(eventId);
 					}
 				}else{
-					LHDebug.Log(string.Format("EventLive Parse failed : linkName = {0}", linkName), null);	
+					LHDebug.Log(string.Format("EventLive Parse failed : linkName = {0}", linkName));	
 				}
 				break;
 			case MenuBanner.ActionType.ChangeSpecialLive:
@@ -431,7 +431,7 @@ public class MenuBanner : MonoBehaviour {
 					Vote.VoteController.VoteId = voteId;
 					SingletonMonoBehaviour<Menu>.Instance.ChangeMenu(MenuType.Vote);
 				}else{
-					LHDebug.Log(string.Format("VoteId Parse failed : linkName = {0}", linkName), null);	
+					LHDebug.Log(string.Format("VoteId Parse failed : linkName = {0}", linkName));	
 				}
 				break;
 		}

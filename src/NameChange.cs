@@ -204,7 +204,7 @@ public class NameChange : MonoBehaviour
                     PopupWindowManager.Open(invalidMessage);
                 }
             }
-            else if (err.ServerErrorType == VELBEVEX.Network.NetworkError.ServerError.Msg)
+            else if (err.ServerErrorType == VELBEVEX.Network.NetworkError.OtherErrorType.NICKNAME_IS_INIQUITY)
             {
                 PopupWindowManager.Open(err.ErrorMessage, () =>
                 {

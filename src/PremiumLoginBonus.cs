@@ -128,7 +128,7 @@ public class PremiumLoginBonus : BaseLongTermLoginBonus
             data.bonus_list[i].is_received = data.bonus_id > data.bonus_list[i].bonus_id ? true : false;
             if (i == 10)
             {
-                data.bonus_list[i].item_type = (int)Icon.IconType.Coin;
+                data.bonus_list[i].item_type = (int)Icon.IconType.FcPoint;
                 data.bonus_list[i].item_id = (index + 1).ToString();
                 data.bonus_list[i].item_count = 10000;
             }

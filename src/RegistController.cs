@@ -214,7 +214,7 @@ public class RegistController : MenuObject
 							{
 								FinishRegist();
 							});
-						}, type: PopupWindow.ButtonSpriteType.Close);
+						}, buttonSpriteType: PopupWindow.ButtonSpriteType.Close);
 				window.SetButtonSprite(0, registTextImage, PopupWindow.ButtonType.Decision);
 				window.SetButtonSprite(1, closeTextImage, PopupWindow.ButtonType.Cancel);
 			}).AddTo(this.gameObject);
@@ -295,7 +295,7 @@ public class RegistController : MenuObject
 		// message.
 		if (this.codeList.Contains(serialCode))
 		{
-			PopupWindowManager.Open(TextManager.Get(TextType.CardRegist.AlreadyRegist), errorEvent, type: PopupWindow.ButtonSpriteType.Close);
+			PopupWindowManager.Open(TextManager.Get(TextType.CardRegist.AlreadyRegist), errorEvent, buttonSpriteType: PopupWindow.ButtonSpriteType.Close);
 			return false;
 		}
 
@@ -305,7 +305,7 @@ public class RegistController : MenuObject
 
 		if (!this.regex.IsMatch(serialCode))
 		{
-			PopupWindowManager.Open(TextManager.Get(TextType.CardRegist.UseDishonestString), null, type: PopupWindow.ButtonSpriteType.Close);
+			PopupWindowManager.Open(TextManager.Get(TextType.CardRegist.UseDishonestString), null, buttonSpriteType: PopupWindow.ButtonSpriteType.Close);
 			return false;
 		}
 		this.codeList.Add(serialCode);
@@ -588,7 +588,7 @@ public class RegistController : MenuObject
 			this.rewardInfoPopup = this.rewardInfoPopup ?? Instantiate<RegistRewardInfo>(this.rewardInfoPrefab);
 			this.rewardInfoPopup.SetInfo(rewardTitle, rewardBody, pattern);
 
-			PopupWindowManager.OpenCustom(this.rewardInfoPopup.gameObject, popupWindow, type: PopupWindow.ButtonSpriteType.Close);
+			PopupWindowManager.OpenCustom(this.rewardInfoPopup.gameObject, popupWindow, buttonSpriteType: PopupWindow.ButtonSpriteType.Close);
 		};
 	}
 

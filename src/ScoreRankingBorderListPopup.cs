@@ -52,7 +52,7 @@ public class ScoreRankingBorderListPopup : MonoBehaviour
         }
     }
 
-    private LevelType currentLevelType = LevelType.NONE;
+    private LevelType currentLevelType = LevelType.None;
 
     /// <summary>
     /// NextId gives the position after the current level and wraps to 0 after the last one. With

@@ -40,7 +40,7 @@ public class ScoreRankingRewardList : MonoBehaviour
     /// </summary>
     private Dictionary<int, LevelType> levelList = new Dictionary<int, LevelType>();
 
-    private LevelType currentLevelType = LevelType.NONE;
+    private LevelType currentLevelType = LevelType.None;
     private NwDataLiveEventScoreRankingReward.OutParameter.ScoreReward CurrentScoreReward
     {
         get
@@ -64,7 +64,7 @@ public class ScoreRankingRewardList : MonoBehaviour
 
         // When the level is NONE the window is left without a title, button handler or rows,
         // although levelList is already filled.
-        if (this.currentLevelType == LevelType.NONE)
+        if (this.currentLevelType == LevelType.None)
         {
             return;
         }

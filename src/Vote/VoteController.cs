@@ -237,7 +237,7 @@ namespace Vote{
 			leftArrowButton.gameObject.SetActive(CheckArrayExistPrev(idx));
 			rightArrowButton.gameObject.SetActive(CheckArrayExistNext(idx));
 
-			TransitionManager.Instance.FadeIn (0.2f, null);
+			TransitionManager.Instance.FadeIn (0.2f, Color.black);
 		}
 
 		// ルールを説明するウィンドウを開く

@@ -336,7 +336,7 @@ namespace Vote
                 () =>
                 {
                     Destroy(instance.gameObject);
-                }, sprite:PopupWindow.ButtonSpriteType.Selection);
+                }, buttonSpriteType:PopupWindow.ButtonSpriteType.Selection);
             popup.SetTitleSprite(instance.TitleSprite);
 
             popup.SetButtonSprite(0, PopupWindow.ButtonSingleSpriteType.Decision, instance.DecideSprite);
@@ -383,7 +383,7 @@ namespace Vote
                     havePointNum.text = string.Format(TextManager.Get(TextType.Vote.HavePoint), havePoint.ToString());
 
                     //投票成功~ポップアップ
-                    PopupWindowManager.Open(TextManager.Get(TextType.Vote.VoteSuccess),type:PopupWindow.ButtonSpriteType.Close,size:PopupWindow.SizeType.Small);
+                    PopupWindowManager.Open(TextManager.Get(TextType.Vote.VoteSuccess),buttonSpriteType:PopupWindow.ButtonSpriteType.Close,sizeType:PopupWindow.SizeType.Small);
                 }
                 else
                 {

@@ -153,7 +153,7 @@ namespace WebView
                     if (!string.IsNullOrEmpty(this.failedMessage))
                     {
                         PopupWindowManager.Open(
-                            message: this.failedMessage, buttonSpriteType: PopupWindow.ButtonSpriteType.Close);
+                            detailText: this.failedMessage, buttonSpriteType: PopupWindow.ButtonSpriteType.Close);
                     }
                     break;
             }
