@@ -98,6 +98,7 @@ public class EyeController : MonoBehaviour
         Normal,
         Slowly,
         Immediately,
+        Sync,
     }
 
     public void SetTarget(bool isTarget, ChangeType changeType = ChangeType.Normal)
@@ -106,7 +107,7 @@ public class EyeController : MonoBehaviour
 
         if(this.isTarget)
         {
-            if (changeType != ChangeType.Immediately)
+            if (changeType != ChangeType.Immediately && changeType != ChangeType.Sync)
             {
                 // The enum value indexes changeLerpSpeeds, so Quickly, Normal and Slowly need
                 // three entries; Immediately is never used as an index on this branch.

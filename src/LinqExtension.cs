@@ -26,4 +26,25 @@ public static class LinqExtension
 		}
 		return best;
 	}
+
+	/// <summary>
+	/// The first element with the smallest key (earlier elements win ties); default when empty.
+	/// </summary>
+	public static TSource FirstMin<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> selector) where TKey : IComparable<TKey>
+	{
+		TSource best = default(TSource);
+		TKey bestKey = default(TKey);
+		bool found = false;
+		foreach (TSource item in source)
+		{
+			TKey key = selector(item);
+			if (!found || key.CompareTo(bestKey) < 0)
+			{
+				best = item;
+				bestKey = key;
+				found = true;
+			}
+		}
+		return best;
+	}
 }

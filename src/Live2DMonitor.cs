@@ -102,7 +102,7 @@ public class Live2DMonitor : SingletonMonoBehaviour<Live2DMonitor>
     /// <summary>
     /// 画面をスライドしつつ表示させる
     /// </summary>
-    public void Show(Action finished)
+    public void Show(Action finished = null)
     {
         float currentTime = 0;
         transform.localPosition = new Vector3(0, hideYPos, 0);
@@ -127,7 +127,7 @@ public class Live2DMonitor : SingletonMonoBehaviour<Live2DMonitor>
     /// <summary>
     /// 画面を非表示しつつスライドする
     /// </summary>
-    public void Hide(Action finished)
+    public void Hide(Action finished = null)
     {
         float currentTime = 0;
         transform.localPosition = new Vector3(0, showYPos, 0);

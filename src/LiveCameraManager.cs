@@ -28,7 +28,7 @@ public class LiveCameraManager : SingletonMonoBehaviour<LiveCameraManager>
             case LiveEventCamera.EventType.Active:
                 switch (eventData.objType)
                 {
-                    case LiveEventCamera.ObjectType.Camera:
+                    case LiveEventCamera.ObjectType.Main:
                         mainLiveCamera.Anime.gameObject.SetActive(eventData.isActive);
                         break;
                 }
@@ -36,7 +36,7 @@ public class LiveCameraManager : SingletonMonoBehaviour<LiveCameraManager>
             case LiveEventCamera.EventType.Move:
                 switch (eventData.objType)
                 {
-                    case LiveEventCamera.ObjectType.Camera:
+                    case LiveEventCamera.ObjectType.Main:
                         // Moves the camera's animator transform, not this manager, and runs as a
                         // coroutine, so overlapping moves fight each frame.
                         StartCoroutine(MoveCamera(eventData.actionPos, eventData.actionTime));
@@ -46,7 +46,7 @@ public class LiveCameraManager : SingletonMonoBehaviour<LiveCameraManager>
             case LiveEventCamera.EventType.Bloom:
                 switch (eventData.objType)
                 {
-                    case LiveEventCamera.ObjectType.Camera:
+                    case LiveEventCamera.ObjectType.Main:
                         // actionId is cast straight to BloomType, so it must be 0 to 4.
                         mainLiveCamera.Settings.SetBloomIntensity((LiveCameraSettings.BloomType)actionId);
                         break;

@@ -185,7 +185,7 @@ public class LiveEffect2D : SingletonMonoBehaviour<LiveEffect2D>
 	/// <param name="feverType"></param>
 	public void PlayFeverAnime(FeverType feverType)
 	{
-		if (feverType == FeverType.None) return;
+		if (feverType == FeverType.Normal) return;
 		// feverAnimes is indexed from FeverA. This relies on None being 0 and the fever types
 		// following it in order.
 		var anime = feverAnimes[feverType.GetHashCode() - 1];
@@ -241,7 +241,7 @@ public class LiveEffect2D : SingletonMonoBehaviour<LiveEffect2D>
 	/// <param name="feverType"></param>
 	public void StopFeverAnime(FeverType feverType)
 	{
-		if (feverType == FeverType.None) return;
+		if (feverType == FeverType.Normal) return;
 		var anime = feverAnimes[feverType.GetHashCode() - 1];
 		if (anime.boardAnime != null)
 		{

@@ -201,7 +201,7 @@ public class LiveMain : SingletonMonoBehaviour<LiveMain> {
 		LivePause.Instance.ShowPauseBtn();
 
 		// フェードイン
-		ScreenCurtain.Instance.Release(1.0f);
+		ScreenCurtain.Instance.Release(1);
 		// Set only after music starts, so SyncMusic resumes dance and camera motion only from this
 		// point on.
 		this.IsDanceMotion = true;

@@ -168,7 +168,7 @@ public static class LivePlayData
         UserDataLoader.Save();
     }
 
-	public static void SetViewerMode(int musicId)
+	public static void SetViewerMode(int musicId = 0)
 	{
 	}
 

@@ -207,7 +207,7 @@ public class LiveSelectJacket : MonoBehaviour
 		dropDetailButton.gameObject.SetActive(false);	// ドロップボタン非表示デフォ
 		weekdayHelpButton.gameObject.SetActive(false);  // ヘルプボタン非表示デフォ
                                                         // 曜日情報更新
-        if (musicData.music_type == ((int)Live.MusicType.WeekDay)
+        if (musicData.music_type == ((int)Live.MusicType.Weekday)
 			|| musicData.music_type == ((int)Live.MusicType.Grade)
 			|| musicData.music_type == ((int)Live.MusicType.Event)
 				&& levelData != null && levelData.has_common_event_data)
@@ -229,7 +229,7 @@ public class LiveSelectJacket : MonoBehaviour
 
 				// week_id indexes weekdaySprites directly, unlike the 1-based event_type.
 				weekdayImage.sprite = weekdaySprites[musicData.event_data.week_id];
-				weekdayImage.gameObject.SetActive(musicData.music_type == ((int)Live.MusicType.WeekDay));  // 曜日ライブだけ曜日画像出す※他は画像がないので
+				weekdayImage.gameObject.SetActive(musicData.music_type == ((int)Live.MusicType.Weekday));  // 曜日ライブだけ曜日画像出す※他は画像がないので
 
 			// ドロップ or 理解度・対象キャラボタン
 			if(levelData != null && levelData.drop_item_list != null && levelData.drop_item_list.Length > 0)

@@ -91,8 +91,8 @@ public class SelectBonusDetailPopUpController : BonusDetailPopUpController
         var series = detailData.bonus_series_list != null
             ? deckData.GetSelectBonusPartsTypes(DeckBonus.Series, detailData.bonus_series_list.Select(bonusSeries => bonusSeries.series_id).ToArray())
             : new System.Collections.Generic.List<PartsType>();
-        var genre = deckData.GetSelectBonusPartsTypes(DeckBonus.Genre, LivePlayData.SaveData.Genre);
-        var brand = deckData.GetSelectBonusPartsTypes(DeckBonus.Brand, LivePlayData.SaveData.Brand);
+        var genre = deckData.GetSelectBonusPartsTypes(DeckBonus.Genre, new[] { LivePlayData.SaveData.Genre });
+        var brand = deckData.GetSelectBonusPartsTypes(DeckBonus.Brand, new[] { LivePlayData.SaveData.Brand });
 
         // Index i of detailParts, skillControllers, deckCards and deck_card_list must be the same
         // card slot. All must be at least detailParts.Length long.

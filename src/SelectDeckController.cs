@@ -450,7 +450,7 @@ public class SelectDeckController : BaseDeckController
             shoesCardId,
         };
 
-        var csv = idList.ToArray().StringsToCSV();
+        var csv = CSVExtentions.StringsToCSV(idList.ToArray());
 
         var cmd = new NwCmdLiveRecommend(LivePlayData.SaveData.MasterId, csv);
         cmd.SucceededEvent = (data) =>
@@ -475,7 +475,7 @@ public class SelectDeckController : BaseDeckController
                     data.deck_data.event_costume_bonus_ap,
                     data.deck_data.oshimen_bonus_ap,
                     data.deck_data.weekly_bonus_type,
-                    data.deck_data.weekly_bonus_count,
+                    (float)data.deck_data.weekly_bonus_count,
                     SelectDeckData.DeckAPData.MyRoomBonusAp,
                     SelectDeckData.DeckAPData.BirthDayBonusAp,
                     data.deck_data.discordance_total_ap,

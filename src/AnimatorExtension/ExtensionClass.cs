@@ -19,11 +19,11 @@ namespace AnimatorExtension
 		}
 
 		/// <summary>
-		/// Plays the state from its start in fixed time and calls endEvent once it has played.
+		/// Plays the state from fixedTime seconds in and calls endEvent once it has played.
 		/// </summary>
-		public static IEnumerator PlayFixedTime(this Animator animator, string stateName, Action endEvent, int layer = 0)
+		public static IEnumerator PlayFixedTime(this Animator animator, string stateName, Action endEvent, int layer = 0, float fixedTime = 0f)
 		{
-			animator.PlayInFixedTime(stateName, layer, 0f);
+			animator.PlayInFixedTime(stateName, layer, fixedTime);
 			return WaitState(animator, stateName, endEvent, layer, 1f);
 		}
 

@@ -288,6 +288,11 @@ namespace Card
         /// <summary>
         /// Personal rare: the block after ultra rare (details compare against it).
         /// </summary>
-        PersonalRare = 19
+        PersonalRare = 19,
+
+        /// <summary>
+        /// The tier from which a series-complete staging swaps the stage for its background.
+        /// </summary>
+        GracefulSummerNight
     }
 }

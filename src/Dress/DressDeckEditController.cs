@@ -634,7 +634,7 @@ namespace Dress
                                               {
                                                   // Packages are unbound, and unused assets and memory
                                                   // are released, before the battle scene loads.
-                                                  LoaderManager.UnbindAllCpkSafe();
+                                                  LoaderManager.UnbindAllCpkSafe(CRI.Adx2.BinderType.All);
                                                   SingletonMonoBehaviour<TransitionManager>.Instance.FadeOut(0f, Color.white, delegate
                                                   {
                                                       if (narratorVoice != null)

@@ -154,7 +154,7 @@ namespace Dress {
 			actionModel.MyMotionController.IsEyeAction = false;
 			actionModel.HideMike();
 			actionModel.MyMotionController.PlayBodyMotion(CharacterMotions.Body.StartAction, GetUnitAnime(0));
-			actionModel.SetCustomTrans();
+			actionModel.SetCustomTrans(Vector3.zero, Vector3.zero);
 			
 			mainCards[0].Play("StartAction01a");
 			mainCards[1].Play("StartAction01b");

@@ -81,7 +81,7 @@ namespace Dress
         {
             switch (type)
             {
-                case UnitType.My:
+                case UnitType.MyUnit:
                     this.myUnit.Hide();
                     break;
                 case UnitType.Opponent:

@@ -60,7 +60,12 @@ namespace Live
         /// <summary>
         /// 曜日
         /// </summary>
-        Weekday
+        Weekday,
+
+        /// <summary>
+        /// Grade lives; the song select shows their event data as it does for weekday lives.
+        /// </summary>
+        Grade
     }
 
     /// <summary>
