@@ -49,9 +49,9 @@ public class BgmManager : SingletonMonoBehaviour<BgmManager>
                                 loadingAtomSource
                                     = SingletonMonoBehaviour<CriSoundManager>
                                         .Instance.PlayBgm(loadingBgmName, isLoop: true, pitch: 1f,
-                                            volume: 1f, xfadeTime: 0f,
-                                            cueSheetPos: 1.25f, cueSheetTime: 2f,
-                                            isDummy: false);
+                                            volume: 1f, startTime: 0f,
+                                            fadeInTime: 1.25f, fadeOutTime: 2f,
+                                            isPrep: false);
                             }
                             else
                             {

@@ -137,7 +137,7 @@ public class CriMovieController : CriManaMovieControllerForUI
 			Bind(delegate(CriCpkLoader.ErrorStatus errorStatus)
 			{
 				// A zero bindId means the binding was not registered, so nothing is played.
-				if (errorStatus == CriCpkLoader.ErrorStatus.Success && bindId != 0)
+				if (errorStatus == CriCpkLoader.ErrorStatus.None && bindId != 0)
 				{
 					// The USM name defaults to the CPK file name when no movieName is given.
 					if (string.IsNullOrEmpty(movieName))

@@ -12,6 +12,11 @@ namespace AssetBundleBuilder
 
 		public static AssetBundleManifest AssetBundleManifestObject { get; set; }
 
+		/// <summary>
+		/// Cache version of the manifest bundle.
+		/// </summary>
+		public static int ManifestVersion { get; set; }
+
 		public static Dictionary<string, LoadedAssetBundle> LoadingAssetList
 		{
 			get { return loadingAssetList; }

@@ -12,5 +12,18 @@ namespace AssetBundleBuilder
 		{
 			get { return "Android"; }
 		}
+
+		/// <summary>
+		/// Address of the platform's bundle folder on the asset server.
+		/// </summary>
+		public static string PlatformBaseUrl { get; set; }
+
+		/// <summary>
+		/// Joins an address and a path with one '/'.
+		/// </summary>
+		public static string UrlCombine(this string url, string path)
+		{
+			return url.TrimEnd('/') + "/" + path.TrimStart('/');
+		}
 	}
 }

@@ -39,7 +39,7 @@ namespace UnityEngine
 		{
 			this.url = url;
 			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) || Path.IsPathRooted(url)) {
-				ReadFile(url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath : url);
+				ReadFile(LocalPath(url));
 				task = Task.CompletedTask;
 			} else {
 				task = Send(url, postData, headers);
@@ -86,6 +86,29 @@ namespace UnityEngine
 			get { return Encoding.UTF8.GetString(bytes); }
 		}
 
+		/// <summary>The image read from the bytes (a blank texture when they are no image).</summary>
+		public Texture2D texture
+		{
+			get { Texture2D t = new Texture2D(2, 2); t.LoadImage(bytes); return t; }
+		}
+
+		/// <summary>A bundle is a folder here, so only a local folder address gives one; null otherwise.</summary>
+		public AssetBundle assetBundle
+		{
+			get { return url.StartsWith("http", StringComparison.OrdinalIgnoreCase) ? null : AssetBundle.LoadFromFile(LocalPath(url)); }
+		}
+
+		/// <summary>No cache here: every call downloads.</summary>
+		public static WWW LoadFromCacheOrDownload(string url, int version)
+		{
+			return new WWW(url);
+		}
+
+		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash)
+		{
+			return new WWW(url);
+		}
+
 		/// <summary>Reply headers by name (case-insensitive) plus "STATUS" with the status line.</summary>
 		public Dictionary<string, string> responseHeaders
 		{
@@ -120,8 +143,16 @@ namespace UnityEngine
 			return HttpUtility.UrlDecode(s, e);
 		}
 
+		static string LocalPath(string url)
+		{
+			return url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath : url;
+		}
+
 		void ReadFile(string path)
 		{
+			if (Directory.Exists(path)) {
+				return;
+			}
 			try {
 				result = File.ReadAllBytes(path);
 			} catch (Exception ex) {
