@@ -274,7 +274,7 @@ public class DeckOverAllData
     /// <summary>
     /// 身に着けたときのデッキ情報から選ばれたボーナスが対象になっているPartsTypeを取得する
     /// </summary>
-    public List<PartsType> GetSelectBonusPartsTypes(DeckBonus bonusType, int[] aimIds)
+    public List<PartsType> GetSelectBonusPartsTypes(DeckBonus bonusType, params int[] aimIds)
     {
         var resultList = new List<PartsType> { };
         var cards = this.baseDeckData.GetDeckCards();
