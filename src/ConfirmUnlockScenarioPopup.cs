@@ -37,7 +37,7 @@ public class ConfirmUnlockScenarioPopup : MonoBehaviour
 		board.transform.localPosition = Vector3.zero;
 		// Shows item 12 with a count of 1, and the count label is hidden, so the popup only shows
 		// the item.
-		board.SetData(IconType.Item, itemId, 1);
+		board.SetDataType(IconType.Item, itemId, 1);
 		board.HideCount();
 
 		// Buttons are shown and wired only when unlocking is not possible.

@@ -210,7 +210,7 @@ public class HomeIllustChangeController : MenuObject
 		// Also stored on the field because SetPageData indexes the sprite arrays with it.
 		this.oshimenId = (int)SingletonClass<GameData>.Instance.UserData.OshimenType;
 		// レアリティがプラチナ以上で主カードIDが推しメンの物を抽出
-		var showTargetList = SingletonClass<CardDataManager>.Instance.CardList.Where(card => card != null && !string.IsNullOrEmpty(card.Values.CardId) && card.BaseRarity >= RarityType.Ex && card.Values.IllustCharaId.ToIntArray().Contains(oshimenId))
+		var showTargetList = SingletonClass<CardDataManager>.Instance.CardList.Where(card => card != null && !string.IsNullOrEmpty(card.Values.CardId) && card.BaseRarity >= (Card.Rarity)RarityType.Ex && card.Values.IllustCharaId.ToIntArray().Contains(oshimenId))
 				.ToList();
 
 		// レアリティの高いものから並べ替えを行い立ち絵がかぶらないようにする

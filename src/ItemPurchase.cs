@@ -87,7 +87,7 @@ public class ItemPurchase : MonoBehaviour
         purchaseConfirmWindowObj = purchaseItemCompObj.gameObject;
 
         // 初期化
-        purchaseItemCompObj.Init(itemData.item_count, productPrice);
+        purchaseItemCompObj.Init(itemData.item_id, itemData.item_count, productPrice);
 
         // ウィンドウ表示
         var window = PopupWindowManager.OpenCustom(

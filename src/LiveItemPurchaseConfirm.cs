@@ -17,13 +17,13 @@ public class LiveItemPurchaseConfirm : MonoBehaviour
 	[SerializeField]
 	private IconBoard iconBoard;
 
-	public void Init(int count, string purchaseCount)
+	public void Init(int itemId, int count, string purchaseCount)
 	{
 		countText.text = string.Format(TextManager.Get(VELBEVEX.TextType.LiveSelect.MultiItemCount), count);
 		purchaseCountText.text = purchaseCount;
 		// The serialized board is only a template. Each call places a fresh copy under iconTarget.
 		IconBoard iconBoard = Object.Instantiate(this.iconBoard);
-		iconBoard.SetData(IdolType.Smile, ItemType.LiveStamina, count);
+		iconBoard.SetData((int)IconType.Item, itemId, count);
 		iconBoard.HideCount();
 		// Reset the local position and scale after reparenting, so the copy sits centred at unit
 		// scale in the target.

@@ -3,5 +3,6 @@
 /// </summary>
 public enum RarityType
 {
-	Ex,
+	/// <summary>The top base rarity (ultra rare) and above.</summary>
+	Ex = 15,
 }
