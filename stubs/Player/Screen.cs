@@ -15,7 +15,7 @@ namespace Player
 		public const string Commands = "click NAME | input NAME TEXT | frames N | texts | tree | scene | quit";
 
 		/// <summary>Frames the screen must stay unchanged, with nothing busy, to count as settled.</summary>
-		const int QuietFrames = 60;
+		const int QuietFrames = 180;
 		const int MaxSettleFrames = 3600;
 
 		/// <summary>Runs one typed command and prints what it shows; false on quit.</summary>

@@ -6,6 +6,7 @@ using System.Linq;
 using CRI.Adx2;
 using Tutorial;
 using UnityEngine;
+using UnityEngine.UI;
 using VELBEVEX.Network;
 
 namespace Player
@@ -37,8 +38,8 @@ namespace Player
 			// Dialogs of the title screen start hidden; the code shows them.
 			GameObject registObj = Hidden(canvas.transform, "registObj");
 			Placeholders.Set(top, "registObj", registObj);
-			Placeholders.Set(top, "newGameButton", Placeholders.MakeChild(registObj.transform, "newGameButton", typeof(UnityEngine.UI.Button)));
-			Placeholders.Set(top, "continueGameButton", Placeholders.MakeChild(registObj.transform, "continueGameButton", typeof(UnityEngine.UI.Button)));
+			Placeholders.Set(top, "newGameButton", Placeholders.MakeChild(registObj.transform, "newGameButton", typeof(Button)));
+			Placeholders.Set(top, "continueGameButton", Placeholders.MakeChild(registObj.transform, "continueGameButton", typeof(Button)));
 			Placeholders.Set(top, "usePolicyWindow", Hidden(canvas.transform, "usePolicyWindow", typeof(TopUsePolicyWindow)));
 			Placeholders.Set(top, "registGame", Hidden(canvas.transform, "registGame", typeof(RegistGame)));
 			Placeholders.Set(top, "downloadWindow", Hidden(canvas.transform, "downloadWindow", typeof(DownloadWindow)));
@@ -63,6 +64,7 @@ namespace Player
 			{
 				Placeholders.MakeChild(root.transform, t.Name, t);
 			}
+			Placeholders.Set(root.GetComponentInChildren<PopupWindowManager>(true), "popupWindowBase", PopupWindowPrefab());
 			LoaderManager loader = (LoaderManager)Placeholders.MakeChild(root.transform, "LoaderManager", typeof(LoaderManager));
 			List<CriCpkLoader> cpkLoaders = Enum.GetValues(typeof(BinderType)).Cast<BinderType>().Where(b => b != BinderType.All)
 				.Select(b => (CriCpkLoader)Placeholders.MakeChild(loader.transform, "CriCpkLoader" + b, typeof(CriCpkLoader))).ToList();
@@ -70,6 +72,26 @@ namespace Player
 			Placeholders.Fill(root);
 			EngineLoop.MakePrefab(root);
 			return controller;
+		}
+
+		/// <summary>The popup window: an ok and a no button, the three sizes.</summary>
+		static PopupWindow PopupWindowPrefab()
+		{
+			GameObject root = new GameObject("PopupWindow");
+			root.SetActive(false);
+			PopupWindow window = root.AddComponent<PopupWindow>();
+			Placeholders.Set(window, "buttonDatas", new[] { "popupOk", "popupNo" }.Select(name => {
+				PopupWindow.ButtonData data = new PopupWindow.ButtonData();
+				Button button = (Button)Placeholders.MakeChild(root.transform, name, typeof(Button));
+				button.gameObject.AddComponent<Image>();
+				Placeholders.Set(data, "button", button);
+				Placeholders.Set(data, "image", Placeholders.MakeChild(button.transform, "image", typeof(Image)));
+				return data;
+			}).ToArray());
+			Placeholders.Set(window, "sizeDatas", new[] { new PopupWindow.WindowSize(), new PopupWindow.WindowSize(), new PopupWindow.WindowSize() });
+			Placeholders.Fill(root);
+			EngineLoop.MakePrefab(root);
+			return window;
 		}
 
 		/// <summary>The tutorial's overlay (blocker, message board, popups).</summary>

@@ -202,6 +202,8 @@ namespace Server
 				Set(data, "sid", encrypt.EncryptByToken(Guid.NewGuid().ToString("N"), fixedKey));
 				Set(data, "uid", uid);
 				Set(data, "server_date", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+				// An account that logs in has its player registered (entry sends the nickname next).
+				Set(data, "is_login_ktid", true);
 				break;
 			}
 			return Envelope(null, data);
