@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Gacha ticket and purchase age rules, on the game's own classes.</summary>
+	/// <summary>Gacha ticket, deck recommend and purchase age rules, on the game's own classes.</summary>
 	public class CardsRulesTests
 	{
 		public CardsRulesTests()
@@ -24,6 +24,31 @@ namespace Game.Tests
 			// Pack 3 is paid from the ten-pack ticket balance, which is empty here.
 			Assert.False(new GachaData.Pack(3, "", 2, 10, "").CanTicketPlay(GachaType.LimitedTime));
 			Assert.False(new GachaData.Pack(1, "", -1, 1, "").CanTicketPlay(GachaType.Free));
+		}
+
+		[Fact]
+		public void RecommendTakesTheBestAppealOfTheGenreElseOfAnyGenre()
+		{
+			var cards = SingletonClass<CardDataManager>.Instance.CardList;
+			cards.Clear();
+			cards.Add(Card("a", CategoryType.Tops, 1, 300));
+			cards.Add(Card("b", CategoryType.Tops, 2, 500));
+			cards.Add(Card("c", CategoryType.Tops, 1, 400));
+			cards.Add(Card("d", CategoryType.Tops, 1, 400));
+			var deck = SingletonClass<DeckDataManager>.Instance;
+			Assert.Equal("c", deck.GetRecommend(1, CategoryType.Tops).Values.CardId);
+			Assert.Equal("b", deck.GetRecommend(3, CategoryType.Tops).Values.CardId);
+			Assert.Null(deck.GetRecommend(1, CategoryType.Shoes));
+		}
+
+		private static CardOverAllData Card(string id, CategoryType category, int genre, int appeal)
+		{
+			CardOverAllData card = new CardOverAllData();
+			card.Values.CardId = id;
+			card.Values.Category = (int)category;
+			card.Values.Genre = genre;
+			card.Values.AppealPoint = appeal;
+			return card;
 		}
 
 		[Fact]
