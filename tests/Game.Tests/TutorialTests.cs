@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Scenario;
+using Server;
+using Tutorial;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using VELBEVEX.Network;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Taking up the tutorial again from its save point on the title screen, with tutorial data
+	/// written here: Start, ChangeScene, save points resuming in Live, Menu and Top, Completed.
+	/// </summary>
+	public class TutorialTests : IDisposable
+	{
+		const string Steps = "[{\"actionType\": 0}, {\"actionType\": 1, \"actionName\": \"Top\"}, "
+			+ "{\"actionType\": 3, \"isSavePoint\": true, \"savePointId\": 1, \"resumeSceneType\": 2}, "
+			+ "{\"actionType\": 3, \"isSavePoint\": true, \"savePointId\": 2, \"resumeSceneType\": 1, \"resumeMenuType\": \"ScenarioMainList\", \"resumeApiType\": 9}, "
+			+ "{\"actionType\": 3, \"isSavePoint\": true, \"savePointId\": 3, \"resumeSceneType\": 0}, {\"actionType\": 99}]";
+		readonly string folder = Path.Combine(Path.GetTempPath(), "tuttest-" + Guid.NewGuid().ToString("N"));
+		readonly List<string> scenes = new List<string>();
+		readonly GameServer server;
+
+		public TutorialTests()
+		{
+			string resources = Path.Combine(folder, "Resources");
+			foreach (string file in Directory.GetFiles(Resources.RootPath, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(resources, Path.GetRelativePath(Resources.RootPath, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			string dataFile = Path.Combine(resources, "tutorial", "tutorialdata", "TutorialData.json");
+			var data = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(dataFile));
+			data["scenarioList"] = Newtonsoft.Json.Linq.JArray.Parse(Steps);
+			var responses = Enumerable.Repeat("{}", 10).ToArray();
+			responses[0] = (string)data["apiResponse"][0];
+			responses[9] = "{\"scenario_list\": [{\"chapter_id\": 4}]}";
+			data["apiResponse"] = new Newtonsoft.Json.Linq.JArray(responses);
+			File.WriteAllText(dataFile, data.ToString());
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			server = new GameServer(port, Path.Combine(folder, "server"));
+			server.Start();
+			EngineLoop.Reset();
+			Resources.RootPath = resources;
+			Application.persistentDataPath = folder;
+			foreach (Type t in new[] { typeof(NetworkSetting), typeof(GameData) })
+			{
+				typeof(SingletonClass<>).MakeGenericType(t).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			}
+			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			Top.isCheckLandalinLogin = true;
+			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
+			ScenarioListApi.Release();
+		}
+
+		public void Dispose()
+		{
+			server.Stop();
+			EngineLoop.Reset();
+			Resources.RootPath = null;
+			ScenarioListApi.Release();
+			Directory.Delete(folder, true);
+		}
+
+		static void Click(string name)
+		{
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Button>().Any(b => b.name == name && b.IsInteractable()), 600), name);
+			EngineLoop.Run(5);
+			Player.Screen.Click(name);
+		}
+
+		/// <summary>
+		/// An unknown save point starts over; Live without a saved live starts over and plays on;
+		/// Menu opens the save point's menu with its canned responses; Top plays on to the end.
+		/// </summary>
+		[Theory]
+		[InlineData(7, "Top", 0)]
+		[InlineData(1, "Top,Top", 0)]
+		[InlineData(2, "Top,Menu", 2)]
+		[InlineData(3, "Top", -1)]
+		public void TheTutorialResumesFromItsSavePoint(int savePointId, string sceneList, int savedAfter)
+		{
+			UserDataLoader.SaveData.TutorialSavePointId = savePointId;
+			SceneManager.SceneBuilder = name => { scenes.Add(name); if (name != "Menu") Player.SceneList.Build(name); };
+			SceneManager.LoadScene("Top");
+			Assert.True(EngineLoop.RunUntil(() => LoginController.IsInitialized, 600));
+			Click("touchNext");
+			Click("acceptButton");
+			Assert.True(EngineLoop.RunUntil(() => string.Join(",", scenes) == sceneList && UserDataLoader.SaveData.TutorialSavePointId == savedAfter
+				&& (savedAfter != 0 || UnityEngine.Object.FindObjectsOfType<Button>().Any(b => b.name == (scenes.Count == 1 ? "newGameButton" : "touchNext"))), 1200),
+				string.Join(",", scenes) + " " + UserDataLoader.SaveData.TutorialSavePointId);
+			Assert.Equal(savePointId == 3, TutorialManager.IsEnd);
+			if (savePointId == 2)
+			{
+				Assert.Equal(MenuType.ScenarioMainList, Menu.NextMenu);
+				Assert.False(TutorialManager.IsCompleted());
+				Assert.Equal(4, TutorialManager.GetApiResponse<NwDataScenarioMainList.OutParameter>(ApiType.ScenarioMainList).scenario_list[0].chapter_id);
+				NwDataScenarioMainList.OutParameter list = null;
+				ScenarioListApi.GetMainList(d => list = d, e => Assert.Fail(e.ErrorMessage));
+				Assert.True(EngineLoop.RunUntil(() => list != null, 600));
+				Assert.Equal(4, list.scenario_list[0].chapter_id);
+			}
+		}
+	}
+}
