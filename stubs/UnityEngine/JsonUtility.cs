@@ -173,7 +173,9 @@ namespace UnityEngine
 				JsonObjectContract c = base.CreateObjectContract(objectType);
 				if (c.DefaultCreator == null && !objectType.IsAbstract)
 				{
-					c.DefaultCreator = () => Activator.CreateInstance(objectType, true);
+					// A class without a parameterless constructor is made without running one, as Unity does.
+					c.DefaultCreator = () => objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null || objectType.IsValueType
+						? Activator.CreateInstance(objectType, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
 				}
 				return c;
 			}

@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using Scenario;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -68,6 +70,40 @@ namespace Game.Tests
 			EngineLoop.Step();
 			Assert.Equal(3, snap.Page);
 			Assert.Equal(0.75f, snap.normalizedPosition.x);
+		}
+
+		[Fact]
+		public void AScriptPlaysItsActionsAndMovesOnByTapThenByAuto()
+		{
+			ScenarioAssetLoader.Script = JsonUtility.FromJson<ScenarioScript>("{\"commandList\": ["
+				+ "{\"commandType\": 1, \"actionData\": {\"actionType\": 6, \"actionSize\": 0.5}},"
+				+ "{\"commandType\": 0, \"messageData\": {\"index\": 0, \"messageCharaType\": 101, \"messageName\": \"\", \"message\": \"Hello\"}},"
+				+ "{\"commandType\": 1, \"actionData\": {\"actionType\": 1, \"actionSize\": 0.25}},"
+				+ "{\"commandType\": 0, \"messageData\": {\"index\": 1, \"messageCharaType\": 101, \"messageName\": \"\", \"message\": \"Bye\\nagain\"}}]}");
+			var messages = ScenarioAssetLoader.Script.CommandList.Where(c => c.CommandType == ScenarioCommandType.Message)
+				.ToDictionary(c => c.MessageData.Index, c => new ScenarioMessage(c.MessageData));
+			GameObject root = new GameObject("Scenario");
+			ScenarioManager manager = root.AddComponent<ScenarioManager>();
+			Player.Placeholders.Fill(root);
+			ScenarioMenu menu = root.GetComponentInChildren<ScenarioMenu>();
+			Player.Placeholders.Set(menu, "messageTexts", new[] { "row0", "row1" }.Select(n => Player.Placeholders.MakeChild(menu.transform, n, typeof(Text))).Cast<Text>().ToArray());
+			Player.Placeholders.Set(menu, "messageBaseMaterial", new Material((Shader)null));
+			Button auto = root.GetComponentsInChildren<Button>().First(b => b.name == "autoButton");
+			auto.gameObject.AddComponent<Image>();
+			int completed = 0;
+
+			manager.Play(messages, () => completed++);
+			Assert.Equal(ScenarioManager.State.Action, manager.CurrentState);
+			Assert.True(EngineLoop.RunUntil(() => manager.CurrentState == ScenarioManager.State.Message, 60));
+			Assert.False(root.GetComponentsInChildren<Image>(true).First(i => i.name == "curtain").enabled);
+			Player.Screen.Click("nextButton");
+			Assert.True(EngineLoop.RunUntil(() => manager.CurrentState == ScenarioManager.State.Next, 300));
+			EngineLoop.Run(100);
+			Assert.Equal(1, manager.CommandProgress);
+			Player.Screen.Click("nextButton");
+			Player.Screen.Click("autoButton");
+			Assert.True(EngineLoop.RunUntil(() => completed == 1, 600));
+			Assert.Equal((ScenarioManager.State.End, 3, true), (manager.CurrentState, manager.CommandProgress, manager.IsAutoMode));
 		}
 	}
 }
