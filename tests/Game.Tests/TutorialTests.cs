@@ -114,5 +114,22 @@ namespace Game.Tests
 				Assert.Equal(4, list.scenario_list[0].chapter_id);
 			}
 		}
+
+		[Fact]
+		public void AManualShowsOnlyAfterTheTutorialAndOnlyOnce()
+		{
+			var manual = new GameObject("Manual").AddComponent<Manual.ManualManager>();
+			UserDataLoader.SaveData.TutorialSavePointId = 2;
+			UserDataLoader.SaveData.IsManualAlreadys = new bool[1];
+			Assert.False(manual.IsShow(Manual.ManualType.CardSell));
+			Assert.Equal(7, UserDataLoader.SaveData.IsManualAlreadys.Length);
+
+			UserDataLoader.SaveData.TutorialSavePointId = -1;
+			Assert.True(manual.IsShow(Manual.ManualType.CardSell));
+			UserDataLoader.SaveData.IsManualAlreadys[6] = true;
+			bool done = false;
+			manual.Show(Manual.ManualType.CardSell, () => done = true);
+			Assert.True(done);
+		}
 	}
 }
