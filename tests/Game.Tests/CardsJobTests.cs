@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using CRI.Adx2;
+using Gacha;
+using Server;
+using UnityEngine;
+using VELBEVEX.Network;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Card, gacha, present, shop and exchange jobs through NetworkManager against the server stand-in.
+	/// </summary>
+	public class CardsJobTests : IDisposable
+	{
+		readonly string folder = Path.Combine(Path.GetTempPath(), "cardtest-" + Guid.NewGuid().ToString("N"));
+		readonly GameServer server;
+
+		public CardsJobTests()
+		{
+			Directory.CreateDirectory(folder);
+			UserDataLoader.SaveData.TutorialSavePointId = -1;
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			server = new GameServer(port, folder);
+			server.Start();
+			EngineLoop.Reset();
+			Application.persistentDataPath = folder;
+			typeof(SingletonClass<NetworkSetting>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			SingletonClass<CardDataManager>.Instance.CardList.Clear();
+			Player.Placeholders.Fill(new GameObject("Menu", typeof(Menu)));
+			// The managers the app keeps for its whole run, as the player's GameController prefab holds them.
+			GameController controller = (GameController)typeof(Player.SceneList).GetMethod("GameControllerPrefab", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			UnityEngine.Object.Instantiate(controller.gameObject).SetActive(true);
+			Player.Placeholders.Fill(new GameObject("CardPopUpWindow", typeof(CardPopUpWindow)));
+			NetworkSetting.Config.BaseURL = server.Url;
+			bool done = false;
+			NetworkManager.Initialize(e => done = e == null);
+			Assert.True(EngineLoop.RunUntil(() => done, 3000));
+		}
+
+		public void Dispose()
+		{
+			server.Stop();
+			EngineLoop.Reset();
+			Directory.Delete(folder, true);
+		}
+
+		void Serve(string api, string json)
+		{
+			string file = Path.Combine(folder, api + ".json");
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllText(file, json);
+		}
+
+		static T Screen<T>(string name) where T : Component
+		{
+			GameObject root = new GameObject(name);
+			T screen = root.AddComponent<T>();
+			Player.Placeholders.Fill(root);
+			return screen;
+		}
+
+		static void Call(object target, string method, params object[] args)
+		{
+			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+		}
+
+		static T Get<T>(object target, string field)
+		{
+			return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+		}
+
+		[Fact]
+		public void GachaListThenATicketPlayHandsTheUpdatedCardsToTheCardList()
+		{
+			Serve("gacha/list", "{\"user_data\": {\"carddass_ticket\": 3}, \"gacha_list\": [{\"gacha_id\": 5, \"gacha_type\": 1, \"pack_list\": [{\"pack_id\": 1, \"use_ticket_count\": 1, \"get_card_count\": 1}]}]}");
+			Serve("gacha/play", "{\"user_data\": {\"carddass_ticket\": 2}, \"get_card_list\": [{\"card_id\": \"c1\", \"is_new\": true}], \"update_card_list\": [{\"card_id\": \"c1\", \"pile_count\": 1}]}");
+			GachaController gacha = Screen<GachaController>("Gacha");
+			PackBoardController pack = Get<PackBoardController>(Get<GachaPlayController>(gacha, "playController"), "packBoardPref");
+			Player.Placeholders.Set(pack, "freePackSprites", new Sprite[2]);
+			bool ready = false;
+			gacha.Init(() => ready = true);
+			Assert.True(EngineLoop.RunUntil(() => ready, 3000));
+			Assert.Equal(5, Get<System.Collections.Generic.List<GachaData>>(gacha, "gachaList")[0].GachaId);
+			Assert.Equal(3, SingletonClass<GameData>.Instance.UserData.CarddassTicket);
+
+			Call(gacha, "PlayTicketGacha", 1);
+			Assert.True(EngineLoop.RunUntil(() => SingletonClass<CardDataManager>.Instance.CardList.Count == 1, 3000));
+			Assert.Equal("c1", SingletonClass<CardDataManager>.Instance.CardList[0].Values.CardId);
+			Assert.Equal(2, SingletonClass<GameData>.Instance.UserData.CarddassTicket);
+		}
+	}
+}
