@@ -8,6 +8,7 @@ using CRI.Adx2;
 using Gacha;
 using Server;
 using UnityEngine;
+using UnityEngine.UI;
 using VELBEVEX.Network;
 using Xunit;
 
@@ -44,6 +45,9 @@ namespace Game.Tests
 			bool done = false;
 			NetworkManager.Initialize(e => done = e == null);
 			Assert.True(EngineLoop.RunUntil(() => done, 3000));
+			done = false;
+			LoginController.GetDefaultAsset(() => done = true);
+			Assert.True(EngineLoop.RunUntil(() => done, 3000));
 		}
 
 		public void Dispose()
@@ -65,6 +69,17 @@ namespace Game.Tests
 			GameObject root = new GameObject(name);
 			T screen = root.AddComponent<T>();
 			Player.Placeholders.Fill(root);
+			// A button in the scene carries its image.
+			foreach (Button button in root.GetComponentsInChildren<Button>(true).Where(b => b.GetComponent<Image>() == null))
+			{
+				button.gameObject.AddComponent<Image>();
+			}
+			// Number displays without digit images have no unit marks either.
+			foreach (NumberSpriteController numbers in root.GetComponentsInChildren<NumberSpriteController>(true))
+			{
+				Player.Placeholders.Set(numbers, "lastObject", null);
+				Player.Placeholders.Set(numbers, "firstObject", null);
+			}
 			return screen;
 		}
 
@@ -96,6 +111,37 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => SingletonClass<CardDataManager>.Instance.CardList.Count == 1, 3000));
 			Assert.Equal("c1", SingletonClass<CardDataManager>.Instance.CardList[0].Values.CardId);
 			Assert.Equal(2, SingletonClass<GameData>.Instance.UserData.CarddassTicket);
+		}
+
+		[Fact]
+		public void PresentBoxPagesThenClaimsOneAndAllIntoTheCardList()
+		{
+			Serve("present/list", "{\"show_count\": 10, \"present_count\": 25, \"present_list\": [{\"present_id\": 7, \"item_type\": 5, \"create_at\": \"2020-01-02 03:04:05\"}]}");
+			Serve("present/get", "{\"user_data\": {\"present_count\": 24}, \"get_card_data\": {\"card_id\": \"c1\", \"pile_count\": 1}}");
+			Serve("present/get_all", "{\"user_data\": {\"present_count\": 0}, \"present_data\": {\"get_item_count\": 24}, \"get_card_list\": [{\"card_id\": \"c2\", \"pile_count\": 1}]}");
+			PresentBoxPopUpController box = Screen<PresentBoxPopUpController>("PresentBox");
+			bool loaded = false;
+			box.LoadData(() => loaded = true);
+			Assert.True(EngineLoop.RunUntil(() => loaded, 3000));
+			box.SetWindow(PopupWindowManager.OpenCustom(box.gameObject), () => { });
+			Button left = Get<Button>(box, "pageLeftButton");
+			Button right = Get<Button>(box, "pageRightButton");
+			Assert.Equal((false, true), (left.enabled, right.enabled));
+
+			for (int page = 2; page <= 3; page++)
+			{
+				right.onClick.Invoke();
+				Assert.True(EngineLoop.RunUntil(() => !NetworkSetting.Instance.Request.IsBusy, 3000));
+			}
+			Assert.False(right.enabled);
+			Assert.Equal((true, 3), (left.enabled, Get<int>(box, "currentPage")));
+
+			box.GetComponentsInChildren<PresentListItem>().Last().GetComponentsInChildren<Button>().First(b => b.name == "receiveButton").onClick.Invoke();
+			var cards = SingletonClass<CardDataManager>.Instance.CardList;
+			Assert.True(EngineLoop.RunUntil(() => cards.Count == 1, 3000));
+			Get<Button>(box, "receiveGetAllData").onClick.Invoke();
+			Assert.True(EngineLoop.RunUntil(() => cards.Count == 2, 3000));
+			Assert.Equal(new[] { "c1", "c2" }, cards.Select(c => c.Values.CardId));
 		}
 	}
 }
