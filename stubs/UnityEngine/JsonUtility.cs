@@ -10,8 +10,9 @@ namespace UnityEngine
 	/// <summary>
 	/// Public fields and [SerializeField] non-public fields, not [NonSerialized], not readonly, of
 	/// serializable types (primitives, strings, enums as numbers, arrays, List&lt;T&gt;, Unity
-	/// structs and [Serializable] classes); no properties, no dictionaries. Missing JSON members
-	/// leave the field as it is.
+	/// structs and [Serializable] classes); no properties, no dictionaries. After reading, a string,
+	/// array, list or serializable class field is never null (down to depth 7); Object fields may be.
+	/// Null strings are written as "" and null arrays and lists as [].
 	/// </summary>
 	public static class JsonUtility
 	{
@@ -71,6 +72,7 @@ namespace UnityEngine
 			{
 				object result = Activator.CreateInstance(type, true);
 				JsonConvert.PopulateObject(json, result, Settings);
+				FillNulls(result, 0);
 				return result;
 			}
 			catch (JsonException e)
@@ -88,6 +90,7 @@ namespace UnityEngine
 			try
 			{
 				JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
+				FillNulls(objectToOverwrite, 0);
 			}
 			catch (JsonException e)
 			{
@@ -99,6 +102,75 @@ namespace UnityEngine
 		internal static void FromJsonOverwriteAsset(string json, object asset)
 		{
 			JsonConvert.PopulateObject(json, asset, AssetSettings);
+		}
+
+		/// <summary>Unity's serializer depth limit for nested serializable classes.</summary>
+		private const int MaxDepth = 7;
+
+		/// <summary>Gives every null string, array, list and serializable class field a value, as Unity reads them.</summary>
+		private static void FillNulls(object obj, int depth)
+		{
+			JsonObjectContract contract = Settings.ContractResolver.ResolveContract(obj.GetType()) as JsonObjectContract;
+			if (contract == null || depth >= MaxDepth)
+			{
+				return;
+			}
+			foreach (JsonProperty p in contract.Properties)
+			{
+				object value = Fill(p.ValueProvider.GetValue(obj), p.PropertyType, depth + 1);
+				if (value != null)
+				{
+					p.ValueProvider.SetValue(obj, value);
+				}
+			}
+		}
+
+		private static object Fill(object value, Type type, int depth)
+		{
+			if (value == null)
+			{
+				value = Empty(type);
+				if (value == null && depth < MaxDepth && !typeof(Object).IsAssignableFrom(type)
+					&& Settings.ContractResolver.ResolveContract(type) is JsonObjectContract contract && contract.DefaultCreator != null)
+				{
+					value = contract.DefaultCreator();
+				}
+			}
+			if (value is System.Collections.IList list && !type.IsPrimitive)
+			{
+				Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+				for (int i = 0; i < list.Count; i++)
+				{
+					object item = Fill(list[i], element, depth);
+					if (item != null)
+					{
+						list[i] = item;
+					}
+				}
+			}
+			else if (value != null && !(value is string) && !(value is Object) && !type.IsPrimitive && !type.IsEnum)
+			{
+				FillNulls(value, depth);
+			}
+			return value;
+		}
+
+		/// <summary>The empty value Unity gives a null string, array or list; null for other types.</summary>
+		private static object Empty(Type type)
+		{
+			if (type == typeof(string))
+			{
+				return "";
+			}
+			if (type.IsArray)
+			{
+				return Array.CreateInstance(type.GetElementType(), 0);
+			}
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				return Activator.CreateInstance(type);
+			}
+			return null;
 		}
 
 		private sealed class AssetReferenceConverter : JsonConverter
@@ -126,6 +198,29 @@ namespace UnityEngine
 			public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
 			{
 				throw new NotSupportedException();
+			}
+		}
+
+		/// <summary>Writes a null string, array or list as its empty value.</summary>
+		private sealed class EmptyForNullValueProvider : IValueProvider
+		{
+			private readonly IValueProvider inner;
+			private readonly Type type;
+
+			internal EmptyForNullValueProvider(IValueProvider inner, Type type)
+			{
+				this.inner = inner;
+				this.type = type;
+			}
+
+			public object GetValue(object target)
+			{
+				return inner.GetValue(target) ?? Empty(type);
+			}
+
+			public void SetValue(object target, object value)
+			{
+				inner.SetValue(target, value);
 			}
 		}
 
@@ -165,6 +260,7 @@ namespace UnityEngine
 				JsonProperty p = base.CreateProperty(member, memberSerialization);
 				p.Readable = true;
 				p.Writable = true;
+				p.ValueProvider = new EmptyForNullValueProvider(p.ValueProvider, p.PropertyType);
 				return p;
 			}
 

@@ -115,6 +115,28 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// A stored user reply without its lists and texts reads them as empty, as Unity's JSON
+		/// does: taking up the tutorial at Top plays on to its end with no cards and no name.
+		/// </summary>
+		[Fact]
+		public void AStoredUserReplyWithoutItsListsPlaysOn()
+		{
+			string dataFile = Path.Combine(folder, "Resources", "tutorial", "tutorialdata", "TutorialData.json");
+			var data = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(dataFile));
+			data["apiResponse"][0] = "{\"user_data\": {\"oshimen_id\": 1}}";
+			File.WriteAllText(dataFile, data.ToString());
+			UserDataLoader.SaveData.TutorialSavePointId = 3;
+			SceneManager.SceneBuilder = Player.SceneList.Build;
+			SceneManager.LoadScene("Top");
+			Assert.True(EngineLoop.RunUntil(() => LoginController.IsInitialized, 600));
+			Click("touchNext");
+			Click("acceptButton");
+			Assert.True(EngineLoop.RunUntil(() => TutorialManager.IsEnd, 1200));
+			Assert.Empty(SingletonClass<CardDataManager>.Instance.CardList);
+			Assert.Equal("", SingletonClass<GameData>.Instance.UserData.NickName);
+		}
+
 		[Fact]
 		public void AManualShowsOnlyAfterTheTutorialAndOnlyOnce()
 		{
