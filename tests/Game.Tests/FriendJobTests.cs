@@ -11,7 +11,7 @@ namespace Game.Tests
 		public void TheFriendScreenOpensOnTheListTabWithTheServersFriends()
 		{
 			Reply("friend/list", "{\"friend_list\": [{\"user_code\": \"A1\", \"user_name\": \"Aoi\", \"user_level\": 3}, {\"user_code\": \"B2\", \"user_name\": \"Beni\", \"is_greeting\": true}], \"show_count\": 2, \"friend_count\": 2}");
-			Friend friend = Open<Friend>("Friend", f => Player.Placeholders.Set(f, "tabButtons", Buttons(f, "tab", 5)));
+			Friend friend = Open<Friend>(MenuType.Friend, f => Player.Placeholders.Set(f, "tabButtons", Buttons(f, "tab", 5)));
 			Transform list = (Transform)Get(Get(friend, "viewController"), "listTarget");
 			Assert.Equal(2, list.childCount);
 			Assert.Equal(Friend.TabKind.List, (Friend.TabKind)Get(friend, "selectTab"));

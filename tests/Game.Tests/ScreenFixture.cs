@@ -7,9 +7,11 @@ using System.Reflection;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using VELBEVEX.Network;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -43,7 +45,7 @@ namespace Game.Tests
 			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
 			var prefab = (GameController)typeof(Player.SceneList).GetMethod("GameControllerPrefab", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 			SingletonMonoBehaviour<GameController>.MakeInstance(prefab);
-			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"max_stamina\": 50, \"max_exp\": 500, \"exp\": 320}}");
+			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"max_stamina\": 50, \"max_exp\": 500, \"exp\": 320, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}}");
 			Assert.Null(Run(NetworkManager.Initialize));
 			Assert.Null(Run(NetworkManager.ExecEntry));
 			bool done = false;
@@ -74,29 +76,51 @@ namespace Game.Tests
 			return result;
 		}
 
-		/// <summary>The screen's root as its scene holds it (blank placeholders in the serialized fields), after Init.</summary>
-		protected static T Open<T>(string name, Action<T> layout = null) where T : MenuObject
+		/// <summary>
+		/// The menu scene (as the player builds it) opening the screen as its first page: the additive
+		/// scene named after the MenuType holds the screen's root (blank placeholders in its serialized
+		/// fields, then the layout), and Menu runs its Init.
+		/// </summary>
+		protected static T Open<T>(MenuType type, Action<T> layout = null) where T : MenuObject
 		{
-			GameObject root = new GameObject(name);
-			root.SetActive(false);
-			T screen = root.AddComponent<T>();
-			Player.Placeholders.Fill(root);
-			// Number displays as the scene has them: a few digit images and the ten digit sprites.
+			T screen = null;
+			SceneManager.SceneBuilder = name => {
+				if (name == "Menu")
+				{
+					Player.SceneList.Build(name);
+					new GameObject("CardPopUpWindow").AddComponent<CardPopUpWindow>();
+					Digits(Object.FindObjectOfType<Menu>().gameObject);
+					return;
+				}
+				GameObject root = new GameObject(name);
+				root.SetActive(false);
+				screen = root.AddComponent<T>();
+				Player.Placeholders.Fill(root);
+				Digits(root);
+				if (layout != null)
+				{
+					layout(screen);
+				}
+			};
+			TextWriter console = Console.Out;
+			var log = new StringWriter();
+			Console.SetOut(log);
+			Menu.NextMenu = type;
+			SceneManager.LoadScene("Menu");
+			bool finished = EngineLoop.RunUntil(() => screen != null && Menu.CurMenuType == type && !Menu.IsChanging, 3000);
+			Console.SetOut(console);
+			Assert.True(finished, log + " " + Menu.CurMenuType + " " + Menu.IsChanging + " " + (screen && screen.IsInitFailed));
+			return screen;
+		}
+
+		/// <summary>Number displays as the scene has them: a few digit images and the ten digit sprites.</summary>
+		static void Digits(GameObject root)
+		{
 			foreach (NumberSpriteController number in root.GetComponentsInChildren<NumberSpriteController>(true))
 			{
 				Player.Placeholders.Set(number, "numberImages", Enumerable.Range(0, 6).Select(i => (Image)Player.Placeholders.MakeChild(number.transform, "digit" + i, typeof(Image))).ToArray());
 				Player.Placeholders.Set(number, "numberSprites", Enumerable.Range(0, 10).Select(i => Sprite.Create(null, new Rect(), Vector2.zero)).ToList());
 			}
-			if (layout != null)
-			{
-				layout(screen);
-			}
-			root.SetActive(true);
-			bool done = false;
-			screen.Init(() => done = true);
-			Assert.True(EngineLoop.RunUntil(() => done, 3000));
-			Assert.False(screen.IsInitFailed);
-			return screen;
 		}
 
 		/// <summary>Buttons under the object, as a scene's row of tabs.</summary>
