@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Options: the volume panel and the rhythm adjustment, saved to the user's settings.</summary>
+	public class OptionJobTests : ScreenFixture
+	{
+		static T Panel<T>() where T : MonoBehaviour
+		{
+			GameObject root = new GameObject(typeof(T).Name);
+			root.SetActive(false);
+			T panel = root.AddComponent<T>();
+			Player.Placeholders.Fill(root);
+			return panel;
+		}
+
+		[Fact]
+		public void VolumesShowMuteAndMaxAndAreSavedOnlyOnDecide()
+		{
+			UserDataLoader.SaveData.SoundVolumes = new[] { 0f, 10f, 4f };
+			MenuVolumeSet volume = Panel<MenuVolumeSet>();
+			volume.gameObject.SetActive(true);
+			Assert.Equal("MUTE", ((Text)Get(volume, "bgmText")).text);
+			Assert.Equal("MAX", ((Text)Get(volume, "seText")).text);
+			Assert.Equal("4", ((Text)Get(volume, "voiceText")).text);
+			volume.SetBgmVolume(7);
+			Assert.Equal(0f, UserDataLoader.SaveData.SoundVolumes[0]);
+			volume.Decide();
+			Assert.Equal(7f, UserDataLoader.SaveData.SoundVolumes[0]);
+		}
+
+		[Fact]
+		public void TheAdjustValueStaysInTheSliderRangeAndATapIsMeasuredToTheNearestBeat()
+		{
+			MenuRhythmAdjust adjust = Panel<MenuRhythmAdjust>();
+			Slider slider = (Slider)Get(adjust, "slider");
+			slider.minValue = -10;
+			slider.maxValue = 10;
+			UserDataLoader.SaveData.RhythmAdjust = 8;
+			adjust.Init();
+			adjust.AddValue(5);
+			Assert.Equal("10", ((Text)Get(adjust, "valueText")).text);
+			adjust.AddValue(-25);
+			adjust.Decide();
+			Assert.Equal(-10, UserDataLoader.SaveData.RhythmAdjust);
+
+			Application.targetFrameRate = 60;
+			typeof(MenuRhythmAdjust).GetField("startTiming", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(adjust, 1f);
+			var now = typeof(MenuRhythmAdjust).GetField("nowTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			now.SetValue(adjust, 1.1f);
+			Assert.Equal(-6, adjust.GetDifference());
+			now.SetValue(adjust, 1.35f);
+			Assert.Equal(4, adjust.GetDifference());
+		}
+	}
+}
