@@ -734,9 +734,9 @@ public class MenuTop : MenuObject
     /// </summary>
     void LoginBonusExcute(Action<bool> completedEvent)
     {
-        // The daily bonus is shown only when both login_bonus_data and its bonus_list are present;
-        // the bool tells FirstAction whether it was shown.
-        if (NwData.login_bonus_data != null && NwData.login_bonus_data.bonus_list != null)
+        // The daily bonus is shown only when both login_bonus_data and its bonus_list are present
+        // (an empty list has no day to show); the bool tells FirstAction whether it was shown.
+        if (NwData.login_bonus_data != null && NwData.login_bonus_data.bonus_list != null && 0 < NwData.login_bonus_data.bonus_list.Length)
         {
             LoginBonusPopUpController loginBonusList = Instantiate(loginBonusCustomParts) as LoginBonusPopUpController;
             loginBonusList.Init(NwData.login_bonus_data, () =>

@@ -247,10 +247,10 @@ public class UserIdentity
         {
             ShowHomeCardIdList = new Dictionary<GameUnit.Name, string>();
         }
-        // With no list from the server, one entry per enum member is built with ids 1..N and an
+        // With no list (or an empty one) from the server, one entry per enum member is built with ids 1..N and an
         // empty card id, assuming the enum values run 1..N in order; with 3 members that gives ids
         // 1, 2, 3.
-        if (userData.home_illust_list == null)
+        if (userData.home_illust_list == null || userData.home_illust_list.Length == 0)
         {
             var len = Enum.GetValues(typeof(GameUnit.Name)).Length;
             userData.home_illust_list = new NwDataTitleGetUser.OutParameter.UserData.HomeIllust[len];

@@ -12,8 +12,9 @@ namespace Player
 	/// <summary>
 	/// Fills the empty serialized fields of the game's components: a Component or GameObject field
 	/// gets a child object named after the field (carrying a component of the field's type), a
-	/// prefab field a prefab of its own; null arrays and lists become empty, null strings "", null
-	/// serializable classes default ones. The game's components on the new objects are filled in turn.
+	/// prefab field a prefab of its own, a Sprite field a blank sprite (missing art); an empty array or
+	/// list of such objects gets one blank element (of sprites ten, a set of digits), other null arrays
+	/// and lists become empty, null strings "", null serializable classes default ones. The game's components on the new objects are filled in turn.
 	/// </summary>
 	public static class Placeholders
 	{
@@ -21,6 +22,9 @@ namespace Player
 
 		/// <summary>Fields ("Type.field") holding a prefab rather than a scene object, beside those named "...prefab"/"...Base".</summary>
 		public static readonly HashSet<string> PrefabFields = new HashSet<string>();
+
+		/// <summary>Element counts ("Type.field") of arrays and lists a scene holds at a fixed size, beside the default one.</summary>
+		public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
 
 		/// <summary>Fills the game's components on root and below.</summary>
 		public static void Fill(GameObject root)
@@ -67,17 +71,73 @@ namespace Player
 					{
 						continue;
 					}
-					UnityEngine.Object made = IsPrefabField(c.GetType(), f) ? MakePrefab(f.Name, t, depth) : MakeChild(c.transform, f.Name, t, depth);
+					UnityEngine.Object made = Make(c, f, f.Name, t, depth);
 					if (made != null)
 					{
 						f.SetValue(c, made);
 					}
+				}
+				else if (ElementType(t) != null && (value == null || ((IList)value).Count == 0) && depth < MaxDepth)
+				{
+					f.SetValue(c, Blanks(c, f, depth));
 				}
 				else if (value == null)
 				{
 					f.SetValue(c, EmptyValue(t));
 				}
 			}
+		}
+
+		static UnityEngine.Object Make(Component c, FieldInfo f, string name, Type t, int depth)
+		{
+			if (t == typeof(Sprite))
+			{
+				Sprite sprite = Sprite.Create(null, new Rect(0f, 0f, 0f, 0f), Vector2.zero);
+				sprite.name = name;
+				return sprite;
+			}
+			return IsPrefabField(c.GetType(), f) ? MakePrefab(name, t, depth) : MakeChild(c.transform, name, t, depth);
+		}
+
+		/// <summary>The Unity object type of an array's or a list's elements; null for other types.</summary>
+		static Type ElementType(Type t)
+		{
+			Type e = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+			return e != null && typeof(UnityEngine.Object).IsAssignableFrom(e) ? e : null;
+		}
+
+		/// <summary>An array or list of blank elements named after the field: ten sprites (a set of digits), else one.</summary>
+		static object Blanks(Component c, FieldInfo f, int depth)
+		{
+			Type e = ElementType(f.FieldType);
+			int count;
+			if (!ArraySizes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out count))
+			{
+				count = e == typeof(Sprite) ? 10 : 1;
+			}
+			List<object> made = new List<object>();
+			for (int i = 0; i < count; i++)
+			{
+				UnityEngine.Object o = Make(c, f, f.Name + i, e, depth);
+				if (o == null)
+				{
+					return EmptyValue(f.FieldType);
+				}
+				made.Add(o);
+			}
+			IList list = f.FieldType.IsArray ? Array.CreateInstance(e, count) : (IList)Activator.CreateInstance(f.FieldType);
+			for (int i = 0; i < count; i++)
+			{
+				if (f.FieldType.IsArray)
+				{
+					list[i] = made[i];
+				}
+				else
+				{
+					list.Add(made[i]);
+				}
+			}
+			return list;
 		}
 
 		static bool IsPrefabField(Type owner, FieldInfo f)
@@ -108,14 +168,18 @@ namespace Player
 			return null;
 		}
 
-		/// <summary>A child object named after the field, with a component of the field's type (the object itself for GameObject).</summary>
+		/// <summary>
+		/// A child object named after the field, with a component of the field's type (the object
+		/// itself for GameObject); laid out by a RectTransform under one, or for a UI component.
+		/// </summary>
 		public static UnityEngine.Object MakeChild(Transform parent, string name, Type type, int depth = 0)
 		{
 			if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract))
 			{
 				return null;
 			}
-			GameObject go = new GameObject(name);
+			bool ui = parent is RectTransform || type.Namespace == typeof(UnityEngine.UI.Graphic).Namespace;
+			GameObject go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
 			go.transform.SetParent(parent, false);
 			return Attach(go, type, depth);
 		}

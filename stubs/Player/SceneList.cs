@@ -23,6 +23,7 @@ namespace Player
 		static SceneList()
 		{
 			AddScenes();
+			AddGameScenes();
 		}
 
 		static partial void AddScenes();

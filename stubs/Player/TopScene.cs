@@ -50,6 +50,7 @@ namespace Player
 		{
 			GameObject canvas = new GameObject("Menu");
 			canvas.AddComponent<Menu>();
+			AddMenuParts(canvas);
 			Placeholders.Fill(canvas);
 		}
 

@@ -2,7 +2,8 @@
 // game's NwData classes with the MessagePack envelope {error, data}, signed with the lhfhash header
 // the client checks. Boot, entry, token, login and the migration pair hand out working addresses
 // and credentials; every other API answers from a JSON data folder when one is given, else with
-// its OutParameter of plain defaults and empty arrays. No game rule is rebuilt here.
+// its OutParameter of plain defaults and empty arrays. The asset and resource servers hand out the
+// files of the data folder or of the shipped data. No game rule is rebuilt here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -129,6 +130,12 @@ namespace Server
 			var response = context.Response;
 			try {
 				string path = context.Request.Url.AbsolutePath;
+				string file = DownloadFile(path);
+				if (file != null) {
+					byte[] bytes = File.ReadAllBytes(file);
+					response.OutputStream.Write(bytes, 0, bytes.Length);
+					return;
+				}
 				Type outType;
 				if (!apis.TryGetValue(path, out outType)) {
 					response.StatusCode = 404;
@@ -157,6 +164,23 @@ namespace Server
 			bool beforeToken = path == "/application/boot/" || path == "/user/entry/" || path == "/user/token/"
 				|| path == "/title/bnmigration_info/" || path == "/title/migration_landalin/";
 			return beforeToken || string.IsNullOrEmpty(uid) ? fixedKey : UserToken(uid);
+		}
+
+		/// <summary>
+		/// A download of the asset or resource server ("/assets/cpk/x.cpk"): the file of that path
+		/// under the data folder's "assets"/"resources", else under the shipped data; null if none.
+		/// </summary>
+		string DownloadFile(string path)
+		{
+			foreach (string root in new[] { "/assets/", "/resources/" }) {
+				if (path.StartsWith(root) && !path.Contains("..")) {
+					string rest = path.Substring(root.Length);
+					string own = dataFolder == null ? null : Path.Combine(dataFolder, root.Trim('/'), rest);
+					string file = own != null && File.Exists(own) ? own : Path.Combine(UnityEngine.Resources.RootPath, rest);
+					return File.Exists(file) ? file : null;
+				}
+			}
+			return null;
 		}
 
 		/// <summary>The envelope: {error: nil, data: OutParameter} or {error: {code, message}, data: nil}.</summary>

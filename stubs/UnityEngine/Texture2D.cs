@@ -13,6 +13,11 @@ namespace UnityEngine
 		{
 		}
 
+		/// <summary>A texture read from a data asset (Resources, bundles).</summary>
+		private Texture2D()
+		{
+		}
+
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			this.width = width;

@@ -1,0 +1,121 @@
+// Stand-in for the scene files of the menu screens and the game scenes: each scene's root object
+// with its component, the serialized fields a scene sets, everything else a blank placeholder.
+using System;
+using System.Collections.Generic;
+using Stage;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+	public static partial class SceneList
+	{
+		/// <summary>Each menu screen: the additive scene named after the MenuType, its root the screen's MenuObject.</summary>
+		public static readonly Dictionary<MenuType, Type> MenuScreens = new Dictionary<MenuType, Type>
+		{
+			{ MenuType.MenuTop, typeof(MenuTop) },
+			{ MenuType.LiveSelect, typeof(LiveSelect) },
+			{ MenuType.SelectDeck, typeof(SelectDeckController) },
+			{ MenuType.MenuResult, typeof(MenuResult) },
+			{ MenuType.MenuResultChara, typeof(MenuResultChara) },
+			{ MenuType.MenuResultTargetList, typeof(MenuResultTargetList) },
+			{ MenuType.EventLiveTop, typeof(EventLiveTopController) },
+			{ MenuType.EventRanking, typeof(EventRanking) },
+			{ MenuType.EventScoreRanking, typeof(EventScoreRanking) },
+			{ MenuType.Gacha, typeof(Gacha.GachaController) },
+			{ MenuType.ItemExchangeTop, typeof(ItemExchange.ItemExchangeTop) },
+			{ MenuType.ItemExchangeShop, typeof(ItemExchange.ItemExchangeShop) },
+			{ MenuType.CardSelect, typeof(CardMenu) },
+			{ MenuType.TableTop, typeof(TableTopController) },
+			{ MenuType.CardTable, typeof(BaseTableController) },
+			{ MenuType.CollectionList, typeof(CollectionListController) },
+			{ MenuType.CardDeck, typeof(DeckEditController) },
+			{ MenuType.CardRegist, typeof(RegistController) },
+			{ MenuType.CardRelease, typeof(ReleaseTableController) },
+			{ MenuType.CardEnhanceTable, typeof(Enhance.EnhanceTableController) },
+			{ MenuType.CardSkillEnhance, typeof(Enhance.SkillEnhanceOrEvolution.EnhanceSkillController) },
+			{ MenuType.CardEvolution, typeof(Enhance.SkillEnhanceOrEvolution.EvolutionController) },
+			{ MenuType.DressTop, typeof(Dress.DressTop) },
+			{ MenuType.DressDeckEdit, typeof(Dress.DressDeckEditController) },
+			{ MenuType.DressExchange, typeof(Dress.DressExchange) },
+			{ MenuType.ScenarioTop, typeof(Scenario.ScenarioCornerList) },
+			{ MenuType.ScenarioMainList, typeof(Scenario.ScenarioMainList) },
+			{ MenuType.ScenarioEventList, typeof(Scenario.ScenarioEventList) },
+			{ MenuType.ScenarioEventStoryList, typeof(Scenario.ScenarioEventStoryList) },
+			{ MenuType.Scenario, typeof(Scenario.Scenario) },
+			{ MenuType.NewMyRoom, typeof(MyRoom.NewMyRoom) },
+			{ MenuType.MyRoomOshimenSelect, typeof(MyRoom.MyRoomOshimenSelect) },
+			{ MenuType.MyRoomOshimenLevel, typeof(MyRoom.MyRoomOshimenLevel) },
+			{ MenuType.MyRoomItem, typeof(MyRoom.MyRoomItem) },
+			{ MenuType.MyRoomProfile, typeof(MyRoom.MyRoomProfile) },
+			{ MenuType.MyRoomStatus, typeof(MyRoom.MyRoomStatus) },
+			{ MenuType.MyRoomBadge, typeof(GoodsAreaZoom) },
+			{ MenuType.MyRoomDoll, typeof(GoodsAreaZoom) },
+			{ MenuType.PosterCollectionList, typeof(GoodsCollectionList) },
+			{ MenuType.BadgeCollectionList, typeof(GoodsCollectionList) },
+			{ MenuType.DollCollectionList, typeof(GoodsCollectionList) },
+			{ MenuType.HomeIllustChange, typeof(HomeIllustChangeController) },
+			{ MenuType.Friend, typeof(Friend) },
+			{ MenuType.FriendRoom, typeof(FriendRoomController) },
+			{ MenuType.FriendGoodsRoom, typeof(FriendGoodsRoom) },
+			{ MenuType.Vote, typeof(Vote.VoteController) },
+			{ MenuType.Option, typeof(MenuOption) },
+			{ MenuType.OptionSupport, typeof(MenuOptionSupport) },
+		};
+
+		static void AddGameScenes()
+		{
+			foreach (KeyValuePair<MenuType, Type> screen in MenuScreens)
+			{
+				Type type = screen.Value;
+				string name = screen.Key.ToString();
+				Scenes[name] = () => BuildScreen(name, type);
+			}
+			Scenes["Live"] = () => BuildRoot("Live", typeof(LiveMain));
+			Scenes["Live2D"] = () => BuildRoot("Live2D", typeof(Live2DMain));
+			Scenes["LiveMovie"] = () => BuildRoot("LiveMovie", typeof(LiveMovieMain));
+			Scenes["LiveResult"] = () => BuildRoot("LiveResult", typeof(LiveResult));
+			Scenes["DressBattle"] = () => BuildRoot("DressBattle", typeof(Dress.DressBattle));
+			Placeholders.ArraySizes["MenuBanner.bannerImage"] = 2;
+			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
+			{
+				Scenes[stage.ToString()] = BuildOutdoorStage;
+			}
+		}
+
+		/// <summary>The parts of the Menu scene beside the shell: the card popup window.</summary>
+		static void AddMenuParts(GameObject menu)
+		{
+			Placeholders.MakeChild(menu.transform, "CardPopUpWindow", typeof(CardPopUpWindow));
+		}
+
+		/// <summary>A menu screen; the home screen also has the live button its scene wires to OnLive.</summary>
+		static void BuildScreen(string name, Type type)
+		{
+			GameObject root = new GameObject(name, typeof(RectTransform));
+			Component screen = root.AddComponent(type);
+			if (screen is MenuTop)
+			{
+				Button live = (Button)Placeholders.MakeChild(root.transform, "liveButton", typeof(Button));
+				live.onClick.AddListener(((MenuTop)screen).OnLive);
+			}
+			Placeholders.Fill(root);
+		}
+
+		static void BuildRoot(string name, Type type)
+		{
+			GameObject root = new GameObject(name);
+			root.AddComponent(type);
+			Placeholders.Fill(root);
+		}
+
+		/// <summary>The outdoor stage: the stage's root with its model.</summary>
+		static void BuildOutdoorStage()
+		{
+			GameObject root = new GameObject("Stage");
+			LiveStageMain stage = root.AddComponent<LiveStageMain>();
+			Placeholders.Set(stage, "stageModel", Placeholders.MakeChild(root.transform, "stageModel", typeof(LiveStageOutDoor)));
+			Placeholders.Fill(root);
+		}
+	}
+}
