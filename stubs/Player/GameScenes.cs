@@ -77,16 +77,23 @@ namespace Player
 			Scenes["LiveResult"] = () => BuildRoot("LiveResult", typeof(LiveResult));
 			Scenes["DressBattle"] = () => BuildRoot("DressBattle", typeof(Dress.DressBattle));
 			Placeholders.ArraySizes["MenuBanner.bannerImage"] = 2;
+			foreach (string part in new[] { "presentListCustomParts", "loginBonusCustomParts", "eventLoginBonusCustomParts", "cardGetAnime", "NewUserLoginBonus", "premiumLoginBonus" })
+			{
+				Placeholders.PrefabFields.Add("MenuTop." + part);
+			}
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
 			}
 		}
 
-		/// <summary>The parts of the Menu scene beside the shell: the card popup window.</summary>
+		/// <summary>The parts of the Menu scene beside the shell: the card popup window, the news popup, the purchase managers.</summary>
 		static void AddMenuParts(GameObject menu)
 		{
-			Placeholders.MakeChild(menu.transform, "CardPopUpWindow", typeof(CardPopUpWindow));
+			foreach (Type t in new[] { typeof(CardPopUpWindow), typeof(MenuNewsPopup), typeof(Purchase.PurchaseManager), typeof(Purchase.IAPManager) })
+			{
+				Placeholders.MakeChild(menu.transform, t.Name, t);
+			}
 		}
 
 		/// <summary>A menu screen; the home screen also has the live button its scene wires to OnLive.</summary>

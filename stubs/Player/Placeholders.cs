@@ -12,7 +12,7 @@ namespace Player
 	/// <summary>
 	/// Fills the empty serialized fields of the game's components: a Component or GameObject field
 	/// gets a child object named after the field (carrying a component of the field's type), a
-	/// prefab field a prefab of its own, a Sprite field a blank sprite (missing art); an empty array or
+	/// prefab field a prefab of its own, a Sprite field a blank sprite (missing art), a data asset field a blank one; an empty array or
 	/// list of such objects gets one blank element (of sprites ten, a set of digits), other null arrays
 	/// and lists become empty, null strings "", null serializable classes default ones. The game's components on the new objects are filled in turn.
 	/// </summary>
@@ -20,7 +20,7 @@ namespace Player
 	{
 		const int MaxDepth = 3;
 
-		/// <summary>Fields ("Type.field") holding a prefab rather than a scene object, beside those named "...prefab"/"...Base".</summary>
+		/// <summary>Fields ("Type.field") holding a prefab rather than a scene object, beside those named "...prefab"/"...Pref"/"...Base".</summary>
 		public static readonly HashSet<string> PrefabFields = new HashSet<string>();
 
 		/// <summary>Element counts ("Type.field") of arrays and lists a scene holds at a fixed size, beside the default one.</summary>
@@ -96,6 +96,12 @@ namespace Player
 				sprite.name = name;
 				return sprite;
 			}
+			if (typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract)
+			{
+				ScriptableObject data = ScriptableObject.CreateInstance(t);
+				data.name = name;
+				return data;
+			}
 			return IsPrefabField(c.GetType(), f) ? MakePrefab(name, t, depth) : MakeChild(c.transform, name, t, depth);
 		}
 
@@ -143,7 +149,7 @@ namespace Player
 		static bool IsPrefabField(Type owner, FieldInfo f)
 		{
 			string n = f.Name.ToLowerInvariant();
-			return n.Contains("prefab") || n.EndsWith("base") || PrefabFields.Contains(owner.Name + "." + f.Name) || PrefabFields.Contains(f.DeclaringType.Name + "." + f.Name);
+			return n.Contains("prefab") || n.EndsWith("pref") || n.EndsWith("base") || PrefabFields.Contains(owner.Name + "." + f.Name) || PrefabFields.Contains(f.DeclaringType.Name + "." + f.Name);
 		}
 
 		/// <summary>An empty value of a plain serialized type; null for types Unity does not serialize.</summary>
@@ -205,6 +211,11 @@ namespace Player
 				return go;
 			}
 			Component c = typeof(Transform).IsAssignableFrom(type) ? go.AddComponent(type) ?? go.transform : go.AddComponent(type);
+			if (c is UnityEngine.UI.Selectable)
+			{
+				// A button or toggle made in the editor comes with its Image.
+				go.AddComponent<UnityEngine.UI.Image>();
+			}
 			Fill(c, depth + 1);
 			return c;
 		}
