@@ -77,6 +77,8 @@ namespace Player
 			Scenes["LiveResult"] = () => BuildRoot("LiveResult", typeof(LiveResult));
 			Scenes["DressBattle"] = () => BuildRoot("DressBattle", typeof(Dress.DressBattle));
 			Placeholders.ArraySizes["MenuBanner.bannerImage"] = 2;
+			// A screen without transition objects ends its out animation at once.
+			Placeholders.ArraySizes["MenuObject.objs"] = 0;
 			foreach (string part in new[] { "presentListCustomParts", "loginBonusCustomParts", "eventLoginBonusCustomParts", "cardGetAnime", "NewUserLoginBonus", "premiumLoginBonus" })
 			{
 				Placeholders.PrefabFields.Add("MenuTop." + part);
@@ -99,12 +101,23 @@ namespace Player
 		/// <summary>A menu screen; the home screen also has the live button its scene wires to OnLive.</summary>
 		static void BuildScreen(string name, Type type)
 		{
+			if (type == typeof(MenuOption))
+			{
+				// The option scene's popup window, woken before the screen that clears it.
+				BuildRoot("OptionPopUpWindow", typeof(OptionPopUpWindow));
+			}
 			GameObject root = new GameObject(name, typeof(RectTransform));
 			Component screen = root.AddComponent(type);
 			if (screen is MenuTop)
 			{
 				Button live = (Button)Placeholders.MakeChild(root.transform, "liveButton", typeof(Button));
 				live.onClick.AddListener(((MenuTop)screen).OnLive);
+			}
+			else
+			{
+				// The other screens show the home button and the footer's back button.
+				Placeholders.Set(screen, "homeButtonType", Menu.ChangeType.Show);
+				Placeholders.Set(screen, "footerType", MenuFooter.Type.Return);
 			}
 			Placeholders.Fill(root);
 		}

@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Server;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using VELBEVEX.Network;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The menu as the program joins it: a new player comes from the title into scene "Menu", which
+	/// shows MenuTop first and loads each screen from the player's scene list.
+	/// </summary>
+	public class MenuNavigationTests : IDisposable
+	{
+		readonly string folder = Path.Combine(Path.GetTempPath(), "menutest-" + Guid.NewGuid().ToString("N"));
+		readonly GameServer server;
+
+		public MenuNavigationTests()
+		{
+			Directory.CreateDirectory(folder);
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			server = new GameServer(port, null);
+			server.Start();
+		}
+
+		public void Dispose()
+		{
+			server.Stop();
+			EngineLoop.Reset();
+			Directory.Delete(folder, true);
+		}
+
+		static void Click(string name)
+		{
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Button>().Any(b => b.name == name && b.IsInteractable()), 1200), name);
+			EngineLoop.Run(5);
+			Player.Screen.Click(name);
+		}
+
+		static void RunUntilShown(MenuType type)
+		{
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == type && !Menu.IsBusy, 1200), type.ToString());
+			Assert.True(SceneManager.GetSceneByName(type.ToString()).isLoaded);
+		}
+
+		[Fact]
+		public void TheMenuStartsAtHomeAndChangingScreensKeepsTheWayBack()
+		{
+			EngineLoop.Reset();
+			Application.persistentDataPath = folder;
+			foreach (Type t in new[] { typeof(NetworkSetting), typeof(GameData) })
+			{
+				typeof(SingletonClass<>).MakeGenericType(t).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			}
+			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+			Top.isCheckLandalinLogin = true;
+			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
+			Player.Program.Start();
+			Assert.True(EngineLoop.RunUntil(() => LoginController.IsInitialized, 600));
+			Click("touchNext");
+			Click("acceptButton");
+			Click("newGameButton");
+			EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<InputField>().Any(), 600);
+			Player.Screen.Input("inputField", "Ｈａｎａｋｏ");
+			Click("nextButton");
+			Click("okButton");
+
+			RunUntilShown(MenuType.MenuTop);
+			Assert.True(Menu.IsDeadEnd);
+
+			Menu.Instance.ChangeMenu(MenuType.Option);
+			RunUntilShown(MenuType.Option);
+			Menu.Instance.ChangeMenu(MenuType.OptionSupport);
+			RunUntilShown(MenuType.OptionSupport);
+			Assert.Equal(MenuType.Option, Menu.PrevSelectMenu);
+			Assert.False(SceneManager.GetSceneByName("MenuTop").isLoaded);
+
+			Menu.Instance.PrevMenu();
+			RunUntilShown(MenuType.Option);
+			Assert.Equal(MenuType.MenuTop, Menu.PrevSelectMenu);
+			Assert.False(Menu.IsDeadEnd);
+
+			Menu.Instance.ChangeMenu(MenuType.OptionSupport);
+			RunUntilShown(MenuType.OptionSupport);
+			Menu.Instance.ChangeMenu(MenuType.MenuTop);
+			RunUntilShown(MenuType.MenuTop);
+			Assert.True(Menu.IsDeadEnd);
+		}
+	}
+}
