@@ -23,6 +23,7 @@ namespace Player
 			{ MenuType.EventRanking, typeof(EventRanking) },
 			{ MenuType.EventScoreRanking, typeof(EventScoreRanking) },
 			{ MenuType.Gacha, typeof(Gacha.GachaController) },
+			{ MenuType.Shop, typeof(Shop) },
 			{ MenuType.ItemExchangeTop, typeof(ItemExchange.ItemExchangeTop) },
 			{ MenuType.ItemExchangeShop, typeof(ItemExchange.ItemExchangeShop) },
 			{ MenuType.CardSelect, typeof(CardMenu) },
