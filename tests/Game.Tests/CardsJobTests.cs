@@ -143,5 +143,30 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => cards.Count == 2, 3000));
 			Assert.Equal(new[] { "c1", "c2" }, cards.Select(c => c.Values.CardId));
 		}
+
+		[Fact]
+		public void ShopRowsGreyOutOverTheLimitTheCapOrThePointsAndTheRestBuys()
+		{
+			SingletonClass<GameData>.Instance.UserData.Set(new NwDataShopList.OutParameter.UserData { fan_club_point = 100 });
+			var items = JsonUtility.FromJson<NwDataShopList.OutParameter>("{\"shop_item_list\": ["
+				+ "{\"shop_item_id\": 1, \"item_type\": 1, \"need_fan_club_point\": 100, \"limit_count\": 1, \"possession_count\": 9998},"
+				+ "{\"shop_item_id\": 2, \"item_type\": 2, \"need_fan_club_point\": 10, \"limit_count\": 0},"
+				+ "{\"shop_item_id\": 3, \"item_type\": 2, \"need_fan_club_point\": 10, \"limit_count\": 5, \"possession_count\": 99},"
+				+ "{\"shop_item_id\": 4, \"item_type\": 1, \"need_fan_club_point\": 101, \"limit_count\": 5}]}").shop_item_list;
+			int refreshed = 0;
+			ShopItemListBoard[] rows = items.Select(item =>
+			{
+				ShopItemListBoard row = Screen<ShopItemListBoard>("Row");
+				row.Init(item, () => refreshed++);
+				return row;
+			}).ToArray();
+			Assert.Equal(new[] { false, true, true, true }, rows.Select(r => Get<GameObject>(r, "alertObj").activeSelf));
+			Assert.Equal(new[] { "Shop.DontBuyLimitMax", "Shop.DontBuyItemMax", "Shop.FPShortage" }, rows.Skip(1).Select(r => Get<Text>(r, "alertText").text));
+
+			Serve("shop/buy", "{}");
+			Get<Button>(rows[0], "button").onClick.Invoke();
+			Player.Screen.Click("popupOk");
+			Assert.True(EngineLoop.RunUntil(() => refreshed == 1, 3000));
+		}
 	}
 }
