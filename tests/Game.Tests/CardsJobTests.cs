@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using CRI.Adx2;
 using Gacha;
+using Purchase;
 using Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -36,11 +37,10 @@ namespace Game.Tests
 			Application.persistentDataPath = folder;
 			typeof(SingletonClass<NetworkSetting>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			SingletonClass<CardDataManager>.Instance.CardList.Clear();
-			Player.Placeholders.Fill(new GameObject("Menu", typeof(Menu)));
+			Player.SceneList.Build("Menu");
 			// The managers the app keeps for its whole run, as the player's GameController prefab holds them.
 			GameController controller = (GameController)typeof(Player.SceneList).GetMethod("GameControllerPrefab", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 			UnityEngine.Object.Instantiate(controller.gameObject).SetActive(true);
-			Player.Placeholders.Fill(new GameObject("CardPopUpWindow", typeof(CardPopUpWindow)));
 			NetworkSetting.Config.BaseURL = server.Url;
 			bool done = false;
 			NetworkManager.Initialize(e => done = e == null);
@@ -64,23 +64,26 @@ namespace Game.Tests
 			File.WriteAllText(file, json);
 		}
 
-		static T Screen<T>(string name) where T : Component
+		/// <summary>A screen's scene as the player builds it.</summary>
+		static T Screen<T>(MenuType type) where T : Component
+		{
+			Player.SceneList.Build(type.ToString());
+			GameObject root = GameObject.Find(type.ToString());
+			// A button made in the editor draws with its own image.
+			foreach (Button button in root.GetComponentsInChildren<Button>(true))
+			{
+				button.targetGraphic = button.targetGraphic ?? button.GetComponent<Image>();
+			}
+			return root.GetComponent<T>();
+		}
+
+		/// <summary>A part (row, popup) of a screen, its fields filled as the scene has them.</summary>
+		static T Part<T>(string name) where T : Component
 		{
 			GameObject root = new GameObject(name);
-			T screen = root.AddComponent<T>();
+			T part = root.AddComponent<T>();
 			Player.Placeholders.Fill(root);
-			// A button in the scene carries its image.
-			foreach (Button button in root.GetComponentsInChildren<Button>(true).Where(b => b.GetComponent<Image>() == null))
-			{
-				button.gameObject.AddComponent<Image>();
-			}
-			// Number displays without digit images have no unit marks either.
-			foreach (NumberSpriteController numbers in root.GetComponentsInChildren<NumberSpriteController>(true))
-			{
-				Player.Placeholders.Set(numbers, "lastObject", null);
-				Player.Placeholders.Set(numbers, "firstObject", null);
-			}
-			return screen;
+			return part;
 		}
 
 		static void Call(object target, string method, params object[] args)
@@ -98,9 +101,7 @@ namespace Game.Tests
 		{
 			Serve("gacha/list", "{\"user_data\": {\"carddass_ticket\": 3}, \"gacha_list\": [{\"gacha_id\": 5, \"gacha_type\": 1, \"pack_list\": [{\"pack_id\": 1, \"use_ticket_count\": 1, \"get_card_count\": 1}]}]}");
 			Serve("gacha/play", "{\"user_data\": {\"carddass_ticket\": 2}, \"get_card_list\": [{\"card_id\": \"c1\", \"is_new\": true}], \"update_card_list\": [{\"card_id\": \"c1\", \"pile_count\": 1}]}");
-			GachaController gacha = Screen<GachaController>("Gacha");
-			PackBoardController pack = Get<PackBoardController>(Get<GachaPlayController>(gacha, "playController"), "packBoardPref");
-			Player.Placeholders.Set(pack, "freePackSprites", new Sprite[2]);
+			GachaController gacha = Screen<GachaController>(MenuType.Gacha);
 			bool ready = false;
 			gacha.Init(() => ready = true);
 			Assert.True(EngineLoop.RunUntil(() => ready, 3000));
@@ -119,7 +120,7 @@ namespace Game.Tests
 			Serve("present/list", "{\"show_count\": 10, \"present_count\": 25, \"present_list\": [{\"present_id\": 7, \"item_type\": 5, \"create_at\": \"2020-01-02 03:04:05\"}]}");
 			Serve("present/get", "{\"user_data\": {\"present_count\": 24}, \"get_card_data\": {\"card_id\": \"c1\", \"pile_count\": 1}}");
 			Serve("present/get_all", "{\"user_data\": {\"present_count\": 0}, \"present_data\": {\"get_item_count\": 24}, \"get_card_list\": [{\"card_id\": \"c2\", \"pile_count\": 1}]}");
-			PresentBoxPopUpController box = Screen<PresentBoxPopUpController>("PresentBox");
+			PresentBoxPopUpController box = Part<PresentBoxPopUpController>("PresentBox");
 			bool loaded = false;
 			box.LoadData(() => loaded = true);
 			Assert.True(EngineLoop.RunUntil(() => loaded, 3000));
@@ -156,7 +157,7 @@ namespace Game.Tests
 			int refreshed = 0;
 			ShopItemListBoard[] rows = items.Select(item =>
 			{
-				ShopItemListBoard row = Screen<ShopItemListBoard>("Row");
+				ShopItemListBoard row = Part<ShopItemListBoard>("Row");
 				row.Init(item, () => refreshed++);
 				return row;
 			}).ToArray();
@@ -167,6 +168,24 @@ namespace Game.Tests
 			Get<Button>(rows[0], "button").onClick.Invoke();
 			Player.Screen.Click("popupOk");
 			Assert.True(EngineLoop.RunUntil(() => refreshed == 1, 3000));
+		}
+
+		[Fact]
+		public void AnItemPurchaseTheStoreLeavesUnpaidGrantsNothing()
+		{
+			PurchaseManager purchase = SingletonMonoBehaviour<PurchaseManager>.Instance;
+			int granted = 0;
+			purchase.Initialize(new[] { "item_1" }, null, () => granted++);
+			EngineLoop.Run(2);
+			Serve("purchase/play_item", "{}");
+
+			// Under twenty, an amount over the day's remaining limit stops at the limit popup.
+			purchase.ItemPurchase("item_1", -1, () => granted++);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PurchaseMaximumPopup>());
+			SingletonClass<GameData>.Instance.UserData.Set(new NwDataPurchaseItemList.OutParameter.UserData { product_rank = (int)ProductRank.Older20 });
+			purchase.ItemPurchase("item_1", -1, () => granted++);
+			EngineLoop.Run(60);
+			Assert.Equal(0, granted);
 		}
 	}
 }
