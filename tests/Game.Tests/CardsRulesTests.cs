@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using Gacha;
 using Purchase;
 using UnityEngine;
@@ -59,6 +61,48 @@ namespace Game.Tests
 			Assert.True(new PurchaseManager.Birthday(year + "0101").IsInvalid);
 			Assert.True(new PurchaseManager.Birthday((year - 100) + "0101").IsInvalid);
 			Assert.True(new PurchaseManager.Birthday((year - 20) + "0230").IsInvalid);
+		}
+
+		[Fact]
+		public void TheTableSortsByTheChosenKeyThenNarrowsByGenreAndIdol()
+		{
+			BaseTableController table = new GameObject("CardTable").AddComponent<BaseTableController>();
+			var list = new System.Collections.Generic.List<CardOverAllData> { Card("a", CategoryType.Tops, 1, 300), Card("b", CategoryType.Tops, 2, 500), Card("c", CategoryType.Tops, 1, 400), Card("d", CategoryType.Tops, 1, 900) };
+			foreach (var (card, idols) in list.Zip(new[] { "1,2", "2", "3,2", "1" }))
+			{
+				card.Values.Compatibility = idols;
+			}
+			typeof(BaseTableController).GetField("cardDataList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(table, list);
+			CardSortSetting sort = SingletonClass<CardDataManager>.Instance.SortSetting;
+			sort.IsRefines = new[] { false, false, false, true, false };
+			sort.IsAscendingOrder = false;
+			sort.SelectIds[(int)NarrowType.Genre] = 1;
+			sort.SelectIds[(int)NarrowType.Idol] = 2;
+
+			typeof(BaseTableController).GetMethod("SortSettingOrder", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(table, null);
+			var shown = (System.Collections.Generic.List<CardOverAllData>)typeof(BaseTableController).GetField("cardDataList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(table);
+			Assert.Equal(new[] { "c", "a" }, shown.Select(c => c.Values.CardId));
+		}
+
+		[Fact]
+		public void EachEnhanceTypeHidesTheCardsItCannotTake()
+		{
+			var table = new GameObject("CardEnhanceTable").AddComponent<Enhance.EnhanceTableController>();
+			MethodInfo exclude = typeof(Enhance.EnhanceTableController).GetMethod("CheckExclude", BindingFlags.Instance | BindingFlags.NonPublic);
+			CardOverAllData maxed = Card("x", CategoryType.Tops, 1, 100);
+			maxed.Values.Level = maxed.Values.MaxLevel = 50;
+			maxed.Values.Rare = 5;
+			CardOverAllData growing = Card("y", CategoryType.Tops, 1, 100);
+			growing.Values.Level = 10;
+			growing.Values.MaxLevel = 50;
+			Func<Enhance.EnhanceType, CardOverAllData, bool> hidden = (type, card) => { Enhance.EnhanceTableController.EnhanceType = type; return (bool)exclude.Invoke(table, new object[] { card }); };
+
+			Assert.Equal((true, false), (hidden(Enhance.EnhanceType.None, maxed), hidden(Enhance.EnhanceType.None, growing)));
+			Assert.Equal((false, true), (hidden(Enhance.EnhanceType.CardLimiteBreak, maxed), hidden(Enhance.EnhanceType.CardLimiteBreak, growing)));
+			// Evolution needs a broken limit first; skill enhance needs a skill.
+			Assert.True(hidden(Enhance.EnhanceType.CardEvolution, maxed));
+			Assert.True(hidden(Enhance.EnhanceType.SkillEnhance, maxed));
+			Enhance.EnhanceTableController.EnhanceType = Enhance.EnhanceType.None;
 		}
 	}
 }
