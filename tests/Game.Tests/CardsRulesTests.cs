@@ -73,6 +73,7 @@ namespace Game.Tests
 				card.Values.Compatibility = idols;
 			}
 			typeof(BaseTableController).GetField("cardDataList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(table, list);
+			new GameObject("Menu").AddComponent<Menu>();
 			CardSortSetting sort = SingletonClass<CardDataManager>.Instance.SortSetting;
 			sort.IsRefines = new[] { false, false, false, true, false };
 			sort.IsAscendingOrder = false;
