@@ -64,6 +64,9 @@ namespace Player
 			{ MenuType.OptionSupport, typeof(MenuOptionSupport) },
 		};
 
+		/// <summary>Screens whose footer shows the decision button beside the back button.</summary>
+		static readonly HashSet<string> DecisionFooters = new HashSet<string> { "LiveSelect", "MenuResult", "MenuResultChara" };
+
 		static void AddGameScenes()
 		{
 			foreach (KeyValuePair<MenuType, Type> screen in MenuScreens)
@@ -72,6 +75,9 @@ namespace Player
 				string name = screen.Key.ToString();
 				Scenes[name] = () => BuildScreen(name, type);
 			}
+			// The menu's cameras, one for each CameraType; the live select carousel's jacket slots.
+			Placeholders.ArraySizes["MenuCameraManager.menuCameras"] = Enum.GetValues(typeof(CameraType)).Length;
+			Placeholders.Values["LiveSelectJacketManager.jacketNum"] = 5;
 			Scenes["Live"] = () => BuildRoot("Live", typeof(LiveMain));
 			Scenes["Live2D"] = () => BuildRoot("Live2D", typeof(Live2DMain));
 			Scenes["LiveMovie"] = () => BuildRoot("LiveMovie", typeof(LiveMovieMain));
@@ -90,10 +96,10 @@ namespace Player
 			}
 		}
 
-		/// <summary>The parts of the Menu scene beside the shell: the card popup window, the news popup, the purchase managers.</summary>
+		/// <summary>The parts of the Menu scene beside the shell: the card popup window, the news popup, the purchase managers, the cameras.</summary>
 		static void AddMenuParts(GameObject menu)
 		{
-			foreach (Type t in new[] { typeof(CardPopUpWindow), typeof(MenuNewsPopup), typeof(Purchase.PurchaseManager), typeof(Purchase.IAPManager) })
+			foreach (Type t in new[] { typeof(CardPopUpWindow), typeof(MenuNewsPopup), typeof(Purchase.PurchaseManager), typeof(Purchase.IAPManager), typeof(MenuCameraManager) })
 			{
 				Placeholders.MakeChild(menu.transform, t.Name, t);
 			}
@@ -118,7 +124,7 @@ namespace Player
 			{
 				// The other screens show the home button and the footer's back button.
 				Placeholders.Set(screen, "homeButtonType", Menu.ChangeType.Show);
-				Placeholders.Set(screen, "footerType", MenuFooter.Type.Return);
+				Placeholders.Set(screen, "footerType", DecisionFooters.Contains(name) ? MenuFooter.Type.ReturnDecision : MenuFooter.Type.Return);
 			}
 			Placeholders.Fill(root);
 		}

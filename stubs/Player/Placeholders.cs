@@ -26,6 +26,9 @@ namespace Player
 		/// <summary>Element counts ("Type.field") of arrays and lists a scene holds at a fixed size, beside the default one.</summary>
 		public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
 
+		/// <summary>Values ("Type.field") of plain fields a scene sets, such as a count of slots.</summary>
+		public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+
 		/// <summary>Fills the game's components on root and below.</summary>
 		public static void Fill(GameObject root)
 		{
@@ -61,11 +64,22 @@ namespace Player
 			{
 				return;
 			}
-			foreach (FieldInfo f in SerializedFields(c.GetType()))
+			Fill(c, c, depth);
+		}
+
+		/// <summary>The fields of the component or of a serializable class it holds (whose objects hang under the component).</summary>
+		static void Fill(Component c, object target, int depth)
+		{
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
-				object value = f.GetValue(c);
+				object value = f.GetValue(target);
 				Type t = f.FieldType;
-				if (typeof(UnityEngine.Object).IsAssignableFrom(t))
+				object set;
+				if (Values.TryGetValue(f.DeclaringType.Name + "." + f.Name, out set))
+				{
+					f.SetValue(target, set);
+				}
+				else if (typeof(UnityEngine.Object).IsAssignableFrom(t))
 				{
 					if ((value as UnityEngine.Object) || depth >= MaxDepth)
 					{
@@ -74,16 +88,21 @@ namespace Player
 					UnityEngine.Object made = Make(c, f, f.Name, t, depth);
 					if (made != null)
 					{
-						f.SetValue(c, made);
+						f.SetValue(target, made);
 					}
 				}
 				else if (ElementType(t) != null && (value == null || ((IList)value).Count == 0) && depth < MaxDepth)
 				{
-					f.SetValue(c, Blanks(c, f, depth));
+					f.SetValue(target, Blanks(c, f, depth));
 				}
 				else if (value == null)
 				{
-					f.SetValue(c, EmptyValue(t));
+					f.SetValue(target, EmptyValue(t));
+				}
+				value = f.GetValue(target);
+				if (value != null && t.Assembly == c.GetType().Assembly && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && depth < MaxDepth)
+				{
+					Fill(c, value, depth);
 				}
 			}
 		}
@@ -213,8 +232,13 @@ namespace Player
 			Component c = typeof(Transform).IsAssignableFrom(type) ? go.AddComponent(type) ?? go.transform : go.AddComponent(type);
 			if (c is UnityEngine.UI.Selectable)
 			{
-				// A button or toggle made in the editor comes with its Image.
-				go.AddComponent<UnityEngine.UI.Image>();
+				// A button or toggle made in the editor comes with its Image as the target graphic.
+				((UnityEngine.UI.Selectable)c).targetGraphic = go.AddComponent<UnityEngine.UI.Image>();
+			}
+			if (c is SkinnedMeshRenderer)
+			{
+				// An imported skinned mesh comes with its bones: here the one root bone.
+				((SkinnedMeshRenderer)c).bones = new[] { go.transform };
 			}
 			Fill(c, depth + 1);
 			return c;
