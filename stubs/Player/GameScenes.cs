@@ -75,6 +75,7 @@ namespace Player
 				string name = screen.Key.ToString();
 				Scenes[name] = () => BuildScreen(name, type);
 			}
+			Scenes["SelectDeck"] = () => { CharacterModels(); BuildScreen("SelectDeck", typeof(SelectDeckController)); };
 			// The menu's cameras, one for each CameraType; the live select carousel's jacket slots.
 			Placeholders.ArraySizes["MenuCameraManager.menuCameras"] = Enum.GetValues(typeof(CameraType)).Length;
 			Placeholders.Values["LiveSelectJacketManager.jacketNum"] = 5;
@@ -127,6 +128,15 @@ namespace Player
 				Placeholders.Set(screen, "footerType", DecisionFooters.Contains(name) ? MenuFooter.Type.ReturnDecision : MenuFooter.Type.Return);
 			}
 			Placeholders.Fill(root);
+		}
+
+		/// <summary>The character models the game loads by name: each character's default hair.</summary>
+		static void CharacterModels()
+		{
+			foreach (GameUnit.Name chara in Enum.GetValues(typeof(GameUnit.Name)))
+			{
+				Resources.Register("CharaModel/Hair/" + chara + "/norm/Hair", Placeholders.MakePrefab("Hair", typeof(HairModel)));
+			}
 		}
 
 		static void BuildRoot(string name, Type type)
