@@ -292,7 +292,7 @@ namespace Dress
                             // gauges land exactly on myVal and opponentVal on the last frame.
                             // IsReflected turns true only on that frame, so callers can poll it to
                             // know the gauge animation has finished.
-                            if (elapsedTime > requireTime)
+                            if (elapsedTime >= requireTime)
                             {
                                 elapsedTime = requireTime;
                                 IsReflected = true;
