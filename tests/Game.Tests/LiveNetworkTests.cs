@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using Server;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using VELBEVEX.Network;
 using Xunit;
@@ -20,6 +21,7 @@ namespace Game.Tests
 		public LiveNetworkTests()
 		{
 			EngineLoop.Reset();
+			Directory.CreateDirectory(folder);
 			UserDataLoader.SaveData.TutorialSavePointId = -1;
 			var listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
@@ -28,14 +30,15 @@ namespace Game.Tests
 			server = new GameServer(port, folder);
 			server.Start();
 			Application.persistentDataPath = folder;
+			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			typeof(SingletonClass<NetworkSetting>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			new GameObject("NetworkManager").AddComponent<NetworkManager>();
+			// The app's managers, as the player's first scene makes them.
+			var prefab = (GameController)typeof(Player.SceneList).GetMethod("GameControllerPrefab", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			GameController.MakeInstance(prefab);
 			NetworkSetting.Config.BaseURL = server.Url;
 			bool done = false;
 			NetworkManager.Initialize(e => done = true);
 			Assert.True(EngineLoop.RunUntil(() => done, 3000));
-			// Only its frame delay is used: Start would open the tips window.
-			new GameObject("GameController").AddComponent<GameController>().enabled = false;
 		}
 
 		public void Dispose()
@@ -58,6 +61,52 @@ namespace Game.Tests
 			var component = new GameObject(typeof(T).Name).AddComponent<T>();
 			component.enabled = false;
 			return component;
+		}
+
+		[Fact]
+		public void StartingALiveKeepsThePlayDataAndPicksTheSceneByPlayModeAndTheTwoDSetting()
+		{
+			Answer("/live/play/", "{\"back_costume_ids\": \"1,2,3,4\", \"miss_fan_service_count\": 3, \"score_target_list\": [{\"score\": 100}, {\"score\": 200}]," +
+				" \"fan_service_list\": [{\"fan_service_id\": 5, \"rare\": 2, \"target_ap\": 10}]}");
+			bool loaded = false;
+			LoginController.GetDefaultAsset(() => loaded = true);
+			Assert.True(EngineLoop.RunUntil(() => loaded, 100));
+			LiveJobTests.ScoreConfig(new[] { 0, 100, 200, 300, 400 });
+			SingletonClass<DeckDataManager>.Instance.DeckDatas.Add(new DeckOverAllData());
+			var deck = LiveJobTests.Asleep<SelectDeckController>();
+
+			foreach (var (mode, twoD, scene) in new[] { (2, false, "LiveMovie"), (3, false, "Live2D"), (1, true, "Live2D"), (1, false, "Live") })
+			{
+				LivePlayData.SaveData.PlayMode = mode;
+				UserDataLoader.SaveData.PlayLiveTwoD = twoD;
+				LivePlayData.RankScores = null;
+				deck.liveSceneName = null;
+				LiveJobTests.Call(deck, "ChangeLive");
+				Assert.True(EngineLoop.RunUntil(() => deck.liveSceneName != null, 3000));
+				Assert.Equal(scene, deck.liveSceneName);
+			}
+			Assert.Equal(new[] { 100, 200 }, LivePlayData.RankScores);
+			Assert.Equal(new[] { 5, 0 }, LiveFanser.FanserList.ConvertAll(d => d.id));
+		}
+
+		[Fact]
+		public void StartingALiveWithoutEnoughStaminaTellsSoAndGoesBackToTheLiveSelect()
+		{
+			Answer("/live/play/", "{\"error\": {\"code\": 300202, \"message\": \"stamina\"}}");
+			var scenes = new System.Collections.Generic.List<string>();
+			SceneManager.SceneBuilder = name => { scenes.Add(name); if (name == "Menu") Player.SceneList.Build(name); };
+			Menu.NextMenu = MenuType.SelectDeck;
+			SceneManager.LoadScene("Menu");
+			EngineLoop.Step();
+			Player.Placeholders.Fill(new GameObject("CardPopUpWindow", typeof(CardPopUpWindow)));
+			var deck = LiveJobTests.Asleep<SelectDeckController>();
+
+			LiveJobTests.Call(deck, "ChangeLive");
+			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("stamina"), 3000));
+			EngineLoop.Run(5);
+			Player.Screen.Click("popupOk");
+			Assert.True(EngineLoop.RunUntil(() => scenes.Contains("LiveSelect"), 600));
+			Assert.Null(deck.liveSceneName);
 		}
 
 		[Fact]
