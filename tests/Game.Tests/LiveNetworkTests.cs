@@ -98,7 +98,8 @@ namespace Game.Tests
 			Menu.NextMenu = MenuType.SelectDeck;
 			SceneManager.LoadScene("Menu");
 			EngineLoop.Step();
-			Player.Placeholders.Fill(new GameObject("CardPopUpWindow", typeof(CardPopUpWindow)));
+			// The deck select screen is shown (only recorded here).
+			typeof(Menu).GetProperty("CurMenuType").SetValue(null, MenuType.SelectDeck);
 			var deck = LiveJobTests.Asleep<SelectDeckController>();
 
 			LiveJobTests.Call(deck, "ChangeLive");
