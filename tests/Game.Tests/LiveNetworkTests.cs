@@ -1,9 +1,5 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using Server;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -13,46 +9,11 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>The live's commands through NetworkManager and the frame loop against the server stand-in.</summary>
-	public class LiveNetworkTests : IDisposable
+	public class LiveNetworkTests : ScreenFixture
 	{
-		readonly string folder = Path.Combine(Path.GetTempPath(), "livetest-" + Guid.NewGuid().ToString("N"));
-		readonly GameServer server;
-
 		public LiveNetworkTests()
 		{
-			EngineLoop.Reset();
-			Directory.CreateDirectory(folder);
-			UserDataLoader.SaveData.TutorialSavePointId = -1;
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			server = new GameServer(port, folder);
-			server.Start();
-			Application.persistentDataPath = folder;
 			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-			typeof(SingletonClass<NetworkSetting>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			// The app's managers, as the player's first scene makes them.
-			var prefab = (GameController)typeof(Player.SceneList).GetMethod("GameControllerPrefab", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-			GameController.MakeInstance(prefab);
-			NetworkSetting.Config.BaseURL = server.Url;
-			bool done = false;
-			NetworkManager.Initialize(e => done = true);
-			Assert.True(EngineLoop.RunUntil(() => done, 3000));
-		}
-
-		public void Dispose()
-		{
-			server.Stop();
-			EngineLoop.Reset();
-			Directory.Delete(folder, true);
-		}
-
-		void Answer(string api, string json)
-		{
-			string file = Path.Combine(folder, api.Trim('/') + ".json");
-			Directory.CreateDirectory(Path.GetDirectoryName(file));
-			File.WriteAllText(file, json);
 		}
 
 		/// <summary>A component on an object that runs coroutines but not Start/Update.</summary>
@@ -66,11 +27,8 @@ namespace Game.Tests
 		[Fact]
 		public void StartingALiveKeepsThePlayDataAndPicksTheSceneByPlayModeAndTheTwoDSetting()
 		{
-			Answer("/live/play/", "{\"back_costume_ids\": \"1,2,3,4\", \"miss_fan_service_count\": 3, \"score_target_list\": [{\"score\": 100}, {\"score\": 200}]," +
+			Reply("live/play", "{\"back_costume_ids\": \"1,2,3,4\", \"miss_fan_service_count\": 3, \"score_target_list\": [{\"score\": 100}, {\"score\": 200}]," +
 				" \"fan_service_list\": [{\"fan_service_id\": 5, \"rare\": 2, \"target_ap\": 10}]}");
-			bool loaded = false;
-			LoginController.GetDefaultAsset(() => loaded = true);
-			Assert.True(EngineLoop.RunUntil(() => loaded, 100));
 			LiveJobTests.ScoreConfig(new[] { 0, 100, 200, 300, 400 });
 			SingletonClass<DeckDataManager>.Instance.DeckDatas.Add(new DeckOverAllData());
 			var deck = LiveJobTests.Asleep<SelectDeckController>();
@@ -92,14 +50,15 @@ namespace Game.Tests
 		[Fact]
 		public void StartingALiveWithoutEnoughStaminaTellsSoAndGoesBackToTheLiveSelect()
 		{
-			Answer("/live/play/", "{\"error\": {\"code\": 300202, \"message\": \"stamina\"}}");
+			Reply("live/play", "{\"error\": {\"code\": 300202, \"message\": \"stamina\"}}");
 			var scenes = new System.Collections.Generic.List<string>();
 			SceneManager.SceneBuilder = name => { scenes.Add(name); if (name == "Menu") Player.SceneList.Build(name); };
 			Menu.NextMenu = MenuType.SelectDeck;
 			SceneManager.LoadScene("Menu");
-			EngineLoop.Step();
-			// The deck select screen is shown (only recorded here).
+			EngineLoop.Run(5);
+			// The deck select screen is shown (its scene is only recorded here).
 			typeof(Menu).GetProperty("CurMenuType").SetValue(null, MenuType.SelectDeck);
+			Menu.IsChanging = false;
 			var deck = LiveJobTests.Asleep<SelectDeckController>();
 
 			LiveJobTests.Call(deck, "ChangeLive");
@@ -113,14 +72,14 @@ namespace Game.Tests
 		[Fact]
 		public void TheLiveResultIsSentAgainAfterAnErrorAndItsReplyStartsTheResultCurtain()
 		{
-			Answer("/live/result/", "{\"error\": {\"code\": 300099, \"message\": \"busy\"}}");
+			Reply("live/result", "{\"error\": {\"code\": 300099, \"message\": \"busy\"}}");
 			int errors = 0;
 			Application.LogCallback onLog = (text, stack, type) =>
 			{
 				if (text.Contains("ErrorType.Others"))
 				{
 					errors++;
-					Answer("/live/result/", "{\"is_transit_review\": true, \"result_data\": {\"high_score\": 1234}}");
+					Reply("live/result", "{\"is_transit_review\": true, \"result_data\": {\"high_score\": 1234}}");
 				}
 			};
 			var curtain = Idle<ScreenCurtain>();
