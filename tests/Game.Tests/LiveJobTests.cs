@@ -38,10 +38,11 @@ namespace Game.Tests
 			return go.AddComponent<T>();
 		}
 
-		internal static void ScoreConfig(int[] fanserPoints)
+		internal static void ScoreConfig(int[] fanserPoints, MiniGameEvaluateData[] miniGameBands = null)
 		{
 			var config = ScriptableObject.CreateInstance<LiveScoreConfig>();
 			Set(config, "fanserPoints", fanserPoints);
+			Set(config, "miniGameEvaluateDatas", miniGameBands);
 			Resources.Register("LiveScoreConfig", config);
 		}
 
@@ -69,8 +70,8 @@ namespace Game.Tests
 			Assert.Equal(LiveFanser.Rarity.Failed, LiveFanser.GetFanserRarity(900, 5));
 		}
 
-		[Fact]
-		public void TheMiniGameShapeIsDrawnByTouchingItsPointsInOrderAndEndsOnTheLast()
+		/// <summary>A shape of three points 100 apart, progress 1/3 each, under an orthographic UI camera of the screen's size.</summary>
+		static MiniGameObject DrawObject()
 		{
 			var cameraObject = new GameObject("UICamera");
 			cameraObject.AddComponent<Camera>().orthographic = true;
@@ -96,6 +97,13 @@ namespace Game.Tests
 				points.Add(new MiniGameData.TargetInfo { targetPos = new Vector2(100f * i, 0f), progress = (i + 1) / 3f });
 			}
 			draw.Init(points);
+			return draw;
+		}
+
+		[Fact]
+		public void TheMiniGameShapeIsDrawnByTouchingItsPointsInOrderAndEndsOnTheLast()
+		{
+			var draw = DrawObject();
 			int finished = 0;
 			draw.Play(null, () => finished++);
 			System.Action<int> touch = i => draw.Touch(new Vector2(Screen.width / 2f + 100f * i, Screen.height / 2f));
@@ -110,6 +118,51 @@ namespace Game.Tests
 			touch(2);
 			Assert.Equal(1f, draw.Progress);
 			Assert.Equal(1, finished);
+		}
+
+		static MiniGameEvaluateData Band(EvaluateType type, float time)
+		{
+			return new MiniGameEvaluateData { evaluateType = type, time = time };
+		}
+
+		[Fact]
+		public void TheMiniGameIsGradedByTheLastTimeBandItsDrawingTimeFitsAndFailsOnReleaseOrTimeOut()
+		{
+			ScoreConfig(null, new[] { Band(EvaluateType.Miss, 0f), Band(EvaluateType.Ok, 9f), Band(EvaluateType.Good, 2f), Band(EvaluateType.Great, 1f) });
+			new GameObject("CriSoundManager").AddComponent<CriSoundManager>().enabled = false;
+			var sound = Asleep<LiveSound>();
+			Set(typeof(SingletonMonoBehaviour<LiveSound>), "instance", sound);
+			var game = new GameObject("MiniGameManager").AddComponent<MiniGameManager>();
+			game.enabled = false;
+			var draw = DrawObject();
+			Set(game, "drawObj", draw);
+			var effects = new Animator[5];
+			for (int i = 0; i < effects.Length; i++)
+			{
+				effects[i] = new GameObject("effect" + i).AddComponent<Animator>();
+			}
+			Set(game, "effectAnimes", effects);
+			var timeOver = new GameObject("timeOver");
+			timeOver.SetActive(false);
+			Set(game, "timeOverAnime", timeOver.AddComponent<Animator>());
+			Set(game, "voiceNameFormats", new string[5]);
+
+			System.Func<bool, int, float, EvaluateType> grade = (release, touched, seconds) =>
+			{
+				Set(game, "isFinished", false);
+				Set(draw, "applyCount", touched);
+				Set(sound, "finalBgmTime", 0f);
+				Set(sound, "bgmTime", seconds);
+				Call(game, release ? "OnReleaseEvent" : "OnMiniGameFinished", release ? new object[] { 0 } : new object[0]);
+				return LiveData.MiniGameEvaluateData.evaluateType;
+			};
+			Assert.Equal(EvaluateType.Good, grade(false, 3, 1.5f));
+			Assert.Equal(EvaluateType.Great, grade(false, 3, 0.5f));
+			Assert.Equal(EvaluateType.Ok, grade(false, 3, 2.5f));
+			Assert.Equal(EvaluateType.Miss, grade(true, 3, 0.5f));
+			Assert.False(timeOver.activeSelf);
+			Assert.Equal(EvaluateType.Miss, grade(false, 2, 2.9f));
+			Assert.True(timeOver.activeSelf);
 		}
 
 		[Fact]
