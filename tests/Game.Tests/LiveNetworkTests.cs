@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -47,18 +48,24 @@ namespace Game.Tests
 			Assert.Equal(new[] { 5, 0 }, LiveFanser.FanserList.ConvertAll(d => d.id));
 		}
 
+		/// <summary>The menu shell showing the screen; the scenes it loads after are only recorded.</summary>
+		static List<string> MenuShowing(MenuType type)
+		{
+			var scenes = new List<string>();
+			SceneManager.SceneBuilder = name => { scenes.Add(name); if (name == "Menu") Player.SceneList.Build(name); };
+			Menu.NextMenu = type;
+			SceneManager.LoadScene("Menu");
+			EngineLoop.Run(5);
+			typeof(Menu).GetProperty("CurMenuType").SetValue(null, type);
+			Menu.IsChanging = false;
+			return scenes;
+		}
+
 		[Fact]
 		public void StartingALiveWithoutEnoughStaminaTellsSoAndGoesBackToTheLiveSelect()
 		{
 			Reply("live/play", "{\"error\": {\"code\": 300202, \"message\": \"stamina\"}}");
-			var scenes = new System.Collections.Generic.List<string>();
-			SceneManager.SceneBuilder = name => { scenes.Add(name); if (name == "Menu") Player.SceneList.Build(name); };
-			Menu.NextMenu = MenuType.SelectDeck;
-			SceneManager.LoadScene("Menu");
-			EngineLoop.Run(5);
-			// The deck select screen is shown (its scene is only recorded here).
-			typeof(Menu).GetProperty("CurMenuType").SetValue(null, MenuType.SelectDeck);
-			Menu.IsChanging = false;
+			var scenes = MenuShowing(MenuType.SelectDeck);
 			var deck = LiveJobTests.Asleep<SelectDeckController>();
 
 			LiveJobTests.Call(deck, "ChangeLive");
@@ -67,6 +74,21 @@ namespace Game.Tests
 			Player.Screen.Click("popupOk");
 			Assert.True(EngineLoop.RunUntil(() => scenes.Contains("LiveSelect"), 600));
 			Assert.Null(deck.liveSceneName);
+		}
+
+		[Fact]
+		public void ADressBattleThatTheServerRefusesGoesBackToTheDressTop()
+		{
+			Reply("dress/battle", "{\"error\": {\"code\": 300099, \"message\": \"closed\"}}");
+			var scenes = MenuShowing(MenuType.DressDeckEdit);
+			LiveJobTests.Set(typeof(Dress.DressTop), "dressInfoData", new Dress.DressInfoData(1, "theme", 1, 2, 3, "hint"));
+			var edit = LiveJobTests.Asleep<Dress.DressDeckEditController>();
+			// The flick view hides the header.
+			Menu.Instance.Header.gameObject.SetActive(false);
+
+			LiveJobTests.Call(edit, "NwDressBattle");
+			Assert.True(EngineLoop.RunUntil(() => scenes.Contains("DressTop"), 3000));
+			Assert.True(Menu.Instance.Header.gameObject.activeSelf);
 		}
 
 		[Fact]
