@@ -10,11 +10,20 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>The live's commands through NetworkManager and the frame loop against the server stand-in.</summary>
-	public class LiveNetworkTests : ScreenFixture
+	public class LiveNetworkTests : ScreenFixture, IDisposable
 	{
 		public LiveNetworkTests()
 		{
 			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		}
+
+		/// <summary>Leaves no deck, dress battle or review guide behind for the next test.</summary>
+		void IDisposable.Dispose()
+		{
+			typeof(SingletonClass<DeckDataManager>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			LiveJobTests.Set(typeof(Dress.DressTop), "dressInfoData", null);
+			MenuTop.IsReviewGuide = false;
+			Dispose();
 		}
 
 		/// <summary>A component on an object that runs coroutines but not Start/Update.</summary>
