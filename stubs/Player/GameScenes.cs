@@ -2,6 +2,7 @@
 // with its component, the serialized fields a scene sets, everything else a blank placeholder.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Stage;
 using UnityEngine;
 using UnityEngine.UI;
@@ -84,10 +85,29 @@ namespace Player
 			{
 				Placeholders.PrefabFields.Add("MenuTop." + part);
 			}
+			AddScreenParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
 			}
+		}
+
+		/// <summary>The screens' fixed sets: a button per menu entry or tab (tab buttons animated by their state), the banners' two images.</summary>
+		static void AddScreenParts()
+		{
+			Placeholders.ArraySizes["ShopBanner.bannerImage"] = 2;
+			Placeholders.ArrayNames["CardMenu.cardMenuButtons"] = new[] { "SynthesisButton", "LimitBreakButton", "EvolutionButton", "SkillEnhanceButton", "TableButton", "DeckButton", "RegistButton", "ReleaseButton" };
+			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));
+			Tabs("Shop", Enum.GetValues(typeof(Shop.ShopType)).Cast<Shop.ShopType>().Where(t => t != Shop.ShopType.None).Select(t => t.ToString()));
+			Tabs("ItemExchangeShop", Enum.GetNames(typeof(ItemExchange.ItemExchangeShop.ExchangeShopType)).Skip(1));
+		}
+
+		static void Tabs(string screen, IEnumerable<string> tabs)
+		{
+			string[] names = tabs.Select(t => t + "Tab").ToArray();
+			Placeholders.ArrayNames[screen + ".tabButtons"] = names;
+			Placeholders.ArraySizes[screen + ".tabMarks"] = names.Length;
+			Placeholders.ExtraComponents[screen + ".tabButtons"] = new[] { typeof(Animator) };
 		}
 
 		/// <summary>The parts of the Menu scene beside the shell: the card popup window, the news popup, the purchase managers.</summary>

@@ -18,13 +18,19 @@ namespace Player
 	/// </summary>
 	public static class Placeholders
 	{
-		const int MaxDepth = 3;
+		const int MaxDepth = 4;
 
 		/// <summary>Fields ("Type.field") holding a prefab rather than a scene object, beside those named "...prefab"/"...Pref"/"...Base".</summary>
 		public static readonly HashSet<string> PrefabFields = new HashSet<string>();
 
 		/// <summary>Element counts ("Type.field") of arrays and lists a scene holds at a fixed size, beside the default one.</summary>
 		public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
+
+		/// <summary>Element names ("Type.field") of arrays and lists a scene holds one named object each of (a button per tab).</summary>
+		public static readonly Dictionary<string, string[]> ArrayNames = new Dictionary<string, string[]>();
+
+		/// <summary>Components ("Type.field") a field's objects carry beside its type (an Animator on a button animated by its state).</summary>
+		public static readonly Dictionary<string, Type[]> ExtraComponents = new Dictionary<string, Type[]>();
 
 		/// <summary>Fills the game's components on root and below.</summary>
 		public static void Fill(GameObject root)
@@ -102,7 +108,16 @@ namespace Player
 				data.name = name;
 				return data;
 			}
-			return IsPrefabField(c.GetType(), f) ? MakePrefab(name, t, depth) : MakeChild(c.transform, name, t, depth);
+			UnityEngine.Object made = IsPrefabField(c.GetType(), f) ? MakePrefab(name, t, depth) : MakeChild(c.transform, name, t, depth);
+			Type[] extra;
+			if (made is Component && ExtraComponents.TryGetValue(f.DeclaringType.Name + "." + f.Name, out extra))
+			{
+				foreach (Type e in extra)
+				{
+					((Component)made).gameObject.AddComponent(e);
+				}
+			}
+			return made;
 		}
 
 		/// <summary>The Unity object type of an array's or a list's elements; null for other types.</summary>
@@ -116,15 +131,21 @@ namespace Player
 		static object Blanks(Component c, FieldInfo f, int depth)
 		{
 			Type e = ElementType(f.FieldType);
+			string key = f.DeclaringType.Name + "." + f.Name;
+			string[] names;
 			int count;
-			if (!ArraySizes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out count))
+			if (ArrayNames.TryGetValue(key, out names))
+			{
+				count = names.Length;
+			}
+			else if (!ArraySizes.TryGetValue(key, out count))
 			{
 				count = e == typeof(Sprite) ? 10 : 1;
 			}
 			List<object> made = new List<object>();
 			for (int i = 0; i < count; i++)
 			{
-				UnityEngine.Object o = Make(c, f, f.Name + i, e, depth);
+				UnityEngine.Object o = Make(c, f, names != null ? names[i] : f.Name + i, e, depth);
 				if (o == null)
 				{
 					return EmptyValue(f.FieldType);
