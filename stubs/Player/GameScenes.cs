@@ -79,8 +79,6 @@ namespace Player
 			Scenes["LiveResult"] = () => BuildRoot("LiveResult", typeof(LiveResult));
 			Scenes["DressBattle"] = () => BuildRoot("DressBattle", typeof(Dress.DressBattle));
 			Placeholders.ArraySizes["MenuBanner.bannerImage"] = 2;
-			// A screen without transition objects ends its out animation at once.
-			Placeholders.ArraySizes["MenuObject.objs"] = 0;
 			foreach (string part in new[] { "presentListCustomParts", "loginBonusCustomParts", "eventLoginBonusCustomParts", "cardGetAnime", "NewUserLoginBonus", "premiumLoginBonus" })
 			{
 				Placeholders.PrefabFields.Add("MenuTop." + part);
@@ -96,6 +94,8 @@ namespace Player
 		static void AddScreenParts()
 		{
 			Placeholders.ArraySizes["ShopBanner.bannerImage"] = 2;
+			Placeholders.PrefabFields.Add("BaseDeckController.baseModel");
+			Placeholders.ArrayNames["MenuCameraManager.menuCameras"] = Enum.GetNames(typeof(CameraType));
 			Placeholders.ArrayNames["CardMenu.cardMenuButtons"] = new[] { "SynthesisButton", "LimitBreakButton", "EvolutionButton", "SkillEnhanceButton", "TableButton", "DeckButton", "RegistButton", "ReleaseButton" };
 			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));
 			Tabs("Shop", Enum.GetValues(typeof(Shop.ShopType)).Cast<Shop.ShopType>().Where(t => t != Shop.ShopType.None).Select(t => t.ToString()));
@@ -110,25 +110,31 @@ namespace Player
 			Placeholders.ExtraComponents[screen + ".tabButtons"] = new[] { typeof(Animator) };
 		}
 
-		/// <summary>The parts of the Menu scene beside the shell: the card popup window, the news popup, the purchase managers.</summary>
+		/// <summary>The parts of the Menu scene beside the shell: the card popup window, the news popup, the purchase managers, the cameras, the option popups.</summary>
 		static void AddMenuParts(GameObject menu)
 		{
-			foreach (Type t in new[] { typeof(CardPopUpWindow), typeof(MenuNewsPopup), typeof(Purchase.PurchaseManager), typeof(Purchase.IAPManager) })
+			foreach (Type t in new[] { typeof(CardPopUpWindow), typeof(MenuNewsPopup), typeof(Purchase.PurchaseManager), typeof(Purchase.IAPManager), typeof(MenuCameraManager) })
 			{
 				Placeholders.MakeChild(menu.transform, t.Name, t);
 			}
+			// The option screens' popup window (woken before the option screen that clears it), a popup prefab per option menu.
+			Component options = (Component)Placeholders.MakeChild(menu.transform, "OptionPopUpWindow", typeof(OptionPopUpWindow));
+			Type[] popUps = { typeof(MenuVolumeSet), typeof(AdjustTopOptionPopUpController), typeof(AdjustExampleOptionPopUpController), typeof(AdjustTapOptionPopUpController), typeof(PolicyOptionPopUpController), typeof(HelpOptionPopUpController) };
+			Placeholders.Set(options, "popUpList", popUps.Select((t, i) => ((Component)Placeholders.MakePrefab("OptionMenuPopUp" + (Option.MenuPopUp)i, t)).gameObject).ToArray());
 		}
 
 		/// <summary>A menu screen; the home screen also has the live button its scene wires to OnLive.</summary>
 		static void BuildScreen(string name, Type type)
 		{
-			if (type == typeof(MenuOption))
-			{
-				// The option scene's popup window, woken before the screen that clears it.
-				BuildRoot("OptionPopUpWindow", typeof(OptionPopUpWindow));
-			}
 			GameObject root = new GameObject(name, typeof(RectTransform));
 			Component screen = root.AddComponent(type);
+			// The screen comes in and goes out through its transition object; some screens wire their buttons when it has come in.
+			TransitionObject transition = (TransitionObject)Placeholders.MakeChild(root.transform, "transition", typeof(TransitionObject));
+			foreach (string anim in new[] { "InAnim", "OutAnim" })
+			{
+				transition.cmdDatas.Add(new TransitionObject.CmdData { name = anim, stateName = anim });
+			}
+			((MenuObject)screen).objs = new[] { transition };
 			if (screen is MenuTop)
 			{
 				Button live = (Button)Placeholders.MakeChild(root.transform, "liveButton", typeof(Button));
