@@ -65,6 +65,9 @@ namespace Player
 			{ MenuType.OptionSupport, typeof(MenuOptionSupport) },
 		};
 
+		/// <summary>Screens whose footer shows the decision button beside the back button.</summary>
+		static readonly HashSet<string> DecisionFooters = new HashSet<string> { "LiveSelect", "MenuResult", "MenuResultChara" };
+
 		static void AddGameScenes()
 		{
 			foreach (KeyValuePair<MenuType, Type> screen in MenuScreens)
@@ -73,6 +76,10 @@ namespace Player
 				string name = screen.Key.ToString();
 				Scenes[name] = () => BuildScreen(name, type);
 			}
+			Scenes["SelectDeck"] = () => { CharacterModels(); BuildScreen("SelectDeck", typeof(SelectDeckController)); };
+			// The menu's cameras, one for each CameraType; the live select carousel's jacket slots.
+			Placeholders.ArraySizes["MenuCameraManager.menuCameras"] = Enum.GetValues(typeof(CameraType)).Length;
+			Placeholders.Values["LiveSelectJacketManager.jacketNum"] = 5;
 			Scenes["Live"] = () => BuildRoot("Live", typeof(LiveMain));
 			Scenes["Live2D"] = () => BuildRoot("Live2D", typeof(Live2DMain));
 			Scenes["LiveMovie"] = () => BuildRoot("LiveMovie", typeof(LiveMovieMain));
@@ -95,7 +102,6 @@ namespace Player
 		{
 			Placeholders.ArraySizes["ShopBanner.bannerImage"] = 2;
 			Placeholders.PrefabFields.Add("BaseDeckController.baseModel");
-			Placeholders.ArrayNames["MenuCameraManager.menuCameras"] = Enum.GetNames(typeof(CameraType));
 			Placeholders.ArrayNames["CardMenu.cardMenuButtons"] = new[] { "SynthesisButton", "LimitBreakButton", "EvolutionButton", "SkillEnhanceButton", "TableButton", "DeckButton", "RegistButton", "ReleaseButton" };
 			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));
 			Tabs("Shop", Enum.GetValues(typeof(Shop.ShopType)).Cast<Shop.ShopType>().Where(t => t != Shop.ShopType.None).Select(t => t.ToString()));
@@ -144,9 +150,18 @@ namespace Player
 			{
 				// The other screens show the home button and the footer's back button.
 				Placeholders.Set(screen, "homeButtonType", Menu.ChangeType.Show);
-				Placeholders.Set(screen, "footerType", MenuFooter.Type.Return);
+				Placeholders.Set(screen, "footerType", DecisionFooters.Contains(name) ? MenuFooter.Type.ReturnDecision : MenuFooter.Type.Return);
 			}
 			Placeholders.Fill(root);
+		}
+
+		/// <summary>The character models the game loads by name: each character's default hair.</summary>
+		static void CharacterModels()
+		{
+			foreach (GameUnit.Name chara in Enum.GetValues(typeof(GameUnit.Name)))
+			{
+				Resources.Register("CharaModel/Hair/" + chara + "/norm/Hair", Placeholders.MakePrefab("Hair", typeof(HairModel)));
+			}
 		}
 
 		static void BuildRoot(string name, Type type)

@@ -1,0 +1,191 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using CRI.Adx2;
+using Gacha;
+using Purchase;
+using Server;
+using UnityEngine;
+using UnityEngine.UI;
+using VELBEVEX.Network;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Card, gacha, present, shop and exchange jobs through NetworkManager against the server stand-in.
+	/// </summary>
+	public class CardsJobTests : IDisposable
+	{
+		readonly string folder = Path.Combine(Path.GetTempPath(), "cardtest-" + Guid.NewGuid().ToString("N"));
+		readonly GameServer server;
+
+		public CardsJobTests()
+		{
+			Directory.CreateDirectory(folder);
+			UserDataLoader.SaveData.TutorialSavePointId = -1;
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			server = new GameServer(port, folder);
+			server.Start();
+			EngineLoop.Reset();
+			Application.persistentDataPath = folder;
+			typeof(SingletonClass<NetworkSetting>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			SingletonClass<CardDataManager>.Instance.CardList.Clear();
+			Player.SceneList.Build("Menu");
+			// The managers the app keeps for its whole run, as the player's GameController prefab holds them.
+			GameController controller = (GameController)typeof(Player.SceneList).GetMethod("GameControllerPrefab", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			UnityEngine.Object.Instantiate(controller.gameObject).SetActive(true);
+			NetworkSetting.Config.BaseURL = server.Url;
+			bool done = false;
+			NetworkManager.Initialize(e => done = e == null);
+			Assert.True(EngineLoop.RunUntil(() => done, 3000));
+			done = false;
+			LoginController.GetDefaultAsset(() => done = true);
+			Assert.True(EngineLoop.RunUntil(() => done, 3000));
+		}
+
+		public void Dispose()
+		{
+			server.Stop();
+			EngineLoop.Reset();
+			Directory.Delete(folder, true);
+		}
+
+		void Serve(string api, string json)
+		{
+			string file = Path.Combine(folder, api + ".json");
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllText(file, json);
+		}
+
+		/// <summary>A screen's scene as the player builds it.</summary>
+		static T Screen<T>(MenuType type) where T : Component
+		{
+			Player.SceneList.Build(type.ToString());
+			GameObject root = GameObject.Find(type.ToString());
+			// A button made in the editor draws with its own image.
+			foreach (Button button in root.GetComponentsInChildren<Button>(true))
+			{
+				button.targetGraphic = button.targetGraphic ?? button.GetComponent<Image>();
+			}
+			return root.GetComponent<T>();
+		}
+
+		/// <summary>A part (row, popup) of a screen, its fields filled as the scene has them.</summary>
+		static T Part<T>(string name) where T : Component
+		{
+			GameObject root = new GameObject(name);
+			T part = root.AddComponent<T>();
+			Player.Placeholders.Fill(root);
+			return part;
+		}
+
+		static void Call(object target, string method, params object[] args)
+		{
+			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+		}
+
+		static T Get<T>(object target, string field)
+		{
+			return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+		}
+
+		[Fact]
+		public void GachaListThenATicketPlayHandsTheUpdatedCardsToTheCardList()
+		{
+			Serve("gacha/list", "{\"user_data\": {\"carddass_ticket\": 3}, \"gacha_list\": [{\"gacha_id\": 5, \"gacha_type\": 1, \"pack_list\": [{\"pack_id\": 1, \"use_ticket_count\": 1, \"get_card_count\": 1}]}]}");
+			Serve("gacha/play", "{\"user_data\": {\"carddass_ticket\": 2}, \"get_card_list\": [{\"card_id\": \"c1\", \"is_new\": true}], \"update_card_list\": [{\"card_id\": \"c1\", \"pile_count\": 1}]}");
+			GachaController gacha = Screen<GachaController>(MenuType.Gacha);
+			bool ready = false;
+			gacha.Init(() => ready = true);
+			Assert.True(EngineLoop.RunUntil(() => ready, 3000));
+			Assert.Equal(5, Get<System.Collections.Generic.List<GachaData>>(gacha, "gachaList")[0].GachaId);
+			Assert.Equal(3, SingletonClass<GameData>.Instance.UserData.CarddassTicket);
+
+			Call(gacha, "PlayTicketGacha", 1);
+			Assert.True(EngineLoop.RunUntil(() => SingletonClass<CardDataManager>.Instance.CardList.Count == 1, 3000));
+			Assert.Equal("c1", SingletonClass<CardDataManager>.Instance.CardList[0].Values.CardId);
+			Assert.Equal(2, SingletonClass<GameData>.Instance.UserData.CarddassTicket);
+		}
+
+		[Fact]
+		public void PresentBoxPagesThenClaimsOneAndAllIntoTheCardList()
+		{
+			Serve("present/list", "{\"show_count\": 10, \"present_count\": 25, \"present_list\": [{\"present_id\": 7, \"item_type\": 5, \"create_at\": \"2020-01-02 03:04:05\"}]}");
+			Serve("present/get", "{\"user_data\": {\"present_count\": 24}, \"get_card_data\": {\"card_id\": \"c1\", \"pile_count\": 1}}");
+			Serve("present/get_all", "{\"user_data\": {\"present_count\": 0}, \"present_data\": {\"get_item_count\": 24}, \"get_card_list\": [{\"card_id\": \"c2\", \"pile_count\": 1}]}");
+			PresentBoxPopUpController box = Part<PresentBoxPopUpController>("PresentBox");
+			bool loaded = false;
+			box.LoadData(() => loaded = true);
+			Assert.True(EngineLoop.RunUntil(() => loaded, 3000));
+			box.SetWindow(PopupWindowManager.OpenCustom(box.gameObject), () => { });
+			Button left = Get<Button>(box, "pageLeftButton");
+			Button right = Get<Button>(box, "pageRightButton");
+			Assert.Equal((false, true), (left.enabled, right.enabled));
+
+			for (int page = 2; page <= 3; page++)
+			{
+				right.onClick.Invoke();
+				Assert.True(EngineLoop.RunUntil(() => !NetworkSetting.Instance.Request.IsBusy, 3000));
+			}
+			Assert.False(right.enabled);
+			Assert.Equal((true, 3), (left.enabled, Get<int>(box, "currentPage")));
+
+			box.GetComponentsInChildren<PresentListItem>().Last().GetComponentsInChildren<Button>().First(b => b.name == "receiveButton").onClick.Invoke();
+			var cards = SingletonClass<CardDataManager>.Instance.CardList;
+			Assert.True(EngineLoop.RunUntil(() => cards.Count == 1, 3000));
+			Get<Button>(box, "receiveGetAllData").onClick.Invoke();
+			Assert.True(EngineLoop.RunUntil(() => cards.Count == 2, 3000));
+			Assert.Equal(new[] { "c1", "c2" }, cards.Select(c => c.Values.CardId));
+		}
+
+		[Fact]
+		public void ShopRowsGreyOutOverTheLimitTheCapOrThePointsAndTheRestBuys()
+		{
+			SingletonClass<GameData>.Instance.UserData.Set(new NwDataShopList.OutParameter.UserData { fan_club_point = 100 });
+			var items = JsonUtility.FromJson<NwDataShopList.OutParameter>("{\"shop_item_list\": ["
+				+ "{\"shop_item_id\": 1, \"item_type\": 1, \"need_fan_club_point\": 100, \"limit_count\": 1, \"possession_count\": 9998},"
+				+ "{\"shop_item_id\": 2, \"item_type\": 2, \"need_fan_club_point\": 10, \"limit_count\": 0},"
+				+ "{\"shop_item_id\": 3, \"item_type\": 2, \"need_fan_club_point\": 10, \"limit_count\": 5, \"possession_count\": 99},"
+				+ "{\"shop_item_id\": 4, \"item_type\": 1, \"need_fan_club_point\": 101, \"limit_count\": 5}]}").shop_item_list;
+			int refreshed = 0;
+			ShopItemListBoard[] rows = items.Select(item =>
+			{
+				ShopItemListBoard row = Part<ShopItemListBoard>("Row");
+				row.Init(item, () => refreshed++);
+				return row;
+			}).ToArray();
+			Assert.Equal(new[] { false, true, true, true }, rows.Select(r => Get<GameObject>(r, "alertObj").activeSelf));
+			Assert.Equal(new[] { "Shop.DontBuyLimitMax", "Shop.DontBuyItemMax", "Shop.FPShortage" }, rows.Skip(1).Select(r => Get<Text>(r, "alertText").text));
+
+			Serve("shop/buy", "{}");
+			Get<Button>(rows[0], "button").onClick.Invoke();
+			Player.Screen.Click("popupOk");
+			Assert.True(EngineLoop.RunUntil(() => refreshed == 1, 3000));
+		}
+
+		[Fact]
+		public void AnItemPurchaseTheStoreLeavesUnpaidGrantsNothing()
+		{
+			PurchaseManager purchase = SingletonMonoBehaviour<PurchaseManager>.Instance;
+			int granted = 0;
+			purchase.Initialize(new[] { "item_1" }, null, () => granted++);
+			EngineLoop.Run(2);
+			Serve("purchase/play_item", "{}");
+
+			// Under twenty, an amount over the day's remaining limit stops at the limit popup.
+			purchase.ItemPurchase("item_1", -1, () => granted++);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PurchaseMaximumPopup>());
+			SingletonClass<GameData>.Instance.UserData.Set(new NwDataPurchaseItemList.OutParameter.UserData { product_rank = (int)ProductRank.Older20 });
+			purchase.ItemPurchase("item_1", -1, () => granted++);
+			EngineLoop.Run(60);
+			Assert.Equal(0, granted);
+		}
+	}
+}
