@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Each test runs in the same process, so the game's static flags and values (numbers, enums,
+	/// strings) are put back to what they were before the first test, and its singletons are
+	/// cleared, whenever a test empties the world with EngineLoop.Reset, as a fresh start of the
+	/// program would have them.
+	/// </summary>
+	static class GameStateReset
+	{
+		const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+		static List<KeyValuePair<FieldInfo, object>> saved;
+		static List<FieldInfo> singletons;
+
+		[ModuleInitializer]
+		internal static void Hook()
+		{
+			Type[] types = typeof(GameMaster).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).ToArray();
+			saved = types.SelectMany(t => t.GetFields(Statics))
+				.Where(f => !f.IsLiteral && !f.IsInitOnly && IsPlain(f.FieldType))
+				.Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
+			singletons = types.SelectMany(t => new[] { Instance(typeof(SingletonClass<>), t), Instance(typeof(SingletonMonoBehaviour<>), t) })
+				.Where(f => f != null).ToList();
+			EngineLoop.OnReset += Reset;
+		}
+
+		static void Reset()
+		{
+			foreach (KeyValuePair<FieldInfo, object> s in saved)
+			{
+				s.Key.SetValue(null, s.Value);
+			}
+			foreach (FieldInfo f in singletons)
+			{
+				f.SetValue(null, null);
+			}
+		}
+
+		static bool IsPlain(Type t)
+		{
+			t = Nullable.GetUnderlyingType(t) ?? t;
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime);
+		}
+
+		static FieldInfo Instance(Type singleton, Type t)
+		{
+			try
+			{
+				return singleton.MakeGenericType(t).GetField("instance", Statics);
+			}
+			catch (ArgumentException)
+			{
+				// t does not meet the singleton's constraints.
+				return null;
+			}
+		}
+	}
+}
