@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Server;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using VELBEVEX.Network;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Title jobs after the boot: account transfer and link through the browser and the deep link,
+	/// and the offer to resume an interrupted live, from scene "Top" against the server stand-in.
+	/// </summary>
+	public class TitleJobTests : IDisposable
+	{
+		readonly string folder = Path.Combine(Path.GetTempPath(), "titletest-" + Guid.NewGuid().ToString("N"));
+		readonly List<string> scenes = new List<string>();
+		readonly GameServer server;
+
+		public TitleJobTests()
+		{
+			Directory.CreateDirectory(folder);
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			server = new GameServer(port, Path.Combine(folder, "server"));
+			server.Start();
+			Reply("title/bnmigration_info", "{\"landalin_url\": \"https://id.example/migrate\"}");
+			Reply("title/bnlogin_info", "{\"landalin_url\": \"https://id.example/link\"}");
+		}
+
+		public void Dispose()
+		{
+			server.Stop();
+			EngineLoop.Reset();
+			Directory.Delete(folder, true);
+		}
+
+		void Reply(string api, string json)
+		{
+			string file = Path.Combine(folder, "server", api + ".json");
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllText(file, json);
+		}
+
+		/// <summary>A fresh start of the app on the same data folder (as BootTests); the live and menu scenes are only recorded.</summary>
+		void Start(bool linkOffered = false)
+		{
+			EngineLoop.Reset();
+			scenes.Clear();
+			Application.persistentDataPath = folder;
+			foreach (Type t in new[] { typeof(NetworkSetting), typeof(GameData) })
+			{
+				typeof(SingletonClass<>).MakeGenericType(t).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			}
+			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+			UrlSchemeReceiver.BnServerResponseEvent = null;
+			Top.isCheckLandalinLogin = !linkOffered;
+			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
+			SceneManager.SceneBuilder = name => { scenes.Add(name); if (name == "Top") Player.SceneList.Build(name); };
+			SceneManager.LoadScene("Top");
+			Assert.True(EngineLoop.RunUntil(() => LoginController.IsInitialized, 600));
+		}
+
+		static void Click(string name)
+		{
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Button>().Any(b => b.name == name && b.IsInteractable()), 600), name + Player.Screen.Texts());
+			EngineLoop.Run(5);
+			Player.Screen.Click(name);
+		}
+
+		static string Popup()
+		{
+			PopupWindow window = null;
+			Assert.True(EngineLoop.RunUntil(() => (window = UnityEngine.Object.FindObjectsOfType<PopupWindow>().FirstOrDefault(w => w.IsActive && !w.IsAnime)) != null, 600));
+			return window.DetailText.text;
+		}
+
+		/// <summary>Taps the popup's button and waits for the popup to close.</summary>
+		static void Answer(string button)
+		{
+			PopupWindow window = UnityEngine.Object.FindObjectsOfType<PopupWindow>().First(w => w.IsActive);
+			Click(button);
+			Assert.True(EngineLoop.RunUntil(() => !window || !window.IsActive, 600));
+		}
+
+		void RunTo(string scene)
+		{
+			Assert.True(EngineLoop.RunUntil(() => scenes.Contains(scene), 1200), string.Join(",", scenes) + Player.Screen.Texts());
+		}
+
+		/// <summary>An account made by entry, past the tutorial, stored for the next start.</summary>
+		void Account()
+		{
+			Start();
+			UserDataLoader.SaveData.TutorialSavePointId = -1;
+			NetworkError error = new NetworkError(NetworkError.ClientType.InvalidAuthParameter);
+			NetworkManager.ExecEntry(e => error = e);
+			Assert.True(EngineLoop.RunUntil(() => error == null, 600));
+			UserDataLoader.Save();
+		}
+
+		/// <summary>Title, terms, "continue" (transfer): the browser opens the server's page, the deep link brings the code.</summary>
+		void Transfer()
+		{
+			Start();
+			Click("touchNext");
+			Click("acceptButton");
+			Click("continueGameButton");
+			Assert.True(EngineLoop.RunUntil(() => UrlSchemeReceiver.BnServerResponseEvent != null, 600));
+			Assert.Equal("https://id.example/migrate", Application.lastOpenedURL);
+			UrlSchemeReceiver.BnServerResponseEvent("?code=MIGRATE1");
+		}
+
+		[Fact]
+		public void ATransferByTheDeepLinkCodeStoresTheAccountLogsInAndReachesTheMenuAndIsRefusedOnceAnAccountIsThere()
+		{
+			Transfer();
+			Assert.Equal("Top.LandalinMigrationSucceeded", Popup());
+			string userId = NetworkSetting.Instance.Auth.UserId;
+			Assert.NotEmpty(userId);
+			Answer("popupOk");
+			RunTo("Menu");
+			Assert.True(LoginController.IsLogin);
+
+			NetworkError error = null;
+			NetworkManager.ExecMigration("AGAIN", e => error = e);
+			Assert.Equal(NetworkError.ClientType.AlreadyRegistered, error.ClientErrorType);
+			Assert.Equal(userId, NetworkSetting.Instance.Auth.UserId);
+		}
+
+		[Fact]
+		public void TheLinkOfferedAfterLoginOpensTheBrowserAndTheDeepLinkCodeLogsInThenTheTitleGoesOn()
+		{
+			Account();
+			Start(linkOffered: true);
+			Click("touchNext");
+			Click("acceptButton");
+			Assert.Equal("Top.TransferMessage1", Popup());
+			Answer("popupOk");
+			Assert.Equal("Top.TransferMessage2", Popup());
+			Answer("popupOk");
+			Popup();
+			Answer("popupOk");
+			Assert.True(EngineLoop.RunUntil(() => UrlSchemeReceiver.BnServerResponseEvent != null, 600));
+			Assert.Equal("https://id.example/link", Application.lastOpenedURL);
+
+			// A launch without the code marker is ignored; the reply decides the message.
+			UrlSchemeReceiver.BnServerResponseEvent("app://open");
+			EngineLoop.Run(30);
+			Assert.Null(UnityEngine.Object.FindObjectsOfType<PopupWindow>().FirstOrDefault(w => w.IsActive));
+			UrlSchemeReceiver.BnServerResponseEvent("?code=LINK1");
+			Assert.Equal("Top.LandalinLoginFailed", Popup());
+			Answer("popupOk");
+			Reply("title/login_landalin", "{\"is_succeeded\": true}");
+			UrlSchemeReceiver.BnServerResponseEvent("?code=LINK1");
+			Assert.Equal("Top.LandalinLoginSucceeded", Popup());
+			Answer("popupOk");
+
+			Click("touchNext");
+			Click("acceptButton");
+			RunTo("Menu");
+		}
+
+		/// <summary>An account whose last live was cut off (2D live, deck 2), logging in from the title.</summary>
+		void InterruptedLive()
+		{
+			LivePlayData.SaveData.MasterId = 5;
+			LivePlayData.SaveData.DeckId = 2;
+			LivePlayData.SaveData.IsRetry = true;
+			LivePlayData.SaveData.PlayMode = (int)Live.PlayType.TwoDLiveGame;
+			UserDataLoader.Save();
+			Start();
+			Click("touchNext");
+			Click("acceptButton");
+		}
+
+		[Fact]
+		public void AnInterruptedLiveIsOfferedAfterLoginWithTheServersResumeDataAndItsDeck()
+		{
+			Account();
+			Reply("live/resume", "{\"back_costume_ids\": \"1,1,1,1\", \"full_combo_count\": 12}");
+			InterruptedLive();
+			Assert.Equal("Top.ResumeLiveConfirm", Popup());
+			Assert.Equal(1, SingletonClass<DeckDataManager>.Instance.SelectIdx);
+			Assert.Equal(12, LivePlayData.FullComboCount);
+			Assert.True(LivePlayData.IsRetry);
+			Assert.DoesNotContain("Menu", scenes);
+		}
+
+		[Fact]
+		public void ADeclinedOrUnknownResumeClearsTheRetryAndGoesToTheMenu()
+		{
+			Account();
+			Reply("live/resume", "{\"back_costume_ids\": \"1,1,1,1\"}");
+			InterruptedLive();
+			Popup();
+			Answer("popupNo");
+			RunTo("Menu");
+			Assert.False(LivePlayData.IsRetry);
+
+			Reply("live/resume", "{\"error\": {\"code\": 300002, \"message\": \"no live\"}}");
+			InterruptedLive();
+			RunTo("Menu");
+			Assert.False(LivePlayData.IsRetry);
+		}
+	}
+}
