@@ -2,6 +2,7 @@
 // with its component, the serialized fields a scene sets, everything else a blank placeholder.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Stage;
 using UnityEngine;
 using UnityEngine.UI;
@@ -64,6 +65,9 @@ namespace Player
 			{ MenuType.OptionSupport, typeof(MenuOptionSupport) },
 		};
 
+		/// <summary>Screens whose footer shows the decision button beside the back button.</summary>
+		static readonly HashSet<string> DecisionFooters = new HashSet<string> { "LiveSelect", "MenuResult", "MenuResultChara" };
+
 		static void AddGameScenes()
 		{
 			foreach (KeyValuePair<MenuType, Type> screen in MenuScreens)
@@ -72,43 +76,71 @@ namespace Player
 				string name = screen.Key.ToString();
 				Scenes[name] = () => BuildScreen(name, type);
 			}
+			Scenes["SelectDeck"] = () => { CharacterModels(); BuildScreen("SelectDeck", typeof(SelectDeckController)); };
+			// The menu's cameras, one for each CameraType; the live select carousel's jacket slots.
+			Placeholders.ArraySizes["MenuCameraManager.menuCameras"] = Enum.GetValues(typeof(CameraType)).Length;
+			Placeholders.Values["LiveSelectJacketManager.jacketNum"] = 5;
 			Scenes["Live"] = () => BuildRoot("Live", typeof(LiveMain));
 			Scenes["Live2D"] = () => BuildRoot("Live2D", typeof(Live2DMain));
 			Scenes["LiveMovie"] = () => BuildRoot("LiveMovie", typeof(LiveMovieMain));
 			Scenes["LiveResult"] = () => BuildRoot("LiveResult", typeof(LiveResult));
 			Scenes["DressBattle"] = () => BuildRoot("DressBattle", typeof(Dress.DressBattle));
 			Placeholders.ArraySizes["MenuBanner.bannerImage"] = 2;
-			// A screen without transition objects ends its out animation at once.
-			Placeholders.ArraySizes["MenuObject.objs"] = 0;
 			foreach (string part in new[] { "presentListCustomParts", "loginBonusCustomParts", "eventLoginBonusCustomParts", "cardGetAnime", "NewUserLoginBonus", "premiumLoginBonus" })
 			{
 				Placeholders.PrefabFields.Add("MenuTop." + part);
 			}
+			AddScreenParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
 			}
 		}
 
-		/// <summary>The parts of the Menu scene beside the shell: the card popup window, the news popup, the purchase managers.</summary>
+		/// <summary>The screens' fixed sets: a button per menu entry or tab (tab buttons animated by their state), the banners' two images.</summary>
+		static void AddScreenParts()
+		{
+			Placeholders.ArraySizes["ShopBanner.bannerImage"] = 2;
+			Placeholders.PrefabFields.Add("BaseDeckController.baseModel");
+			Placeholders.ArrayNames["CardMenu.cardMenuButtons"] = new[] { "SynthesisButton", "LimitBreakButton", "EvolutionButton", "SkillEnhanceButton", "TableButton", "DeckButton", "RegistButton", "ReleaseButton" };
+			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));
+			Tabs("Shop", Enum.GetValues(typeof(Shop.ShopType)).Cast<Shop.ShopType>().Where(t => t != Shop.ShopType.None).Select(t => t.ToString()));
+			Tabs("ItemExchangeShop", Enum.GetNames(typeof(ItemExchange.ItemExchangeShop.ExchangeShopType)).Skip(1));
+		}
+
+		static void Tabs(string screen, IEnumerable<string> tabs)
+		{
+			string[] names = tabs.Select(t => t + "Tab").ToArray();
+			Placeholders.ArrayNames[screen + ".tabButtons"] = names;
+			Placeholders.ArraySizes[screen + ".tabMarks"] = names.Length;
+			Placeholders.ExtraComponents[screen + ".tabButtons"] = new[] { typeof(Animator) };
+		}
+
+		/// <summary>The parts of the Menu scene beside the shell: the card popup window, the news popup, the purchase managers, the cameras, the option popups.</summary>
 		static void AddMenuParts(GameObject menu)
 		{
-			foreach (Type t in new[] { typeof(CardPopUpWindow), typeof(MenuNewsPopup), typeof(Purchase.PurchaseManager), typeof(Purchase.IAPManager) })
+			foreach (Type t in new[] { typeof(CardPopUpWindow), typeof(MenuNewsPopup), typeof(Purchase.PurchaseManager), typeof(Purchase.IAPManager), typeof(MenuCameraManager) })
 			{
 				Placeholders.MakeChild(menu.transform, t.Name, t);
 			}
+			// The option screens' popup window (woken before the option screen that clears it), a popup prefab per option menu.
+			Component options = (Component)Placeholders.MakeChild(menu.transform, "OptionPopUpWindow", typeof(OptionPopUpWindow));
+			Type[] popUps = { typeof(MenuVolumeSet), typeof(AdjustTopOptionPopUpController), typeof(AdjustExampleOptionPopUpController), typeof(AdjustTapOptionPopUpController), typeof(PolicyOptionPopUpController), typeof(HelpOptionPopUpController) };
+			Placeholders.Set(options, "popUpList", popUps.Select((t, i) => ((Component)Placeholders.MakePrefab("OptionMenuPopUp" + (Option.MenuPopUp)i, t)).gameObject).ToArray());
 		}
 
 		/// <summary>A menu screen; the home screen also has the live button its scene wires to OnLive.</summary>
 		static void BuildScreen(string name, Type type)
 		{
-			if (type == typeof(MenuOption))
-			{
-				// The option scene's popup window, woken before the screen that clears it.
-				BuildRoot("OptionPopUpWindow", typeof(OptionPopUpWindow));
-			}
 			GameObject root = new GameObject(name, typeof(RectTransform));
 			Component screen = root.AddComponent(type);
+			// The screen comes in and goes out through its transition object; some screens wire their buttons when it has come in.
+			TransitionObject transition = (TransitionObject)Placeholders.MakeChild(root.transform, "transition", typeof(TransitionObject));
+			foreach (string anim in new[] { "InAnim", "OutAnim" })
+			{
+				transition.cmdDatas.Add(new TransitionObject.CmdData { name = anim, stateName = anim });
+			}
+			((MenuObject)screen).objs = new[] { transition };
 			if (screen is MenuTop)
 			{
 				Button live = (Button)Placeholders.MakeChild(root.transform, "liveButton", typeof(Button));
@@ -118,9 +150,18 @@ namespace Player
 			{
 				// The other screens show the home button and the footer's back button.
 				Placeholders.Set(screen, "homeButtonType", Menu.ChangeType.Show);
-				Placeholders.Set(screen, "footerType", MenuFooter.Type.Return);
+				Placeholders.Set(screen, "footerType", DecisionFooters.Contains(name) ? MenuFooter.Type.ReturnDecision : MenuFooter.Type.Return);
 			}
 			Placeholders.Fill(root);
+		}
+
+		/// <summary>The character models the game loads by name: each character's default hair.</summary>
+		static void CharacterModels()
+		{
+			foreach (GameUnit.Name chara in Enum.GetValues(typeof(GameUnit.Name)))
+			{
+				Resources.Register("CharaModel/Hair/" + chara + "/norm/Hair", Placeholders.MakePrefab("Hair", typeof(HairModel)));
+			}
 		}
 
 		static void BuildRoot(string name, Type type)

@@ -18,13 +18,22 @@ namespace Player
 	/// </summary>
 	public static class Placeholders
 	{
-		const int MaxDepth = 3;
+		const int MaxDepth = 4;
 
 		/// <summary>Fields ("Type.field") holding a prefab rather than a scene object, beside those named "...prefab"/"...Pref"/"...Base".</summary>
 		public static readonly HashSet<string> PrefabFields = new HashSet<string>();
 
 		/// <summary>Element counts ("Type.field") of arrays and lists a scene holds at a fixed size, beside the default one.</summary>
 		public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
+
+		/// <summary>Element names ("Type.field") of arrays and lists a scene holds one named object each of (a button per tab).</summary>
+		public static readonly Dictionary<string, string[]> ArrayNames = new Dictionary<string, string[]>();
+
+		/// <summary>Components ("Type.field") a field's objects carry beside its type (an Animator on a button animated by its state).</summary>
+		public static readonly Dictionary<string, Type[]> ExtraComponents = new Dictionary<string, Type[]>();
+
+		/// <summary>Values ("Type.field") of plain fields a scene sets, such as a count of slots.</summary>
+		public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
 		/// <summary>Fills the game's components on root and below.</summary>
 		public static void Fill(GameObject root)
@@ -61,11 +70,22 @@ namespace Player
 			{
 				return;
 			}
-			foreach (FieldInfo f in SerializedFields(c.GetType()))
+			Fill(c, c, depth);
+		}
+
+		/// <summary>The fields of the component or of a serializable class it holds (whose objects hang under the component).</summary>
+		static void Fill(Component c, object target, int depth)
+		{
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
-				object value = f.GetValue(c);
+				object value = f.GetValue(target);
 				Type t = f.FieldType;
-				if (typeof(UnityEngine.Object).IsAssignableFrom(t))
+				object set;
+				if (Values.TryGetValue(f.DeclaringType.Name + "." + f.Name, out set))
+				{
+					f.SetValue(target, set);
+				}
+				else if (typeof(UnityEngine.Object).IsAssignableFrom(t))
 				{
 					if ((value as UnityEngine.Object) || depth >= MaxDepth)
 					{
@@ -74,16 +94,21 @@ namespace Player
 					UnityEngine.Object made = Make(c, f, f.Name, t, depth);
 					if (made != null)
 					{
-						f.SetValue(c, made);
+						f.SetValue(target, made);
 					}
 				}
 				else if (ElementType(t) != null && (value == null || ((IList)value).Count == 0) && depth < MaxDepth)
 				{
-					f.SetValue(c, Blanks(c, f, depth));
+					f.SetValue(target, Blanks(c, f, depth));
 				}
 				else if (value == null)
 				{
-					f.SetValue(c, EmptyValue(t));
+					f.SetValue(target, EmptyValue(t));
+				}
+				value = f.GetValue(target);
+				if (value != null && t.Assembly == c.GetType().Assembly && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && depth < MaxDepth)
+				{
+					Fill(c, value, depth);
 				}
 			}
 		}
@@ -102,7 +127,16 @@ namespace Player
 				data.name = name;
 				return data;
 			}
-			return IsPrefabField(c.GetType(), f) ? MakePrefab(name, t, depth) : MakeChild(c.transform, name, t, depth);
+			UnityEngine.Object made = IsPrefabField(c.GetType(), f) ? MakePrefab(name, t, depth) : MakeChild(c.transform, name, t, depth);
+			Type[] extra;
+			if (made is Component && ExtraComponents.TryGetValue(f.DeclaringType.Name + "." + f.Name, out extra))
+			{
+				foreach (Type e in extra)
+				{
+					((Component)made).gameObject.AddComponent(e);
+				}
+			}
+			return made;
 		}
 
 		/// <summary>The Unity object type of an array's or a list's elements; null for other types.</summary>
@@ -116,15 +150,21 @@ namespace Player
 		static object Blanks(Component c, FieldInfo f, int depth)
 		{
 			Type e = ElementType(f.FieldType);
+			string key = f.DeclaringType.Name + "." + f.Name;
+			string[] names;
 			int count;
-			if (!ArraySizes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out count))
+			if (ArrayNames.TryGetValue(key, out names))
+			{
+				count = names.Length;
+			}
+			else if (!ArraySizes.TryGetValue(key, out count))
 			{
 				count = e == typeof(Sprite) ? 10 : 1;
 			}
 			List<object> made = new List<object>();
 			for (int i = 0; i < count; i++)
 			{
-				UnityEngine.Object o = Make(c, f, f.Name + i, e, depth);
+				UnityEngine.Object o = Make(c, f, names != null ? names[i] : f.Name + i, e, depth);
 				if (o == null)
 				{
 					return EmptyValue(f.FieldType);
@@ -213,8 +253,13 @@ namespace Player
 			Component c = typeof(Transform).IsAssignableFrom(type) ? go.AddComponent(type) ?? go.transform : go.AddComponent(type);
 			if (c is UnityEngine.UI.Selectable)
 			{
-				// A button or toggle made in the editor comes with its Image.
-				go.AddComponent<UnityEngine.UI.Image>();
+				// A button or toggle made in the editor comes with its Image as the target graphic.
+				((UnityEngine.UI.Selectable)c).targetGraphic = go.AddComponent<UnityEngine.UI.Image>();
+			}
+			if (c is SkinnedMeshRenderer)
+			{
+				// An imported skinned mesh comes with its bones: here the one root bone.
+				((SkinnedMeshRenderer)c).bones = new[] { go.transform };
 			}
 			Fill(c, depth + 1);
 			return c;
