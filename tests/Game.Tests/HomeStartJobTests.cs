@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -15,7 +14,6 @@ namespace Game.Tests
 		public void HomeStartsAndOpensTheEntryPopupsOneAfterAnother()
 		{
 			Reply("home/index", "{\"comeback_item_message\": \"back\", \"approval_count\": 2, \"message_data\": {\"first_voice_id\": 1, \"first_message\": \"hi\"}, \"notification_list\": [{\"message\": \"n1\"}, null, {\"message\": \"n2\"}]}");
-			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			MenuTop top = Open<MenuTop>(MenuType.MenuTop);
 			Assert.True(((GameObject)Get(top, "approvalFriendNum")).activeSelf);
 			var shown = new List<string>();

@@ -28,6 +28,7 @@ namespace Game.Tests
 		protected ScreenFixture()
 		{
 			EngineLoop.Reset();
+			ClearPopups();
 			Directory.CreateDirectory(folder);
 			Application.persistentDataPath = folder;
 			foreach (Type t in new[] { typeof(NetworkSetting), typeof(GameData) })
@@ -57,7 +58,14 @@ namespace Game.Tests
 		{
 			server.Stop();
 			EngineLoop.Reset();
+			ClearPopups();
 			Directory.Delete(folder, true);
+		}
+
+		/// <summary>Forgets the pooled popup windows the emptied world has destroyed.</summary>
+		static void ClearPopups()
+		{
+			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		}
 
 		/// <summary>The server's reply to the API path (e.g. "friend/list"), as JSON.</summary>

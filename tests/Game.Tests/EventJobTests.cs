@@ -1,0 +1,77 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using VELBEVEX;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	/// <summary>Event top and rankings: the event's reply, its assets from the event bundle, the ranking lists.</summary>
+	public class EventJobTests : ScreenFixture, System.IDisposable
+	{
+		readonly string bundle = Path.Combine(Resources.RootPath, "eventjobtest_7");
+		readonly AssetName names = GameMaster.GetData<AssetName>();
+		readonly string[] fields = { "eventDataFormat", "eventBackGroundPath", "eventEndBackGroundPath", "eventRuleDataPath", "eventHelpListPath", "eventTransitShopPath", "eventPointTextSpritePath", "eventSelectLiveBackGround" };
+		readonly object[] kept;
+
+		/// <summary>The event's bundle: background, rule data (with its two textures), help list and sprites.</summary>
+		public EventJobTests()
+		{
+			kept = fields.Select(f => Get(names, f)).ToArray();
+			string[] values = { "eventjobtest_{0}", "bg", "endbg", "rule", "help", "shop", "point", "bg" };
+			for (int i = 0; i < fields.Length; i++)
+			{
+				Player.Placeholders.Set(names, fields[i], values[i]);
+			}
+			Directory.CreateDirectory(bundle);
+			foreach (string asset in new[] { "bg", "help", "shop", "point" })
+			{
+				File.WriteAllText(Path.Combine(bundle, asset + ".json"), "{}");
+			}
+			File.WriteAllText(Path.Combine(bundle, "rule.json"), "{\"dedicateCardsTexture\": \"eventjobtest_7/bg\", \"specialAwardsTexture\": \"eventjobtest_7/bg\"}");
+			EventLiveTopController.SelectEventId = 7;
+		}
+
+		public new void Dispose()
+		{
+			for (int i = 0; i < fields.Length; i++)
+			{
+				Player.Placeholders.Set(names, fields[i], kept[i]);
+			}
+			Directory.Delete(bundle, true);
+			base.Dispose();
+		}
+
+		/// <summary>The screen's buttons show their images, as in the scene.</summary>
+		static void Images(Component screen)
+		{
+			foreach (Button button in screen.GetComponentsInChildren<Button>(true))
+			{
+				button.targetGraphic = button.gameObject.AddComponent<Image>();
+			}
+		}
+
+		[Fact]
+		public void TheEventTopShowsTheEventsRankAndNextReward()
+		{
+			Reply("live/event_info", "{\"user_data\": {\"live_ticket\": 3}, \"event_data\": {\"event_id\": 7, \"event_type\": 2, \"open_type\": 1, \"event_point\": 1200, \"ranking\": 0, \"need_ranking_event_point\": 50, \"is_use_live_ticket\": true, \"point_reward_list\": [{\"event_point\": 1000, \"item_name\": \"a\"}, {\"event_point\": 1500, \"item_name\": \"b\"}]}}");
+			EventLiveTopController top = Open<EventLiveTopController>(MenuType.EventLiveTop, Images);
+			Assert.Equal("b", ((Text)Get(top, "nextRewardName")).text);
+			Assert.Equal(EventLiveTopController.OpenType.Opened, EventLiveTopController.OpenStatus);
+			Assert.True(((Button)Get(top, "moveLive")).enabled);
+			Assert.Equal(8f, ((HorizontalOrVerticalLayoutGroup)Get(top, "eventBoardUILayout")).spacing);
+			Assert.Equal(string.Format(TextManager.Get(TextType.EventRanking.NoRankIn), 50), Get(top, "rankString"));
+
+			Reply("live/event_ranking_info", "{\"event_ranking_data\": {\"ranking\": 0, \"user_ranking_info_list\": [{\"user_code\": \"A1\", \"ranking\": 1}, {\"user_code\": \"B2\", \"ranking\": 2}]}}");
+			SceneManager.SceneBuilder = Player.SceneList.Build;
+			Click((Button)Get(Get(top, "eventRanking"), "detailButton"));
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.EventRanking && !Menu.IsChanging, 600));
+			EventRanking ranking = Object.FindObjectOfType<EventRanking>();
+			Assert.Equal(2, ((Transform)Get(ranking, "listTarget")).childCount);
+			Assert.Equal(string.Format(TextManager.Get(TextType.EventRanking.NoRankIn), 50), ((Text)Get(ranking, "myNoRankText")).text);
+		}
+	}
+}
