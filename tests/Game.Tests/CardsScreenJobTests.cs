@@ -1,0 +1,43 @@
+using System.Linq;
+using ItemExchange;
+using UnityEngine;
+using UnityEngine.UI;
+using VELBEVEX;
+using Xunit;
+namespace Game.Tests
+{
+	/// <summary>Card screens and item exchange, opened as Menu opens them, against the server stand-in.</summary>
+	public class CardsScreenJobTests : ScreenFixture
+	{
+		[Fact]
+		public void ExchangeRowsGreyOutByLimitCapOrPointsAndTheConfirmClampsToWhatThePointsBuy()
+		{
+			Reply("exchange/shop_list", "{\"item_count\": 4, \"show_count\": 10, \"exchange_point_count\": 50, \"exchange_item_list\": ["
+				+ "{\"exchange_shop_item_id\": 1, \"item_type\": 2, \"limit_count\": 5, \"need_exchange_point\": 20, \"possession_count\": 9998},"
+				+ "{\"exchange_shop_item_id\": 2, \"item_type\": 2, \"limit_count\": 0, \"need_exchange_point\": 20},"
+				+ "{\"exchange_shop_item_id\": 3, \"item_type\": 6, \"limit_count\": 5, \"need_exchange_point\": 20, \"possession_count\": 99},"
+				+ "{\"exchange_shop_item_id\": 4, \"item_type\": 1, \"limit_count\": 5, \"need_exchange_point\": 60, \"possession_count\": 99}]}");
+			Reply("exchange/shop_buy", "{}");
+			ItemExchangeShop shop = Open<ItemExchangeShop>(MenuType.ItemExchangeShop, s => Player.Placeholders.Set(s, "tabButtons", Buttons(s, "tab", 3)));
+			var rows = ((Transform)Get(shop, "contentTarget")).GetComponentsInChildren<ItemExchangeShopItemList>();
+			Assert.Equal(new[] { false, true, true, true }, rows.Select(r => ((GameObject)Get(r, "alertObj")).activeSelf));
+			Assert.Equal(new[] { TextType.ExchangeShop.LimitMax, TextType.ExchangeShop.PossessionMax, TextType.ExchangeShop.Shortage }.Select(t => TextManager.Get(t)), rows.Skip(1).Select(r => ((Text)Get(r, "alertText")).text));
+
+			// The confirm and complete prefabs as their files hold them.
+			foreach (string prefab in new[] { "exchangeConfirmPrefab", "exchangeCompletePrefab" })
+			{
+				Component part = (Component)Get(rows[0], prefab);
+				Player.Placeholders.Fill(part.gameObject);
+				Player.Placeholders.Fill(((Component)Get(part, "iconPrefab")).gameObject);
+			}
+			Click((Button)Get(rows[0], "button"));
+			ItemExchangeShopConfirm confirm = Object.FindObjectOfType<ItemExchangeShopConfirm>();
+			Click((Button)Get(confirm, "unitsPlusButton"));
+			Click((Button)Get(confirm, "tensPlusButton"));
+			Assert.Equal(("0", "2"), (((Text)Get(confirm, "tensText")).text, ((Text)Get(confirm, "unitsText")).text));
+			Assert.False(((Button)Get(confirm, "unitsPlusButton")).interactable);
+			Player.Screen.Click("popupOk");
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<ItemExchangeShopComplete>() != null, 3000));
+		}
+	}
+}
