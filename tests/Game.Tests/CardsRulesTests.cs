@@ -105,5 +105,34 @@ namespace Game.Tests
 			Assert.True(hidden(Enhance.EnhanceType.SkillEnhance, maxed));
 			Enhance.EnhanceTableController.EnhanceType = Enhance.EnhanceType.None;
 		}
+
+		[Fact]
+		public void ReleaseLeavesOutLockedCardsAndTheLastCopyOfADeckCard()
+		{
+			var release = new GameObject("CardRelease").AddComponent<ReleaseTableController>();
+			var listed = (System.Collections.Generic.List<CardOverAllData>)typeof(BaseTableController).GetField("cardDataList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(release);
+			DeckOverAllData deck = new DeckOverAllData();
+			deck.BaseDeckData.Set(1, "", "n3", "", "");
+			SingletonClass<DeckDataManager>.Instance.DeckDatas.Add(deck);
+			Assert.Empty(SingletonClass<GameData>.Instance.UserData.ShowHomeCardId);
+			MethodInfo exclude = typeof(ReleaseTableController).GetMethod("CheckExclude", BindingFlags.Instance | BindingFlags.NonPublic);
+			Func<string, int, bool, bool> shown = (id, pile, locked) => {
+				CardOverAllData card = Card(id, CategoryType.Tops, 1, 100);
+				card.Values.PileCount = pile;
+				card.Values.IsLock = locked;
+				bool hidden = (bool)exclude.Invoke(release, new object[] { card });
+				if (!hidden)
+				{
+					listed.Add(card);
+				}
+				return !hidden;
+			};
+
+			Assert.False(shown("n1", 1, true));
+			Assert.True(shown("n2", 2, false));
+			// Of a deck card held twice, one copy may go and the other stays for the deck.
+			Assert.Equal((true, false), (shown("n3", 2, false), shown("n3", 2, false)));
+			SingletonClass<DeckDataManager>.Instance.DeckDatas.Clear();
+		}
 	}
 }
