@@ -153,6 +153,24 @@ namespace Player
 				Placeholders.Set(screen, "footerType", DecisionFooters.Contains(name) ? MenuFooter.Type.ReturnDecision : MenuFooter.Type.Return);
 			}
 			Placeholders.Fill(root);
+			foreach (ItemExchange.ItemExchangeMainCardManager cards in root.GetComponentsInChildren<ItemExchange.ItemExchangeMainCardManager>(true))
+			{
+				CardObjs(cards);
+			}
+		}
+
+		/// <summary>The exchange screen's four card slots (center, right, back, left), each a card image with its message and stamp.</summary>
+		static void CardObjs(ItemExchange.ItemExchangeMainCardManager cards)
+		{
+			ItemExchange.ItemExchangeMainCardManager.CardObjData[] slots = new ItemExchange.ItemExchangeMainCardManager.CardObjData[4];
+			for (int i = 0; i < slots.Length; i++)
+			{
+				RawImage card = (RawImage)Placeholders.MakeChild(cards.transform, "cardObjs" + i, typeof(RawImage));
+				slots[i].cardImage = card;
+				slots[i].messageImage = (Image)Placeholders.MakeChild(card.transform, "messageImage", typeof(Image));
+				slots[i].stampImage = (Image)Placeholders.MakeChild(card.transform, "stampImage", typeof(Image));
+			}
+			Placeholders.Set(cards, "cardObjs", slots);
 		}
 
 		/// <summary>The character models the game loads by name: each character's default hair.</summary>
