@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	/// <summary>Manuals: a screen's manual shows once after the tutorial, then never again.</summary>
+	/// <summary>Manuals (shown once after the tutorial) and the loading tips.</summary>
 	public class ManualJobTests : ScreenFixture
 	{
 		[Fact]
@@ -27,6 +27,19 @@ namespace Game.Tests
 			done = false;
 			ManualManager.Instance.Show(ManualType.CardSell, () => done = true);
 			Assert.True(done);
+		}
+
+		[Fact]
+		public void ATipOpensFromTheTipsListAndClosesWhenItsAnimationEnds()
+		{
+			TipsManager.Instance.Open();
+			EngineLoop.Run(2);
+			Assert.Equal("Tips", ((Text)Get(TipsManager.Instance, "tipsTitleNoImage")).text);
+			Assert.True(((GameObject)Get(TipsManager.Instance, "windowCanvas")).activeSelf);
+			bool closed = false;
+			TipsManager.Instance.Close(() => closed = true);
+			Assert.True(EngineLoop.RunUntil(() => closed, 600));
+			Assert.False(TipsManager.Instance.gameObject.activeSelf);
 		}
 	}
 }
