@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using ItemExchange;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,6 +39,39 @@ namespace Game.Tests
 			Assert.False(((Button)Get(confirm, "unitsPlusButton")).interactable);
 			Player.Screen.Click("popupOk");
 			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<ItemExchangeShopComplete>() != null, 3000));
+		}
+
+		[Fact]
+		public void TheDetailLockButtonStoresTheServersLockOnTheCard()
+		{
+			CardOverAllData card = new CardOverAllData();
+			card.Values.CardId = "c1";
+			SingletonClass<CardDataManager>.Instance.CardList.Add(card);
+			Reply("card/lock", "{\"lock_card\": {\"card_id\": \"c1\", \"is_lock\": true}}");
+			GameObject root = new GameObject("DetailPopUp");
+			DetailPopUpObject detail = root.AddComponent<DetailPopUpObject>();
+			Player.Placeholders.Fill(root);
+			typeof(DetailPopUpObject).GetField("detailCard", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(detail, card);
+			typeof(DetailPopUpObject).GetMethod("OnLockButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(detail, null);
+			Assert.True(EngineLoop.RunUntil(() => card.Values.IsLock, 3000));
+		}
+
+		[Fact]
+		public void ADeckSaveSendsTheSelectedDeckAndTakesTheServersCards()
+		{
+			DeckDataManager decks = SingletonClass<DeckDataManager>.Instance;
+			foreach (int id in new[] { 1, 2 })
+			{
+				DeckOverAllData deck = new DeckOverAllData();
+				deck.BaseDeckData.Set(id, "", "", "", "");
+				decks.DeckDatas.Add(deck);
+			}
+			decks.SelectIdx = 1;
+			Reply("card/deck_update", "{\"update_deck_list\": [{\"deck_id\": 2, \"card_id_list\": \"t,b,s,a\"}]}");
+			bool saved = false;
+			decks.PushDeckUpdate("a", "t", "b", "s", () => saved = true);
+			Assert.True(EngineLoop.RunUntil(() => saved, 3000));
+			Assert.Equal(("", "t"), (decks.DeckDatas[0].BaseDeckData.TopsCardId, decks.DeckDatas[1].BaseDeckData.TopsCardId));
 		}
 	}
 }
