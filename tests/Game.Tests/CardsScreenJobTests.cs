@@ -73,5 +73,26 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => saved, 3000));
 			Assert.Equal(("", "t"), (decks.DeckDatas[0].BaseDeckData.TopsCardId, decks.DeckDatas[1].BaseDeckData.TopsCardId));
 		}
+
+		[Fact]
+		public void LimitBreakIsOfferedOnlyWithTheFanClubPointsItCosts()
+		{
+			GameObject icon = new GameObject("BaseCard");
+			icon.AddComponent<CardIconController>();
+			Player.Placeholders.Fill(icon);
+			Resources.Register("BaseCard", icon);
+			CardOverAllData card = new CardOverAllData();
+			card.Values.CardId = "c1";
+			SingletonClass<CardDataManager>.Instance.CardList.Add(card);
+			SingletonClass<CardDataManager>.Instance.EnhanceId = "c1";
+			Reply("card/evolution_info", "{\"user_data\": {\"fan_club_point\": 100}, \"evolution_card_data\": {\"need_fan_club_point\": 100, \"material_list\": []}}");
+			Enhance.EnhanceTableController.EnhanceType = Enhance.EnhanceType.CardLimiteBreak;
+			var evolution = Open<Enhance.SkillEnhanceOrEvolution.EvolutionController>(MenuType.CardEvolution);
+			Enhance.EnhanceTableController.EnhanceType = Enhance.EnhanceType.None;
+			Assert.True(((Button)Get(evolution, "evolutionButton")).interactable);
+			SingletonClass<GameData>.Instance.UserData.Set(new NwDataCardEvolutionInfo.OutParameter.UserData { fan_club_point = 99 });
+			evolution.GetType().GetMethod("CheckEnableEvolution", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(evolution, null);
+			Assert.False(((Button)Get(evolution, "evolutionButton")).interactable);
+		}
 	}
 }
