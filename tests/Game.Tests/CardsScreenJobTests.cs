@@ -75,12 +75,40 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LimitBreakIsOfferedOnlyWithTheFanClubPointsItCosts()
+		public void TheCollectionPagesAsTheServerCountsAndStopsAtTheLastPage()
+		{
+			BaseCard();
+			Reply("card/collection_list", "{\"card_count\": 25, \"show_count\": 10, \"card_list\": [{\"card_id\": \"c1\", \"possession_type\": 2}]}");
+			CollectionListController collection = Open<CollectionListController>(MenuType.CollectionList);
+			Button right = (Button)typeof(BaseTableController).GetField("rightButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(collection);
+			for (int page = 2; page <= 3; page++)
+			{
+				Click(right);
+				Assert.True(EngineLoop.RunUntil(() => (int)typeof(BaseTableController).GetField("currentPageNum", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(collection) == page, 3000));
+			}
+			Assert.False(right.interactable);
+		}
+
+		/// <summary>The card icon prefab, blank.</summary>
+		static void BaseCard()
 		{
 			GameObject icon = new GameObject("BaseCard");
 			icon.AddComponent<CardIconController>();
 			Player.Placeholders.Fill(icon);
+			Digits(icon);
+			foreach (NumberSpriteController number in icon.GetComponentsInChildren<NumberSpriteController>(true))
+			{
+				number.gameObject.AddComponent<Image>();
+			}
 			Resources.Register("BaseCard", icon);
+			// The game keeps loaded prefabs for its whole run; the emptied world has destroyed the last one.
+			((System.Collections.IDictionary)typeof(ResourceManager).GetField("loadedUnityObjects", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Remove("BaseCard");
+		}
+
+		[Fact]
+		public void LimitBreakIsOfferedOnlyWithTheFanClubPointsItCosts()
+		{
+			BaseCard();
 			CardOverAllData card = new CardOverAllData();
 			card.Values.CardId = "c1";
 			SingletonClass<CardDataManager>.Instance.CardList.Add(card);

@@ -122,7 +122,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Number displays as the scene has them: a few digit images and the ten digit sprites.</summary>
-		static void Digits(GameObject root)
+		protected static void Digits(GameObject root)
 		{
 			foreach (NumberSpriteController number in root.GetComponentsInChildren<NumberSpriteController>(true))
 			{
