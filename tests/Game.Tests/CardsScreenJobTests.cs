@@ -122,5 +122,20 @@ namespace Game.Tests
 			evolution.GetType().GetMethod("CheckEnableEvolution", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(evolution, null);
 			Assert.False(((Button)Get(evolution, "evolutionButton")).interactable);
 		}
+
+		[Fact]
+		public void SkillEnhanceWithTooFewPointsStopsAtThePointsPopup()
+		{
+			BaseCard();
+			CardOverAllData card = new CardOverAllData();
+			card.Values.CardId = "c1";
+			card.SkillValues.Set(1, 1, 5);
+			SingletonClass<CardDataManager>.Instance.CardList.Add(card);
+			SingletonClass<CardDataManager>.Instance.EnhanceId = "c1";
+			Reply("card/enhance_skill_info", "{\"user_data\": {\"fan_club_point\": 99}, \"enhance_card_data\": {\"need_fan_club_point\": 100, \"material_list\": []}}");
+			var skill = Open<Enhance.SkillEnhanceOrEvolution.EnhanceSkillController>(MenuType.CardSkillEnhance);
+			Click((Button)Get(skill, "enhanceButton"));
+			Assert.Contains(TextManager.Get(TextType.CardEnhance.NotEnoughFcPoint), Player.Screen.Texts());
+		}
 	}
 }
