@@ -31,10 +31,6 @@ namespace Game.Tests
 			ClearPopups();
 			Directory.CreateDirectory(folder);
 			Application.persistentDataPath = folder;
-			foreach (Type t in new[] { typeof(NetworkSetting), typeof(GameData) })
-			{
-				typeof(SingletonClass<>).MakeGenericType(t).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			}
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			UserDataLoader.SaveData.TutorialSavePointId = -1;
 			var listener = new TcpListener(IPAddress.Loopback, 0);

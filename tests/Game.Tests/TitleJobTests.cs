@@ -57,10 +57,6 @@ namespace Game.Tests
 			EngineLoop.Reset();
 			scenes.Clear();
 			Application.persistentDataPath = folder;
-			foreach (Type t in new[] { typeof(NetworkSetting), typeof(GameData) })
-			{
-				typeof(SingletonClass<>).MakeGenericType(t).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			}
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			UrlSchemeReceiver.BnServerResponseEvent = null;

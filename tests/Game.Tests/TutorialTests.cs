@@ -56,10 +56,6 @@ namespace Game.Tests
 			EngineLoop.Reset();
 			Resources.RootPath = resources;
 			Application.persistentDataPath = folder;
-			foreach (Type t in new[] { typeof(NetworkSetting), typeof(GameData) })
-			{
-				typeof(SingletonClass<>).MakeGenericType(t).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			}
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			Top.isCheckLandalinLogin = true;
 			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
