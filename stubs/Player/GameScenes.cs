@@ -145,6 +145,7 @@ namespace Player
 			{
 				Button live = (Button)Placeholders.MakeChild(root.transform, "liveButton", typeof(Button));
 				live.onClick.AddListener(((MenuTop)screen).OnLive);
+				live.gameObject.AddComponent<Tutorial.TutorialObject>();
 			}
 			else
 			{

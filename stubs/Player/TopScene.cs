@@ -21,6 +21,12 @@ namespace Player
 			BusyChecks.Add(() => LoaderManager.Instance != null && LoaderManager.IsLoading);
 			Placeholders.PrefabFields.Add("Top.registLandalin");
 			Placeholders.PrefabFields.Add("GameGenerator.controller");
+			// The buttons the tutorial picks up carry its marker (object id 0).
+			foreach (string field in new[] { "MenuTop.gachaButton", "Menu.homeButton", "MenuFooter.decisionBtn", "BaseDeckController.recommendButton", "PackBoardController.playButton",
+				"ScenarioCornerListItem.readButton", "StoryData.readButton" })
+			{
+				Placeholders.ExtraComponents[field] = new[] { typeof(TutorialObject) };
+			}
 		}
 
 		static void BuildTop()
@@ -85,6 +91,7 @@ namespace Player
 				PopupWindow.ButtonData data = new PopupWindow.ButtonData();
 				Button button = (Button)Placeholders.MakeChild(root.transform, name, typeof(Button));
 				button.gameObject.AddComponent<Image>();
+				button.gameObject.AddComponent<TutorialObject>();
 				Placeholders.Set(data, "button", button);
 				Placeholders.Set(data, "image", Placeholders.MakeChild(button.transform, "image", typeof(Image)));
 				return data;
@@ -104,6 +111,14 @@ namespace Player
 			GameObject blocker = new GameObject("blockerObject", typeof(Canvas), typeof(CanvasGroup), typeof(CanvasCameraSetter));
 			blocker.transform.SetParent(root.transform, false);
 			Placeholders.Set(manager, "blockerObject", blocker);
+			// The message board (hidden until a message opens) holds the message text.
+			Component board = Hidden(root.transform, "messageBoardAnime", typeof(Animator));
+			Placeholders.Set(manager, "messageBoardAnime", board);
+			Placeholders.Set(manager, "messageText", Placeholders.MakeChild(board.transform, "messageText", typeof(Text)));
+			// The tracking events sent at the save points, one a save point of the tutorial data.
+			int[] events = Enumerable.Range(1, 6).ToArray();
+			Placeholders.Set(manager, "tutorialEventIdForIOS", events);
+			Placeholders.Set(manager, "tutorialEventIdForAndroid", events);
 			Placeholders.Fill(root);
 			EngineLoop.MakePrefab(root);
 			return root;

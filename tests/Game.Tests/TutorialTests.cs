@@ -29,6 +29,7 @@ namespace Game.Tests
 		readonly string folder = Path.Combine(Path.GetTempPath(), "tuttest-" + Guid.NewGuid().ToString("N"));
 		readonly List<string> scenes = new List<string>();
 		readonly GameServer server;
+		readonly string dataFile, shippedData;
 
 		public TutorialTests()
 		{
@@ -39,8 +40,9 @@ namespace Game.Tests
 				Directory.CreateDirectory(Path.GetDirectoryName(copy));
 				File.Copy(file, copy);
 			}
-			string dataFile = Path.Combine(resources, "tutorial", "tutorialdata", "TutorialData.json");
-			var data = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(dataFile));
+			dataFile = Path.Combine(resources, "tutorial", "tutorialdata", "TutorialData.json");
+			shippedData = File.ReadAllText(dataFile);
+			var data = Newtonsoft.Json.Linq.JObject.Parse(shippedData);
 			data["scenarioList"] = Newtonsoft.Json.Linq.JArray.Parse(Steps);
 			var responses = Enumerable.Repeat("{}", 10).ToArray();
 			responses[0] = (string)data["apiResponse"][0];
@@ -76,6 +78,50 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Button>().Any(b => b.name == name && b.IsInteractable()), 600), name);
 			EngineLoop.Run(5);
 			Player.Screen.Click(name);
+		}
+
+		/// <summary>Starts the title on the shipped tutorial data and accepts the terms.</summary>
+		static void Title()
+		{
+			SceneManager.SceneBuilder = Player.SceneList.Build;
+			SceneManager.LoadScene("Top");
+			Assert.True(EngineLoop.RunUntil(() => LoginController.IsInitialized, 600));
+			Click("touchNext");
+			Click("acceptButton");
+		}
+
+		/// <summary>Waits for the tutorial's message and taps it away.</summary>
+		static void TapMessage(string text)
+		{
+			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains(text), 3600), Player.Screen.Texts());
+			EngineLoop.Run(200);
+			Input.PressMouseButton(0, Vector3.zero);
+			EngineLoop.Run(2);
+			Input.ReleaseMouseButton(0);
+		}
+
+		[Fact]
+		public void ANewGameWalksHomeSavingItsPointsAndOnToTheLiveList()
+		{
+			File.WriteAllText(dataFile, shippedData);
+			Title();
+			Click("newGameButton");
+			TapMessage("This is your home.");
+			Assert.Equal(1, UserDataLoader.SaveData.TutorialSavePointId);
+			TapMessage("Let's play a live.");
+			Assert.Equal(2, UserDataLoader.SaveData.TutorialSavePointId);
+			Click("liveButton");
+			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("musicTitle: Song"), 3600), Player.Screen.Texts());
+		}
+
+		[Fact]
+		public void TakenUpAtItsLastSavePointTheTutorialEndsAtTheRegistration()
+		{
+			File.WriteAllText(dataFile, shippedData);
+			UserDataLoader.SaveData.TutorialSavePointId = 6;
+			Title();
+			TapMessage("Now register your name.");
+			Assert.True(EngineLoop.RunUntil(() => TutorialManager.IsEnd && Player.Screen.Texts().Contains("Top.NickNameInputMessage"), 3600), Player.Screen.Texts());
 		}
 
 		/// <summary>
