@@ -136,6 +136,10 @@ namespace Server
 					response.OutputStream.Write(bytes, 0, bytes.Length);
 					return;
 				}
+				if (path.StartsWith("/resources/") || path.StartsWith("/assets/cpk/")) {
+					// A picture or a sound/movie archive that does not ship: an empty one (blank art).
+					return;
+				}
 				Type outType;
 				if (!apis.TryGetValue(path, out outType)) {
 					response.StatusCode = 404;

@@ -1,10 +1,13 @@
-// Stand-in for UnityEngine.AssetBundle, AssetBundleManifest and Hash128: a bundle is a folder of data assets.
+// Stand-in for UnityEngine.AssetBundle, AssetBundleManifest and Hash128: a bundle is a folder of data assets; art that does not ship is blank.
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
-	/// <summary>Assets are read from the bundle's folder by the Resources rules (JSON data, text files).</summary>
+	/// <summary>
+	/// Assets are read from the bundle's folder by the Resources rules (JSON data, text files); an
+	/// art asset that is not there is blank (see BlankArt), a data asset that is not there is null.
+	/// </summary>
 	public class AssetBundle : Object
 	{
 		private readonly string folder;
@@ -14,10 +17,10 @@ namespace UnityEngine
 			this.folder = folder;
 		}
 
-		/// <summary>Opens a bundle folder; null when missing.</summary>
+		/// <summary>Opens a bundle folder; a bundle whose folder does not ship holds only blank art.</summary>
 		public static AssetBundle LoadFromFile(string path)
 		{
-			return Directory.Exists(path) ? new AssetBundle(path) { name = Path.GetFileName(path) } : null;
+			return new AssetBundle(path) { name = Path.GetFileName(path) };
 		}
 
 		public T LoadAsset<T>(string name) where T : Object
@@ -27,7 +30,7 @@ namespace UnityEngine
 
 		public Object LoadAsset(string name, Type type)
 		{
-			return this ? Resources.LoadFile(Path.Combine(folder, name), type) : null;
+			return this ? Resources.LoadFile(Path.Combine(folder, name), type) ?? BlankArt.Create(type) : null;
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)

@@ -92,7 +92,7 @@ namespace UnityEngine
 			get { Texture2D t = new Texture2D(2, 2); t.LoadImage(bytes); return t; }
 		}
 
-		/// <summary>A bundle is a folder here, so only a local folder address gives one; null otherwise.</summary>
+		/// <summary>A bundle is a folder here, so only a local address gives one; null otherwise.</summary>
 		public AssetBundle assetBundle
 		{
 			get { return url.StartsWith("http", StringComparison.OrdinalIgnoreCase) ? null : AssetBundle.LoadFromFile(LocalPath(url)); }

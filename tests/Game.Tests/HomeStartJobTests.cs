@@ -30,5 +30,15 @@ namespace Game.Tests
 			Assert.True(top.CanPlayVoice);
 			Assert.NotNull(Object.FindObjectOfType<BaseRuleController>());
 		}
+
+		[Fact]
+		public void HomeWithAnEventShowsTheEventButtonWithItsBlankIcon()
+		{
+			Reply("home/index", "{\"event_id\": 3}");
+			MenuTop top = Open<MenuTop>(MenuType.MenuTop);
+			Button eventButton = (Button)Get(top, "eventButton");
+			Assert.True(eventButton.gameObject.activeSelf);
+			Assert.NotNull(eventButton.image.sprite);
+		}
 	}
 }
