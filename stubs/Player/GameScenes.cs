@@ -126,7 +126,20 @@ namespace Player
 			// The option screens' popup window (woken before the option screen that clears it), a popup prefab per option menu.
 			Component options = (Component)Placeholders.MakeChild(menu.transform, "OptionPopUpWindow", typeof(OptionPopUpWindow));
 			Type[] popUps = { typeof(MenuVolumeSet), typeof(AdjustTopOptionPopUpController), typeof(AdjustExampleOptionPopUpController), typeof(AdjustTapOptionPopUpController), typeof(PolicyOptionPopUpController), typeof(HelpOptionPopUpController) };
-			Placeholders.Set(options, "popUpList", popUps.Select((t, i) => ((Component)Placeholders.MakePrefab("OptionMenuPopUp" + (Option.MenuPopUp)i, t)).gameObject).ToArray());
+			GameObject[] popUpList = popUps.Select((t, i) => ((Component)Placeholders.MakePrefab("OptionMenuPopUp" + (Option.MenuPopUp)i, t)).gameObject).ToArray();
+			Placeholders.Set(options, "popUpList", popUpList);
+			// The help list's item: a button with its label.
+			Button helpItem = (Button)Placeholders.MakePrefab("helpItem", typeof(Button));
+			Placeholders.MakeChild(helpItem.transform, "helpItemText", typeof(Text));
+			HelpOptionPopUpController help = popUpList[(int)Option.MenuPopUp.Help].GetComponent<HelpOptionPopUpController>();
+			Placeholders.Set(help, "addItemParts", helpItem.gameObject);
+			// Its lists' contents are objects of the popup, not prefabs.
+			foreach (string[] content in new[] { new[] { "head1ContentBase", "head1ScrollViewRoot" }, new[] { "head2ContentBase", "head2ScrollViewRoot" }, new[] { "detailContentBase", "detailScrollViewRoot" } })
+			{
+				object root = typeof(HelpOptionPopUpController).GetField(content[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(help);
+				Transform parent = root is GameObject ? ((GameObject)root).transform : ((Component)root).transform;
+				Placeholders.Set(help, content[0], Placeholders.MakeChild(parent, content[0], typeof(GameObject)));
+			}
 		}
 
 		/// <summary>A menu screen; the home screen also has the live button its scene wires to OnLive.</summary>

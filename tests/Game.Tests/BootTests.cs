@@ -77,8 +77,9 @@ namespace Game.Tests
 			Start();
 			Assert.True(EngineLoop.RunUntil(() => LoginController.IsInitialized, 600));
 			Click("touchNext");
+			// A new user taken up at the tutorial's last save point, where it goes back to the title to register.
+			UserDataLoader.SaveData.TutorialSavePointId = 6;
 			Click("acceptButton");
-			Click("newGameButton");
 			EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<InputField>().Any(), 600);
 			Player.Screen.Input("inputField", "Ｈａｎａｋｏ");
 			Click("nextButton");

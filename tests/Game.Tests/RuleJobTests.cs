@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,25 +6,9 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	/// <summary>Rule sheets (BaseRuleController), as the friend screen opens its rules on a first visit.</summary>
-	public class RuleJobTests : ScreenFixture, System.IDisposable
+	/// <summary>Rule sheets (BaseRuleController), as the friend screen opens its shipped rules on a first visit.</summary>
+	public class RuleJobTests : ScreenFixture
 	{
-		readonly string bundle = Path.Combine(Resources.RootPath, "menurule", "friend");
-
-		/// <summary>The friend rule bundle: two pages, each with its text and image.</summary>
-		public RuleJobTests()
-		{
-			Directory.CreateDirectory(bundle);
-			File.WriteAllText(Path.Combine(bundle, "Friend.json"), "{\"m_Script\": \"RuleData\", \"ruleTexts\": [{\"page\": 1, \"description\": \"one\"}, {\"page\": 2, \"description\": \"two\"}], "
-				+ "\"textures\": [\"menurule/homeillust/HomeIllust1\", \"menurule/homeillust/HomeIllust1\"]}");
-		}
-
-		public new void Dispose()
-		{
-			Directory.Delete(bundle, true);
-			base.Dispose();
-		}
-
 		static void Tap()
 		{
 			Input.PressMouseButton(0, Vector3.zero);
@@ -48,9 +31,9 @@ namespace Game.Tests
 			Click((Button)Get(friend, "helpButton"));
 			BaseRuleController shown = null;
 			Assert.True(EngineLoop.RunUntil(() => (shown = (BaseRuleController)Get(friend, "ruleController")) != null && (bool)Get(shown, "isOpened"), 600));
-			Assert.Equal("one", ((Text)Get(shown, "ruleText")).text);
+			Assert.Equal("MenuRule.Friend1", ((Text)Get(shown, "ruleText")).text);
 			Tap();
-			Assert.Equal("two", ((Text)Get(shown, "ruleText")).text);
+			Assert.Equal("MenuRule.Friend2", ((Text)Get(shown, "ruleText")).text);
 			Tap();
 			Assert.True(((Button)Get(shown, "closeButton")).gameObject.activeSelf);
 			Assert.False(((Image)Get(shown, "arrow")).gameObject.activeSelf);

@@ -115,13 +115,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TakenUpAtItsLastSavePointTheTutorialEndsAtTheRegistration()
+		public void TakenUpAtItsLastSavePointTheTutorialEndsAtTheRegistrationKeepingThePickedCard()
 		{
 			File.WriteAllText(dataFile, shippedData);
 			UserDataLoader.SaveData.TutorialSavePointId = 6;
+			UserDataLoader.SaveData.TutorialGachaCardIndex = 2;
 			Title();
-			TapMessage("Now register your name.");
 			Assert.True(EngineLoop.RunUntil(() => TutorialManager.IsEnd && Player.Screen.Texts().Contains("Top.NickNameInputMessage"), 3600), Player.Screen.Texts());
+			Assert.Equal(2, UserDataLoader.SaveData.TutorialGachaCardIndex);
 		}
 
 		/// <summary>
