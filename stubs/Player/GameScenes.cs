@@ -106,6 +106,9 @@ namespace Player
 			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));
 			Tabs("Shop", Enum.GetValues(typeof(Shop.ShopType)).Cast<Shop.ShopType>().Where(t => t != Shop.ShopType.None).Select(t => t.ToString()));
 			Tabs("ItemExchangeShop", Enum.GetNames(typeof(ItemExchange.ItemExchangeShop.ExchangeShopType)).Skip(1));
+			// The rhythm popups' guide animations, one a beat of the four-beat bar.
+			Placeholders.ArraySizes["AdjustExampleOptionPopUpController.guideAnime"] = 4;
+			Placeholders.ArraySizes["AdjustTapOptionPopUpController.guideAnime"] = 4;
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)
@@ -128,6 +131,31 @@ namespace Player
 			Type[] popUps = { typeof(MenuVolumeSet), typeof(AdjustTopOptionPopUpController), typeof(AdjustExampleOptionPopUpController), typeof(AdjustTapOptionPopUpController), typeof(PolicyOptionPopUpController), typeof(HelpOptionPopUpController) };
 			GameObject[] popUpList = popUps.Select((t, i) => ((Component)Placeholders.MakePrefab("OptionMenuPopUp" + (Option.MenuPopUp)i, t)).gameObject).ToArray();
 			Placeholders.Set(options, "popUpList", popUpList);
+			// The volume popup: sliders from mute to max and its decide, reset and cancel buttons, joined as the scene joins them.
+			MenuVolumeSet volume = popUpList[(int)Option.MenuPopUp.VolumeSetting].GetComponent<MenuVolumeSet>();
+			foreach (string[] slider in new[] { new[] { "bgmSlider", "SetBgmVolume" }, new[] { "seSlider", "SetSeVolume" }, new[] { "voiceSlider", "SetVoiceVolume" } })
+			{
+				Join(Range((Slider)typeof(MenuVolumeSet).GetField(slider[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(volume), 0, 10), volume, slider[1]);
+			}
+			foreach (string[] button in new[] { new[] { "decideButton", "Decide" }, new[] { "resetButton", "Reset" }, new[] { "cancelButton", "Revoke" } })
+			{
+				Join((Button)Placeholders.MakeChild(volume.transform, button[0], typeof(Button)), volume, button[1]);
+			}
+			// The rhythm adjust slider: frames early (below zero) or late.
+			foreach (MenuRhythmAdjust adjust in popUpList.Select(p => p.GetComponentInChildren<MenuRhythmAdjust>(true)).Where(a => a != null))
+			{
+				Join(Range((Slider)typeof(MenuRhythmAdjust).GetField("slider", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(adjust), -10, 10), adjust, "SetValue");
+			}
+			// Each guide animation is an animated object.
+			foreach (GameObject popUp in popUpList)
+			{
+				System.Reflection.FieldInfo guides = popUp.GetComponent<MonoBehaviour>().GetType().GetField("guideAnime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+				foreach (GameObject guide in guides == null ? new GameObject[0] : (GameObject[])guides.GetValue(popUp.GetComponent<MonoBehaviour>()))
+				{
+					guide.AddComponent<Animator>();
+				}
+			}
+			Placeholders.Values["MenuOption.qualityPopup"] = ((Component)Placeholders.MakePrefab("qualityPopup", typeof(OptionQualityPopup))).gameObject;
 			// The help list's item: a button with its label.
 			Button helpItem = (Button)Placeholders.MakePrefab("helpItem", typeof(Button));
 			Placeholders.MakeChild(helpItem.transform, "helpItemText", typeof(Text));
@@ -139,6 +167,48 @@ namespace Player
 				object root = typeof(HelpOptionPopUpController).GetField(content[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(help);
 				Transform parent = root is GameObject ? ((GameObject)root).transform : ((Component)root).transform;
 				Placeholders.Set(help, content[0], Placeholders.MakeChild(parent, content[0], typeof(GameObject)));
+			}
+		}
+
+		static Slider Range(Slider slider, float min, float max)
+		{
+			slider.minValue = min;
+			slider.maxValue = max;
+			slider.wholeNumbers = true;
+			return slider;
+		}
+
+		/// <summary>Joins a button's or a slider's event to a method of a component of the same prefab, as a scene file's listener does.</summary>
+		static void Join(Selectable source, Component target, string method)
+		{
+			PersistentCall call = source.gameObject.AddComponent<PersistentCall>();
+			call.source = source;
+			call.target = target;
+			call.method = method;
+		}
+
+		/// <summary>
+		/// A listener the scene file holds (Unity's persistent call): the object and the method's name are
+		/// kept, so each copy of a prefab joins its own objects when it wakes.
+		/// </summary>
+		public class PersistentCall : MonoBehaviour
+		{
+			public Selectable source;
+			public Component target;
+			public string method;
+
+			void Awake()
+			{
+				System.Reflection.MethodInfo m = target.GetType().GetMethod(method);
+				Slider slider = source as Slider;
+				if (slider != null)
+				{
+					slider.onValueChanged.AddListener(v => m.Invoke(target, new object[] { v }));
+				}
+				else
+				{
+					((Button)source).onClick.AddListener(() => m.Invoke(target, null));
+				}
 			}
 		}
 
