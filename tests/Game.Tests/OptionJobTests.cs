@@ -1,6 +1,8 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -14,6 +16,37 @@ namespace Game.Tests
 			T panel = root.AddComponent<T>();
 			Player.Placeholders.Fill(root);
 			return panel;
+		}
+
+		/// <summary>The popup the option screen opened, as the menu scene holds it.</summary>
+		static T PopUp<T>(MenuOption option, string button) where T : Component
+		{
+			Click((Button)Get(option, button));
+			return SingletonMonoBehaviour<OptionPopUpWindow>.Instance.PopUpObject.GetComponentInChildren<T>();
+		}
+
+		[Fact]
+		public void TheOptionPopupsSetAndKeepVolumesRhythmBelowZeroAndQualityAndPlayTheSample()
+		{
+			MenuOption option = Open<MenuOption>(MenuType.Option);
+			MenuVolumeSet volume = PopUp<MenuVolumeSet>(option, "soundButton");
+			((Slider)Get(volume, "bgmSlider")).value = 3;
+			Click(volume.transform.Find("decideButton").GetComponent<Button>());
+			Assert.Equal(3f, UserDataLoader.SaveData.SoundVolumes[0]);
+
+			AdjustTopOptionPopUpController top = PopUp<AdjustTopOptionPopUpController>(option, "rhythmButton");
+			((Slider)Get(Get(top, "adjust"), "slider")).value = -4;
+			Click((Button)Get(top, "decisionButton"));
+			Assert.Equal(-4, UserDataLoader.SaveData.RhythmAdjust);
+
+			Click((Button)Get(PopUp<AdjustTopOptionPopUpController>(option, "rhythmButton"), "settingButton"));
+			AdjustExampleOptionPopUpController sample = null;
+			Assert.True(EngineLoop.RunUntil(() => (sample = Object.FindObjectOfType<AdjustExampleOptionPopUpController>()) != null
+				&& ((GameObject[])Get(sample, "guideAnimeInstance")).Any(g => g.activeSelf), 600));
+
+			Click((Button)Get(option, "qualityButton"));
+			Click((Button)Get(Object.FindObjectOfType<OptionQualityPopup>(), "highBtn"));
+			Assert.True(UserDataLoader.SaveData.IsHighQuality);
 		}
 
 		[Fact]
