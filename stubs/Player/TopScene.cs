@@ -75,7 +75,7 @@ namespace Player
 			return controller;
 		}
 
-		/// <summary>The popup window: an ok and a no button, the three sizes.</summary>
+		/// <summary>The popup window: an ok and a no button, the single-button sprites, the three sizes.</summary>
 		static PopupWindow PopupWindowPrefab()
 		{
 			GameObject root = new GameObject("PopupWindow");
@@ -87,6 +87,15 @@ namespace Player
 				button.gameObject.AddComponent<Image>();
 				Placeholders.Set(data, "button", button);
 				Placeholders.Set(data, "image", Placeholders.MakeChild(button.transform, "image", typeof(Image)));
+				return data;
+			}).ToArray());
+			// One blank sprite for each single-button type: the closing kinds are cancel buttons, the others decide.
+			Placeholders.Set(window, "buttonSingleSpriteDatas", Enum.GetValues(typeof(PopupWindow.ButtonSingleSpriteType)).Cast<PopupWindow.ButtonSingleSpriteType>().Select(type => {
+				PopupWindow.ButtonSingleSprite data = new PopupWindow.ButtonSingleSprite();
+				Placeholders.Set(data, "sprite", Sprite.Create(null, new Rect(0f, 0f, 0f, 0f), Vector2.zero));
+				Placeholders.Set(data, "type", type == PopupWindow.ButtonSingleSpriteType.Decision || type == PopupWindow.ButtonSingleSpriteType.Yes
+					? PopupWindow.ButtonType.Decision : PopupWindow.ButtonType.Cancel);
+				Placeholders.Set(data, "singleType", type);
 				return data;
 			}).ToArray());
 			Placeholders.Set(window, "sizeDatas", new[] { new PopupWindow.WindowSize(), new PopupWindow.WindowSize(), new PopupWindow.WindowSize() });

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Input: mouse, key and touch state, fed by the player or tests.
+// Mouse button 0 is also touch 0, as a finger on the device is both.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,12 +14,26 @@ namespace UnityEngine
 		private static readonly Dictionary<int, int> upFrame = new Dictionary<int, int>();
 		private static readonly HashSet<int> held = new HashSet<int>();
 		private static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+		private static int movedFrame = -1;
 
 		public static Vector3 mousePosition { get; set; }
 
 		public static bool multiTouchEnabled { get; set; } = true;
 
-		public static Touch[] touches { get; set; } = new Touch[0];
+		/// <summary>Touch 0 while button 0 is held and in the frame it is released.</summary>
+		public static Touch[] touches
+		{
+			get
+			{
+				if (!held.Contains(0) && !GetMouseButtonUp(0) || GetMouseButton(0) && Time.frameCount < downFrame[0])
+				{
+					return new Touch[0];
+				}
+				TouchPhase phase = GetMouseButtonDown(0) ? TouchPhase.Began : GetMouseButtonUp(0) ? TouchPhase.Ended
+					: movedFrame == Time.frameCount ? TouchPhase.Moved : TouchPhase.Stationary;
+				return new[] { new Touch { fingerId = 0, position = mousePosition, phase = phase } };
+			}
+		}
 
 		public static int touchCount
 		{
@@ -31,6 +46,13 @@ namespace UnityEngine
 			mousePosition = position;
 			held.Add(button);
 			downFrame[button] = Time.frameCount + 1;
+		}
+
+		/// <summary>Moves the mouse (and a held touch) to a screen position.</summary>
+		public static void MoveMouse(Vector3 position)
+		{
+			mousePosition = position;
+			movedFrame = Time.frameCount + 1;
 		}
 
 		public static void ReleaseMouseButton(int button)
@@ -82,7 +104,7 @@ namespace UnityEngine
 			keys.Clear();
 			mousePosition = Vector3.zero;
 			multiTouchEnabled = true;
-			touches = new Touch[0];
+			movedFrame = -1;
 		}
 	}
 

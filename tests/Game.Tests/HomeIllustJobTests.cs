@@ -53,7 +53,9 @@ namespace Game.Tests
 			Click((Button)Get(shown[2], "illustButton"));
 			EngineLoop.Run(30);
 			PopupWindow window = Object.FindObjectsOfType<PopupWindow>().First(w => w.IsActive);
-			Click(((PopupWindow.ButtonData[])Get(window, "buttonDatas"))[0].Button);
+			var buttons = (PopupWindow.ButtonData[])Get(window, "buttonDatas");
+			Assert.Equal(CRI.Adx2.SoundSe.se_decision_01, buttons[0].SeType);
+			Click(buttons[0].Button);
 			Assert.True(EngineLoop.RunUntil(() => SingletonClass<GameData>.Instance.UserData.ShowHomeCardId == "u1", 600));
 		}
 

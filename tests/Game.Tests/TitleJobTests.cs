@@ -114,7 +114,7 @@ namespace Game.Tests
 			Click("continueGameButton");
 			Assert.True(EngineLoop.RunUntil(() => UrlSchemeReceiver.BnServerResponseEvent != null, 600));
 			Assert.Equal("https://id.example/migrate", Application.lastOpenedURL);
-			UrlSchemeReceiver.BnServerResponseEvent("?code=MIGRATE1");
+			Player.Screen.Open("app://landalin?code=MIGRATE1");
 		}
 
 		[Fact]
@@ -151,14 +151,14 @@ namespace Game.Tests
 			Assert.Equal("https://id.example/link", Application.lastOpenedURL);
 
 			// A launch without the code marker is ignored; the reply decides the message.
-			UrlSchemeReceiver.BnServerResponseEvent("app://open");
+			Player.Screen.Open("app://open");
 			EngineLoop.Run(30);
 			Assert.Null(UnityEngine.Object.FindObjectsOfType<PopupWindow>().FirstOrDefault(w => w.IsActive));
-			UrlSchemeReceiver.BnServerResponseEvent("?code=LINK1");
+			Player.Screen.Open("app://landalin?code=LINK1");
 			Assert.Equal("Top.LandalinLoginFailed", Popup());
 			Answer("popupOk");
 			Reply("title/login_landalin", "{\"is_succeeded\": true}");
-			UrlSchemeReceiver.BnServerResponseEvent("?code=LINK1");
+			Player.Screen.Open("app://landalin?code=LINK1");
 			Assert.Equal("Top.LandalinLoginSucceeded", Popup());
 			Answer("popupOk");
 
