@@ -101,6 +101,14 @@ namespace Player
 		static void AddScreenParts()
 		{
 			Placeholders.ArraySizes["ShopBanner.bannerImage"] = 2;
+			// A number's digits, as many as an int shows under the NumberSprites cap; the friend screens' greeting popup, a prefab the code never places.
+			Placeholders.ArraySizes["NumberSprites.numberImgs"] = 9;
+			foreach (string owner in new[] { "FriendRoomController", "FriendViewController", "FriendViewListItem" })
+			{
+				Placeholders.PrefabFields.Add(owner + ".greetingCompPop");
+			}
+			// The exchange screen's card slots are set after filling (CardObjs).
+			Placeholders.ArraySizes["ItemExchangeMainCardManager.cardObjs"] = 0;
 			Placeholders.PrefabFields.Add("BaseDeckController.baseModel");
 			Placeholders.ArrayNames["CardMenu.cardMenuButtons"] = new[] { "SynthesisButton", "LimitBreakButton", "EvolutionButton", "SkillEnhanceButton", "TableButton", "DeckButton", "RegistButton", "ReleaseButton" };
 			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));

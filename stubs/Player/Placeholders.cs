@@ -5,22 +5,27 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 
 namespace Player
 {
 	/// <summary>
 	/// Fills the empty serialized fields of the game's components: a Component or GameObject field
-	/// gets a child object named after the field (carrying a component of the field's type), a
-	/// prefab field a prefab of its own, a Sprite field a blank sprite (missing art), a data asset field a blank one; an empty array or
-	/// list of such objects gets one blank element (of sprites ten, a set of digits), other null arrays
-	/// and lists become empty, null strings "", null serializable classes default ones. The game's components on the new objects are filled in turn.
+	/// gets a child object named after the field (carrying a component of the field's type); a field
+	/// of a type the class requires ([RequireComponent]) the object's own component; a prefab field
+	/// a prefab of its own (a template: a field whose object the code Instantiates, or one named
+	/// "...prefab"/"...Pref(s)"/"...Base", or listed); a Sprite field a blank sprite (missing art),
+	/// a data asset field a blank one. An empty array or list of such objects, or of the game's
+	/// serializable classes and structs, gets one blank element (of sprites ten, a set of digits; or
+	/// as many as listed), other null arrays and lists become empty, null strings "", null
+	/// serializable classes default ones. The game's components on the new objects, and the
+	/// serializable classes and structs, are filled in turn, to any depth; a type already being
+	/// filled on the way there gets no further copy of itself (so a cycle ends).
 	/// </summary>
 	public static class Placeholders
 	{
-		const int MaxDepth = 4;
-
-		/// <summary>Fields ("Type.field") holding a prefab rather than a scene object, beside those named "...prefab"/"...Pref"/"...Base".</summary>
+		/// <summary>Fields ("Type.field") holding a prefab rather than a scene object, beside the templates the code Instantiates and those named "...prefab"/"...Pref(s)"/"...Base".</summary>
 		public static readonly HashSet<string> PrefabFields = new HashSet<string>();
 
 		/// <summary>Element counts ("Type.field") of arrays and lists a scene holds at a fixed size, beside the default one.</summary>
@@ -40,7 +45,7 @@ namespace Player
 		{
 			foreach (MonoBehaviour c in root.GetComponentsInChildren<MonoBehaviour>(true))
 			{
-				Fill(c, 0);
+				Fill(c, new HashSet<Type>());
 			}
 		}
 
@@ -64,17 +69,18 @@ namespace Player
 			return t.Assembly != typeof(GameObject).Assembly;
 		}
 
-		static void Fill(Component c, int depth)
+		static void Fill(Component c, HashSet<Type> path)
 		{
-			if (!IsGameType(c.GetType()))
+			if (!IsGameType(c.GetType()) || !path.Add(c.GetType()))
 			{
 				return;
 			}
-			Fill(c, c, depth);
+			Fill(c, c, path);
+			path.Remove(c.GetType());
 		}
 
 		/// <summary>The fields of the component or of a serializable class it holds (whose objects hang under the component).</summary>
-		static void Fill(Component c, object target, int depth)
+		static void Fill(Component c, object target, HashSet<Type> path)
 		{
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
@@ -87,34 +93,58 @@ namespace Player
 				}
 				else if (typeof(UnityEngine.Object).IsAssignableFrom(t))
 				{
-					if ((value as UnityEngine.Object) || depth >= MaxDepth)
+					if ((value as UnityEngine.Object) || path.Contains(t))
 					{
 						continue;
 					}
-					UnityEngine.Object made = Make(c, f, f.Name, t, depth);
+					UnityEngine.Object made = target == c && Required(c.GetType(), t) ? c.GetComponent(t) : Make(c, f, f.Name, t, path) as UnityEngine.Object;
 					if (made != null)
 					{
 						f.SetValue(target, made);
 					}
 				}
-				else if (ElementType(t) != null && (value == null || ((IList)value).Count == 0) && depth < MaxDepth)
+				else if (ElementType(t) != null && (value == null || ((IList)value).Count == 0) && !path.Contains(ElementType(t)))
 				{
-					f.SetValue(target, Blanks(c, f, depth));
+					f.SetValue(target, Blanks(c, f, path));
 				}
 				else if (value == null)
 				{
 					f.SetValue(target, EmptyValue(t));
 				}
 				value = f.GetValue(target);
-				if (value != null && t.Assembly == c.GetType().Assembly && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && depth < MaxDepth)
+				if (value != null && IsSerializable(t) && path.Add(t))
 				{
-					Fill(c, value, depth);
+					Fill(c, value, path);
+					path.Remove(t);
+					f.SetValue(target, value);
 				}
 			}
 		}
 
-		static UnityEngine.Object Make(Component c, FieldInfo f, string name, Type t, int depth)
+		/// <summary>A serializable class or struct of the game's own.</summary>
+		static bool IsSerializable(Type t)
 		{
+			return IsGameType(t) && (t.IsClass || (t.IsValueType && !t.IsEnum && !t.IsPrimitive)) && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(t);
+		}
+
+		/// <summary>Whether the class requires ([RequireComponent]) a component of the type on its object.</summary>
+		static bool Required(Type owner, Type t)
+		{
+			return owner.GetCustomAttributes(typeof(RequireComponent), true).Cast<RequireComponent>().Any(r => new[] { r.m_Type0, r.m_Type1, r.m_Type2 }.Any(x => x != null && t.IsAssignableFrom(x)));
+		}
+
+		static object Make(Component c, FieldInfo f, string name, Type t, HashSet<Type> path)
+		{
+			if (IsSerializable(t))
+			{
+				object blank = Activator.CreateInstance(t);
+				if (path.Add(t))
+				{
+					Fill(c, blank, path);
+					path.Remove(t);
+				}
+				return blank;
+			}
 			if (t == typeof(Sprite))
 			{
 				Sprite sprite = Sprite.Create(null, new Rect(0f, 0f, 0f, 0f), Vector2.zero);
@@ -127,7 +157,7 @@ namespace Player
 				data.name = name;
 				return data;
 			}
-			UnityEngine.Object made = IsPrefabField(c.GetType(), f) ? MakePrefab(name, t, depth) : MakeChild(c.transform, name, t, depth);
+			UnityEngine.Object made = IsPrefabField(c.GetType(), f) ? MakePrefab(name, t, path) : MakeChild(c.transform, name, t, path);
 			Type[] extra;
 			if (made is Component && ExtraComponents.TryGetValue(f.DeclaringType.Name + "." + f.Name, out extra))
 			{
@@ -139,15 +169,15 @@ namespace Player
 			return made;
 		}
 
-		/// <summary>The Unity object type of an array's or a list's elements; null for other types.</summary>
+		/// <summary>The Unity object or serializable type of an array's or a list's elements; null for other types.</summary>
 		static Type ElementType(Type t)
 		{
 			Type e = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
-			return e != null && typeof(UnityEngine.Object).IsAssignableFrom(e) ? e : null;
+			return e != null && (typeof(UnityEngine.Object).IsAssignableFrom(e) || IsSerializable(e)) ? e : null;
 		}
 
 		/// <summary>An array or list of blank elements named after the field: ten sprites (a set of digits), else one.</summary>
-		static object Blanks(Component c, FieldInfo f, int depth)
+		static object Blanks(Component c, FieldInfo f, HashSet<Type> path)
 		{
 			Type e = ElementType(f.FieldType);
 			string key = f.DeclaringType.Name + "." + f.Name;
@@ -164,7 +194,7 @@ namespace Player
 			List<object> made = new List<object>();
 			for (int i = 0; i < count; i++)
 			{
-				UnityEngine.Object o = Make(c, f, names != null ? names[i] : f.Name + i, e, depth);
+				object o = Make(c, f, names != null ? names[i] : f.Name + i, e, path);
 				if (o == null)
 				{
 					return EmptyValue(f.FieldType);
@@ -189,7 +219,123 @@ namespace Player
 		static bool IsPrefabField(Type owner, FieldInfo f)
 		{
 			string n = f.Name.ToLowerInvariant();
-			return n.Contains("prefab") || n.EndsWith("pref") || n.EndsWith("base") || PrefabFields.Contains(owner.Name + "." + f.Name) || PrefabFields.Contains(f.DeclaringType.Name + "." + f.Name);
+			return n.Contains("prefab") || n.EndsWith("pref") || n.EndsWith("prefs") || n.EndsWith("base") || PrefabFields.Contains(owner.Name + "." + f.Name) || PrefabFields.Contains(f.DeclaringType.Name + "." + f.Name) || Templates(f.Module).Contains(f.MetadataToken);
+		}
+
+		static readonly Dictionary<Module, HashSet<int>> templates = new Dictionary<Module, HashSet<int>>();
+		static OpCode[] oneByte, twoByte;
+
+		/// <summary>
+		/// The fields (metadata tokens) of the module whose objects its code Instantiates: a field loaded
+		/// (perhaps through its gameObject, transform or a component of it) as the first argument of
+		/// an Instantiate call. Such an object is a template, a prefab rather than a scene object.
+		/// </summary>
+		static HashSet<int> Templates(Module module)
+		{
+			HashSet<int> found;
+			if (templates.TryGetValue(module, out found))
+			{
+				return found;
+			}
+			found = templates[module] = new HashSet<int>();
+			if (oneByte == null)
+			{
+				oneByte = new OpCode[256];
+				twoByte = new OpCode[256];
+				foreach (FieldInfo op in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+				{
+					OpCode code = (OpCode)op.GetValue(null);
+					(code.Size == 1 ? oneByte : twoByte)[code.Value & 0xff] = code;
+				}
+			}
+			foreach (Type type in module.GetTypes())
+			{
+				foreach (MethodBase m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Cast<MethodBase>().Concat(type.GetConstructors(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)))
+				{
+					byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+					if (il != null)
+					{
+						ScanTemplates(module, il, found, type.GetGenericArguments(), m.IsGenericMethod ? m.GetGenericArguments() : null);
+					}
+				}
+			}
+			return found;
+		}
+
+		static void ScanTemplates(Module module, byte[] il, HashSet<int> found, Type[] typeArgs, Type[] methodArgs)
+		{
+			List<KeyValuePair<OpCode, int>> code = new List<KeyValuePair<OpCode, int>>();
+			for (int i = 0; i < il.Length;)
+			{
+				OpCode op = il[i] == 0xfe ? twoByte[il[++i]] : oneByte[il[i]];
+				i++;
+				int operand = op.OperandType == OperandType.InlineNone ? 0 : op.OperandType == OperandType.ShortInlineBrTarget || op.OperandType == OperandType.ShortInlineI || op.OperandType == OperandType.ShortInlineVar ? 1 : op.OperandType == OperandType.InlineVar ? 2 : op.OperandType == OperandType.InlineI8 || op.OperandType == OperandType.InlineR ? 8 : op.OperandType == OperandType.InlineSwitch ? 4 + 4 * BitConverter.ToInt32(il, i) : 4;
+				code.Add(new KeyValuePair<OpCode, int>(op, operand == 4 ? BitConverter.ToInt32(il, i) : 0));
+				i += operand;
+			}
+			for (int i = 0; i < code.Count; i++)
+			{
+				if (code[i].Key == OpCodes.Ldfld && IsInstantiated(module, code, i + 1, typeArgs, methodArgs))
+				{
+					try
+					{
+						found.Add(module.ResolveField(code[i].Value, typeArgs, methodArgs).MetadataToken);
+					}
+					catch (Exception)
+					{
+					}
+				}
+			}
+		}
+
+		/// <summary>Whether the value loaded just before code[at] is the first argument of an Instantiate call that follows.</summary>
+		static bool IsInstantiated(Module module, List<KeyValuePair<OpCode, int>> code, int at, Type[] typeArgs, Type[] methodArgs)
+		{
+			int above = 0;
+			for (int i = at; i < code.Count && i < at + 8; i++)
+			{
+				OpCode op = code[i].Key;
+				if (op == OpCodes.Call || op == OpCodes.Callvirt)
+				{
+					MethodBase m;
+					try
+					{
+						m = module.ResolveMethod(code[i].Value, typeArgs, methodArgs);
+					}
+					catch (Exception)
+					{
+						return false;
+					}
+					int pops = m.GetParameters().Length + (m.IsStatic ? 0 : 1);
+					if (m.Name == "Instantiate" && m.IsStatic)
+					{
+						return above == pops - 1;
+					}
+					bool returns = !(m is MethodInfo) || ((MethodInfo)m).ReturnType != typeof(void);
+					if (above == 0 && pops == 1 && !m.IsStatic && returns)
+					{
+						continue;
+					}
+					if (pops > above)
+					{
+						return false;
+					}
+					above += (returns ? 1 : 0) - pops;
+				}
+				else if (op.StackBehaviourPop == StackBehaviour.Pop0 && op.StackBehaviourPush != StackBehaviour.Push0)
+				{
+					above++;
+				}
+				else if ((op == OpCodes.Ldfld && above > 0) || op == OpCodes.Castclass || op == OpCodes.Isinst)
+				{
+					continue;
+				}
+				else
+				{
+					return false;
+				}
+			}
+			return false;
 		}
 
 		/// <summary>An empty value of a plain serialized type; null for types Unity does not serialize.</summary>
@@ -218,7 +364,7 @@ namespace Player
 		/// A child object named after the field, with a component of the field's type (the object
 		/// itself for GameObject); laid out by a RectTransform under one, or for a UI component.
 		/// </summary>
-		public static UnityEngine.Object MakeChild(Transform parent, string name, Type type, int depth = 0)
+		public static UnityEngine.Object MakeChild(Transform parent, string name, Type type, HashSet<Type> path = null)
 		{
 			if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract))
 			{
@@ -227,11 +373,11 @@ namespace Player
 			bool ui = parent is RectTransform || type.Namespace == typeof(UnityEngine.UI.Graphic).Namespace;
 			GameObject go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
 			go.transform.SetParent(parent, false);
-			return Attach(go, type, depth);
+			return Attach(go, type, path);
 		}
 
 		/// <summary>A prefab (built inactive, so nothing wakes) holding a component of the type.</summary>
-		public static UnityEngine.Object MakePrefab(string name, Type type, int depth = 0)
+		public static UnityEngine.Object MakePrefab(string name, Type type, HashSet<Type> path = null)
 		{
 			if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract))
 			{
@@ -239,12 +385,12 @@ namespace Player
 			}
 			GameObject go = new GameObject(name);
 			go.SetActive(false);
-			UnityEngine.Object made = Attach(go, type, depth);
+			UnityEngine.Object made = Attach(go, type, path);
 			EngineLoop.MakePrefab(go);
 			return made;
 		}
 
-		static UnityEngine.Object Attach(GameObject go, Type type, int depth)
+		static UnityEngine.Object Attach(GameObject go, Type type, HashSet<Type> path)
 		{
 			if (type == typeof(GameObject))
 			{
@@ -261,7 +407,7 @@ namespace Player
 				// An imported skinned mesh comes with its bones: here the one root bone.
 				((SkinnedMeshRenderer)c).bones = new[] { go.transform };
 			}
-			Fill(c, depth + 1);
+			Fill(c, path ?? new HashSet<Type>());
 			return c;
 		}
 
