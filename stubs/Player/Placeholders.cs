@@ -124,8 +124,11 @@ namespace Player
 		/// <summary>A serializable class or struct of the game's own.</summary>
 		static bool IsSerializable(Type t)
 		{
-			return IsGameType(t) && (t.IsClass || (t.IsValueType && !t.IsEnum && !t.IsPrimitive)) && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(t);
+			return t.Assembly == Game && (t.IsClass || (t.IsValueType && !t.IsEnum)) && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(t);
 		}
+
+		/// <summary>The game's own code.</summary>
+		static readonly Assembly Game = typeof(MenuTop).Assembly;
 
 		/// <summary>Whether the class requires ([RequireComponent]) a component of the type on its object.</summary>
 		static bool Required(Type owner, Type t)
@@ -137,6 +140,10 @@ namespace Player
 		{
 			if (IsSerializable(t))
 			{
+				if (t.IsAbstract || (t.IsClass && t.GetConstructor(Type.EmptyTypes) == null))
+				{
+					return null;
+				}
 				object blank = Activator.CreateInstance(t);
 				if (path.Add(t))
 				{
@@ -312,7 +319,7 @@ namespace Player
 						return above == pops - 1;
 					}
 					bool returns = !(m is MethodInfo) || ((MethodInfo)m).ReturnType != typeof(void);
-					if (above == 0 && pops == 1 && !m.IsStatic && returns)
+					if (above == 0 && pops == 1 && (m.Name == "get_gameObject" || m.Name == "get_transform" || m.Name == "GetComponent"))
 					{
 						continue;
 					}
