@@ -35,6 +35,7 @@ namespace Player
 			{ MenuType.CardRegist, typeof(RegistController) },
 			{ MenuType.CardRelease, typeof(ReleaseTableController) },
 			{ MenuType.CardEnhanceTable, typeof(Enhance.EnhanceTableController) },
+			{ MenuType.CardEnhance, typeof(Enhance.Synthesis.EnhanceController) },
 			{ MenuType.CardSkillEnhance, typeof(Enhance.SkillEnhanceOrEvolution.EnhanceSkillController) },
 			{ MenuType.CardEvolution, typeof(Enhance.SkillEnhanceOrEvolution.EvolutionController) },
 			{ MenuType.DressTop, typeof(Dress.DressTop) },
@@ -102,6 +103,13 @@ namespace Player
 		{
 			Placeholders.ArraySizes["ShopBanner.bannerImage"] = 2;
 			Placeholders.PrefabFields.Add("BaseDeckController.baseModel");
+			// The synthesis screen's item rows (five slots each) and its confirm's popups are prefabs.
+			Placeholders.ArraySizes["EnhanceMaterialListController.materialCards"] = 5;
+			Placeholders.ArrayNames["TextHelpController.texts"] = Enum.GetNames(typeof(TextHelpController.TextType));
+			foreach (string prefab in new[] { "EnhanceMaterialSelectController.materialListPrefs", "EnhanceConfirmController.enhanceResultPrefs", "EnhanceConfirmController.textHelperPrefs" })
+			{
+				Placeholders.PrefabFields.Add(prefab);
+			}
 			Placeholders.ArrayNames["CardMenu.cardMenuButtons"] = new[] { "SynthesisButton", "LimitBreakButton", "EvolutionButton", "SkillEnhanceButton", "TableButton", "DeckButton", "RegistButton", "ReleaseButton" };
 			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));
 			Tabs("Shop", Enum.GetValues(typeof(Shop.ShopType)).Cast<Shop.ShopType>().Where(t => t != Shop.ShopType.None).Select(t => t.ToString()));
@@ -123,6 +131,10 @@ namespace Player
 			{
 				Placeholders.MakeChild(menu.transform, t.Name, t);
 			}
+			// The card icon the card tables clone, and the card detail popup they open.
+			Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController)));
+			Placeholders.ArraySizes["DetailPopUpObject.rarityStars"] = Enum.GetValues(typeof(Card.Rarity)).Length;
+			Placeholders.Set(menu.GetComponentInChildren<CardPopUpWindow>(), "popUpList", new[] { (BasePopUpController)Placeholders.MakePrefab("CardMenuPopUp" + Card.MenuPopUp.Detail, typeof(DetailPopUpController)) });
 			// The option screens' popup window (woken before the option screen that clears it), a popup prefab per option menu.
 			Component options = (Component)Placeholders.MakeChild(menu.transform, "OptionPopUpWindow", typeof(OptionPopUpWindow));
 			Type[] popUps = { typeof(MenuVolumeSet), typeof(AdjustTopOptionPopUpController), typeof(AdjustExampleOptionPopUpController), typeof(AdjustTapOptionPopUpController), typeof(PolicyOptionPopUpController), typeof(HelpOptionPopUpController) };

@@ -114,6 +114,81 @@ namespace Game.Tests
 			Assert.Equal(2, SingletonClass<GameData>.Instance.UserData.CarddassTicket);
 		}
 
+		/// <summary>The synthesis screen on base card "1" (level 2 of 30) with material cards "2" (rare 1) and "3" (rare 2), as the enhance table leaves it.</summary>
+		Enhance.Synthesis.EnhanceController Synthesis(int fanClubPoint)
+		{
+			foreach (var (id, rare) in new[] { ("1", 3), ("2", 1), ("3", 2) })
+			{
+				CardOverAllData card = new CardOverAllData();
+				card.Values.CardId = id;
+				card.Values.Rare = rare;
+				card.Values.Level = id == "1" ? 2 : 1;
+				card.Values.MaxLevel = 30;
+				card.Values.PileCount = 1;
+				SingletonClass<CardDataManager>.Instance.CardList.Add(card);
+			}
+			SingletonClass<CardDataManager>.Instance.EnhanceId = "1";
+			Serve("card/enhance_info", "{\"user_data\": {\"fan_club_point\": " + fanClubPoint + "}, \"use_fan_club_point\": 100, \"current_exp\": 30,"
+				+ "\"card_exp_list\": [{\"level\": 3, \"need_exp\": 100, \"ap\": 320}, {\"level\": 4, \"need_exp\": 150, \"ap\": 340}],"
+				+ "\"enhance_rarity_list\": [{\"rare\": 1, \"base_get_exp\": 50}, {\"rare\": 2, \"base_get_exp\": 80}],"
+				+ "\"enhance_item_list\": [{\"item_id\": 1, \"item_count\": 3, \"base_get_exp\": 10}, {\"item_id\": 2, \"item_count\": 6, \"base_get_exp\": 10}]}");
+			// The game keeps loaded prefabs for its whole run; the emptied world has destroyed the last card icon.
+			((System.Collections.IDictionary)typeof(ResourceManager).GetField("loadedUnityObjects", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Remove("BaseCard");
+			var synthesis = Screen<Enhance.Synthesis.EnhanceController>(MenuType.CardEnhance);
+			bool ready = false;
+			synthesis.Init(() => ready = true);
+			Assert.True(EngineLoop.RunUntil(() => ready, 3000));
+			return synthesis;
+		}
+
+		static Button[] ItemSlots(Enhance.Synthesis.EnhanceController synthesis)
+		{
+			return synthesis.GetComponentsInChildren<Enhance.Synthesis.EnhanceMaterialCardController>().Select(slot => Get<Button>(slot, "materialButton")).ToArray();
+		}
+
+		[Fact]
+		public void SynthesisPicksTwoCardsAndAnItemAndTheConfirmSendsThemForTheNewLevel()
+		{
+			var synthesis = Synthesis(1000);
+			Serve("card/enhance_play", "{\"user_data\": {\"fan_club_point\": 700}, \"update_card_list\": [{\"card_id\": \"1\", \"rare\": 3, \"level\": 3, \"max_level\": 30, \"ap\": 320, \"pile_count\": 1}, {\"card_id\": \"2\", \"pile_count\": 0}, {\"card_id\": \"3\", \"pile_count\": 0}]}");
+			// Material cards are picked in the card detail popup, which adds them to the selection.
+			SingletonClass<CardDataManager>.Instance.SelectCardList.Add(new System.Collections.Generic.KeyValuePair<string, int>("2", 0));
+			SingletonClass<CardDataManager>.Instance.SelectCardList.Add(new System.Collections.Generic.KeyValuePair<string, int>("3", 0));
+			ItemSlots(synthesis)[0].onClick.Invoke();
+			EngineLoop.Run(2);
+			Assert.Equal(("140", "300", "Lv.3"), (Get<Text>(synthesis, "getExpText").text, Get<Text>(synthesis, "needFpText").text, Get<Text>(synthesis, "levelText").text));
+
+			Get<Button>(synthesis, "decideButton").onClick.Invoke();
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<Enhance.Synthesis.EnhanceConfirmController>() != null, 3000));
+			EngineLoop.Run(2);
+			Get<Button>(UnityEngine.Object.FindObjectOfType<Enhance.Synthesis.EnhanceConfirmController>(), "enhanceButton").onClick.Invoke();
+			// A rare material asks first.
+			Player.Screen.Click("popupOk");
+			var cards = SingletonClass<CardDataManager>.Instance;
+			Assert.True(EngineLoop.RunUntil(() => cards.GetCardData("1").Values.Level == 3, 3000));
+			Assert.Equal((null, null, 700), (cards.GetCardData("2"), cards.GetCardData("3"), SingletonClass<GameData>.Instance.UserData.FanClubPoint));
+			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("afterLevel: Lv.3/30"), 3000));
+		}
+
+		[Fact]
+		public void SynthesisRefusesASixthItemAndTooFewPointsKeepTheEnhanceOff()
+		{
+			var synthesis = Synthesis(499);
+			Button[] slots = ItemSlots(synthesis);
+			// The first row has three usable slots (three owned), the second five.
+			foreach (Button slot in slots.Skip(3).Concat(slots.Take(1)))
+			{
+				slot.onClick.Invoke();
+			}
+			EngineLoop.Run(2);
+			Assert.Equal(new[] { 0, 5 }, synthesis.GetComponentsInChildren<Enhance.Synthesis.EnhanceMaterialListController>().Select(row => row.SelectCount));
+			Assert.Equal("500", Get<Text>(synthesis, "needFpText").text);
+
+			Get<Button>(synthesis, "decideButton").onClick.Invoke();
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<Enhance.Synthesis.EnhanceConfirmController>() != null, 3000));
+			Assert.False(Get<Button>(UnityEngine.Object.FindObjectOfType<Enhance.Synthesis.EnhanceConfirmController>(), "enhanceButton").interactable);
+		}
+
 		[Fact]
 		public void PresentBoxPagesThenClaimsOneAndAllIntoTheCardList()
 		{
