@@ -105,6 +105,7 @@ namespace Player
 			Placeholders.PrefabFields.Add("BaseDeckController.baseModel");
 			// The synthesis screen's item rows (five slots each) and its confirm's popups are prefabs.
 			Placeholders.ArraySizes["EnhanceMaterialListController.materialCards"] = 5;
+			Placeholders.ArraySizes["DetailPopUpObject.rarityStars"] = Enum.GetValues(typeof(Card.Rarity)).Length;
 			Placeholders.ArrayNames["TextHelpController.texts"] = Enum.GetNames(typeof(TextHelpController.TextType));
 			foreach (string prefab in new[] { "EnhanceMaterialSelectController.materialListPrefs", "EnhanceConfirmController.enhanceResultPrefs", "EnhanceConfirmController.textHelperPrefs" })
 			{
@@ -131,9 +132,12 @@ namespace Player
 			{
 				Placeholders.MakeChild(menu.transform, t.Name, t);
 			}
-			// The card icon the card tables clone, and the card detail popup they open.
-			Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController)));
-			Placeholders.ArraySizes["DetailPopUpObject.rarityStars"] = Enum.GetValues(typeof(Card.Rarity)).Length;
+			// The card icon the card tables clone (its level drawn on an image), and the card detail popup they open.
+			if (!Resources.Load<CardIconController>("BaseCard"))
+			{
+				Placeholders.ExtraComponents["CardIconController.levelNum"] = new[] { typeof(Image) };
+				Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController)));
+			}
 			Placeholders.Set(menu.GetComponentInChildren<CardPopUpWindow>(), "popUpList", new[] { (BasePopUpController)Placeholders.MakePrefab("CardMenuPopUp" + Card.MenuPopUp.Detail, typeof(DetailPopUpController)) });
 			// The option screens' popup window (woken before the option screen that clears it), a popup prefab per option menu.
 			Component options = (Component)Placeholders.MakeChild(menu.transform, "OptionPopUpWindow", typeof(OptionPopUpWindow));

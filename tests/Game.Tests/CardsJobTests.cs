@@ -161,7 +161,9 @@ namespace Game.Tests
 			Get<Button>(synthesis, "decideButton").onClick.Invoke();
 			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<Enhance.Synthesis.EnhanceConfirmController>() != null, 3000));
 			EngineLoop.Run(2);
-			Get<Button>(UnityEngine.Object.FindObjectOfType<Enhance.Synthesis.EnhanceConfirmController>(), "enhanceButton").onClick.Invoke();
+			var confirm = UnityEngine.Object.FindObjectOfType<Enhance.Synthesis.EnhanceConfirmController>();
+			Assert.Equal(new[] { "2", "3" }, Get<Enhance.Synthesis.CardList>(confirm, "materialCardList").cards.Select(card => card.id));
+			Get<Button>(confirm, "enhanceButton").onClick.Invoke();
 			// A rare material asks first.
 			Player.Screen.Click("popupOk");
 			var cards = SingletonClass<CardDataManager>.Instance;

@@ -121,9 +121,10 @@ namespace Enhance.Synthesis
 				.AddTo(this.gameObject);
 
 			// Picks are made in the card detail popup and in the item rows, so the gauge, level,
-			// exp and cost follow them every frame.
+			// exp and cost follow them every frame; not while the confirm is open, whose enhance
+			// removes the used material cards.
 			this.UpdateAsObservable()
-				.Where(_ => this.enhanceInfo != null)
+				.Where(_ => this.enhanceInfo != null && !this.isBusy)
 				.Subscribe(_ => this.ShowSelectInfo())
 				.AddTo(this.gameObject);
 		}
