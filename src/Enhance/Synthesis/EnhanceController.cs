@@ -302,7 +302,7 @@ namespace Enhance.Synthesis
 			};
 			confirm.CloseEvent = close;
 			confirm.Set(materialCards, materialItems, this.enhanceInfo.current_exp, this.needExpTable, level, getExp, newAp, this.NeedFpCost, isRarityCheck,
-				opened => window = PopupWindowManager.OpenCustom(opened.gameObject, null, null, null, PopupWindow.ButtonSpriteType.None),
+				opened => window = PopupWindowManager.OpenCustom(opened.gameObject),
 				finished =>
 				{
 					// The base card shows its new level and the screen starts over with the next
