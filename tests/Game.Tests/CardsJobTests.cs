@@ -138,6 +138,8 @@ namespace Game.Tests
 			bool ready = false;
 			synthesis.Init(() => ready = true);
 			Assert.True(EngineLoop.RunUntil(() => ready, 3000));
+			// The item rows take taps once their icons have loaded.
+			Assert.True(EngineLoop.RunUntil(() => synthesis.GetComponentInChildren<Enhance.Synthesis.EnhanceMaterialSelectController>().SelectList.Count == 2, 3000));
 			return synthesis;
 		}
 
