@@ -50,6 +50,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheHelpListsItsTopicsThenATopicsPagesThenAPage()
+		{
+			MenuOption option = Open<MenuOption>(MenuType.Option);
+			Click((Button)Get(option, "helpButton"));
+			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("helpItemText: Help.Head2"), 600), Player.Screen.Texts());
+			Player.Screen.Click("helpItem(Clone)");
+			EngineLoop.Run(5);
+			Player.Screen.Click("helpItem(Clone)");
+			EngineLoop.Run(5);
+			Assert.Contains("textDetail: Help.Description1_1", Player.Screen.Texts());
+		}
+
+		[Fact]
 		public void VolumesShowMuteAndMaxAndAreSavedOnlyOnDecide()
 		{
 			UserDataLoader.SaveData.SoundVolumes = new[] { 0f, 10f, 4f };
