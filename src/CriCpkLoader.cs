@@ -171,9 +171,11 @@ public class CriCpkLoader : MonoBehaviour
                 {
                     // Starts waiting items until queCount reaches downloadLimitNum; Download
                     // updates queCount synchronously before its first yield, so the break check
-                    // sees the new count in the same pass.
-                    foreach (var item in this.queList)
+                    // sees the new count in the same pass. A download done at its first check
+                    // leaves the queue at once, so the queue is walked by index.
+                    for (var i = 0; i < this.queList.Count; i++)
                     {
+                        var item = this.queList[i];
                         if (item.Status == QueStatus.Waiting)
                         {
                             this.StartCoroutine(Download(item));

@@ -91,6 +91,7 @@ namespace Player
 				Placeholders.PrefabFields.Add("MenuTop." + part);
 			}
 			AddScreenParts();
+			ScenarioParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
@@ -114,6 +115,16 @@ namespace Player
 			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));
 			Tabs("Shop", Enum.GetValues(typeof(Shop.ShopType)).Cast<Shop.ShopType>().Where(t => t != Shop.ShopType.None).Select(t => t.ToString()));
 			Tabs("ItemExchangeShop", Enum.GetNames(typeof(ItemExchange.ItemExchangeShop.ExchangeShopType)).Skip(1));
+		}
+
+		/// <summary>The scenario screens' parts: a chapter row's story slots, the reader's text rows (as many as a message has) and their
+		/// material, the corner effect prefab the corner data refers to.</summary>
+		static void ScenarioParts()
+		{
+			Placeholders.ArraySizes["ScenarioMainListItem.storyDatas"] = 3;
+			Placeholders.ArraySizes["ScenarioMenu.messageTexts"] = 3;
+			Placeholders.Values["ScenarioMenu.messageBaseMaterial"] = new Material((Shader)null) { name = "messageBaseMaterial" };
+			Resources.Register("scenario/CornerEffect", Placeholders.MakePrefab("CornerEffect", typeof(CornerEffect)));
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)

@@ -30,7 +30,17 @@ namespace UnityEngine
 
 		public Object LoadAsset(string name, Type type)
 		{
-			return this ? Resources.LoadFile(Path.Combine(folder, name), type) ?? BlankArt.Create(type) : null;
+			if (!this)
+			{
+				return null;
+			}
+			Object asset = Resources.LoadFile(Path.Combine(folder, name), type) ?? BlankArt.Create(type);
+			if (asset != null)
+			{
+				// A bundle's asset carries its asset name, blank art too.
+				asset.name = name;
+			}
+			return asset;
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)
