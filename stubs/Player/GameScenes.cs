@@ -125,6 +125,24 @@ namespace Player
 			Placeholders.ArraySizes["ScenarioMenu.messageTexts"] = 3;
 			Placeholders.Values["ScenarioMenu.messageBaseMaterial"] = new Material((Shader)null) { name = "messageBaseMaterial" };
 			Resources.Register("scenario/CornerEffect", Placeholders.MakePrefab("CornerEffect", typeof(CornerEffect)));
+			// The event chapters' page buttons, as many as a page row shows; the home banners' images animate (a banner opens the event chapters).
+			Placeholders.ArraySizes["ScenarioEventList.pageButtons"] = 10;
+			Placeholders.ExtraComponents["MenuBanner.bannerImage"] = new[] { typeof(Animator) };
+			Scenes["ScenarioEventList"] = () =>
+			{
+				BuildScreen("ScenarioEventList", typeof(Scenario.ScenarioEventList));
+				EventChapterBanner(UnityEngine.Object.FindObjectOfType<Scenario.ScenarioEventList>());
+			};
+		}
+
+		/// <summary>The event chapter template: a banner picture as a button, with its New and Lock marks.</summary>
+		static void EventChapterBanner(Scenario.ScenarioEventList list)
+		{
+			GameObject banner = (GameObject)Placeholders.MakePrefab("baseItem", typeof(GameObject));
+			banner.AddComponent<Button>().targetGraphic = banner.AddComponent<RawImage>();
+			Placeholders.MakeChild(banner.transform, "New", typeof(GameObject));
+			Placeholders.MakeChild(banner.transform, "Lock", typeof(GameObject));
+			Placeholders.Set(list, "baseItem", banner);
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)
