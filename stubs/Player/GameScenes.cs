@@ -118,21 +118,28 @@ namespace Player
 		}
 
 		/// <summary>The scenario screens' parts: a chapter row's story slots, the reader's text rows (as many as a message has) and their
-		/// material, the corner effect prefab the corner data refers to.</summary>
+		/// material, the event chapters' page buttons; each scenario screen comes with the corner effect prefab the corner data refers to.</summary>
 		static void ScenarioParts()
 		{
 			Placeholders.ArraySizes["ScenarioMainListItem.storyDatas"] = 3;
 			Placeholders.ArraySizes["ScenarioMenu.messageTexts"] = 3;
 			Placeholders.Values["ScenarioMenu.messageBaseMaterial"] = new Material((Shader)null) { name = "messageBaseMaterial" };
-			Resources.Register("scenario/CornerEffect", Placeholders.MakePrefab("CornerEffect", typeof(CornerEffect)));
-			// The event chapters' page buttons, as many as a page row shows; the home banners' images animate (a banner opens the event chapters).
 			Placeholders.ArraySizes["ScenarioEventList.pageButtons"] = 10;
+			// The home banners' images animate (a banner opens the event chapters).
 			Placeholders.ExtraComponents["MenuBanner.bannerImage"] = new[] { typeof(Animator) };
-			Scenes["ScenarioEventList"] = () =>
+			foreach (MenuType type in new[] { MenuType.ScenarioTop, MenuType.ScenarioMainList, MenuType.ScenarioEventList, MenuType.ScenarioEventStoryList, MenuType.Scenario })
 			{
-				BuildScreen("ScenarioEventList", typeof(Scenario.ScenarioEventList));
-				EventChapterBanner(UnityEngine.Object.FindObjectOfType<Scenario.ScenarioEventList>());
-			};
+				string name = type.ToString();
+				Scenes[name] = () =>
+				{
+					if (!Resources.Load<CornerEffect>("scenario/CornerEffect"))
+					{
+						Resources.Register("scenario/CornerEffect", Placeholders.MakePrefab("CornerEffect", typeof(CornerEffect)));
+					}
+					BuildScreen(name, MenuScreens[type]);
+				};
+			}
+			Scenes["ScenarioEventList"] += () => EventChapterBanner(UnityEngine.Object.FindObjectsOfType<Scenario.ScenarioEventList>().Last());
 		}
 
 		/// <summary>The event chapter template: a banner picture as a button, with its New and Lock marks.</summary>

@@ -1,56 +1,35 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
+using System.Linq;
 using Scenario;
-using Server;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using VELBEVEX.Network;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
 	/// <summary>
-	/// Scenario lists through NetworkManager against the server stand-in.
+	/// Scenario lists through NetworkManager against the server stand-in; a story read from the
+	/// player's chapter list with the shipped script.
 	/// </summary>
-	public class ScenarioJobTests : IDisposable
+	public class ScenarioJobTests : ScreenFixture, IDisposable
 	{
-		readonly string folder = Path.Combine(Path.GetTempPath(), "scntest-" + Guid.NewGuid().ToString("N"));
-		readonly GameServer server;
-
 		public ScenarioJobTests()
 		{
-			Directory.CreateDirectory(Path.Combine(folder, "scenario"));
-			UserDataLoader.SaveData.TutorialSavePointId = -1;
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			server = new GameServer(port, folder);
-			server.Start();
-			EngineLoop.Reset();
-			Application.persistentDataPath = folder;
-			typeof(SingletonClass<NetworkSetting>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			new GameObject("NetworkManager").AddComponent<NetworkManager>();
-			NetworkSetting.Config.BaseURL = server.Url;
 			ScenarioListApi.Release();
-			bool done = false;
-			NetworkManager.Initialize(e => done = e == null);
-			Assert.True(EngineLoop.RunUntil(() => done, 3000));
 		}
 
-		public void Dispose()
+		public new void Dispose()
 		{
 			ScenarioListApi.Release();
-			server.Stop();
-			EngineLoop.Reset();
-			Directory.Delete(folder, true);
+			base.Dispose();
 		}
 
 		void Serve(string api, string json)
 		{
-			File.WriteAllText(Path.Combine(folder, "scenario", api + ".json"), json);
+			Reply("scenario/" + api, json);
 		}
 
 		static T Get<T>(Action<Action<T>, Action<NetworkError>> call)
@@ -60,6 +39,64 @@ namespace Game.Tests
 			call(d => { result = d; done = true; }, e => { Assert.Fail(e.ErrorMessage); });
 			Assert.True(EngineLoop.RunUntil(() => done, 3000));
 			return result;
+		}
+
+		static void Click(string name)
+		{
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<Button>().Any(b => b.name == name.Split('#')[0] && b.enabled), 600), name);
+			Player.Screen.Click(name);
+		}
+
+		static GameObject[] NewMarks()
+		{
+			return Object.FindObjectOfType<ScenarioMainListItem>().GetComponentsInChildren<Image>(true).Where(i => i.name == "newImage").Select(i => i.gameObject).ToArray();
+		}
+
+		[Fact]
+		public void AnUnreadStoryIsReadLineByLineToItsEndThenRewardedAndListedAsRead()
+		{
+			string chapter = "{\"scenario_list\": [{\"chapter_id\": 1, \"corner_id\": 1, \"corner_volume_id\": 1, \"story_list\": [{\"story_id\": 1, \"status_code\": {0}}, {\"story_id\": 2, \"status_code\": 0}, {\"story_id\": 3, \"status_code\": 2}]}]}";
+			Serve("main_list", chapter.Replace("{0}", "1"));
+			Serve("main_play", "{\"reward_list\": [{\"item_name\": \"Ticket\", \"item_count\": 1}]}");
+			SceneManager.SceneBuilder = Player.SceneList.Build;
+			Menu.NextMenu = MenuType.ScenarioMainList;
+			SceneManager.LoadScene("Menu");
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.ScenarioMainList && !Menu.IsBusy, 1200), Menu.CurMenuType + " " + Menu.IsChanging + Player.Screen.Tree());
+			Assert.Equal(new[] { true, false, false }, NewMarks().Select(m => m.activeSelf));
+
+			Serve("main_list", chapter.Replace("{0}", "0"));
+			Click("readButton");
+			ScenarioManager manager = null;
+			// The script's sounds and voice are downloads, which take real time.
+			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return (manager = Object.FindObjectOfType<ScenarioManager>()) != null && manager.CurrentState == ScenarioManager.State.Message; }, 3000));
+			Assert.Contains("It is the first day.", Player.Screen.Texts());
+			int shown = 0;
+			while (manager.CurrentState != ScenarioManager.State.End && shown++ < 20)
+			{
+				Click("nextButton");
+				EngineLoop.Run(20);
+			}
+			Assert.Equal(ScenarioAssetLoader.Script.CommandList.Count - 1, manager.CommandProgress);
+			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("itemNameText: Ticket"), 600));
+			Click("popupOk");
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.ScenarioMainList && !Menu.IsBusy && Object.FindObjectOfType<ScenarioMainListItem>(), 1200));
+			Assert.Equal(new[] { false, false, false }, NewMarks().Select(m => m.activeSelf));
+		}
+
+		[Fact]
+		public void ALockedEventStoryWithTooFewItemsOffersTheShop()
+		{
+			Serve("event_list", "{\"scenario_count\": 1, \"show_count\": 3, \"possession_unlock_item_count\": 1, \"scenario_list\": [{\"chapter_id\": 1, \"story_list\": [{\"story_id\": 1}, {\"story_id\": 2, \"status_code\": 2, \"need_unlock_item_count\": 3}]}]}");
+			SceneManager.SceneBuilder = Player.SceneList.Build;
+			Menu.NextMenu = MenuType.ScenarioEventList;
+			SceneManager.LoadScene("Menu");
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.ScenarioEventList && !Menu.IsBusy, 1200));
+			Click("baseItem(Clone)");
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.ScenarioEventStoryList && !Menu.IsBusy, 1200));
+			Click("readButton#2");
+			Assert.Contains("attentionText: " + VELBEVEX.TextManager.Get(VELBEVEX.TextType.ScenarioUnlock.NumShortageMessage), Player.Screen.Texts());
+			Click("transit");
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.Shop, 1200));
 		}
 
 		[Fact]
