@@ -92,6 +92,7 @@ namespace Player
 				Placeholders.PrefabFields.Add("MenuTop." + part);
 			}
 			AddScreenParts();
+			ScenarioParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
@@ -126,6 +127,41 @@ namespace Player
 			// The rhythm popups' guide animations, one a beat of the four-beat bar.
 			Placeholders.ArraySizes["AdjustExampleOptionPopUpController.guideAnime"] = 4;
 			Placeholders.ArraySizes["AdjustTapOptionPopUpController.guideAnime"] = 4;
+		}
+
+		/// <summary>The scenario screens' parts: a chapter row's story slots, the reader's text rows (as many as a message has) and their
+		/// material, the event chapters' page buttons; each scenario screen comes with the corner effect prefab the corner data refers to.</summary>
+		static void ScenarioParts()
+		{
+			Placeholders.ArraySizes["ScenarioMainListItem.storyDatas"] = 3;
+			Placeholders.ArraySizes["ScenarioMenu.messageTexts"] = 3;
+			Placeholders.Values["ScenarioMenu.messageBaseMaterial"] = new Material((Shader)null) { name = "messageBaseMaterial" };
+			Placeholders.ArraySizes["ScenarioEventList.pageButtons"] = 10;
+			// The home banners' images animate (a banner opens the event chapters).
+			Placeholders.ExtraComponents["MenuBanner.bannerImage"] = new[] { typeof(Animator) };
+			foreach (MenuType type in new[] { MenuType.ScenarioTop, MenuType.ScenarioMainList, MenuType.ScenarioEventList, MenuType.ScenarioEventStoryList, MenuType.Scenario })
+			{
+				string name = type.ToString();
+				Scenes[name] = () =>
+				{
+					if (!Resources.Load<CornerEffect>("scenario/CornerEffect"))
+					{
+						Resources.Register("scenario/CornerEffect", Placeholders.MakePrefab("CornerEffect", typeof(CornerEffect)));
+					}
+					BuildScreen(name, MenuScreens[type]);
+				};
+			}
+			Scenes["ScenarioEventList"] += () => EventChapterBanner(UnityEngine.Object.FindObjectsOfType<Scenario.ScenarioEventList>().Last());
+		}
+
+		/// <summary>The event chapter template: a banner picture as a button, with its New and Lock marks.</summary>
+		static void EventChapterBanner(Scenario.ScenarioEventList list)
+		{
+			GameObject banner = (GameObject)Placeholders.MakePrefab("baseItem", typeof(GameObject));
+			banner.AddComponent<Button>().targetGraphic = banner.AddComponent<RawImage>();
+			Placeholders.MakeChild(banner.transform, "New", typeof(GameObject));
+			Placeholders.MakeChild(banner.transform, "Lock", typeof(GameObject));
+			Placeholders.Set(list, "baseItem", banner);
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)
