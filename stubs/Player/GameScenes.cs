@@ -91,6 +91,7 @@ namespace Player
 				Placeholders.PrefabFields.Add("MenuTop." + part);
 			}
 			AddScreenParts();
+			HomeParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
@@ -114,6 +115,16 @@ namespace Player
 			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));
 			Tabs("Shop", Enum.GetValues(typeof(Shop.ShopType)).Cast<Shop.ShopType>().Where(t => t != Shop.ShopType.None).Select(t => t.ToString()));
 			Tabs("ItemExchangeShop", Enum.GetNames(typeof(ItemExchange.ItemExchangeShop.ExchangeShopType)).Skip(1));
+		}
+
+		/// <summary>Home, the present box, the shop, the exchange and the friend screens: the banner images animated in and out, the news rows.</summary>
+		static void HomeParts()
+		{
+			Placeholders.ExtraComponents["MenuBanner.bannerImage"] = new[] { typeof(Animator) };
+			foreach (string list in new[] { "MenuNewsList", "MenuHistoryNewsList" })
+			{
+				Placeholders.ExtraComponents[list + ".newsListBoardPrefab"] = new[] { typeof(MenuNewsListBoard), typeof(Button) };
+			}
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)

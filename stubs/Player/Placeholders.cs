@@ -34,7 +34,7 @@ namespace Player
 		/// <summary>Element names ("Type.field") of arrays and lists a scene holds one named object each of (a button per tab).</summary>
 		public static readonly Dictionary<string, string[]> ArrayNames = new Dictionary<string, string[]>();
 
-		/// <summary>Components ("Type.field") a field's objects carry beside its type (an Animator on a button animated by its state).</summary>
+		/// <summary>Components ("Type.field") a field's objects carry beside its type (an Animator on a button animated by its state; a row prefab's parts), filled in turn.</summary>
 		public static readonly Dictionary<string, Type[]> ExtraComponents = new Dictionary<string, Type[]>();
 
 		/// <summary>Values ("Type.field") of plain fields a scene sets, such as a count of slots.</summary>
@@ -166,11 +166,12 @@ namespace Player
 			}
 			UnityEngine.Object made = IsPrefabField(c.GetType(), f) ? MakePrefab(name, t, path) : MakeChild(c.transform, name, t, path);
 			Type[] extra;
-			if (made is Component && ExtraComponents.TryGetValue(f.DeclaringType.Name + "." + f.Name, out extra))
+			if (made != null && ExtraComponents.TryGetValue(f.DeclaringType.Name + "." + f.Name, out extra))
 			{
+				GameObject go = made as GameObject ?? ((Component)made).gameObject;
 				foreach (Type e in extra)
 				{
-					((Component)made).gameObject.AddComponent(e);
+					Fill(go.AddComponent(e), path);
 				}
 			}
 			return made;
