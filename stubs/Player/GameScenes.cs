@@ -121,6 +121,19 @@ namespace Player
 		static void HomeParts()
 		{
 			Placeholders.ExtraComponents["MenuBanner.bannerImage"] = new[] { typeof(Animator) };
+			// The header's item purchase list: two items, each its buy button, count and price.
+			foreach (string part in new[] { "buttons", "itemCounts", "purchaseCountTexts" })
+			{
+				Placeholders.ArraySizes["LiveItemPurchase." + part] = 2;
+			}
+			// The friend tabs' confirm popup, a prefab as their rows have it.
+			foreach (string tab in new[] { "FriendViewController", "FriendApplicateController", "FriendApprovalController" })
+			{
+				Placeholders.PrefabFields.Add(tab + ".commonPop");
+			}
+			// One genre image and one card slot per deck part (the friend room's deck).
+			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = Placeholders.ArraySizes["DeckSettingController.deckRes"] = Enum.GetValues(typeof(PartsType)).Length;
+			Scenes["FriendRoom"] = () => { Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController))); BuildScreen("FriendRoom", typeof(FriendRoomController)); };
 			foreach (string list in new[] { "MenuNewsList", "MenuHistoryNewsList" })
 			{
 				Placeholders.ExtraComponents[list + ".newsListBoardPrefab"] = new[] { typeof(MenuNewsListBoard), typeof(Button) };
