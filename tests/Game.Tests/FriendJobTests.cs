@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -64,6 +65,61 @@ namespace Game.Tests
 			FriendPopup.PopupApprovalStatus((int)FriendPopup.ApprovalStatusCode.UserNone, "Aoi", null, r => removed = r);
 			Assert.Equal(string.Format(TextManager.Get(TextType.FriendException.AlreadyNoApproval), "Aoi"), CloseTopPopup());
 			Assert.True(removed);
+		}
+
+		const string Rows = "{\"friend_list\": [{\"user_code\": \"100000000002\", \"user_name\": \"Aoi\", \"user_level\": 3, \"oshimen_id\": 1}, {\"user_code\": \"100000000003\", \"user_name\": \"Beni\", \"oshimen_id\": 2}], \"show_count\": 20, \"friend_count\": 2, \"remain_count\": 8,"
+			+ " \"approval_list\": [{\"user_code\": \"100000000004\", \"user_name\": \"Chika\", \"oshimen_id\": 1}, {\"user_code\": \"100000000005\", \"user_name\": \"Dai\", \"oshimen_id\": 2}], \"approval_count\": 2,"
+			+ " \"search_user_list\": [{\"user_code\": \"100000000006\", \"user_name\": \"Emi\", \"oshimen_id\": 1}, {\"user_code\": \"100000000007\", \"user_name\": \"Fumi\", \"oshimen_id\": 2}], \"hit_user_count\": 2}";
+
+		/// <summary>The common popup showing the message.</summary>
+		static Func<bool> Popup(TextType.Friend message)
+		{
+			return () => Object.FindObjectsOfType<FriendCommonPopup>().Any(p => ((Text)Get(p, "messageText")).text == TextManager.Get(message));
+		}
+
+		[Fact]
+		public void AFriendIsGreetedAndDeletedAndARequestIsApproved()
+		{
+			foreach (string api in new[] { "friend/list", "friend/approval_list" })
+			{
+				Reply(api, Rows);
+			}
+			Reply("friend/greeting", "{\"get_fan_club_point\": 10}");
+			Reply("friend/approval", "{\"status_code\": 1}");
+			Start<Friend>(MenuType.Friend);
+			Tap("greetingButton", () => !Object.FindObjectsOfType<Button>().First(b => b.name == "greetingButton").interactable);
+			Tap("removeButton#2", Popup(TextType.Friend.FriendDeleteConfirm));
+			Tap("decideButton", Popup(TextType.Friend.FriendDeleteFinished));
+			Tap("closeButton", () => Object.FindObjectOfType<FriendCommonPopup>() == null);
+			Tap("ApprovalTab", () => Object.FindObjectsOfType<FriendApprovalListItem>().Length == 2);
+			Tap("acceptButton#2", Popup(TextType.Friend.ApprovalConfirm));
+			Tap("decideButton", Popup(TextType.Friend.ApprovalFinished));
+		}
+
+		[Fact]
+		public void UsersAreFoundByIdAndByName()
+		{
+			Reply("friend/search", Rows);
+			Start<Friend>(MenuType.Friend);
+			Tap("SearchTab");
+			FriendSearchController search = Object.FindObjectOfType<FriendSearchController>();
+			((InputField)Get(search, "inputIdField")).text = "100000000006";
+			Tap("searchIdButton", () => Object.FindObjectsOfType<FriendRequestListItem>().Length == 2);
+			Tap("popupOk", () => Object.FindObjectsOfType<FriendRequestListItem>().Length == 0);
+			((InputField)Get(search, "inputNameField")).text = "\uFF25\uFF4D\uFF49";
+			Tap("searchNameButton", () => Object.FindObjectsOfType<FriendRequestListItem>().Length == 2);
+		}
+
+		[Fact]
+		public void AFriendsRoomShowsTheirDeckAndOpensTheirGoodsRoom()
+		{
+			Reply("friend/list", Rows);
+			Reply("friend/room", "{\"user_name\": \"Aoi\", \"status_code\": 1, \"oshimen_id\": 1, \"deck_card_list\": [{\"card_id\": \"1\", \"category\": 2, \"genre\": 1}, {\"card_id\": \"2\", \"category\": 4, \"genre\": 2}, {\"card_id\": \"3\", \"category\": 5, \"genre\": 3}, {\"card_id\": \"4\", \"category\": 1, \"genre\": 1}],"
+				+ " \"room_info\": [{\"goods_list\": [{\"goods_type\": 1, \"goods_id\": 1}, {\"goods_type\": 2, \"goods_id\": 2}]}]}");
+			Start<Friend>(MenuType.Friend);
+			Tap("visitButton", () => Menu.CurMenuType == MenuType.FriendRoom && !Menu.IsBusy);
+			Assert.Equal(4, Object.FindObjectOfType<DeckSettingController>().GetComponentsInChildren<CardIconController>().Length);
+			Tap("roomButton", () => Menu.CurMenuType == MenuType.FriendGoodsRoom && !Menu.IsBusy);
 		}
 	}
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using VELBEVEX;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -39,6 +40,46 @@ namespace Game.Tests
 			Button eventButton = (Button)Get(top, "eventButton");
 			Assert.True(eventButton.gameObject.activeSelf);
 			Assert.NotNull(eventButton.image.sprite);
+		}
+
+		[Fact]
+		public void HomeShowsTheLoginBonusTheNoticesAndTheNewsAndTheBannersOpenTheirLinks()
+		{
+			Reply("home/index", "{\"event_id\": 3, \"login_bonus_data\": {\"description\": \"Day 2\", \"bonus_list\": [{\"item_type\": 4, \"item_count\": 100}, {\"item_type\": 4, \"item_count\": 200}]}, \"notification_list\": [{\"message\": \"n1\"}, {\"message\": \"n2\"}],"
+				+ " \"event_banner_list\": [{\"banner_id\": 1, \"resource_path\": \"banner/1\", \"link_name\": \"http://a/\", \"link_type\": 3}, {\"banner_id\": 2, \"resource_path\": \"banner/2\", \"link_name\": \"http://b/\", \"link_type\": 3}]}");
+			Reply("home/news_list", "{\"news_list\": [{\"news_id\": 1, \"caption\": \"Spring\", \"update_at\": \"2018-04-01\"}, {\"news_id\": 2, \"caption\": \"Cards\", \"update_at\": \"2018-04-02\"}]}");
+			Reply("home/news_info", "{\"message\": \"Details\"}");
+			Start<MenuTop>(MenuType.MenuTop);
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<LoginBonusItem>().Length == 2, 600));
+			Tap("stopButton", () => Shows("n1"));
+			Tap("popupOk", () => Shows("n2"));
+			Tap("popupOk", () => Object.FindObjectsOfType<MenuNewsListBoard>().Length == 2);
+			Tap("newsListBoardPrefab(Clone)#2", () => Object.FindObjectOfType<MenuNewsInfo>() != null);
+			Assert.Contains("Details", Player.Screen.Texts());
+			Tap("popupOk", () => Object.FindObjectOfType<MenuNewsInfo>() == null);
+
+			MenuBanner banner = Object.FindObjectOfType<MenuBanner>();
+			int shown = (int)Get(banner, "currentBannerIdx");
+			Player.Screen.Click("arrowRButton");
+			Assert.Equal(1 - shown, Get(banner, "currentBannerIdx"));
+			Tap("bannerButton", () => Application.lastOpenedURL == new[] { "http://a/", "http://b/" }[1 - shown]);
+		}
+
+		[Fact]
+		public void ThePresentBoxReceivesOneThenAllWithAFailureAndStopsAtItsLastPage()
+		{
+			Reply("present/list", "{\"show_count\": 2, \"present_count\": 3, \"present_list\": [{\"present_id\": 1, \"present_name\": \"Points\", \"item_type\": 4, \"item_id\": \"1\", \"item_count\": 100, \"create_at\": \"2018-04-01 12:00:00\"}, {\"present_id\": 2, \"present_name\": \"Drinks\", \"item_type\": 1, \"item_id\": \"1\", \"item_count\": 5, \"create_at\": \"2018-04-02 12:00:00\"}]}");
+			Reply("present/get", "{\"present_data\": {\"present_name\": \"Drinks\", \"item_id\": \"1\", \"item_type\": 1, \"item_count\": 5}}");
+			Reply("present/get_all", "{\"present_data\": {\"get_item_count\": 2, \"failed_item_count\": 1}}");
+			Start<MenuTop>(MenuType.MenuTop);
+			Tap("presentButton", () => Object.FindObjectsOfType<PresentListItem>().Length == 2);
+			Tap("pageRightButton");
+			Button next = (Button)Get(Object.FindObjectOfType<PresentBoxPopUpController>(), "pageRightButton");
+			Assert.False(next.enabled);
+			Tap("receiveButton#2", () => Object.FindObjectOfType<PresentBoxDetailPopUpController>() != null);
+			Assert.Equal("Drinks", ((Text)Get(Object.FindObjectOfType<PresentBoxDetailPopUpController>(), "itemName")).text);
+			Tap("popupOk", () => Object.FindObjectOfType<PresentBoxDetailPopUpController>() == null);
+			Tap("receiveGetAllData", () => Shows(string.Format(TextManager.Get(TextType.Present.GetAllFailedMessage), 2)));
 		}
 	}
 }

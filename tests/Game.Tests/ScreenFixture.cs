@@ -42,7 +42,7 @@ namespace Game.Tests
 			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
 			var prefab = (GameController)typeof(Player.SceneList).GetMethod("GameControllerPrefab", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 			SingletonMonoBehaviour<GameController>.MakeInstance(prefab);
-			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"max_stamina\": 50, \"max_exp\": 500, \"exp\": 320, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}}");
+			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"user_code\": \"100000000001\", \"max_stamina\": 50, \"max_exp\": 500, \"exp\": 320, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}}");
 			Assert.Null(Run(NetworkManager.Initialize));
 			Assert.Null(Run(NetworkManager.ExecEntry));
 			bool done = false;
@@ -115,6 +115,32 @@ namespace Game.Tests
 			Console.SetOut(console);
 			Assert.True(finished, log + " " + Menu.CurMenuType + " " + Menu.IsChanging + " " + (screen && screen.IsInitFailed));
 			return screen;
+		}
+
+		/// <summary>The menu scene opening the screen as its first page, every scene as the player builds it; the guides and rule pages already read.</summary>
+		protected static T Start<T>(MenuType type) where T : MenuObject
+		{
+			UserDataLoader.SaveData.IsManualAlreadys = Enumerable.Repeat(true, 64).ToArray();
+			UserDataLoader.SaveData.IsReadIllustChangeRule = UserDataLoader.SaveData.IsReadFriendRule = true;
+			SceneManager.SceneBuilder = Player.SceneList.Build;
+			Menu.NextMenu = type;
+			SceneManager.LoadScene("Menu");
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == type && !Menu.IsBusy, 3000), Menu.CurMenuType + " " + Player.Screen.Texts());
+			return Object.FindObjectOfType<T>();
+		}
+
+		/// <summary>Taps the button of that name as the player's click does ("NAME#N": the N-th active one), then waits until the condition holds.</summary>
+		protected static void Tap(string name, Func<bool> until = null)
+		{
+			Player.Screen.Click(name);
+			Assert.True(EngineLoop.RunUntil(until ?? (() => true), 1200), name + " " + Menu.CurMenuType + " " + Player.Screen.Texts());
+			EngineLoop.Run(5);
+		}
+
+		/// <summary>Whether a popup window shows the message.</summary>
+		protected static bool Shows(string message)
+		{
+			return Object.FindObjectsOfType<PopupWindow>().Any(w => w.IsActive && w.DetailText.text == message);
 		}
 
 		/// <summary>Number displays as the scene has them: a few digit images and the ten digit sprites.</summary>

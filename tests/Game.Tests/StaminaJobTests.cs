@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -69,6 +70,16 @@ namespace Game.Tests
 			Assert.Equal(0, User.StaminaLeftTime);
 			User.AddStaminaLeftTime(600);
 			Assert.Equal(50, User.Stamina);
+		}
+
+		[Fact]
+		public void TheHeadersItemPurchaseListShowsEachItemAndItsConfirmShowsTheItemsIcon()
+		{
+			Reply("purchase/item_list", "{\"limit_product_count\": 5, \"item_list\": [{\"item_id\": 1, \"item_count\": 1, \"product_id\": \"item1\"}, {\"item_id\": 1, \"item_count\": 10, \"product_id\": \"item10\"}]}");
+			Start<MenuTop>(MenuType.MenuTop);
+			Tap("itemPurchaseButton", () => Object.FindObjectOfType<LiveItemPurchase>() != null);
+			Tap("buttons1", () => Object.FindObjectOfType<LiveItemPurchaseConfirm>() != null);
+			Assert.NotNull(((Transform)Get(Object.FindObjectOfType<LiveItemPurchaseConfirm>(), "iconTarget")).GetComponentInChildren<Icon.IconBoard>());
 		}
 	}
 }
