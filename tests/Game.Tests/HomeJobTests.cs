@@ -22,11 +22,6 @@ namespace Game.Tests
 			root.SetActive(false);
 			banner = root.AddComponent<MenuBanner>();
 			Player.Placeholders.Fill(root);
-			Player.Placeholders.Set(banner, "bannerImage", Enumerable.Range(0, 2).Select(i => {
-				var image = (RawImage)Player.Placeholders.MakeChild(root.transform, "bannerImage" + i, typeof(RawImage));
-				image.gameObject.AddComponent<Animator>();
-				return image;
-			}).ToArray());
 			root.SetActive(true);
 		}
 
