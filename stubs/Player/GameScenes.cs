@@ -117,10 +117,14 @@ namespace Player
 			Tabs("ItemExchangeShop", Enum.GetNames(typeof(ItemExchange.ItemExchangeShop.ExchangeShopType)).Skip(1));
 		}
 
-		/// <summary>Home, the present box, the shop, the exchange and the friend screens: the banner images animated in and out, the news rows.</summary>
+		/// <summary>Home and the friend screens: the banner images animated in and out, the news rows, the two-item purchase list, the friend popups and the friend room's deck.</summary>
 		static void HomeParts()
 		{
 			Placeholders.ExtraComponents["MenuBanner.bannerImage"] = new[] { typeof(Animator) };
+			foreach (string list in new[] { "MenuNewsList", "MenuHistoryNewsList" })
+			{
+				Placeholders.ExtraComponents[list + ".newsListBoardPrefab"] = new[] { typeof(MenuNewsListBoard), typeof(Button) };
+			}
 			// The header's item purchase list: two items, each its buy button, count and price.
 			foreach (string part in new[] { "buttons", "itemCounts", "purchaseCountTexts" })
 			{
@@ -133,11 +137,8 @@ namespace Player
 			}
 			// One genre image and one card slot per deck part (the friend room's deck).
 			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = Placeholders.ArraySizes["DeckSettingController.deckRes"] = Enum.GetValues(typeof(PartsType)).Length;
+			// The card icon prefab the friend room's deck clones, blank.
 			Scenes["FriendRoom"] = () => { Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController))); BuildScreen("FriendRoom", typeof(FriendRoomController)); };
-			foreach (string list in new[] { "MenuNewsList", "MenuHistoryNewsList" })
-			{
-				Placeholders.ExtraComponents[list + ".newsListBoardPrefab"] = new[] { typeof(MenuNewsListBoard), typeof(Button) };
-			}
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)
