@@ -93,6 +93,7 @@ namespace Player
 			}
 			AddScreenParts();
 			ScenarioParts();
+			HomeParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
@@ -137,8 +138,6 @@ namespace Player
 			Placeholders.ArraySizes["ScenarioMenu.messageTexts"] = 3;
 			Placeholders.Values["ScenarioMenu.messageBaseMaterial"] = new Material((Shader)null) { name = "messageBaseMaterial" };
 			Placeholders.ArraySizes["ScenarioEventList.pageButtons"] = 10;
-			// The home banners' images animate (a banner opens the event chapters).
-			Placeholders.ExtraComponents["MenuBanner.bannerImage"] = new[] { typeof(Animator) };
 			foreach (MenuType type in new[] { MenuType.ScenarioTop, MenuType.ScenarioMainList, MenuType.ScenarioEventList, MenuType.ScenarioEventStoryList, MenuType.Scenario })
 			{
 				string name = type.ToString();
@@ -162,6 +161,30 @@ namespace Player
 			Placeholders.MakeChild(banner.transform, "New", typeof(GameObject));
 			Placeholders.MakeChild(banner.transform, "Lock", typeof(GameObject));
 			Placeholders.Set(list, "baseItem", banner);
+		}
+
+		/// <summary>Home and the friend screens: the banner images animated in and out, the news rows, the two-item purchase list, the friend popups and the friend room's deck.</summary>
+		static void HomeParts()
+		{
+			Placeholders.ExtraComponents["MenuBanner.bannerImage"] = new[] { typeof(Animator) };
+			foreach (string list in new[] { "MenuNewsList", "MenuHistoryNewsList" })
+			{
+				Placeholders.ExtraComponents[list + ".newsListBoardPrefab"] = new[] { typeof(MenuNewsListBoard), typeof(Button) };
+			}
+			// The header's item purchase list: two items, each its buy button, count and price.
+			foreach (string part in new[] { "buttons", "itemCounts", "purchaseCountTexts" })
+			{
+				Placeholders.ArraySizes["LiveItemPurchase." + part] = 2;
+			}
+			// The friend tabs' confirm popup, a prefab as their rows have it.
+			foreach (string tab in new[] { "FriendViewController", "FriendApplicateController", "FriendApprovalController" })
+			{
+				Placeholders.PrefabFields.Add(tab + ".commonPop");
+			}
+			// One genre image and one card slot per deck part (the friend room's deck).
+			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = Placeholders.ArraySizes["DeckSettingController.deckRes"] = Enum.GetValues(typeof(PartsType)).Length;
+			// The card icon prefab the friend room's deck clones, blank.
+			Scenes["FriendRoom"] = () => { Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController))); BuildScreen("FriendRoom", typeof(FriendRoomController)); };
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)
