@@ -9,7 +9,7 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// Each test runs in the same process, so the game's static flags and values (numbers, enums,
-	/// strings) are put back to what they were before the first test, and its singletons are
+	/// strings, cached objects of the emptied world) are put back to what they were before the first test, and its singletons are
 	/// cleared, whenever a test empties the world with EngineLoop.Reset, as a fresh start of the
 	/// program would have them.
 	/// </summary>
@@ -47,7 +47,7 @@ namespace Game.Tests
 		static bool IsPlain(Type t)
 		{
 			t = Nullable.GetUnderlyingType(t) ?? t;
-			return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime);
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime) || typeof(UnityEngine.Object).IsAssignableFrom(t);
 		}
 
 		static FieldInfo Instance(Type singleton, Type t)
