@@ -94,6 +94,8 @@ namespace Player
 			AddScreenParts();
 			ScenarioParts();
 			HomeParts();
+			EventParts();
+			DressParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
@@ -185,6 +187,28 @@ namespace Player
 			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = Placeholders.ArraySizes["DeckSettingController.deckRes"] = Enum.GetValues(typeof(PartsType)).Length;
 			// The card icon prefab the friend room's deck clones, blank.
 			Scenes["FriendRoom"] = () => { Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController))); BuildScreen("FriendRoom", typeof(FriendRoomController)); };
+		}
+
+		/// <summary>The event score ranking's normal and hard lists, each inside its view.</summary>
+		static void EventParts()
+		{
+			Scenes["EventScoreRanking"] = () =>
+			{
+				BuildScreen("EventScoreRanking", typeof(EventScoreRanking));
+				EventScoreRanking ranking = UnityEngine.Object.FindObjectsOfType<EventScoreRanking>().Last();
+				foreach (string level in new[] { "normal", "hard" })
+				{
+					GameObject view = (GameObject)typeof(EventScoreRanking).GetField(level + "ViewObj", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(ranking);
+					Transform list = (Transform)typeof(EventScoreRanking).GetField(level + "ListTarget", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(ranking);
+					list.SetParent(view.transform, false);
+				}
+			};
+		}
+
+		/// <summary>The dress screens: the exchange's tab per exchange type.</summary>
+		static void DressParts()
+		{
+			Tabs("DressExchange", Enum.GetNames(typeof(Dress.DressExchange.ExchangeType)).Skip(1));
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)
