@@ -38,14 +38,6 @@ namespace Game.Tests
 			return go.AddComponent<T>();
 		}
 
-		internal static void ScoreConfig(int[] fanserPoints, MiniGameEvaluateData[] miniGameBands = null)
-		{
-			var config = ScriptableObject.CreateInstance<LiveScoreConfig>();
-			Set(config, "fanserPoints", fanserPoints);
-			Set(config, "miniGameEvaluateDatas", miniGameBands);
-			Resources.Register("LiveScoreConfig", config);
-		}
-
 		static LivePlayData.FanService FanService(int id, LiveFanser.Rarity rare, int targetAp)
 		{
 			var service = new LivePlayData.FanService();
@@ -56,13 +48,12 @@ namespace Game.Tests
 		[Fact]
 		public void TheFanServiceIsTheRarestWhoseTargetApIsReachedAndFailsOnTooManyMisses()
 		{
-			ScoreConfig(new[] { 0, 100, 200, 300, 400 });
 			Set(typeof(LivePlayData), "fanServiseList", new[] { FanService(7, LiveFanser.Rarity.Rare, 150), FanService(9, LiveFanser.Rarity.SuperRare, 300) });
 			LivePlayData.MissFanServiceCount = 5;
 			LiveFanser.SetDatas();
 
 			Assert.Equal(new[] { 9, 7, 0 }, LiveFanser.FanserList.ConvertAll(d => d.id));
-			Assert.Equal(400, LiveFanser.FanserList[0].bonusScore);
+			Assert.Equal(LiveData.ScoreConfig.FanserPoints[(int)LiveFanser.Rarity.SuperRare], LiveFanser.FanserList[0].bonusScore);
 			Assert.Equal(LiveFanser.Rarity.Rare, LiveFanser.GetFanserRarity(200, 4));
 			Assert.Equal(7, LiveData.ActiveFanserData.id);
 			Assert.Equal(LiveFanser.Rarity.SuperRare, LiveFanser.GetFanserRarity(300, 0));
@@ -120,15 +111,9 @@ namespace Game.Tests
 			Assert.Equal(1, finished);
 		}
 
-		static MiniGameEvaluateData Band(EvaluateType type, float time)
-		{
-			return new MiniGameEvaluateData { evaluateType = type, time = time };
-		}
-
 		[Fact]
 		public void TheMiniGameIsGradedByTheLastTimeBandItsDrawingTimeFitsAndFailsOnReleaseOrTimeOut()
 		{
-			ScoreConfig(null, new[] { Band(EvaluateType.Miss, 0f), Band(EvaluateType.Ok, 9f), Band(EvaluateType.Good, 2f), Band(EvaluateType.Great, 1f) });
 			new GameObject("CriSoundManager").AddComponent<CriSoundManager>().enabled = false;
 			var sound = Asleep<LiveSound>();
 			Set(typeof(SingletonMonoBehaviour<LiveSound>), "instance", sound);
@@ -156,9 +141,10 @@ namespace Game.Tests
 				Call(game, release ? "OnReleaseEvent" : "OnMiniGameFinished", release ? new object[] { 0 } : new object[0]);
 				return LiveData.MiniGameEvaluateData.evaluateType;
 			};
-			Assert.Equal(EvaluateType.Good, grade(false, 3, 1.5f));
-			Assert.Equal(EvaluateType.Great, grade(false, 3, 0.5f));
-			Assert.Equal(EvaluateType.Ok, grade(false, 3, 2.5f));
+			Assert.Equal(EvaluateType.Good, grade(false, 3, 5f));
+			Assert.Equal(EvaluateType.Great, grade(false, 3, 3f));
+			Assert.Equal(EvaluateType.Perfect, grade(false, 3, 1.5f));
+			Assert.Equal(EvaluateType.Ok, grade(false, 3, 7f));
 			Assert.Equal(EvaluateType.Miss, grade(true, 3, 0.5f));
 			Assert.False(timeOver.activeSelf);
 			Assert.Equal(EvaluateType.Miss, grade(false, 2, 2.9f));

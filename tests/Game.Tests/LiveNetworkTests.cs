@@ -39,7 +39,6 @@ namespace Game.Tests
 		{
 			Reply("live/play", "{\"back_costume_ids\": \"1,2,3,4\", \"miss_fan_service_count\": 3, \"score_target_list\": [{\"score\": 100}, {\"score\": 200}]," +
 				" \"fan_service_list\": [{\"fan_service_id\": 5, \"rare\": 2, \"target_ap\": 10}]}");
-			LiveJobTests.ScoreConfig(new[] { 0, 100, 200, 300, 400 });
 			SingletonClass<DeckDataManager>.Instance.DeckDatas.Add(new DeckOverAllData());
 			var deck = LiveJobTests.Asleep<SelectDeckController>();
 

@@ -55,14 +55,6 @@ namespace Game.Tests
 			return data;
 		}
 
-		static void ScoreConfig(float apRevisionRate, float[] feverRates)
-		{
-			var config = ScriptableObject.CreateInstance<LiveScoreConfig>();
-			Set(config, "apRevisionRate", apRevisionRate);
-			Set(config, "feverBonusRates", feverRates);
-			Resources.Register("LiveScoreConfig", config);
-		}
-
 		[Fact]
 		public void LiveSelectStepsAMissingDifficultyDownToTheNextOneTheSongHas()
 		{
@@ -170,17 +162,16 @@ namespace Game.Tests
 		[Fact]
 		public void ANoteScoresTheAppealRateTimesItsRateAndTheFeverRateThenTheSkillBonus()
 		{
-			ScoreConfig(0.5f, new[] { 1.5f, 2f, 3f });
 			LiveData.FinalAppealPoint = 2000;
 			var main = Asleep<LiveMain>();
 
 			LiveData.FeverType = Live.FeverType.Normal;
-			Assert.Equal(1200, main.CalcScore(1.2f));
+			Assert.Equal(240, main.CalcScore(1.2f));  // appeal 2000 at the shipped rate 0.1
 			LiveData.FeverType = Live.FeverType.FeverA;
-			Assert.Equal(1800, main.CalcScore(1.2f));
+			Assert.Equal(264, main.CalcScore(1.2f));
 			LiveData.FeverType = Live.FeverType.FeverC;
 			Skill.EventRegister.NoteBonusEvent = (ref int score, int[] _) => score += 10;
-			Assert.Equal(3610, main.CalcScore(1.2f));
+			Assert.Equal(370, main.CalcScore(1.2f));
 		}
 
 		[Fact]
