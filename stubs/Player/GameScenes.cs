@@ -80,9 +80,13 @@ namespace Player
 			// The menu's cameras, one for each CameraType; the live select carousel's jacket slots.
 			Placeholders.ArraySizes["MenuCameraManager.menuCameras"] = Enum.GetValues(typeof(CameraType)).Length;
 			Placeholders.Values["LiveSelectJacketManager.jacketNum"] = 5;
-			Scenes["Live"] = () => BuildRoot("Live", typeof(LiveMain));
-			Scenes["Live2D"] = () => BuildRoot("Live2D", typeof(Live2DMain));
-			Scenes["LiveMovie"] = () => BuildRoot("LiveMovie", typeof(LiveMovieMain));
+			// The live's score gauge: a label for each of the four score targets.
+			Placeholders.ArraySizes["LiveScoreBoard.rankLabels"] = 4;
+			// The live's two curtains: the loading one and the start one.
+			Placeholders.ArraySizes["ScreenCurtain.curtains"] = 2;
+			Scenes["Live"] = () => BuildLive("Live", typeof(LiveMain), typeof(LiveUnit), typeof(LiveEffect3D), typeof(LiveLightingManager), typeof(LiveStartAction), typeof(Monitor), typeof(LiveFanser), typeof(LiveSeriesComp), typeof(SpecialEffectManager));
+			Scenes["Live2D"] = () => BuildLive("Live2D", typeof(Live2DMain), typeof(Live2DMonitor));
+			Scenes["LiveMovie"] = () => BuildLive("LiveMovie", typeof(LiveMovieMain), typeof(CriMovieController));
 			Scenes["LiveResult"] = () => BuildRoot("LiveResult", typeof(LiveResult));
 			Scenes["DressBattle"] = () => BuildRoot("DressBattle", typeof(Dress.DressBattle));
 			Placeholders.ArraySizes["MenuBanner.bannerImage"] = 2;
@@ -182,6 +186,81 @@ namespace Player
 			}
 		}
 
+		/// <summary>
+		/// A live scene: its main with the parts every live has (pause, UI, sound, the rhythm game and
+		/// its two touch halves, effects, cameras, skills, the curtain) and the parts of its kind.
+		/// </summary>
+		static void BuildLive(string name, Type main, params Type[] parts)
+		{
+			GameObject root = new GameObject(name);
+			root.SetActive(false);
+			Type[] common = { typeof(UICamera), typeof(UITouchManager), typeof(LivePause), typeof(LiveSound), typeof(LiveUI), typeof(RhythmManager), typeof(LiveEffect2D), typeof(LiveCameraManager), typeof(Skill.SkillManager), typeof(ScreenCurtain), typeof(TapEffectManager) };
+			foreach (Type part in common.Concat(parts))
+			{
+				Placeholders.MakeChild(root.transform, part.Name, part);
+			}
+			root.AddComponent(main);
+			LiveEffect2D effects = root.GetComponentInChildren<LiveEffect2D>(true);
+			Placeholders.Set(effects, "touchEffectBaseObjArray", Effects("touchEffect", (int)TouchEffectType.Max));
+			Placeholders.Set(effects, "reelEffectBaseObjArray", Effects("reelEffect", 2));
+			RhythmLayout(root.GetComponentInChildren<RhythmManager>(true));
+			Placeholders.Fill(root);
+			BlankMaterials(root);
+			root.SetActive(true);
+		}
+
+		/// <summary>The renderers' blank materials, the particles' renderers.</summary>
+		static void BlankMaterials(GameObject root)
+		{
+			foreach (ParticleSystem particle in root.GetComponentsInChildren<ParticleSystem>(true).Where(p => p.GetComponent<Renderer>() == null))
+			{
+				particle.gameObject.AddComponent<Renderer>();
+			}
+			foreach (Renderer renderer in root.GetComponentsInChildren<Renderer>(true).Where(r => r.sharedMaterial == null))
+			{
+				renderer.sharedMaterial = new Material((Shader)null);
+			}
+		}
+
+		/// <summary>Particle effect prefabs, one for each kind.</summary>
+		static ParticleSortingLayer[] Effects(string name, int count)
+		{
+			return Enumerable.Range(0, count).Select(i =>
+			{
+				ParticleSortingLayer effect = (ParticleSortingLayer)Placeholders.MakePrefab(name + i, typeof(ParticleSortingLayer));
+				BlankMaterials(effect.gameObject);
+				return effect;
+			}).ToArray();
+		}
+
+		/// <summary>
+		/// The rhythm game: a touch half each side (left, right), the six lanes (left and right of
+		/// the middle, top and bottom rows), the judgement window, a lane texture per fever step.
+		/// </summary>
+		static void RhythmLayout(RhythmManager rhythm)
+		{
+			LiveTouch[] touches = new LiveTouch[2];
+			for (int i = 0; i < touches.Length; i++)
+			{
+				touches[i] = (LiveTouch)Placeholders.MakeChild(rhythm.transform, (CheckerType)i + "Touch", typeof(LiveTouch));
+				Placeholders.Set(touches[i], "isLeft", i == (int)CheckerType.Left);
+			}
+			Placeholders.Set(rhythm, "touches", touches);
+			Placeholders.Set(rhythm, "pathDatas", Enum.GetValues(typeof(RhythmManager.PathType)).Cast<RhythmManager.PathType>().Select(path => new RhythmManager.PathData
+			{
+				lane = new GameObject(path.ToString(), typeof(MeshRenderer)).transform,
+				checkerType = (int)path % 2 == 0 ? CheckerType.Left : CheckerType.Right,
+			}).ToArray());
+			foreach (RhythmManager.PathData path in (RhythmManager.PathData[])typeof(RhythmManager).GetField("pathDatas", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(rhythm))
+			{
+				path.lane.SetParent(rhythm.transform, false);
+				path.lane.gameObject.SetActive(false);
+			}
+			Placeholders.Set(rhythm, "maxEvaluateTime", 0.2f);
+			Placeholders.Set(rhythm, "laneMaterial", new Material((Shader)null));
+			Placeholders.Set(rhythm, "laneTextures", Enum.GetValues(typeof(Live.FeverType)).Cast<Live.FeverType>().Select(f => new Texture2D(1, 1) { name = "lane" + f }).ToArray());
+		}
+
 		static void BuildRoot(string name, Type type)
 		{
 			GameObject root = new GameObject(name);
@@ -193,9 +272,12 @@ namespace Player
 		static void BuildOutdoorStage()
 		{
 			GameObject root = new GameObject("Stage");
+			root.SetActive(false);
 			LiveStageMain stage = root.AddComponent<LiveStageMain>();
 			Placeholders.Set(stage, "stageModel", Placeholders.MakeChild(root.transform, "stageModel", typeof(LiveStageOutDoor)));
 			Placeholders.Fill(root);
+			BlankMaterials(root);
+			root.SetActive(true);
 		}
 	}
 }
