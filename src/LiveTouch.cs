@@ -137,8 +137,9 @@ public class LiveTouch : MonoBehaviour
 
             }
 
-            // Only touches judged as Tap or LongTap forward drags.
-            if (touches[touchId].type == RhythmType.Tap || touches[touchId].type == RhythmType.LongTap)
+            // A touch that judged a Tap or LongTap, or none (a flick note is never judged by the
+            // press), forwards drags.
+            if (touches[touchId].type == RhythmType.Tap || touches[touchId].type == RhythmType.LongTap || touches[touchId].type == RhythmType.None)
             {
                 dragEvent(Index, flickType.ToArray());
             }

@@ -84,6 +84,16 @@ namespace Player
 			Placeholders.ArraySizes["LiveScoreBoard.rankLabels"] = 4;
 			// The live's two curtains: the loading one and the start one.
 			Placeholders.ArraySizes["ScreenCurtain.curtains"] = 2;
+			Placeholders.ArraySizes["MonitorCardViewController.showCards"] = 2;
+			// The mini game's effect, voice and face for each grade; its shape textures, one for each character.
+			foreach (string texs in new[] { "unitTexs", "playerTexs" })
+			{
+				Placeholders.Values["MiniGameObject." + texs] = Enum.GetValues(typeof(GameUnit.Name)).Cast<GameUnit.Name>().Select(c => (Texture)new Texture2D(1, 1) { name = texs + c }).ToArray();
+			}
+			int grades = Enum.GetValues(typeof(Live.MiniGame.EvaluateType)).Length;
+			Placeholders.ArraySizes["MiniGameManager.effectAnimes"] = grades;
+			Placeholders.Values["MiniGameManager.voiceNameFormats"] = Enumerable.Repeat(string.Empty, grades).ToArray();
+			Placeholders.Values["MiniGameManager.facialTypes"] = new CharacterMotions.Facial[grades];
 			Scenes["Live"] = () => BuildLive("Live", typeof(LiveMain), typeof(LiveUnit), typeof(LiveEffect3D), typeof(LiveLightingManager), typeof(LiveStartAction), typeof(Monitor), typeof(LiveFanser), typeof(LiveSeriesComp), typeof(SpecialEffectManager));
 			Scenes["Live2D"] = () => BuildLive("Live2D", typeof(Live2DMain), typeof(Live2DMonitor));
 			Scenes["LiveMovie"] = () => BuildLive("LiveMovie", typeof(LiveMovieMain), typeof(CriMovieController));
@@ -194,11 +204,13 @@ namespace Player
 		{
 			GameObject root = new GameObject(name);
 			root.SetActive(false);
-			Type[] common = { typeof(UICamera), typeof(UITouchManager), typeof(LivePause), typeof(LiveSound), typeof(LiveUI), typeof(RhythmManager), typeof(LiveEffect2D), typeof(LiveCameraManager), typeof(Skill.SkillManager), typeof(ScreenCurtain), typeof(TapEffectManager) };
+			Type[] common = { typeof(UICamera), typeof(RhythmCamera), typeof(UITouchManager), typeof(LivePause), typeof(LiveSound), typeof(LiveUI), typeof(RhythmManager), typeof(LiveEffect2D), typeof(LiveCameraManager), typeof(Skill.SkillManager), typeof(ScreenCurtain), typeof(TapEffectManager) };
 			foreach (Type part in common.Concat(parts))
 			{
 				Placeholders.MakeChild(root.transform, part.Name, part);
 			}
+			// The tap effects are placed by the camera they hang on.
+			root.GetComponentInChildren<TapEffectManager>(true).gameObject.AddComponent<Camera>();
 			root.AddComponent(main);
 			LiveEffect2D effects = root.GetComponentInChildren<LiveEffect2D>(true);
 			Placeholders.Set(effects, "touchEffectBaseObjArray", Effects("touchEffect", (int)TouchEffectType.Max));
@@ -209,12 +221,16 @@ namespace Player
 			root.SetActive(true);
 		}
 
-		/// <summary>The renderers' blank materials, the particles' renderers.</summary>
+		/// <summary>The particles' renderers, the other renderers' mesh filters, blank materials for all.</summary>
 		static void BlankMaterials(GameObject root)
 		{
 			foreach (ParticleSystem particle in root.GetComponentsInChildren<ParticleSystem>(true).Where(p => p.GetComponent<Renderer>() == null))
 			{
 				particle.gameObject.AddComponent<Renderer>();
+			}
+			foreach (Renderer mesh in root.GetComponentsInChildren<Renderer>(true).Where(m => m.GetComponent<MeshFilter>() == null && m.GetComponent<ParticleSystem>() == null))
+			{
+				mesh.gameObject.AddComponent<MeshFilter>();
 			}
 			foreach (Renderer renderer in root.GetComponentsInChildren<Renderer>(true).Where(r => r.sharedMaterial == null))
 			{
@@ -256,6 +272,16 @@ namespace Player
 				path.lane.SetParent(rhythm.transform, false);
 				path.lane.gameObject.SetActive(false);
 			}
+			// The notes: prefabs laid out on the rhythm canvas.
+			foreach (Type note in new[] { typeof(TapNote), typeof(FlickNote), typeof(LongTapNote), typeof(LongTapEndNote) })
+			{
+				GameObject prefab = new GameObject(note.Name, typeof(RectTransform));
+				prefab.SetActive(false);
+				prefab.AddComponent(note);
+				Placeholders.Fill(prefab);
+				EngineLoop.MakePrefab(prefab);
+				Placeholders.Set(rhythm, char.ToLowerInvariant(note.Name[0]) + note.Name.Substring(1), prefab.GetComponent(note));
+			}
 			Placeholders.Set(rhythm, "maxEvaluateTime", 0.2f);
 			Placeholders.Set(rhythm, "laneMaterial", new Material((Shader)null));
 			Placeholders.Set(rhythm, "laneTextures", Enum.GetValues(typeof(Live.FeverType)).Cast<Live.FeverType>().Select(f => new Texture2D(1, 1) { name = "lane" + f }).ToArray());
@@ -276,6 +302,15 @@ namespace Player
 			LiveStageMain stage = root.AddComponent<LiveStageMain>();
 			Placeholders.Set(stage, "stageModel", Placeholders.MakeChild(root.transform, "stageModel", typeof(LiveStageOutDoor)));
 			Placeholders.Fill(root);
+			// The monitor and the moving screens are meshes, the cyalumes particles.
+			foreach (Component mesh in root.GetComponentsInChildren<LiveStageMonitor>(true).Cast<Component>().Concat(root.GetComponentsInChildren<LiveStageUVObject>(true)))
+			{
+				mesh.gameObject.AddComponent<MeshRenderer>();
+			}
+			foreach (ParticleCyalume cyalume in root.GetComponentsInChildren<ParticleCyalume>(true))
+			{
+				cyalume.gameObject.AddComponent<ParticleSystem>();
+			}
 			BlankMaterials(root);
 			root.SetActive(true);
 		}
