@@ -168,8 +168,22 @@ public static class LivePlayData
         UserDataLoader.Save();
     }
 
+	/// <summary>
+	/// 視聴モードのライブデータをセットする
+	/// The viewer plays the saved song (or the given one) without judgement: no fan service,
+	/// skills, series complete or score targets.
+	/// </summary>
 	public static void SetViewerMode(int musicId = 0)
 	{
+		if (0 < musicId)
+		{
+			SaveData.MusicId = musicId;
+		}
+		fanServiseList = new FanService[0];
+		skillMasterList = new Skill.SkillMaster[0];
+		MissFanServiceCount = 0;
+		SeriesCompAnimeId = 0;
+		RankScores = new int[0];
 	}
 
     #region デバッグ用

@@ -77,6 +77,8 @@ namespace Player
 				Scenes[name] = () => BuildScreen(name, type);
 			}
 			Scenes["SelectDeck"] = () => { CharacterModels(); BuildScreen("SelectDeck", typeof(SelectDeckController)); };
+			// The live result's rewards show each card by the card icon prefab.
+			Scenes["MenuResult"] = () => { Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController))); BuildScreen("MenuResult", typeof(MenuResult)); };
 			// The menu's cameras, one for each CameraType; the live select carousel's jacket slots.
 			Placeholders.ArraySizes["MenuCameraManager.menuCameras"] = Enum.GetValues(typeof(CameraType)).Length;
 			Placeholders.Values["LiveSelectJacketManager.jacketNum"] = 5;
@@ -85,11 +87,22 @@ namespace Player
 			// The live's two curtains: the loading one and the start one.
 			Placeholders.ArraySizes["ScreenCurtain.curtains"] = 2;
 			Placeholders.ArraySizes["MonitorCardViewController.showCards"] = 2;
-			// The mini game's effect, voice and face for each grade; its shape textures, one for each character.
-			foreach (string texs in new[] { "unitTexs", "playerTexs" })
+			// The mini game's effect, voice and face for each grade; its shape textures and the result's character pictures, one for each character, one for each character.
+			foreach (string texs in new[] { "MiniGameObject.unitTexs", "MiniGameObject.playerTexs", "CharaExpGauge.charaTexs" })
 			{
-				Placeholders.Values["MiniGameObject." + texs] = Enum.GetValues(typeof(GameUnit.Name)).Cast<GameUnit.Name>().Select(c => (Texture)new Texture2D(1, 1) { name = texs + c }).ToArray();
+				Placeholders.Values[texs] = Enum.GetValues(typeof(GameUnit.Name)).Cast<GameUnit.Name>().Select(c => (Texture)new Texture2D(1, 1) { name = texs + c }).ToArray();
 			}
+			// The result: a text per judgement, a label and a rating per score target, a sound per rank.
+			Placeholders.ArraySizes["LiveResult.evaluateTexts"] = Enum.GetValues(typeof(RhythmEvaluateType)).Length;
+			Placeholders.ArraySizes["LiveResult.rankLabels"] = 4;
+			Placeholders.ArraySizes["LiveResult.ratingObjs"] = 4;
+			Placeholders.ArraySizes["LiveResult.gradePassEffImage"] = 4;
+			foreach (string sounds in new[] { "clearVoiceNames", "clearSeNames", "clearNarratorNames" })
+			{
+				Placeholders.Values["LiveResult." + sounds] = Enumerable.Repeat(string.Empty, Enum.GetValues(typeof(Live.Rank)).Length).ToArray();
+			}
+			// Number images: ten digits, the comma and the plus sign.
+			Placeholders.Values["ImageValue.valSpr"] = Enumerable.Range(0, 12).Select(i => Sprite.Create(null, new Rect(0f, 0f, 0f, 0f), Vector2.zero)).ToArray();
 			int grades = Enum.GetValues(typeof(Live.MiniGame.EvaluateType)).Length;
 			Placeholders.ArraySizes["MiniGameManager.effectAnimes"] = grades;
 			Placeholders.Values["MiniGameManager.voiceNameFormats"] = Enumerable.Repeat(string.Empty, grades).ToArray();

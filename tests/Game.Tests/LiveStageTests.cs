@@ -7,13 +7,16 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The live as the program joins it: the shipped song played from the player's scene list to its result.</summary>
+	/// <summary>
+	/// The live as the program joins it: an unfinished live resumed from the server, the shipped
+	/// song's 2D live built from the player's scene list, played by touches on the two halves of the
+	/// screen at the notes' times, its result sent and shown.
+	/// </summary>
 	public class LiveStageTests : ScreenFixture
 	{
 		static readonly string[] Keys = { "stageDataPathFormat=stage/stage_{0:D3}", "stageDataNameFormat=LiveStageData_{0:D3}", "stageDataExtraNameFormat=LiveStageData_{0:D3}_{1}",
 			"musicPathFormat=music/music_{0:D3}", "musicNameFormat=music_{0:D3}", "monitorScriptPathFormat=monitor/monitor_{0:D3}", "monitorScriptNameFormat=MonitorScript_{0:D3}",
-			"seriesCompPathFormat=seriescomp/seriescomp_{0:D3}", "seriesCompNameFormat=SeriesCompleteData_{0:D3}", "seriesCompSoundPathFormat=sound/seriescomp_{0:D3}", "seriesCompSoundFileFormat=seriescomp_{0:D3}",
-			"musicVideoPathFormat=movie/{0}", "musicVideoCpkFormat=movie_{0:D3}", "musicVideoNameFormat=movie_{0:D3}.usm", "costumePathFormat=costume/{0}" };
+			"musicVideoPathFormat=movie/{0}", "musicVideoCpkFormat=movie_{0:D3}", "musicVideoNameFormat=movie_{0:D3}.usm" };
 
 		public LiveStageTests()
 		{
@@ -23,41 +26,26 @@ namespace Game.Tests
 				var kv = key.Split('=');
 				typeof(AssetName).GetField(kv[0], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(names, kv[1]);
 			}
-			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"max_stamina\": 50, \"max_exp\": 500, \"exp\": 320, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}," +
-				" \"card_list\": [{\"card_id\": \"t\", \"category\": 2, \"rare\": 1, \"ap\": 100, \"pile_count\": 1}, {\"card_id\": \"b\", \"category\": 4, \"rare\": 1, \"ap\": 100, \"pile_count\": 1}, {\"card_id\": \"s\", \"category\": 5, \"rare\": 1, \"ap\": 100, \"pile_count\": 1}, {\"card_id\": \"a\", \"category\": 1, \"rare\": 1, \"ap\": 100, \"pile_count\": 1}]," +
+			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"max_stamina\": 50, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}," +
+				" \"card_list\": [{\"card_id\": \"t\", \"category\": 2, \"rare\": 1, \"pile_count\": 1}, {\"card_id\": \"b\", \"category\": 4, \"rare\": 1, \"pile_count\": 1}," +
+				" {\"card_id\": \"s\", \"category\": 5, \"rare\": 1, \"pile_count\": 1}, {\"card_id\": \"a\", \"category\": 1, \"rare\": 1, \"pile_count\": 1}]," +
 				" \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"t,b,s,a\"}]}");
-			bool done = false;
-			SingletonMonoBehaviour<LoginController>.Instance.GetUserInfo(() => done = true);
-			Assert.True(EngineLoop.RunUntil(() => done, 1200));
+			Assert.Null(Run(cb => SingletonMonoBehaviour<LoginController>.Instance.GetUserInfo(() => cb(null))));
+			Reply("live/resume", "{\"full_combo_count\": 8, \"full_combo_bonus_point\": 500, \"full_perfect_bonus_point\": 1000, \"back_costume_ids\": \"1,2,3,4\"," +
+				" \"score_target_list\": [{\"score\": 100}, {\"score\": 200}, {\"score\": 400}, {\"score\": 800}]}");
+			Reply("live/result", "{\"result_data\": {\"clear_count\": 1, \"score_target_list\": [{\"score\": 100}, {\"score\": 200}, {\"score\": 400}, {\"score\": 800}]," +
+				" \"combo_target_list\": [{\"combo\": 2}, {\"combo\": 4}, {\"combo\": 6}, {\"combo\": 8}], \"clear_target_list\": [{\"clear_count\": 1}, {\"clear_count\": 2}, {\"clear_count\": 3}, {\"clear_count\": 4}]," +
+				" \"update_card_list\": [{\"card_id\": \"t\", \"before_level\": 1, \"after_level\": 1}], \"unit_exp_list\": [{\"unit_id\": 1, \"before_level\": 1, \"after_level\": 1}]}}");
 		}
 
-		/// <summary>Hits the note at its time on its side of the screen: a tap, a held long tap let go at its end, an upward flick.</summary>
-		static void Play(RhythmData note)
+		/// <summary>
+		/// Resumes the saved Easy live of the first song (deck 1, 2D play mode), loads its scene and
+		/// plays each note with the given touch, until the result has been sent and answered.
+		/// </summary>
+		static void PlayLive(Action<RhythmData> touch)
 		{
-			var at = new Vector3(Screen.width * (note.checkerType == CheckerType.Left ? 0.25f : 0.75f), Screen.height * 0.3f, 0f);
-			Func<float, bool> reached = time => EngineLoop.RunUntil(() => time <= SingletonMonoBehaviour<LiveSound>.Instance.FinalBgmTime, 3000);
-			Assert.True(reached(note.startTime));
-			Input.PressMouseButton(0, at);
-			EngineLoop.Step();
-			if (note.type == RhythmType.LongTap)
-			{
-				Assert.True(reached(note.endTime));
-			}
-			else if (note.type == RhythmType.Flick)
-			{
-				Input.mousePosition = at + new Vector3(0f, 100f, 0f);
-				EngineLoop.Step();
-			}
-			Input.ReleaseMouseButton(0);
-			EngineLoop.Step();
-		}
-
-		[Fact]
-		public void TheShippedSongPlaysToItsResult()
-		{
-			Reply("live/resume", "{\"full_combo_count\": 8, \"full_combo_bonus_point\": 500, \"full_perfect_bonus_point\": 1000, \"back_costume_ids\": \"1,2,3,4\", \"score_target_list\": [{\"score\": 100}, {\"score\": 200}, {\"score\": 400}, {\"score\": 800}]}");
 			LivePlayData.SetDebug(1, 1, Live.LevelType.Easy, 0, "");
-			LivePlayData.SaveData.PlayMode = 3;
+			LivePlayData.SaveData.PlayMode = (int)Live.PlayType.TwoDLiveGame;
 			Assert.Null(Run(cb => SingletonMonoBehaviour<LoginController>.Instance.RetryLivePlay(() => cb(null), () => Assert.Fail("resume"))));
 			bool loaded = false;
 			LiveData.LoadLive2DData(ok => loaded = ok);
@@ -67,10 +55,88 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => LiveData.IsLiveStart, 3000));
 			foreach (var note in LiveData.CurRhythmScript.rhythmDatas)
 			{
-				Play(note);
+				touch(note);
 			}
 			Assert.True(EngineLoop.RunUntil(() => LiveData.ResultData != null, 6000));
-			Console.WriteLine("DBG score=" + LiveData.Score + " combo=" + LiveData.MaxCombo + " " + string.Join(",", LiveData.EvaluateTypes.Select(p => p.Key + ":" + p.Value)));
+		}
+
+		static bool Reached(float time)
+		{
+			return EngineLoop.RunUntil(() => time <= SingletonMonoBehaviour<LiveSound>.Instance.FinalBgmTime, 3000);
+		}
+
+		/// <summary>Touches the note late by the given seconds on its side of the screen: a tap, a long tap held to its end, an upward flick.</summary>
+		static Action<RhythmData> Hit(float late)
+		{
+			return note =>
+			{
+				var at = new Vector3(Screen.width * (note.checkerType == CheckerType.Left ? 0.25f : 0.75f), Screen.height * 0.3f, 0f);
+				Assert.True(Reached(note.startTime + late));
+				Input.PressMouseButton(0, at);
+				EngineLoop.Step();
+				if (note.type == RhythmType.LongTap)
+				{
+					Assert.True(Reached(note.endTime + late));
+				}
+				else if (note.type == RhythmType.Flick)
+				{
+					Input.mousePosition = at + new Vector3(0f, 100f, 0f);
+					EngineLoop.Step();
+				}
+				Input.ReleaseMouseButton(0);
+				EngineLoop.Step();
+			};
+		}
+
+		static void Tap()
+		{
+			Input.PressMouseButton(0, Vector3.zero);
+			EngineLoop.Step();
+			Input.ReleaseMouseButton(0);
+			EngineLoop.Step();
+		}
+
+		[Fact]
+		public void EveryNoteHitAtItsTimeIsPerfectAndTheResultLeadsToTheMenuResults()
+		{
+			PlayLive(Hit(0f));
+			Assert.Equal(8, LiveData.EvaluateTypes[RhythmEvaluateType.Perfect]);
+			Assert.Equal(8, LiveData.MaxCombo);
+			Assert.Equal(8 * 100 + 1000, LiveData.Score);  // appeal 1000 at the rate 0.1 a perfect, and the full perfect bonus
+			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("LiveResult").isLoaded, 600));
+			EngineLoop.Run(60);
+			Assert.Contains("scoreText: 1,800", Player.Screen.Texts());
+			Tap();
+			EngineLoop.Run(5);
+			Tap();
+			foreach (var next in new[] { MenuType.MenuResult, MenuType.MenuResultChara, MenuType.MenuResultTargetList })
+			{
+				Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == next && !Menu.IsBusy, 1200), next.ToString());
+				if (next != MenuType.MenuResultTargetList)
+				{
+					Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Any(b => b.name == "decisionBtn" && b.IsInteractable()), 1200));
+					Player.Screen.Click("decisionBtn");
+				}
+			}
+		}
+
+		[Fact]
+		public void ANoteLetPassIsAMissAndBreaksNoCombo()
+		{
+			PlayLive(note => Assert.True(Reached((note.type == RhythmType.LongTap ? note.endTime : note.startTime) + 0.5f)));
+			Assert.Equal(8, LiveData.EvaluateTypes[RhythmEvaluateType.Miss]);
+			Assert.Equal(0, LiveData.MaxCombo);
+			Assert.Equal(0, LiveData.Score);
+		}
+
+		[Fact]
+		public void AFullComboWithoutAllPerfectPaysTheFullComboBonus()
+		{
+			PlayLive(Hit(0.1f));
+			var counts = LiveData.EvaluateTypes;
+			Assert.Equal(0, counts[RhythmEvaluateType.Perfect] + counts[RhythmEvaluateType.Miss]);
+			Assert.Equal(8, LiveData.MaxCombo);
+			Assert.Equal(counts[RhythmEvaluateType.Great] * 80 + counts[RhythmEvaluateType.Good] * 50 + 500, LiveData.Score);
 		}
 	}
 }
