@@ -1,5 +1,6 @@
-// Stand-in for CRI Mana's movie player: SetFile, Prepare and Start step through the states; a started
-// movie ends (PlayEnd) after one second of unpaused engine time, as its length is unknown. Nothing is shown.
+// Stand-in for CRI Mana's movie player: SetFile, Prepare and Start step through the states; a prepared
+// movie buffers (Prep) for one second of engine time before it is Ready; a started movie ends (PlayEnd)
+// after one second of unpaused engine time, as its length is unknown. Nothing is shown.
 using UnityEngine;
 
 namespace CriMana
@@ -24,6 +25,7 @@ namespace CriMana
 		private bool paused;
 		private float played;
 		private float resumedAt;
+		private float preparedAt;
 
 		public string file { get; private set; }
 		public float volume { get; private set; } = 1f;
@@ -35,6 +37,10 @@ namespace CriMana
 				if (state == Status.Playing && Elapsed() >= Length)
 				{
 					state = Status.PlayEnd;
+				}
+				if (state == Status.Prep && Time.time - preparedAt >= Length)
+				{
+					state = Status.Ready;
 				}
 				return state;
 			}
@@ -55,14 +61,15 @@ namespace CriMana
 		{
 			if (state == Status.Stop || state == Status.PlayEnd)
 			{
-				state = file == null ? Status.Error : Status.Ready;
+				state = file == null ? Status.Error : Status.Prep;
+				preparedAt = Time.time;
 			}
 		}
 
 		public void Start()
 		{
 			Prepare();
-			if (state == Status.Ready)
+			if (state == Status.Prep || state == Status.Ready)
 			{
 				state = Status.Playing;
 				played = 0f;

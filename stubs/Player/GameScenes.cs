@@ -110,7 +110,7 @@ namespace Player
 			Scenes["Live"] = () => BuildLive("Live", typeof(LiveMain), typeof(LiveUnit), typeof(LiveEffect3D), typeof(LiveLightingManager), typeof(LiveStartAction), typeof(Monitor), typeof(LiveFanser), typeof(LiveSeriesComp), typeof(SpecialEffectManager));
 			Scenes["Live2D"] = () => BuildLive("Live2D", typeof(Live2DMain), typeof(Live2DMonitor));
 			Scenes["LiveMovie"] = () => BuildLive("LiveMovie", typeof(LiveMovieMain), typeof(CriMovieController));
-			Scenes["LiveResult"] = () => BuildRoot("LiveResult", typeof(LiveResult));
+			Scenes["LiveResult"] = BuildLiveResult;
 			Scenes["DressBattle"] = () => BuildRoot("DressBattle", typeof(Dress.DressBattle));
 			Placeholders.ArraySizes["MenuBanner.bannerImage"] = 2;
 			foreach (string part in new[] { "presentListCustomParts", "loginBonusCustomParts", "eventLoginBonusCustomParts", "cardGetAnime", "NewUserLoginBonus", "premiumLoginBonus" })
@@ -298,6 +298,24 @@ namespace Player
 			Placeholders.Set(rhythm, "maxEvaluateTime", 0.2f);
 			Placeholders.Set(rhythm, "laneMaterial", new Material((Shader)null));
 			Placeholders.Set(rhythm, "laneTextures", Enum.GetValues(typeof(Live.FeverType)).Cast<Live.FeverType>().Select(f => new Texture2D(1, 1) { name = "lane" + f }).ToArray());
+		}
+
+		/// <summary>The live result; its number images are copies of a UI image.</summary>
+		static void BuildLiveResult()
+		{
+			GameObject root = new GameObject("LiveResult");
+			root.SetActive(false);
+			root.AddComponent<LiveResult>();
+			Placeholders.Fill(root);
+			foreach (ImageValue number in root.GetComponentsInChildren<ImageValue>(true))
+			{
+				GameObject digit = new GameObject("imgBase", typeof(RectTransform));
+				digit.SetActive(false);
+				Image image = digit.AddComponent<Image>();
+				EngineLoop.MakePrefab(digit);
+				Placeholders.Set(number, "imgBase", image);
+			}
+			root.SetActive(true);
 		}
 
 		static void BuildRoot(string name, Type type)

@@ -16,7 +16,7 @@ namespace Game.Tests
 	{
 		static readonly string[] Keys = { "stageDataPathFormat=stage/stage_{0:D3}", "stageDataNameFormat=LiveStageData_{0:D3}", "stageDataExtraNameFormat=LiveStageData_{0:D3}_{1}",
 			"musicPathFormat=music/music_{0:D3}", "musicNameFormat=music_{0:D3}", "monitorScriptPathFormat=monitor/monitor_{0:D3}", "monitorScriptNameFormat=MonitorScript_{0:D3}",
-			"musicVideoPathFormat=movie/{0}", "musicVideoCpkFormat=movie_{0:D3}", "musicVideoNameFormat=movie_{0:D3}.usm" };
+			"musicVideoPathFormat=movie/{0}", "musicVideoCpkFormat=movie_{0:D3}", "musicVideoNameFormat=movie_{0:D3}" };
 
 		public LiveStageTests()
 		{
@@ -42,16 +42,16 @@ namespace Game.Tests
 		/// Resumes the saved Easy live of the first song (deck 1, 2D play mode), loads its scene and
 		/// plays each note with the given touch, until the result has been sent and answered.
 		/// </summary>
-		static void PlayLive(Action<RhythmData> touch)
+		static void PlayLive(Action<RhythmData> touch, Live.PlayType mode = Live.PlayType.TwoDLiveGame)
 		{
 			LivePlayData.SetDebug(1, 1, Live.LevelType.Easy, 0, "");
-			LivePlayData.SaveData.PlayMode = (int)Live.PlayType.TwoDLiveGame;
+			LivePlayData.SaveData.PlayMode = (int)mode;
 			Assert.Null(Run(cb => SingletonMonoBehaviour<LoginController>.Instance.RetryLivePlay(() => cb(null), () => Assert.Fail("resume"))));
 			bool loaded = false;
-			LiveData.LoadLive2DData(ok => loaded = ok);
+			LiveData.LoadLive2DData(ok => loaded = ok, mode == Live.PlayType.MovieLiveGame);
 			Assert.True(EngineLoop.RunUntil(() => loaded, 3000));
 			SceneManager.SceneBuilder = Player.SceneList.Build;
-			SceneManager.LoadScene("Live2D");
+			SceneManager.LoadScene(mode == Live.PlayType.MovieLiveGame ? "LiveMovie" : "Live2D");
 			Assert.True(EngineLoop.RunUntil(() => LiveData.IsLiveStart, 3000));
 			foreach (var note in LiveData.CurRhythmScript.rhythmDatas)
 			{
@@ -118,6 +118,13 @@ namespace Game.Tests
 					Player.Screen.Click("decisionBtn");
 				}
 			}
+		}
+
+		[Fact]
+		public void AMovieLivePlaysToItsResult()
+		{
+			PlayLive(Hit(0f), Live.PlayType.MovieLiveGame);
+			Assert.Equal(8, LiveData.MaxCombo);
 		}
 
 		[Fact]
