@@ -229,6 +229,7 @@ namespace Player
 			Placeholders.Set(effects, "touchEffectBaseObjArray", Effects("touchEffect", (int)TouchEffectType.Max));
 			Placeholders.Set(effects, "reelEffectBaseObjArray", Effects("reelEffect", 2));
 			RhythmLayout(root.GetComponentInChildren<RhythmManager>(true));
+			PauseLayout(root.GetComponentInChildren<LivePause>(true));
 			Placeholders.Fill(root);
 			BlankMaterials(root);
 			root.SetActive(true);
@@ -260,6 +261,20 @@ namespace Player
 				BlankMaterials(effect.gameObject);
 				return effect;
 			}).ToArray();
+		}
+
+		/// <summary>The pause button, and the pause window's buttons: back to the live, retire to the menu.</summary>
+		static void PauseLayout(LivePause pause)
+		{
+			Button pauseButton = (Button)Placeholders.MakeChild(pause.transform, "pauseButton", typeof(Button));
+			pauseButton.onClick.AddListener(pause.OnPauseEvent);
+			Placeholders.Set(pause, "pauseBtn", pauseButton.gameObject);
+			GameObject window = (GameObject)Placeholders.MakeChild(pause.transform, "pauseWindow", typeof(GameObject));
+			((Button)Placeholders.MakeChild(window.transform, "resumeButton", typeof(Button))).onClick.AddListener(pause.OnPauseEvent);
+			((Button)Placeholders.MakeChild(window.transform, "retireButton", typeof(Button))).onClick.AddListener(pause.OnBackMenu);
+			window.SetActive(false);
+			Placeholders.Set(pause, "pauseWindow", window);
+			Placeholders.Set(pause, "menuSceneName", "Menu");
 		}
 
 		/// <summary>
