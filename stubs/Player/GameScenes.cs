@@ -35,6 +35,7 @@ namespace Player
 			{ MenuType.CardRegist, typeof(RegistController) },
 			{ MenuType.CardRelease, typeof(ReleaseTableController) },
 			{ MenuType.CardEnhanceTable, typeof(Enhance.EnhanceTableController) },
+			{ MenuType.CardEnhance, typeof(Enhance.Synthesis.EnhanceController) },
 			{ MenuType.CardSkillEnhance, typeof(Enhance.SkillEnhanceOrEvolution.EnhanceSkillController) },
 			{ MenuType.CardEvolution, typeof(Enhance.SkillEnhanceOrEvolution.EvolutionController) },
 			{ MenuType.DressTop, typeof(Dress.DressTop) },
@@ -128,7 +129,23 @@ namespace Player
 		static void AddScreenParts()
 		{
 			Placeholders.ArraySizes["ShopBanner.bannerImage"] = 2;
+			// A number's digits, as many as an int shows under the NumberSprites cap; the friend screens' greeting popup, a prefab the code never places.
+			Placeholders.ArraySizes["NumberSprites.numberImgs"] = 9;
+			foreach (string owner in new[] { "FriendRoomController", "FriendViewController", "FriendViewListItem" })
+			{
+				Placeholders.PrefabFields.Add(owner + ".greetingCompPop");
+			}
+			// The exchange screen's card slots are set after filling (CardObjs).
+			Placeholders.ArraySizes["ItemExchangeMainCardManager.cardObjs"] = 0;
 			Placeholders.PrefabFields.Add("BaseDeckController.baseModel");
+			// The synthesis screen's item rows (five slots each) and its confirm's popups are prefabs.
+			Placeholders.ArraySizes["EnhanceMaterialListController.materialCards"] = 5;
+			Placeholders.ArraySizes["DetailPopUpObject.rarityStars"] = Enum.GetValues(typeof(Card.Rarity)).Length;
+			Placeholders.ArrayNames["TextHelpController.texts"] = Enum.GetNames(typeof(TextHelpController.TextType));
+			foreach (string prefab in new[] { "EnhanceMaterialSelectController.materialListPrefs", "EnhanceConfirmController.enhanceResultPrefs", "EnhanceConfirmController.textHelperPrefs" })
+			{
+				Placeholders.PrefabFields.Add(prefab);
+			}
 			Placeholders.ArrayNames["CardMenu.cardMenuButtons"] = new[] { "SynthesisButton", "LimitBreakButton", "EvolutionButton", "SkillEnhanceButton", "TableButton", "DeckButton", "RegistButton", "ReleaseButton" };
 			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));
 			Tabs("Shop", Enum.GetValues(typeof(Shop.ShopType)).Cast<Shop.ShopType>().Where(t => t != Shop.ShopType.None).Select(t => t.ToString()));
@@ -150,6 +167,13 @@ namespace Player
 			{
 				Placeholders.MakeChild(menu.transform, t.Name, t);
 			}
+			// The card icon the card tables clone (its level drawn on an image), and the card detail popup they open.
+			if (!Resources.Load<CardIconController>("BaseCard"))
+			{
+				Placeholders.ExtraComponents["CardIconController.levelNum"] = new[] { typeof(Image) };
+				Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController)));
+			}
+			Placeholders.Set(menu.GetComponentInChildren<CardPopUpWindow>(), "popUpList", new[] { (BasePopUpController)Placeholders.MakePrefab("CardMenuPopUp" + Card.MenuPopUp.Detail, typeof(DetailPopUpController)) });
 			// The option screens' popup window (woken before the option screen that clears it), a popup prefab per option menu.
 			Component options = (Component)Placeholders.MakeChild(menu.transform, "OptionPopUpWindow", typeof(OptionPopUpWindow));
 			Type[] popUps = { typeof(MenuVolumeSet), typeof(AdjustTopOptionPopUpController), typeof(AdjustExampleOptionPopUpController), typeof(AdjustTapOptionPopUpController), typeof(PolicyOptionPopUpController), typeof(HelpOptionPopUpController) };
