@@ -112,6 +112,8 @@ namespace Player
 			Scenes["Live2D"] = () => BuildLive("Live2D", typeof(Live2DMain), typeof(Live2DMonitor));
 			Scenes["LiveMovie"] = () => BuildLive("LiveMovie", typeof(LiveMovieMain), typeof(CriMovieController));
 			Scenes["LiveResult"] = BuildLiveResult;
+			// The live is played against its clock from its start to its end.
+			TimedChecks.Add(() => LiveData.IsLiveStart && LiveData.ResultData == null && LiveMain.Instance != null);
 			Scenes["DressBattle"] = () => BuildRoot("DressBattle", typeof(Dress.DressBattle));
 			Placeholders.ArraySizes["MenuBanner.bannerImage"] = 2;
 			foreach (string part in new[] { "presentListCustomParts", "loginBonusCustomParts", "eventLoginBonusCustomParts", "cardGetAnime", "NewUserLoginBonus", "premiumLoginBonus" })

@@ -42,6 +42,14 @@ namespace Player
 			}
 		}
 
+		/// <summary>Checks that tell a play against the clock is running (a live): commands then wait for no settling.</summary>
+		public static readonly List<Func<bool>> TimedChecks = new List<Func<bool>>();
+
+		public static bool IsTimed()
+		{
+			return TimedChecks.Any(timed => timed());
+		}
+
 		public static bool IsBusy()
 		{
 			return BusyChecks.Any(busy => busy());

@@ -109,13 +109,19 @@ namespace Player
 			return true;
 		}
 
-		/// <summary>Runs frames until the screen has not changed for a while and nothing is busy.</summary>
+		/// <summary>Runs frames until the screen has not changed for a while and nothing is busy, or until a play against the clock starts; in that play, one frame.</summary>
 		public int Settle()
 		{
+			// A play against the clock (a live) is not waited for: a command takes one frame of it.
+			if (SceneList.IsTimed())
+			{
+				EngineLoop.Step();
+				return 1;
+			}
 			string last = null;
 			int quiet = 0;
 			int frames = 0;
-			while (frames < MaxSettleFrames && quiet < QuietFrames)
+			while (frames < MaxSettleFrames && quiet < QuietFrames && !SceneList.IsTimed())
 			{
 				EngineLoop.Step();
 				frames++;

@@ -114,7 +114,7 @@ namespace Game.Tests
 				Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == next && !Menu.IsBusy, 1200), next.ToString());
 				if (next != MenuType.MenuResultTargetList)
 				{
-					Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Any(b => b.name == "decisionBtn" && b.IsInteractable()), 1200));
+					Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Any(b => b.name == "decisionBtn" && b.isActiveAndEnabled && b.IsInteractable()), 1200));
 					Player.Screen.Click("decisionBtn");
 				}
 			}
