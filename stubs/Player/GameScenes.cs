@@ -78,17 +78,15 @@ namespace Player
 				Scenes[name] = () => BuildScreen(name, type);
 			}
 			Scenes["SelectDeck"] = () => { CharacterModels(); BuildScreen("SelectDeck", typeof(SelectDeckController)); };
-			// The live result's rewards show each card by the card icon prefab.
-			Scenes["MenuResult"] = () => { Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController))); BuildScreen("MenuResult", typeof(MenuResult)); };
 			// The menu's cameras, one for each CameraType; the live select carousel's jacket slots.
 			Placeholders.ArraySizes["MenuCameraManager.menuCameras"] = Enum.GetValues(typeof(CameraType)).Length;
 			Placeholders.Values["LiveSelectJacketManager.jacketNum"] = 5;
 			// The live's score gauge: a label for each of the four score targets.
 			Placeholders.ArraySizes["LiveScoreBoard.rankLabels"] = 4;
-			// The live's two curtains: the loading one and the start one.
+			// The live's two curtains (the loading one and the start one), the 2D monitor's two cards (front and back).
 			Placeholders.ArraySizes["ScreenCurtain.curtains"] = 2;
 			Placeholders.ArraySizes["MonitorCardViewController.showCards"] = 2;
-			// The mini game's effect, voice and face for each grade; its shape textures and the result's character pictures, one for each character, one for each character.
+			// The mini game's effect, voice and face for each grade; its shape textures and the result's character pictures, one for each character.
 			foreach (string texs in new[] { "MiniGameObject.unitTexs", "MiniGameObject.playerTexs", "CharaExpGauge.charaTexs" })
 			{
 				Placeholders.Values[texs] = Enum.GetValues(typeof(GameUnit.Name)).Cast<GameUnit.Name>().Select(c => (Texture)new Texture2D(1, 1) { name = texs + c }).ToArray();
@@ -261,9 +259,36 @@ namespace Player
 			root.SetActive(true);
 		}
 
-		/// <summary>The particles' renderers, the other renderers' mesh filters, blank materials for all.</summary>
+		/// <summary>
+		/// The particles' renderers, the other renderers' mesh filters, blank materials for all: on
+		/// the objects under root and on the templates their fields hold.
+		/// </summary>
 		static void BlankMaterials(GameObject root)
 		{
+			BlankMaterials(root, new HashSet<GameObject>());
+		}
+
+		static void BlankMaterials(GameObject root, HashSet<GameObject> done)
+		{
+			if (!done.Add(root))
+			{
+				return;
+			}
+			foreach (MonoBehaviour c in root.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().Assembly == typeof(LiveMain).Assembly))
+			{
+				foreach (object value in Placeholders.SerializedFields(c.GetType()).Select(f => f.GetValue(c)))
+				{
+					IEnumerable<object> held = value is System.Collections.IList ? ((System.Collections.IList)value).Cast<object>() : new[] { value };
+					foreach (UnityEngine.Object o in held.Select(h => h is LiveEffect2D.FeverAnime ? ((LiveEffect2D.FeverAnime)h).effect : h).OfType<UnityEngine.Object>().Where(o => o))
+					{
+						GameObject go = o is Component ? ((Component)o).gameObject : o as GameObject;
+						if (go != null && go.transform.root != root.transform)
+						{
+							BlankMaterials(go.transform.root.gameObject, done);
+						}
+					}
+				}
+			}
 			foreach (ParticleSystem particle in root.GetComponentsInChildren<ParticleSystem>(true).Where(p => p.GetComponent<Renderer>() == null))
 			{
 				particle.gameObject.AddComponent<Renderer>();
@@ -281,12 +306,7 @@ namespace Player
 		/// <summary>Particle effect prefabs, one for each kind.</summary>
 		static ParticleSortingLayer[] Effects(string name, int count)
 		{
-			return Enumerable.Range(0, count).Select(i =>
-			{
-				ParticleSortingLayer effect = (ParticleSortingLayer)Placeholders.MakePrefab(name + i, typeof(ParticleSortingLayer));
-				BlankMaterials(effect.gameObject);
-				return effect;
-			}).ToArray();
+			return Enumerable.Range(0, count).Select(i => (ParticleSortingLayer)Placeholders.MakePrefab(name + i, typeof(ParticleSortingLayer))).ToArray();
 		}
 
 		/// <summary>The pause button, and the pause window's buttons: back to the live, retire to the menu.</summary>
@@ -316,16 +336,16 @@ namespace Player
 				Placeholders.Set(touches[i], "isLeft", i == (int)CheckerType.Left);
 			}
 			Placeholders.Set(rhythm, "touches", touches);
-			Placeholders.Set(rhythm, "pathDatas", Enum.GetValues(typeof(RhythmManager.PathType)).Cast<RhythmManager.PathType>().Select(path => new RhythmManager.PathData
+			RhythmManager.PathData[] paths = Enum.GetValues(typeof(RhythmManager.PathType)).Cast<RhythmManager.PathType>().Select(path => new RhythmManager.PathData
 			{
-				lane = new GameObject(path.ToString(), typeof(MeshRenderer)).transform,
+				lane = ((MeshRenderer)Placeholders.MakeChild(rhythm.transform, path.ToString(), typeof(MeshRenderer))).transform,
 				checkerType = (int)path % 2 == 0 ? CheckerType.Left : CheckerType.Right,
-			}).ToArray());
-			foreach (RhythmManager.PathData path in (RhythmManager.PathData[])typeof(RhythmManager).GetField("pathDatas", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(rhythm))
+			}).ToArray();
+			foreach (RhythmManager.PathData path in paths)
 			{
-				path.lane.SetParent(rhythm.transform, false);
 				path.lane.gameObject.SetActive(false);
 			}
+			Placeholders.Set(rhythm, "pathDatas", paths);
 			// The notes: prefabs laid out on the rhythm canvas.
 			foreach (Type note in new[] { typeof(TapNote), typeof(FlickNote), typeof(LongTapNote), typeof(LongTapEndNote) })
 			{
