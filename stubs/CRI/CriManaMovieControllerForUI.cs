@@ -22,13 +22,13 @@ public class CriManaMovieControllerForUI : MonoBehaviour
 		}
 	}
 
+	/// <summary>Disposes the player; it stays, stopped, for calls that still reach it.</summary>
 	protected virtual void OnDestroy()
 	{
 		if (player != null)
 		{
 			player.Dispose();
 		}
-		player = null;
 	}
 
 	public void Play()
