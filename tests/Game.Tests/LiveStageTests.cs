@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -14,18 +13,8 @@ namespace Game.Tests
 	/// </summary>
 	public class LiveStageTests : ScreenFixture
 	{
-		static readonly string[] Keys = { "stageDataPathFormat=stage/stage_{0:D3}", "stageDataNameFormat=LiveStageData_{0:D3}", "stageDataExtraNameFormat=LiveStageData_{0:D3}_{1}",
-			"musicPathFormat=music/music_{0:D3}", "musicNameFormat=music_{0:D3}", "monitorScriptPathFormat=monitor/monitor_{0:D3}", "monitorScriptNameFormat=MonitorScript_{0:D3}",
-			"musicVideoPathFormat=movie/{0}", "musicVideoCpkFormat=movie_{0:D3}", "musicVideoNameFormat=movie_{0:D3}" };
-
 		public LiveStageTests()
 		{
-			var names = GameMaster.GetData<AssetName>();
-			foreach (var key in Keys)
-			{
-				var kv = key.Split('=');
-				typeof(AssetName).GetField(kv[0], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(names, kv[1]);
-			}
 			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"max_stamina\": 50, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}," +
 				" \"card_list\": [{\"card_id\": \"t\", \"category\": 2, \"rare\": 1, \"pile_count\": 1}, {\"card_id\": \"b\", \"category\": 4, \"rare\": 1, \"pile_count\": 1}," +
 				" {\"card_id\": \"s\", \"category\": 5, \"rare\": 1, \"pile_count\": 1}, {\"card_id\": \"a\", \"category\": 1, \"rare\": 1, \"pile_count\": 1}]," +
