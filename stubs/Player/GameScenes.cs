@@ -92,6 +92,7 @@ namespace Player
 				Placeholders.PrefabFields.Add("MenuTop." + part);
 			}
 			AddScreenParts();
+			MyRoomParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
@@ -123,6 +124,43 @@ namespace Player
 			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));
 			Tabs("Shop", Enum.GetValues(typeof(Shop.ShopType)).Cast<Shop.ShopType>().Where(t => t != Shop.ShopType.None).Select(t => t.ToString()));
 			Tabs("ItemExchangeShop", Enum.GetNames(typeof(ItemExchange.ItemExchangeShop.ExchangeShopType)).Skip(1));
+		}
+
+		/// <summary>
+		/// My room's fixed sets: three slots of each goods kind in the room and in a goods zoom, the
+		/// collection's page (a data asset), a clear and a full combo count per level, a rarity mark per
+		/// goods rarity, a button, picture and level display per character.
+		/// </summary>
+		static void MyRoomParts()
+		{
+			foreach (string slots in new[] { "RoomGoodsItems.posterButtons", "RoomGoodsItems.roomPosters", "RoomGoodsItems.roomBadges", "RoomGoodsItems.roomDolls", "GoodsAreaZoom.goodsButtons" })
+			{
+				Placeholders.ArraySizes[slots] = 3;
+			}
+			Placeholders.ExtraComponents["GoodsAreaZoom.goodsButtons"] = new[] { typeof(RawImage) };
+			PlacementSettings page = ScriptableObject.CreateInstance<PlacementSettings>();
+			Placeholders.Set(page, "maxRowNum", 2);
+			Placeholders.Set(page, "maxColumnNum", 3);
+			Placeholders.Values["GoodsCollectionList.placeSetting"] = page;
+			Placeholders.Values["PlacementController.settings"] = page;
+			Placeholders.ArraySizes["MyStatusPopup.clearTextList"] = 3;
+			Placeholders.ArraySizes["MyStatusPopup.fullComboTextList"] = 3;
+			Placeholders.ArraySizes["GoodsListItem.rareImages"] = Enum.GetValues(typeof(MyroomDataManager.GoodsRarity)).Length;
+			Placeholders.ArraySizes["RareRank.stars"] = Enum.GetValues(typeof(MyroomDataManager.GoodsRarity)).Length;
+			string[] charas = Enum.GetNames(typeof(GameUnit.Name));
+			foreach (string screen in new[] { "MyRoomOshimenSelect", "MyRoomOshimenLevel" })
+			{
+				Placeholders.ArrayNames[screen + ".oshimenButtons"] = charas;
+				Placeholders.ArraySizes[screen + ".oshimenImages"] = charas.Length;
+				foreach (string textures in new[] { ".oshimenTextureOff", ".oshimenTextureOn" })
+				{
+					Placeholders.Values[screen + textures] = charas.Select(c => (Texture)new Texture2D(1, 1)).ToArray();
+				}
+			}
+			foreach (string levels in new[] { "oshimenLevelMax", "levelCounts", "expGauge" })
+			{
+				Placeholders.ArraySizes["MyRoomOshimenLevel." + levels] = charas.Length;
+			}
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)

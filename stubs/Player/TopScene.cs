@@ -98,6 +98,15 @@ namespace Player
 				Placeholders.Set(data, "singleType", type);
 				return data;
 			}).ToArray());
+			// The sprites of each button set: none, a lone closing button, else a deciding and a cancelling one.
+			Placeholders.Set(window, "buttonSpriteDatas", Enum.GetValues(typeof(PopupWindow.ButtonSpriteType)).Cast<PopupWindow.ButtonSpriteType>().Select(type => {
+				PopupWindow.ButtonType[] types = type == PopupWindow.ButtonSpriteType.None ? new PopupWindow.ButtonType[0] : type == PopupWindow.ButtonSpriteType.Close
+					? new[] { PopupWindow.ButtonType.Cancel } : new[] { PopupWindow.ButtonType.Decision, PopupWindow.ButtonType.Cancel };
+				PopupWindow.ButtonSpriteData data = new PopupWindow.ButtonSpriteData();
+				Placeholders.Set(data, "sprites", types.Select(t => Sprite.Create(null, new Rect(0f, 0f, 0f, 0f), Vector2.zero)).ToArray());
+				Placeholders.Set(data, "types", types);
+				return data;
+			}).ToArray());
 			Placeholders.Set(window, "sizeDatas", new[] { new PopupWindow.WindowSize(), new PopupWindow.WindowSize(), new PopupWindow.WindowSize() });
 			Placeholders.Fill(root);
 			EngineLoop.MakePrefab(root);
