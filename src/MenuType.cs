@@ -55,4 +55,5 @@ public enum MenuType
 	Vote,
 	Option,
 	OptionSupport,
+	MovieViewer,
 }

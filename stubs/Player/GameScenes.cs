@@ -64,6 +64,7 @@ namespace Player
 			{ MenuType.Vote, typeof(Vote.VoteController) },
 			{ MenuType.Option, typeof(MenuOption) },
 			{ MenuType.OptionSupport, typeof(MenuOptionSupport) },
+			{ MenuType.MovieViewer, typeof(MovieViewer.MovieViewer) },
 		};
 
 		/// <summary>Screens whose footer shows the decision button beside the back button.</summary>
@@ -93,6 +94,7 @@ namespace Player
 			}
 			AddScreenParts();
 			MyRoomParts();
+			VoteParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
@@ -161,6 +163,20 @@ namespace Player
 			{
 				Placeholders.ArraySizes["MyRoomOshimenLevel." + levels] = charas.Length;
 			}
+		}
+
+		/// <summary>
+		/// The vote screen's fixed sets: a pick toggle per character, a picture per character and a mark
+		/// between two in a pair, the result's three rank rows; the home banners' images are animated.
+		/// </summary>
+		static void VoteParts()
+		{
+			string[] charas = Enum.GetNames(typeof(GameUnit.Name));
+			Placeholders.ArrayNames["VoteToggleFunctionManager.toggleFunctions"] = charas;
+			Placeholders.ArraySizes["VoteCombinationObject.charaImageArray"] = charas.Length;
+			Placeholders.ArraySizes["VoteCombinationObject.markImageArray"] = charas.Length - 1;
+			Placeholders.ArraySizes["VoteResultPopup.rankObjectArray"] = 3;
+			Placeholders.ExtraComponents["MenuBanner.bannerImage"] = new[] { typeof(Animator) };
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)
