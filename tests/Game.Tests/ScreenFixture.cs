@@ -117,6 +117,29 @@ namespace Game.Tests
 			return screen;
 		}
 
+		/// <summary>The menu opening the screen as its first page, every scene built by the player's scene list.</summary>
+		protected static T OpenScene<T>(MenuType type) where T : MenuObject
+		{
+			SceneManager.SceneBuilder = Player.SceneList.Build;
+			Menu.NextMenu = type;
+			SceneManager.LoadScene("Menu");
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == type && !Menu.IsChanging, 3000));
+			return Object.FindObjectOfType<T>();
+		}
+
+		/// <summary>Taps the button of that name ("NAME#N": the N-th) as the player's click does, and lets the screen settle.</summary>
+		protected static void Tap(string name)
+		{
+			Player.Screen.Click(name);
+			new Player.Screen().Settle();
+		}
+
+		/// <summary>The text of the active Text of that name (the last one in tree order).</summary>
+		protected static string TextOf(string name)
+		{
+			return Object.FindObjectsOfType<Text>().Last(t => t.name == name).text;
+		}
+
 		/// <summary>Number displays as the scene has them: a few digit images and the ten digit sprites.</summary>
 		protected static void Digits(GameObject root)
 		{
