@@ -1,37 +1,37 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Movie viewer (no MenuType; its root built here as a scene would hold it): the list and playing a movie.</summary>
+	/// <summary>Movie viewer (MenuType.MovieViewer), reached from a home banner: the list and playing a movie.</summary>
 	public class MovieViewerJobTests : ScreenFixture
 	{
 		[Fact]
-		public void ATappedMovieIsFetchedAndPlayedToItsEnd()
+		public void TheBannersMovieListIsShownAndATappedMovieIsFetchedAndPlayedToItsEnd()
 		{
-			Reply("movieviewer/info", "{\"movie_list\": [{\"movie_id\": 4, \"thumbnail_url\": \"http://127.0.0.1:1/t.png\", \"title\": \"Live\"}]}");
+			Reply("home/index", "{\"event_banner_list\": [{\"banner_id\": 2, \"resource_path\": \"banner/movie.png\", \"link_name\": \"MovieViewer\", \"link_type\": 1}]}");
+			Reply("movieviewer/info", "{\"movie_list\": [{\"movie_id\": 3, \"thumbnail_url\": \"http://127.0.0.1:1/3.png\", \"title\": \"First\"}, {\"movie_id\": 4, \"thumbnail_url\": \"http://127.0.0.1:1/4.png\", \"title\": \"Live\"}]}");
 			Reply("movieviewer/get_url", "{\"movie_url\": \"http://movie/4.mp4\"}");
-			GameObject root = new GameObject("MovieViewer");
-			MovieViewer.MovieViewer viewer = root.AddComponent<MovieViewer.MovieViewer>();
-			GameObject item = new GameObject("pref");
-			item.AddComponent<MovieViewer.MovieObject>();
-			Player.Placeholders.Fill(item);
-			Player.Placeholders.Fill(root);
-			Player.Placeholders.Set(viewer, "pref", item.GetComponent<MovieViewer.MovieObject>());
-			bool ready = false;
-			viewer.Init(() => ready = true);
-			Assert.True(EngineLoop.RunUntil(() => ready, 600));
+			OpenScene<MenuTop>(MenuType.MenuTop);
+			Tap("popupOk");
+			Tap("popupOk");
+			Tap("closeButton");
+			Tap("bannerButton");
+			MovieViewer.MovieViewer viewer = Object.FindObjectOfType<MovieViewer.MovieViewer>();
+			Assert.Equal(MenuType.MovieViewer, Menu.CurMenuType);
 			var movies = (List<MovieViewer.MovieObject>)Get(viewer, "movieList");
-			Assert.Equal("Live", ((Text)Get(movies[0], "title")).text);
+			Assert.Equal(new[] { "First", "Live" }, movies.Select(m => ((Text)Get(m, "title")).text));
 			var log = new List<string>();
 			Application.LogCallback played = (text, trace, type) => log.Add(text);
 			Application.logMessageReceived += played;
-			Click((Button)Get(movies[0], "thumbnailButton"));
-			Assert.True(EngineLoop.RunUntil(() => log.Contains("PlayFullScreenMovie: http://movie/4.mp4") && Get(viewer, "playMovie") == null, 600));
+			Tap("thumbnailButton#2");
 			Application.logMessageReceived -= played;
-			Assert.False((bool)Get(movies[0], "isPlaying"));
+			Assert.Contains("PlayFullScreenMovie: http://movie/4.mp4", log);
+			Assert.Null(Get(viewer, "playMovie"));
+			Assert.False((bool)Get(movies[1], "isPlaying"));
 		}
 	}
 }

@@ -42,7 +42,6 @@ namespace Game.Tests
 			Reply("myroom", "{\"room_info\": [{\"room_id\": 1, \"total_ap\": 300, \"goods_list\": [" + string.Join(",", goods) + "]}]}");
 			SingletonClass<MyroomDataManager>.Instance.IsExecMyroom = true;
 			OpenScene<NewMyRoom>(MenuType.NewMyRoom);
-			new Player.Screen().Settle();
 			Tap("popupOk");
 		}
 

@@ -117,13 +117,14 @@ namespace Game.Tests
 			return screen;
 		}
 
-		/// <summary>The menu opening the screen as its first page, every scene built by the player's scene list.</summary>
+		/// <summary>The menu opening the screen as its first page, every scene built by the player's scene list; the screen settled.</summary>
 		protected static T OpenScene<T>(MenuType type) where T : MenuObject
 		{
 			SceneManager.SceneBuilder = Player.SceneList.Build;
 			Menu.NextMenu = type;
 			SceneManager.LoadScene("Menu");
 			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == type && !Menu.IsChanging, 3000));
+			new Player.Screen().Settle();
 			return Object.FindObjectOfType<T>();
 		}
 
