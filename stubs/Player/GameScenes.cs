@@ -64,6 +64,7 @@ namespace Player
 			{ MenuType.Vote, typeof(Vote.VoteController) },
 			{ MenuType.Option, typeof(MenuOption) },
 			{ MenuType.OptionSupport, typeof(MenuOptionSupport) },
+			{ MenuType.MovieViewer, typeof(MovieViewer.MovieViewer) },
 		};
 
 		/// <summary>Screens whose footer shows the decision button beside the back button.</summary>
@@ -81,10 +82,37 @@ namespace Player
 			// The menu's cameras, one for each CameraType; the live select carousel's jacket slots.
 			Placeholders.ArraySizes["MenuCameraManager.menuCameras"] = Enum.GetValues(typeof(CameraType)).Length;
 			Placeholders.Values["LiveSelectJacketManager.jacketNum"] = 5;
-			Scenes["Live"] = () => BuildRoot("Live", typeof(LiveMain));
-			Scenes["Live2D"] = () => BuildRoot("Live2D", typeof(Live2DMain));
-			Scenes["LiveMovie"] = () => BuildRoot("LiveMovie", typeof(LiveMovieMain));
-			Scenes["LiveResult"] = () => BuildRoot("LiveResult", typeof(LiveResult));
+			// The live's score gauge: a label for each of the four score targets.
+			Placeholders.ArraySizes["LiveScoreBoard.rankLabels"] = 4;
+			// The live's two curtains (the loading one and the start one), the 2D monitor's two cards (front and back).
+			Placeholders.ArraySizes["ScreenCurtain.curtains"] = 2;
+			Placeholders.ArraySizes["MonitorCardViewController.showCards"] = 2;
+			// The mini game's effect, voice and face for each grade; its shape textures and the result's character pictures, one for each character.
+			foreach (string texs in new[] { "MiniGameObject.unitTexs", "MiniGameObject.playerTexs", "CharaExpGauge.charaTexs" })
+			{
+				Placeholders.Values[texs] = Enum.GetValues(typeof(GameUnit.Name)).Cast<GameUnit.Name>().Select(c => (Texture)new Texture2D(1, 1) { name = texs + c }).ToArray();
+			}
+			// The result: a text per judgement, a label and a rating per score target, a sound per rank.
+			Placeholders.ArraySizes["LiveResult.evaluateTexts"] = Enum.GetValues(typeof(RhythmEvaluateType)).Length;
+			Placeholders.ArraySizes["LiveResult.rankLabels"] = 4;
+			Placeholders.ArraySizes["LiveResult.ratingObjs"] = 4;
+			Placeholders.ArraySizes["LiveResult.gradePassEffImage"] = 4;
+			foreach (string sounds in new[] { "clearVoiceNames", "clearSeNames", "clearNarratorNames" })
+			{
+				Placeholders.Values["LiveResult." + sounds] = Enumerable.Repeat(string.Empty, Enum.GetValues(typeof(Live.Rank)).Length).ToArray();
+			}
+			// Number images: ten digits, the comma and the plus sign.
+			Placeholders.Values["ImageValue.valSpr"] = Enumerable.Range(0, 12).Select(i => Sprite.Create(null, new Rect(0f, 0f, 0f, 0f), Vector2.zero)).ToArray();
+			int grades = Enum.GetValues(typeof(Live.MiniGame.EvaluateType)).Length;
+			Placeholders.ArraySizes["MiniGameManager.effectAnimes"] = grades;
+			Placeholders.Values["MiniGameManager.voiceNameFormats"] = Enumerable.Repeat(string.Empty, grades).ToArray();
+			Placeholders.Values["MiniGameManager.facialTypes"] = new CharacterMotions.Facial[grades];
+			Scenes["Live"] = () => BuildLive("Live", typeof(LiveMain), typeof(LiveUnit), typeof(LiveEffect3D), typeof(LiveLightingManager), typeof(LiveStartAction), typeof(Monitor), typeof(LiveFanser), typeof(LiveSeriesComp), typeof(SpecialEffectManager));
+			Scenes["Live2D"] = () => BuildLive("Live2D", typeof(Live2DMain), typeof(Live2DMonitor));
+			Scenes["LiveMovie"] = () => BuildLive("LiveMovie", typeof(LiveMovieMain), typeof(CriMovieController));
+			Scenes["LiveResult"] = BuildLiveResult;
+			// The live is played against its clock from its start to its end.
+			TimedChecks.Add(() => LiveData.IsLiveStart && LiveData.ResultData == null && LiveMain.Instance != null);
 			Scenes["DressBattle"] = () => BuildRoot("DressBattle", typeof(Dress.DressBattle));
 			Placeholders.ArraySizes["MenuBanner.bannerImage"] = 2;
 			foreach (string part in new[] { "presentListCustomParts", "loginBonusCustomParts", "eventLoginBonusCustomParts", "cardGetAnime", "NewUserLoginBonus", "premiumLoginBonus" })
@@ -94,6 +122,8 @@ namespace Player
 			AddScreenParts();
 			ScenarioParts();
 			HomeParts();
+			MyRoomParts();
+			VoteParts();
 			EventParts();
 			DressParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
@@ -187,6 +217,56 @@ namespace Player
 			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = Placeholders.ArraySizes["DeckSettingController.deckRes"] = Enum.GetValues(typeof(PartsType)).Length;
 			// The card icon prefab the friend room's deck clones, blank.
 			Scenes["FriendRoom"] = () => { Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController))); BuildScreen("FriendRoom", typeof(FriendRoomController)); };
+		}
+
+		/// <summary>
+		/// My room's fixed sets: three slots of each goods kind in the room and in a goods zoom, the
+		/// collection's page (a data asset), a clear and a full combo count per level, a rarity mark per
+		/// goods rarity, a button, picture and level display per character.
+		/// </summary>
+		static void MyRoomParts()
+		{
+			foreach (string slots in new[] { "RoomGoodsItems.posterButtons", "RoomGoodsItems.roomPosters", "RoomGoodsItems.roomBadges", "RoomGoodsItems.roomDolls", "GoodsAreaZoom.goodsButtons" })
+			{
+				Placeholders.ArraySizes[slots] = 3;
+			}
+			Placeholders.ExtraComponents["GoodsAreaZoom.goodsButtons"] = new[] { typeof(RawImage) };
+			PlacementSettings page = ScriptableObject.CreateInstance<PlacementSettings>();
+			Placeholders.Set(page, "maxRowNum", 2);
+			Placeholders.Set(page, "maxColumnNum", 3);
+			Placeholders.Values["GoodsCollectionList.placeSetting"] = page;
+			Placeholders.Values["PlacementController.settings"] = page;
+			Placeholders.ArraySizes["MyStatusPopup.clearTextList"] = 3;
+			Placeholders.ArraySizes["MyStatusPopup.fullComboTextList"] = 3;
+			Placeholders.ArraySizes["GoodsListItem.rareImages"] = Enum.GetValues(typeof(MyroomDataManager.GoodsRarity)).Length;
+			Placeholders.ArraySizes["RareRank.stars"] = Enum.GetValues(typeof(MyroomDataManager.GoodsRarity)).Length;
+			string[] charas = Enum.GetNames(typeof(GameUnit.Name));
+			foreach (string screen in new[] { "MyRoomOshimenSelect", "MyRoomOshimenLevel" })
+			{
+				Placeholders.ArrayNames[screen + ".oshimenButtons"] = charas;
+				Placeholders.ArraySizes[screen + ".oshimenImages"] = charas.Length;
+				foreach (string textures in new[] { ".oshimenTextureOff", ".oshimenTextureOn" })
+				{
+					Placeholders.Values[screen + textures] = charas.Select(c => (Texture)new Texture2D(1, 1)).ToArray();
+				}
+			}
+			foreach (string levels in new[] { "oshimenLevelMax", "levelCounts", "expGauge" })
+			{
+				Placeholders.ArraySizes["MyRoomOshimenLevel." + levels] = charas.Length;
+			}
+		}
+
+		/// <summary>
+		/// The vote screen's fixed sets: a pick toggle per character, a picture per character and a mark
+		/// between two in a pair, the result's three rank rows.
+		/// </summary>
+		static void VoteParts()
+		{
+			string[] charas = Enum.GetNames(typeof(GameUnit.Name));
+			Placeholders.ArrayNames["VoteToggleFunctionManager.toggleFunctions"] = charas;
+			Placeholders.ArraySizes["VoteCombinationObject.charaImageArray"] = charas.Length;
+			Placeholders.ArraySizes["VoteCombinationObject.markImageArray"] = charas.Length - 1;
+			Placeholders.ArraySizes["VoteResultPopup.rankObjectArray"] = 3;
 		}
 
 		/// <summary>The event score ranking's normal and hard lists, each inside its view.</summary>
@@ -373,6 +453,152 @@ namespace Player
 			}
 		}
 
+		/// <summary>
+		/// A live scene: its main with the parts every live has (pause, UI, sound, the rhythm game and
+		/// its two touch halves, effects, cameras, skills, the curtain) and the parts of its kind.
+		/// </summary>
+		static void BuildLive(string name, Type main, params Type[] parts)
+		{
+			GameObject root = new GameObject(name);
+			root.SetActive(false);
+			Type[] common = { typeof(UICamera), typeof(RhythmCamera), typeof(UITouchManager), typeof(LivePause), typeof(LiveSound), typeof(LiveUI), typeof(RhythmManager), typeof(LiveEffect2D), typeof(LiveCameraManager), typeof(Skill.SkillManager), typeof(ScreenCurtain), typeof(TapEffectManager) };
+			foreach (Type part in common.Concat(parts))
+			{
+				Placeholders.MakeChild(root.transform, part.Name, part);
+			}
+			// The tap effects are placed by the camera they hang on.
+			root.GetComponentInChildren<TapEffectManager>(true).gameObject.AddComponent<Camera>();
+			root.AddComponent(main);
+			LiveEffect2D effects = root.GetComponentInChildren<LiveEffect2D>(true);
+			Placeholders.Set(effects, "touchEffectBaseObjArray", Effects("touchEffect", (int)TouchEffectType.Max));
+			Placeholders.Set(effects, "reelEffectBaseObjArray", Effects("reelEffect", 2));
+			RhythmLayout(root.GetComponentInChildren<RhythmManager>(true));
+			PauseLayout(root.GetComponentInChildren<LivePause>(true));
+			Placeholders.Fill(root);
+			BlankMaterials(root);
+			root.SetActive(true);
+		}
+
+		/// <summary>
+		/// The particles' renderers, the other renderers' mesh filters, blank materials for all: on
+		/// the objects under root and on the templates their fields hold.
+		/// </summary>
+		static void BlankMaterials(GameObject root)
+		{
+			BlankMaterials(root, new HashSet<GameObject>());
+		}
+
+		static void BlankMaterials(GameObject root, HashSet<GameObject> done)
+		{
+			if (!done.Add(root))
+			{
+				return;
+			}
+			foreach (MonoBehaviour c in root.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().Assembly == typeof(LiveMain).Assembly))
+			{
+				foreach (object value in Placeholders.SerializedFields(c.GetType()).Select(f => f.GetValue(c)))
+				{
+					IEnumerable<object> held = value is System.Collections.IList ? ((System.Collections.IList)value).Cast<object>() : new[] { value };
+					foreach (UnityEngine.Object o in held.Select(h => h is LiveEffect2D.FeverAnime ? ((LiveEffect2D.FeverAnime)h).effect : h).OfType<UnityEngine.Object>().Where(o => o))
+					{
+						GameObject go = o is Component ? ((Component)o).gameObject : o as GameObject;
+						if (go != null && go.transform.root != root.transform)
+						{
+							BlankMaterials(go.transform.root.gameObject, done);
+						}
+					}
+				}
+			}
+			foreach (ParticleSystem particle in root.GetComponentsInChildren<ParticleSystem>(true).Where(p => p.GetComponent<Renderer>() == null))
+			{
+				particle.gameObject.AddComponent<Renderer>();
+			}
+			foreach (Renderer mesh in root.GetComponentsInChildren<Renderer>(true).Where(m => m.GetComponent<MeshFilter>() == null && m.GetComponent<ParticleSystem>() == null))
+			{
+				mesh.gameObject.AddComponent<MeshFilter>();
+			}
+			foreach (Renderer renderer in root.GetComponentsInChildren<Renderer>(true).Where(r => r.sharedMaterial == null))
+			{
+				renderer.sharedMaterial = new Material((Shader)null);
+			}
+		}
+
+		/// <summary>Particle effect prefabs, one for each kind.</summary>
+		static ParticleSortingLayer[] Effects(string name, int count)
+		{
+			return Enumerable.Range(0, count).Select(i => (ParticleSortingLayer)Placeholders.MakePrefab(name + i, typeof(ParticleSortingLayer))).ToArray();
+		}
+
+		/// <summary>The pause button, and the pause window's buttons: back to the live, retire to the menu.</summary>
+		static void PauseLayout(LivePause pause)
+		{
+			Button pauseButton = (Button)Placeholders.MakeChild(pause.transform, "pauseButton", typeof(Button));
+			pauseButton.onClick.AddListener(pause.OnPauseEvent);
+			Placeholders.Set(pause, "pauseBtn", pauseButton.gameObject);
+			GameObject window = (GameObject)Placeholders.MakeChild(pause.transform, "pauseWindow", typeof(GameObject));
+			((Button)Placeholders.MakeChild(window.transform, "resumeButton", typeof(Button))).onClick.AddListener(pause.OnPauseEvent);
+			((Button)Placeholders.MakeChild(window.transform, "retireButton", typeof(Button))).onClick.AddListener(pause.OnBackMenu);
+			window.SetActive(false);
+			Placeholders.Set(pause, "pauseWindow", window);
+			Placeholders.Set(pause, "menuSceneName", "Menu");
+		}
+
+		/// <summary>
+		/// The rhythm game: a touch half each side (left, right), the six lanes (left and right of
+		/// the middle, top and bottom rows), the judgement window, a lane texture per fever step.
+		/// </summary>
+		static void RhythmLayout(RhythmManager rhythm)
+		{
+			LiveTouch[] touches = new LiveTouch[2];
+			for (int i = 0; i < touches.Length; i++)
+			{
+				touches[i] = (LiveTouch)Placeholders.MakeChild(rhythm.transform, (CheckerType)i + "Touch", typeof(LiveTouch));
+				Placeholders.Set(touches[i], "isLeft", i == (int)CheckerType.Left);
+			}
+			Placeholders.Set(rhythm, "touches", touches);
+			RhythmManager.PathData[] paths = Enum.GetValues(typeof(RhythmManager.PathType)).Cast<RhythmManager.PathType>().Select(path => new RhythmManager.PathData
+			{
+				lane = ((MeshRenderer)Placeholders.MakeChild(rhythm.transform, path.ToString(), typeof(MeshRenderer))).transform,
+				checkerType = (int)path % 2 == 0 ? CheckerType.Left : CheckerType.Right,
+			}).ToArray();
+			foreach (RhythmManager.PathData path in paths)
+			{
+				path.lane.gameObject.SetActive(false);
+			}
+			Placeholders.Set(rhythm, "pathDatas", paths);
+			// The notes: prefabs laid out on the rhythm canvas.
+			foreach (Type note in new[] { typeof(TapNote), typeof(FlickNote), typeof(LongTapNote), typeof(LongTapEndNote) })
+			{
+				GameObject prefab = new GameObject(note.Name, typeof(RectTransform));
+				prefab.SetActive(false);
+				prefab.AddComponent(note);
+				Placeholders.Fill(prefab);
+				EngineLoop.MakePrefab(prefab);
+				Placeholders.Set(rhythm, char.ToLowerInvariant(note.Name[0]) + note.Name.Substring(1), prefab.GetComponent(note));
+			}
+			Placeholders.Set(rhythm, "maxEvaluateTime", 0.2f);
+			Placeholders.Set(rhythm, "laneMaterial", new Material((Shader)null));
+			Placeholders.Set(rhythm, "laneTextures", Enum.GetValues(typeof(Live.FeverType)).Cast<Live.FeverType>().Select(f => new Texture2D(1, 1) { name = "lane" + f }).ToArray());
+		}
+
+		/// <summary>The live result; its number images are copies of a UI image.</summary>
+		static void BuildLiveResult()
+		{
+			GameObject root = new GameObject("LiveResult");
+			root.SetActive(false);
+			root.AddComponent<LiveResult>();
+			Placeholders.Fill(root);
+			foreach (ImageValue number in root.GetComponentsInChildren<ImageValue>(true))
+			{
+				GameObject digit = new GameObject("imgBase", typeof(RectTransform));
+				digit.SetActive(false);
+				Image image = digit.AddComponent<Image>();
+				EngineLoop.MakePrefab(digit);
+				Placeholders.Set(number, "imgBase", image);
+			}
+			root.SetActive(true);
+		}
+
 		static void BuildRoot(string name, Type type)
 		{
 			GameObject root = new GameObject(name);
@@ -384,9 +610,21 @@ namespace Player
 		static void BuildOutdoorStage()
 		{
 			GameObject root = new GameObject("Stage");
+			root.SetActive(false);
 			LiveStageMain stage = root.AddComponent<LiveStageMain>();
 			Placeholders.Set(stage, "stageModel", Placeholders.MakeChild(root.transform, "stageModel", typeof(LiveStageOutDoor)));
 			Placeholders.Fill(root);
+			// The monitor and the moving screens are meshes, the cyalumes particles.
+			foreach (Component mesh in root.GetComponentsInChildren<LiveStageMonitor>(true).Cast<Component>().Concat(root.GetComponentsInChildren<LiveStageUVObject>(true)))
+			{
+				mesh.gameObject.AddComponent<MeshRenderer>();
+			}
+			foreach (ParticleCyalume cyalume in root.GetComponentsInChildren<ParticleCyalume>(true))
+			{
+				cyalume.gameObject.AddComponent<ParticleSystem>();
+			}
+			BlankMaterials(root);
+			root.SetActive(true);
 		}
 	}
 }
