@@ -91,9 +91,22 @@ namespace Player
 				Placeholders.PrefabFields.Add("MenuTop." + part);
 			}
 			AddScreenParts();
+			AddLiveSelectParts();
+			AddModelParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
+			}
+			AddModelScenes();
+		}
+
+		/// <summary>The other scenes that build character models and deck cards register them as the deck select does.</summary>
+		static void AddModelScenes()
+		{
+			foreach (string name in new[] { "CardDeck", "DressDeckEdit", "DressBattle", "Live", "Live2D", "LiveMovie" })
+			{
+				Action build = Scenes[name];
+				Scenes[name] = () => { CharacterModels(); build(); };
 			}
 		}
 
@@ -106,6 +119,23 @@ namespace Player
 			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));
 			Tabs("Shop", Enum.GetValues(typeof(Shop.ShopType)).Cast<Shop.ShopType>().Where(t => t != Shop.ShopType.None).Select(t => t.ToString()));
 			Tabs("ItemExchangeShop", Enum.GetNames(typeof(ItemExchange.ItemExchangeShop.ExchangeShopType)).Skip(1));
+		}
+
+		/// <summary>
+		/// The live select's fixed sets: a level button per difficulty (LevelType 1 up), a music type button per
+		/// MusicType, and the carousel's arc and drag rates.
+		/// </summary>
+		static void AddLiveSelectParts()
+		{
+			Placeholders.ArrayNames["LiveSelectBoard.levelButtons"] = Enum.GetNames(typeof(Live.LevelType)).Skip(1).Select(l => l + "Button").ToArray();
+			string[] musicTypes = Enum.GetNames(typeof(Live.MusicType)).Select(m => m + "MusicButton").ToArray();
+			Placeholders.ArrayNames["LiveSelectBoard.musicTypeButtons"] = musicTypes;
+			Placeholders.ArraySizes["LiveSelectBoard.musicTypeTextImages"] = musicTypes.Length;
+			Placeholders.Values["LiveSelectJacketManager.startAngle"] = 120f;
+			Placeholders.Values["LiveSelectJacketManager.endAngle"] = 240f;
+			Placeholders.Values["LiveSelectJacketManager.radiusDist"] = new Vector2(400f, 600f);
+			Placeholders.Values["LiveSelectJacketManager.dragRate"] = 0.002f;
+			Placeholders.Values["LiveSelectJacketManager.revisionRate"] = 10f;
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)
@@ -173,9 +203,56 @@ namespace Player
 			Placeholders.Set(cards, "cardObjs", slots);
 		}
 
-		/// <summary>The character models the game loads by name: each character's default hair.</summary>
+		/// <summary>
+		/// The character model prefab as the game's model code reads it: the motion controller (with its Animator)
+		/// on a child and the eye controller beside the model; a face per character, each with the eye bones the eye
+		/// controller looks up by name; the motions (a blank base controller and blank clips, one set per character).
+		/// </summary>
+		static void AddModelParts()
+		{
+			Placeholders.Parts[typeof(CharaModel)] = model => {
+				Placeholders.MakeChild(model.transform, "Motion", typeof(CharacterMotionController));
+				model.gameObject.AddComponent<EyeController>();
+			};
+			Placeholders.Parts[typeof(CharacterMotionController)] = motion => {
+				if (motion.GetComponent<Animator>() == null)
+				{
+					motion.gameObject.AddComponent<Animator>();
+				}
+			};
+			int charas = Enum.GetValues(typeof(GameUnit.Name)).Length;
+			Placeholders.PrefabFields.Add("CharaModel.faceModels");
+			Placeholders.ArraySizes["CharaModel.faceModels"] = charas;
+			Placeholders.ArrayNames["FaceModel.childs"] = new[] { "RightIris_BB", "LeftIris_BB", "RightEye_BB", "LeftEye_BB" };
+			Placeholders.Values["FaceModel.tallRate"] = 1f;
+			Placeholders.Values["CharaModel.motionData"] = MotionData(charas);
+			// The deck's card slots and genre icons, one per deck part.
+			string[] parts = Enum.GetNames(typeof(PartsType));
+			Placeholders.ArrayNames["DeckSettingController.deckRes"] = parts;
+			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = parts.Length;
+		}
+
+		static UnitMotionData MotionData(int charas)
+		{
+			UnitMotionData data = ScriptableObject.CreateInstance<UnitMotionData>();
+			data.name = "motionData";
+			Func<Type, AnimationClip[]> clips = e => Enum.GetValues(e).Cast<object>().Select(v => new AnimationClip { name = e.Name + v }).ToArray();
+			UnitMotionData.MotionDatas[] motions = Enumerable.Range(0, charas).Select(i => new UnitMotionData.MotionDatas {
+				resultAnime = new AnimationClip(), defaultAnime = new AnimationClip(), smileAnime = new AnimationClip(), angerAnime = new AnimationClip(),
+				sadAnime = new AnimationClip(), kimeAnime = new AnimationClip(), surpriseAnime = new AnimationClip(), popsAnime = new AnimationClip(),
+				danceAnime = new AnimationClip(), melodyAnime = new AnimationClip(), rockAnime = new AnimationClip(),
+				mouthOpenAnimes = clips(typeof(CharacterMotions.MouthType)), mouthCloseAnimes = clips(typeof(CharacterMotions.MouthType)),
+				eyeSaccadeAnimes = clips(typeof(CharacterMotions.EyeSaccadeType)), lidShotAnimes = clips(typeof(CharacterMotions.LidShotType)),
+			}).ToArray();
+			Placeholders.Set(data, "baseController", new RuntimeAnimatorController { name = "baseController" });
+			Placeholders.Set(data, "motions", motions);
+			return data;
+		}
+
+		/// <summary>The character models and card icons the game loads by name: each character's default hair, the card icon.</summary>
 		static void CharacterModels()
 		{
+			Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController)));
 			foreach (GameUnit.Name chara in Enum.GetValues(typeof(GameUnit.Name)))
 			{
 				Resources.Register("CharaModel/Hair/" + chara + "/norm/Hair", Placeholders.MakePrefab("Hair", typeof(HairModel)));

@@ -32,6 +32,9 @@ namespace Player
 		/// <summary>Components ("Type.field") a field's objects carry beside its type (an Animator on a button animated by its state).</summary>
 		public static readonly Dictionary<string, Type[]> ExtraComponents = new Dictionary<string, Type[]>();
 
+		/// <summary>What an object of the type holds beside its fields, as its prefab was made (child objects, components found by lookup).</summary>
+		public static readonly Dictionary<Type, Action<Component>> Parts = new Dictionary<Type, Action<Component>>();
+
 		/// <summary>Values ("Type.field") of plain fields a scene sets, such as a count of slots.</summary>
 		public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
@@ -260,6 +263,11 @@ namespace Player
 			{
 				// An imported skinned mesh comes with its bones: here the one root bone.
 				((SkinnedMeshRenderer)c).bones = new[] { go.transform };
+			}
+			Action<Component> parts;
+			if (Parts.TryGetValue(type, out parts))
+			{
+				parts(c);
 			}
 			Fill(c, depth + 1);
 			return c;
