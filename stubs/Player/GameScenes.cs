@@ -66,7 +66,7 @@ namespace Player
 		};
 
 		/// <summary>Screens whose footer shows the decision button beside the back button.</summary>
-		static readonly HashSet<string> DecisionFooters = new HashSet<string> { "LiveSelect", "MenuResult", "MenuResultChara" };
+		static readonly HashSet<string> DecisionFooters = new HashSet<string> { "LiveSelect", "SelectDeck", "MenuResult", "MenuResultChara" };
 
 		static void AddGameScenes()
 		{
@@ -161,10 +161,27 @@ namespace Player
 			{
 				Placeholders.MakeChild(menu.transform, t.Name, t);
 			}
+			DeckPopUps(menu.GetComponentInChildren<CardPopUpWindow>(true));
 			// The option screens' popup window (woken before the option screen that clears it), a popup prefab per option menu.
 			Component options = (Component)Placeholders.MakeChild(menu.transform, "OptionPopUpWindow", typeof(OptionPopUpWindow));
 			Type[] popUps = { typeof(MenuVolumeSet), typeof(AdjustTopOptionPopUpController), typeof(AdjustExampleOptionPopUpController), typeof(AdjustTapOptionPopUpController), typeof(PolicyOptionPopUpController), typeof(HelpOptionPopUpController) };
 			Placeholders.Set(options, "popUpList", popUps.Select((t, i) => ((Component)Placeholders.MakePrefab("OptionMenuPopUp" + (Option.MenuPopUp)i, t)).gameObject).ToArray());
+		}
+
+		/// <summary>The card popup window's deck popups, each a prefab named after its MenuPopUp.</summary>
+		static void DeckPopUps(CardPopUpWindow window)
+		{
+			Dictionary<Card.MenuPopUp, Type> popUps = new Dictionary<Card.MenuPopUp, Type>
+			{
+				{ Card.MenuPopUp.DeckConfirm, typeof(DeckConfirmPopUpController) },
+				{ Card.MenuPopUp.DeckRecommend, typeof(DeckRecommendPopUpController) },
+				{ Card.MenuPopUp.DeckSelectRecommend, typeof(DeckSelectRecommendPopUpController) },
+				{ Card.MenuPopUp.BonusEditDetail, typeof(EditBonusDetailPopUpController) },
+				{ Card.MenuPopUp.BonusSelectDetail, typeof(SelectBonusDetailPopUpController) },
+				{ Card.MenuPopUp.PrevDeck, typeof(PrevDeckPopUpController) },
+			};
+			BasePopUpController[] list = (BasePopUpController[])typeof(CardPopUpWindow).GetField("popUpList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
+			Placeholders.Set(window, "popUpList", list.Concat(popUps.Select(p => (BasePopUpController)Placeholders.MakePrefab("CardMenuPopUp" + p.Key, p.Value))).ToArray());
 		}
 
 		/// <summary>A menu screen; the home screen also has the live button its scene wires to OnLive.</summary>
@@ -238,6 +255,9 @@ namespace Player
 			string[] parts = Enum.GetNames(typeof(PartsType));
 			Placeholders.ArrayNames["DeckSettingController.deckRes"] = parts;
 			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = parts.Length;
+			// The deck select's flick cards fly off by their animation.
+			Placeholders.ExtraComponents["SelectDeckController.flickCardPrefab"] = new[] { typeof(Animator) };
+			Placeholders.ExtraComponents["SelectDeckController.flickCardThreePrefab"] = new[] { typeof(Animator) };
 		}
 
 		static UnitMotionData MotionData(int charas)

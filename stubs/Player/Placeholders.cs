@@ -100,7 +100,13 @@ namespace Player
 					{
 						continue;
 					}
-					UnityEngine.Object made = target == c && Required(c.GetType(), t) ? c.GetComponent(t) : Make(c, f, f.Name, t, path) as UnityEngine.Object;
+					bool own = target == c && Required(c.GetType(), t);
+					UnityEngine.Object made = own ? c.GetComponent(t) : Make(c, f, f.Name, t, path) as UnityEngine.Object;
+					if (own && made != null)
+					{
+						// The required component beside it is filled before the holder wakes and uses it.
+						Fill((Component)made, path);
+					}
 					if (made != null)
 					{
 						f.SetValue(target, made);
@@ -169,11 +175,11 @@ namespace Player
 			}
 			UnityEngine.Object made = IsPrefabField(c.GetType(), f) ? MakePrefab(name, t, path) : MakeChild(c.transform, name, t, path);
 			Type[] extra;
-			if (made is Component && ExtraComponents.TryGetValue(f.DeclaringType.Name + "." + f.Name, out extra))
+			if (made != null && ExtraComponents.TryGetValue(f.DeclaringType.Name + "." + f.Name, out extra))
 			{
 				foreach (Type e in extra)
 				{
-					((Component)made).gameObject.AddComponent(e);
+					(made as GameObject ?? ((Component)made).gameObject).AddComponent(e);
 				}
 			}
 			return made;
