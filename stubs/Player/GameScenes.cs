@@ -153,6 +153,8 @@ namespace Player
 			Placeholders.Values["LiveSelectJacketManager.radiusDist"] = new Vector2(400f, 600f);
 			Placeholders.Values["LiveSelectJacketManager.dragRate"] = 0.002f;
 			Placeholders.Values["LiveSelectJacketManager.revisionRate"] = 10f;
+			// The carousel takes drags over the whole screen.
+			Placeholders.Parts[typeof(LiveSelectJacketManager)] = jackets => ((RectTransform)jackets.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)
