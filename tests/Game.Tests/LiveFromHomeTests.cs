@@ -53,10 +53,91 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == type && !Menu.IsBusy, 1200), type.ToString());
 		}
 
+		void Reply(string api, string json)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, "server", api)));
+			File.WriteAllText(Path.Combine(folder, "server", api + ".json"), json);
+		}
+
+		/// <summary>
+		/// From home with two decks, songs of the play modes given: the live list, the decision, the deck
+		/// select's decision and the flick (press, up, release); the deck select as it stands after it.
+		/// </summary>
+		SelectDeckController Flick(string play, bool dragToSecondSong, bool twoD, params int[] playModes)
+		{
+			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"max_stamina\": 50, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}, \"card_list\": ["
+				+ string.Join(", ", new[] { "t:2", "b:4", "s:5", "a:1" }.Select(c => "{\"card_id\": \"" + c[0] + "\", \"category\": " + c[2] + ", \"genre\": 1, \"rare\": 1, \"ap\": 10, \"pile_count\": 1}"))
+				+ "], \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"t,b,s,a\"}, {\"deck_id\": 2, \"card_id_list\": \"t,b,s,a\"}]}");
+			Reply("live/list", "{\"user_data\": {\"stamina\": 50}, \"music_list\": [" + string.Join(", ", playModes.Select((m, i) => "{\"music_id\": " + (i + 1) + ", \"music_type\": 1, \"name\": \"Song" + (i + 1) + "\", \"play_mode\": " + m + ", \"priority\": " + i + ", \"genre\": 1, \"brand\": 1, \"level_list\": [{\"master_id\": " + (i + 1) + ", \"level_type\": 1, \"level\": 1, \"use_stamina\": 10}]}")) + "]}");
+			Reply("live/deck_select", "{\"main_deck_id\": 1, \"deck_list\": [{\"total_ap\": 40}, {\"total_ap\": 40}]}");
+			Reply("live/play", play);
+			Login();
+			UserDataLoader.SaveData.PlayLiveTwoD = twoD;
+			Click("liveButton");
+			RunUntilShown(MenuType.LiveSelect);
+			if (dragToSecondSong)
+			{
+				Player.Screen.Press(new Vector2(100, 500));
+				EngineLoop.Run(5);
+				Player.Screen.Move(new Vector2(100, 600));
+				EngineLoop.Run(5);
+				Player.Screen.Release();
+				EngineLoop.Run(120);
+			}
+			Click("decisionBtn");
+			RunUntilShown(MenuType.SelectDeck);
+			SelectDeckController deckSelect = UnityEngine.Object.FindObjectOfType<SelectDeckController>();
+			Click("decisionBtn");
+			Assert.True(EngineLoop.RunUntil(() => ((GameObject)typeof(SelectDeckController).GetField("flickCanvas", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(deckSelect)).activeSelf, 1200));
+			EngineLoop.Run(5);
+			Player.Screen.Press(new Vector2(320, 300));
+			EngineLoop.Run(5);
+			Player.Screen.Move(new Vector2(320, 600));
+			EngineLoop.Run(5);
+			Player.Screen.Release();
+			return deckSelect;
+		}
+
 		[Fact]
-		public void TheLiveButtonListsTheSongsAndTheDecisionTakesTheSongToTheDeckSelect()
+		public void TheFlickOfTheSecondSongSendsThePlayRequestForTheSceneOfItsPlayMode()
+		{
+			SelectDeckController deckSelect = Flick("{\"back_costume_ids\": \"1,1,1,1\", \"score_target_list\": [{\"score\": 100}, {\"score\": 200}]}", true, false, 1, 3);
+			Assert.True(EngineLoop.RunUntil(() => !string.IsNullOrEmpty(deckSelect.liveSceneName), 1200));
+			Assert.Equal(2, LivePlayData.SaveData.MasterId);
+			Assert.Equal(new[] { 100, 200 }, LivePlayData.RankScores);
+			Assert.Equal("Live2D", deckSelect.liveSceneName);
+		}
+
+		[Theory]
+		[InlineData(1, false, "Live")]
+		[InlineData(1, true, "Live2D")]
+		[InlineData(2, false, "LiveMovie")]
+		public void ThePlayModeNamesTheLiveSceneAndModeOneFollowsTheSaved2DSetting(int playMode, bool twoD, string scene)
+		{
+			SelectDeckController deckSelect = Flick("{\"back_costume_ids\": \"1,1,1,1\"}", false, twoD, playMode);
+			Assert.True(EngineLoop.RunUntil(() => !string.IsNullOrEmpty(deckSelect.liveSceneName), 1200));
+			Assert.Equal(scene, deckSelect.liveSceneName);
+		}
+
+		[Fact]
+		public void StaminaNotEnoughForThePlayGoesBackToTheLiveSelect()
+		{
+			Flick("{\"error\": {\"code\": 300202, \"message\": \"Stamina\"}}", false, false, 1);
+			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("detailText: Stamina"), 1200));
+			// The home screen's first guides stand under the message.
+			while (Player.Screen.Texts().Contains("detailText: Stamina"))
+			{
+				Player.Screen.Click("popupOk");
+				EngineLoop.Run(60);
+			}
+			RunUntilShown(MenuType.LiveSelect);
+		}
+
+		void Login()
 		{
 			EngineLoop.Reset();
+			// The game keeps loaded prefabs for its whole run; the emptied world has destroyed the last ones.
+			((System.Collections.IDictionary)typeof(ResourceManager).GetField("loadedUnityObjects", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 			Application.persistentDataPath = Path.Combine(folder, "app");
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
@@ -72,7 +153,12 @@ namespace Game.Tests
 			Click("nextButton");
 			Click("okButton");
 			RunUntilShown(MenuType.MenuTop);
+		}
 
+		[Fact]
+		public void TheLiveButtonListsTheSongsAndTheDecisionTakesTheSongToTheDeckSelect()
+		{
+			Login();
 			Click("liveButton");
 			RunUntilShown(MenuType.LiveSelect);
 			Assert.Contains("musicTitle: Song", Player.Screen.Texts());
