@@ -37,6 +37,9 @@ namespace Player
 		/// <summary>Components ("Type.field") a field's objects carry beside its type (an Animator on a button animated by its state; a row prefab's parts), filled in turn.</summary>
 		public static readonly Dictionary<string, Type[]> ExtraComponents = new Dictionary<string, Type[]>();
 
+		/// <summary>What an object of the type holds beside its fields, as its prefab was made (child objects, components found by lookup).</summary>
+		public static readonly Dictionary<Type, Action<Component>> Parts = new Dictionary<Type, Action<Component>>();
+
 		/// <summary>Values ("Type.field") of plain fields a scene sets, such as a count of slots.</summary>
 		public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
@@ -97,7 +100,13 @@ namespace Player
 					{
 						continue;
 					}
-					UnityEngine.Object made = target == c && Required(c.GetType(), t) ? c.GetComponent(t) : Make(c, f, f.Name, t, path) as UnityEngine.Object;
+					bool own = target == c && Required(c.GetType(), t);
+					UnityEngine.Object made = own ? c.GetComponent(t) : Make(c, f, f.Name, t, path) as UnityEngine.Object;
+					if (own && made != null)
+					{
+						// The required component beside it is filled before the holder wakes and uses it.
+						Fill((Component)made, path);
+					}
 					if (made != null)
 					{
 						f.SetValue(target, made);
@@ -414,6 +423,11 @@ namespace Player
 			{
 				// An imported skinned mesh comes with its bones: here the one root bone.
 				((SkinnedMeshRenderer)c).bones = new[] { go.transform };
+			}
+			Action<Component> parts;
+			if (Parts.TryGetValue(type, out parts))
+			{
+				parts(c);
 			}
 			Fill(c, path ?? new HashSet<Type>());
 			return c;
