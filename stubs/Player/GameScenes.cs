@@ -302,6 +302,11 @@ namespace Player
 		static void DressParts()
 		{
 			DecisionFooters.Add("DressDeckEdit");
+			// The flick cards fly off by their animation, as the deck select's do.
+			foreach (string card in new[] { "flickCardPrefab", "flickCardThreePrefab" })
+			{
+				Placeholders.ExtraComponents["DressDeckEditController." + card] = new[] { typeof(Animator) };
+			}
 			Tabs("DressExchange", Enum.GetNames(typeof(Dress.DressExchange.ExchangeType)).Skip(1));
 		}
 
@@ -444,6 +449,7 @@ namespace Player
 				{ Card.MenuPopUp.BonusEditDetail, typeof(EditBonusDetailPopUpController) },
 				{ Card.MenuPopUp.BonusSelectDetail, typeof(SelectBonusDetailPopUpController) },
 				{ Card.MenuPopUp.PrevDeck, typeof(PrevDeckPopUpController) },
+				{ Card.MenuPopUp.DressBattleMatchTable, typeof(DressBattleMatchTable) },
 			};
 			BasePopUpController[] list = (BasePopUpController[])typeof(CardPopUpWindow).GetField("popUpList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
 			Placeholders.Set(window, "popUpList", list.Concat(popUps.Select(p => (BasePopUpController)Placeholders.MakePrefab("CardMenuPopUp" + p.Key, p.Value))).ToArray());
