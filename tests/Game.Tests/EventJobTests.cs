@@ -73,5 +73,25 @@ namespace Game.Tests
 			Assert.Equal(2, ((Transform)Get(ranking, "listTarget")).childCount);
 			Assert.Equal(string.Format(TextManager.Get(TextType.EventRanking.NoRankIn), 50), ((Text)Get(ranking, "myNoRankText")).text);
 		}
+
+		[Fact]
+		public void TheRankingsShowTheirRowsAndBorderListAndTheScoreRankingItsRewards()
+		{
+			Reply("live/event_info", "{\"event_data\": {\"event_id\": 7, \"event_type\": 2, \"open_type\": 1, \"event_point\": 1200, \"has_score_ranking\": true, \"point_reward_list\": []}}");
+			Reply("live/event_ranking_info", "{\"event_ranking_data\": {\"ranking\": 3, \"user_ranking_info_list\": [{\"user_name\": \"Aoi\", \"ranking\": 1, \"illust_card_id\": \"\"}, {\"user_name\": \"Beni\", \"ranking\": 2}, {\"user_name\": \"Hanako\", \"ranking\": 3, \"is_my_account\": true}]}, \"ranking_border_data\": {\"border_player_info_list\": [{\"user_name\": \"Dai\", \"ranking\": 100}, {\"user_name\": \"Emi\", \"ranking\": 1000}]}}");
+			string level = "\"score_ranking_data\": {\"score\": 80000, \"ranking\": 12, \"user_ranking_info_list\": [{\"user_name\": \"Aoi\", \"ranking\": 1}]}, \"ranking_border_data\": {\"border_player_info_list\": []}";
+			Reply("live/event_score_ranking_info", "{\"score_ranking_list\": [{\"music_name\": \"Song\", \"level_type\": 2, " + level + "}, {\"level_type\": 3, " + level + "}]}");
+			Reply("live/event_score_ranking_reward", "{\"score_reward_list\": [{\"level_type\": 2, \"ranking_reward_list\": [{\"start_ranking\": 1, \"end_ranking\": 10, \"reward_list\": [{\"item_name\": \"Trophy\", \"item_type\": 1, \"item_id\": \"5\"}]}, {\"start_ranking\": 11, \"end_ranking\": 100, \"reward_list\": [{\"item_name\": \"Medal\", \"item_type\": 1, \"item_id\": \"6\"}]}]}]}");
+			Start<EventLiveTopController>(MenuType.EventLiveTop);
+			Tap("detailButton", () => Menu.CurMenuType == MenuType.EventRanking && !Menu.IsBusy);
+			Assert.Equal(3, Object.FindObjectsOfType<RankingList>().Length);
+			Tap("borderButton", () => Object.FindObjectsOfType<RankingList>().Length == 5);
+			Tap("popupOk");
+			Tap("returnBtn", () => Menu.CurMenuType == MenuType.EventLiveTop && !Menu.IsBusy);
+			Tap("scoreRankingButton", () => Menu.CurMenuType == MenuType.EventScoreRanking && !Menu.IsBusy);
+			Tap("rewardButton", () => Object.FindObjectsOfType<RankingRewardGroup>().Length == 2);
+			Assert.Contains("rewardItemName: Medal", Player.Screen.Texts());
+			Assert.All(Object.FindObjectsOfType<Icon.IconBoard>(), icon => Assert.NotNull(Get(icon, "iconImage")));
+		}
 	}
 }
