@@ -307,6 +307,54 @@ namespace Player
 			{
 				Placeholders.ExtraComponents["DressDeckEditController." + card] = new[] { typeof(Animator) };
 			}
+			// The battle scene: its parts beside the effects and the curtain the live shares; the camera's motions.
+			Placeholders.Values["DressCamera.baseController"] = new AnimatorOverrideController();
+			// The opening's four flying cards and its motions (the unit's and the camera's, blank).
+			Placeholders.Values["StartAction.cardDefaultPos"] = new Vector3[Enum.GetValues(typeof(PartsType)).Length];
+			foreach (string motions in new[] { "StartAction.unitAnimes", "StartAction.cameraAnimes", "CostumeChange.cameraAnimes", "CostumeChange.facialAnimes" })
+			{
+				Placeholders.Values[motions] = Enumerable.Range(0, 5).Select(i => new AnimationClip { name = motions + i }).ToArray();
+			}
+			Placeholders.Values["CostumeChange.threeCardPos"] = new Vector3[3];
+			Placeholders.Values["CostumeChange.fourCardPos"] = new Vector3[4];
+			// Each flying card's front and back materials; the floating cards' colour.
+			Placeholders.Parts[typeof(LiveCard)] = card =>
+			{
+				MeshRenderer face = (MeshRenderer)Placeholders.MakeChild(card.transform, "cardRenderer", typeof(MeshRenderer));
+				face.sharedMaterials = new[] { new Material((Shader)null), new Material((Shader)null) };
+				Placeholders.Set(card, "cardRenderer", face);
+			};
+			Placeholders.ExtraComponents["StartAction.floatingCards"] = new[] { typeof(ParticleSystem), typeof(ParticleUnitColor) };
+			// The battle point gauges take half a second to rise.
+			Placeholders.Values["Dress2DUIController.requireTime"] = 0.5f;
+			// A card slot per deck part on each side of the battle.
+			Placeholders.ArraySizes["UnitDeckController.parentObjs"] = Enum.GetValues(typeof(PartsType)).Length;
+			// The 3D effects' set: no waves, beams or spot lights; a blank beam material of one colour.
+			foreach (string effects in new[] { "meshWaves", "laserBeams", "spotLights" })
+			{
+				Placeholders.ArraySizes["LiveEffect3D." + effects] = 0;
+			}
+			Placeholders.Values["LiveEffect3D.beamMaterial"] = new Material((Shader)null) { name = "beamMaterial" };
+			Placeholders.Values["LiveEffect3D.beamColors"] = new[] { Color.white };
+			Scenes["DressBattle"] = () =>
+			{
+				GameObject root = new GameObject("DressBattle");
+				root.SetActive(false);
+				foreach (Type part in new[] { typeof(LiveEffect3D), typeof(LiveEffect2D), typeof(ScreenCurtain) })
+				{
+					Placeholders.MakeChild(root.transform, part.Name, part);
+				}
+				Placeholders.Set(root.GetComponentInChildren<LiveEffect2D>(true), "touchEffectBaseObjArray", Effects("touchEffect", (int)TouchEffectType.Max));
+				Placeholders.Set(root.GetComponentInChildren<LiveEffect2D>(true), "reelEffectBaseObjArray", Effects("reelEffect", 2));
+				Dress.DressBattle battle = root.AddComponent<Dress.DressBattle>();
+				Placeholders.Fill(root);
+				// The series complete effect plays in the battle's opening, with the battle's effects.
+				Dress.SeriesComp series = root.GetComponentInChildren<Dress.SeriesComp>(true);
+				Placeholders.Set(series, "startAction", root.GetComponentInChildren<Dress.StartAction>(true));
+				Placeholders.Set(series, "effectController", typeof(Dress.DressBattle).GetField("effectController", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(battle));
+				BlankMaterials(root);
+				root.SetActive(true);
+			};
 			Tabs("DressExchange", Enum.GetNames(typeof(Dress.DressExchange.ExchangeType)).Skip(1));
 		}
 
