@@ -44,10 +44,9 @@ namespace Game.Tests
 			Tap("popupOk", () => Object.FindObjectOfType<ExchangeComplete>() != null);
 		}
 
-		[Fact]
-		public void TheFlickSendsTheBattleAndItsServerErrorShowsTheMessageAndGoesBackToTheTop()
+		/// <summary>The deck edit's decision, then the flick of the cards upwards.</summary>
+		static void Flick()
 		{
-			Reply("dress/battle", "{\"error\": {\"code\": 100001, \"message\": \"The battle has ended.\"}}");
 			Start<Dress.DressTop>(MenuType.DressTop);
 			Tap("startButton", () => Menu.CurMenuType == MenuType.DressDeckEdit && !Menu.IsBusy);
 			Tap("decisionBtn");
@@ -56,6 +55,25 @@ namespace Game.Tests
 			Player.Screen.Move(new Vector2(320, 600));
 			EngineLoop.Run(2);
 			Player.Screen.Release();
+		}
+
+		[Fact]
+		public void TheFlickFightsTheBattleOnItsStageToTheResultAndBackToTheDressTop()
+		{
+			string unit = "\"deck_card_list\": [{\"card_id\": \"c2\", \"category\": 2, \"costume_id\": 1}, {\"card_id\": \"c3\", \"category\": 4, \"costume_id\": 2}, {\"card_id\": \"c5\", \"category\": 5, \"costume_id\": 3}, {\"card_id\": \"c4\", \"category\": 1, \"costume_id\": 4}], \"style1_match_bonus\": 300";
+			Reply("dress/battle", "{\"style1_id\": 1, \"battle_result_id\": 2, \"get_coord_point\": 120, \"unit_info_list\": [{\"total_battle_point\": 5200, \"default_battle_point\": 4900, \"user_data\": {\"user_name\": \"Hanako\", \"model_chara_id\": 1}, " + unit + "}, {\"total_battle_point\": 4100, \"default_battle_point\": 3800, \"user_data\": {\"user_name\": \"Aoi\", \"model_chara_id\": 2}, " + unit + "}]}");
+			Flick();
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Stage.LiveStageMain>() != null && Object.FindObjectOfType<Dress.DressBattle>() != null, 1200));
+			Dress.Dress2DUIController ui = Object.FindObjectOfType<Dress.Dress2DUIController>();
+			Assert.True(EngineLoop.RunUntil(() => ui.IsReflected, 3000));
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.DressTop && !Menu.IsBusy, 3000), Player.Screen.Texts());
+		}
+
+		[Fact]
+		public void TheFlickSendsTheBattleAndItsServerErrorShowsTheMessageAndGoesBackToTheTop()
+		{
+			Reply("dress/battle", "{\"error\": {\"code\": 100001, \"message\": \"The battle has ended.\"}}");
+			Flick();
 			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<PopupWindow>().Any(w => w.IsActive && w.DetailText.text.EndsWith("The battle has ended.")), 1200), Player.Screen.Texts());
 			Tap("popupOk", () => Menu.CurMenuType == MenuType.DressTop && !Menu.IsBusy);
 		}

@@ -19,6 +19,7 @@ namespace Game.Tests
 
 		static List<KeyValuePair<FieldInfo, object>> saved;
 		static List<FieldInfo> singletons;
+		static List<FieldInfo> caches;
 
 		[ModuleInitializer]
 		internal static void Hook()
@@ -29,6 +30,8 @@ namespace Game.Tests
 				.Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
 			singletons = types.SelectMany(t => new[] { Instance(typeof(SingletonClass<>), t), Instance(typeof(SingletonMonoBehaviour<>), t) })
 				.Where(f => f != null).ToList();
+			caches = types.SelectMany(t => t.GetFields(Statics))
+				.Where(f => f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(Dictionary<,>) && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType.GetGenericArguments()[1])).ToList();
 			EngineLoop.OnReset += Reset;
 		}
 
@@ -41,6 +44,14 @@ namespace Game.Tests
 			foreach (FieldInfo f in singletons)
 			{
 				f.SetValue(null, null);
+			}
+			// Caches of loaded objects by name forget the objects the emptied world destroyed.
+			foreach (System.Collections.IDictionary cache in caches.Select(f => (System.Collections.IDictionary)f.GetValue(null)).Where(c => c != null))
+			{
+				foreach (object key in cache.Keys.Cast<object>().Where(k => cache[k] is UnityEngine.Object && !(UnityEngine.Object)cache[k]).ToList())
+				{
+					cache.Remove(key);
+				}
 			}
 		}
 
