@@ -92,6 +92,7 @@ namespace Player
 				Placeholders.PrefabFields.Add("MenuTop." + part);
 			}
 			AddScreenParts();
+			CardParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
@@ -140,13 +141,7 @@ namespace Player
 			{
 				Placeholders.MakeChild(menu.transform, t.Name, t);
 			}
-			// The card icon the card tables clone (its level drawn on an image), and the card detail popup they open.
-			if (!Resources.Load<CardIconController>("BaseCard"))
-			{
-				Placeholders.ExtraComponents["CardIconController.levelNum"] = new[] { typeof(Image) };
-				Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController)));
-			}
-			Placeholders.Set(menu.GetComponentInChildren<CardPopUpWindow>(), "popUpList", new[] { (BasePopUpController)Placeholders.MakePrefab("CardMenuPopUp" + Card.MenuPopUp.Detail, typeof(DetailPopUpController)) });
+			CardPrefabs(menu.GetComponentInChildren<CardPopUpWindow>());
 			// The option screens' popup window (woken before the option screen that clears it), a popup prefab per option menu.
 			Component options = (Component)Placeholders.MakeChild(menu.transform, "OptionPopUpWindow", typeof(OptionPopUpWindow));
 			Type[] popUps = { typeof(MenuVolumeSet), typeof(AdjustTopOptionPopUpController), typeof(AdjustExampleOptionPopUpController), typeof(AdjustTapOptionPopUpController), typeof(PolicyOptionPopUpController), typeof(HelpOptionPopUpController) };
@@ -176,11 +171,148 @@ namespace Player
 				Placeholders.Set(screen, "homeButtonType", Menu.ChangeType.Show);
 				Placeholders.Set(screen, "footerType", DecisionFooters.Contains(name) ? MenuFooter.Type.ReturnDecision : MenuFooter.Type.Return);
 			}
+			Action<Component> parts;
+			if (Placeholders.Parts.TryGetValue(type, out parts))
+			{
+				parts(screen);
+			}
 			Placeholders.Fill(root);
 			foreach (ItemExchange.ItemExchangeMainCardManager cards in root.GetComponentsInChildren<ItemExchange.ItemExchangeMainCardManager>(true))
 			{
 				CardObjs(cards);
 			}
+		}
+
+		/// <summary>
+		/// The card screens' parts: the close button of the popups that have none of their own, the sort popup's
+		/// buttons, sort keys and filters, the serial entry of the registration screen, the enhance animations'
+		/// material slots (renderers holding a blank material), a star per skill level.
+		/// </summary>
+		static void CardParts()
+		{
+			foreach (Type popUp in new[] { typeof(DetailPopUpController), typeof(DressDetailPopUpController), typeof(EnhanceSkillPopUpController) })
+			{
+				Placeholders.Parts[popUp] = c => Wire(c.transform, "closeButton", ((BasePopUpController)c).Close);
+			}
+			// The registration result's first line stands in its list (the other lines are its copies).
+			Placeholders.Parts[typeof(RegistPopUpController)] = c => {
+				Wire(c.transform, "closeButton", ((BasePopUpController)c).Close);
+				GameObject content = (GameObject)Placeholders.MakeChild(c.transform, "content", typeof(GameObject));
+				Placeholders.Set(c, "content", content);
+				Placeholders.Set(c, "textObject", Placeholders.MakeChild(content.transform, "textObject", typeof(Text)));
+			};
+			Placeholders.Parts[typeof(SortPopupController)] = SortParts;
+			// A filter's choice draws on the image of the button it requires.
+			Placeholders.Parts[typeof(IconButton)] = c => c.GetComponent<Button>().targetGraphic = c.gameObject.AddComponent<Image>();
+			Placeholders.Parts[typeof(RegistController)] = c => {
+				GameObject serial = new GameObject("serialCode", typeof(RectTransform));
+				serial.transform.SetParent(c.transform, false);
+				RegistByUserInput input = serial.AddComponent<RegistByUserInput>();
+				Placeholders.Set(input, "register", c);
+				Placeholders.Set(input, "inputField", Placeholders.MakeChild(serial.transform, "serialInputField", typeof(InputField)));
+				Placeholders.Fill(serial);
+				Placeholders.Set(c, "serialCode", serial);
+				ScrollRect view = (ScrollRect)Placeholders.MakeChild(c.transform, "scrollView", typeof(ScrollRect));
+				view.content = (RectTransform)Placeholders.MakeChild(view.transform, "content", typeof(RectTransform));
+				Placeholders.Set(c, "scrollView", view);
+			};
+			// The card get animation's spot light, a colour per genre.
+			Placeholders.Values["CardGetAnimationController.spotLightColors"] = Enumerable.Repeat(Color.white, Enum.GetValues(typeof(Card.Genre)).Length - 1).ToArray();
+			// The card tables place their icons in rows of five.
+			Placeholders.Values["PlacementSettings.maxColumnNum"] = 5;
+			const int materials = 3, maxSkillLevel = 5;
+			Placeholders.ArraySizes["EnhanceSkillAnimationController.materialIconList"] = materials;
+			Placeholders.ArraySizes["EnhanceSkillAnimationController.levelParticles"] = maxSkillLevel - 1;
+			Placeholders.ArraySizes["EnhanceSkillController.levelStars"] = maxSkillLevel;
+			Placeholders.Parts[typeof(Enhance.SkillEnhanceOrEvolution.EvolutionAnimatorController)] = c => {
+				Placeholders.Set(c, "materialRenderers", Enumerable.Range(0, materials).Select(i => Renderer(c.transform, "materialRenderers" + i, 1)).ToArray());
+				Placeholders.Set(c, "cardRenderer", Renderer(c.transform, "cardRenderer", 2));
+				foreach (string stamp in new[] { "frontStamp", "backStamp", "backStampUR" })
+				{
+					Placeholders.Set(c, stamp, Renderer(c.transform, stamp, 1));
+				}
+			};
+		}
+
+		/// <summary>A mesh renderer holding blank materials.</summary>
+		static MeshRenderer Renderer(Transform parent, string name, int materials)
+		{
+			MeshRenderer renderer = (MeshRenderer)Placeholders.MakeChild(parent, name, typeof(MeshRenderer));
+			renderer.sharedMaterials = Enumerable.Range(0, materials).Select(i => new Material((Shader)null) { name = name + i }).ToArray();
+			return renderer;
+		}
+
+		/// <summary>A button under the parent whose click the scene wires to the method.</summary>
+		static Button Wire(Transform parent, string name, UnityEngine.Events.UnityAction call)
+		{
+			Button button = (Button)Placeholders.MakeChild(parent, name, typeof(Button));
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, call);
+			return button;
+		}
+
+		/// <summary>
+		/// The sort popup: OK, cancel and the ascending switch; a sort key per RefineType ("RareRefine"); a
+		/// filter per narrowing ("CategoryFilter") with its choices ("Category2"; brands and styles from
+		/// their data), the style filter in the dress deck's popup only.
+		/// </summary>
+		static void SortParts(Component c)
+		{
+			SortPopupController sort = (SortPopupController)c;
+			Wire(c.transform, "okButton", sort.OK);
+			Wire(c.transform, "cancelButton", sort.Cancel);
+			Wire(c.transform, "ascendButton", sort.Ascend);
+			Placeholders.Set(c, "refineControllers", Enum.GetValues(typeof(RefineType)).Cast<RefineType>().Select(type => {
+				GameObject go = new GameObject(type + "Refine", typeof(RectTransform), typeof(Button));
+				go.transform.SetParent(c.transform, false);
+				RefineController refine = go.AddComponent<RefineController>();
+				Placeholders.Set(refine, "refineType", type);
+				Placeholders.Fill(go);
+				return refine;
+			}).ToArray());
+			Dictionary<NarrowType, int> choices = new Dictionary<NarrowType, int> {
+				{ NarrowType.Brand, 1 }, { NarrowType.Category, Enum.GetValues(typeof(CategoryType)).Length + 1 },
+				{ NarrowType.Idol, Enum.GetValues(typeof(GameUnit.Name)).Length + 1 }, { NarrowType.Genre, Enum.GetValues(typeof(Card.Genre)).Length },
+			};
+			if (c.name == "CardMenuPopUp" + Card.MenuPopUp.DressEditSort)
+			{
+				choices[NarrowType.Style] = 1;
+			}
+			Placeholders.Set(c, "filterControllers", choices.Select(choice => {
+				Type type = choice.Key == NarrowType.Brand ? typeof(BrandFilterController) : choice.Key == NarrowType.Style ? typeof(StyleFilterController) : typeof(FilterController);
+				GameObject go = new GameObject(choice.Key + "Filter", typeof(RectTransform));
+				go.transform.SetParent(c.transform, false);
+				FilterController filter = (FilterController)go.AddComponent(type);
+				Placeholders.Set(filter, "narrowType", choice.Key);
+				Placeholders.Set(filter, "iconButtonList", Enumerable.Range(0, choice.Value).Select(i => (IconButton)Placeholders.MakeChild(go.transform, choice.Key.ToString() + i, typeof(IconButton))).ToList());
+				Placeholders.Fill(go);
+				return filter;
+			}).ToArray());
+		}
+
+		/// <summary>The card icon the card tables clone (its level drawn on an image), its outlines, a card popup prefab per Card.MenuPopUp.</summary>
+		static void CardPrefabs(CardPopUpWindow window)
+		{
+			if (!Resources.Load<CardIconController>("BaseCard"))
+			{
+				Placeholders.ExtraComponents["CardIconController.levelNum"] = new[] { typeof(Image) };
+				Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController)));
+				foreach (string outline in new[] { "CardOutline", "CardOutlineA" })
+				{
+					Resources.Register(outline, Placeholders.MakePrefab(outline, typeof(Animator)));
+				}
+			}
+			Dictionary<Card.MenuPopUp, Type> popUps = new Dictionary<Card.MenuPopUp, Type> {
+				{ Card.MenuPopUp.Regist, typeof(RegistPopUpController) }, { Card.MenuPopUp.Sort, typeof(SortPopupController) },
+				{ Card.MenuPopUp.EditSort, typeof(SortPopupController) }, { Card.MenuPopUp.CollectionSort, typeof(SortPopupController) },
+				{ Card.MenuPopUp.DeckConfirm, typeof(DeckConfirmPopUpController) }, { Card.MenuPopUp.DeckRecommend, typeof(DeckRecommendPopUpController) },
+				{ Card.MenuPopUp.DeckSelectRecommend, typeof(DeckSelectRecommendPopUpController) }, { Card.MenuPopUp.BonusEditDetail, typeof(EditBonusDetailPopUpController) },
+				{ Card.MenuPopUp.BonusSelectDetail, typeof(SelectBonusDetailPopUpController) }, { Card.MenuPopUp.SeriesList, typeof(SeriesListPopUpController) },
+				{ Card.MenuPopUp.Detail, typeof(DetailPopUpController) }, { Card.MenuPopUp.SkillEnhanceCard, typeof(EnhanceSkillPopUpController) },
+				{ Card.MenuPopUp.DressDetail, typeof(DressDetailPopUpController) }, { Card.MenuPopUp.DressEditSort, typeof(SortPopupController) },
+				{ Card.MenuPopUp.PrevDeck, typeof(PrevDeckPopUpController) }, { Card.MenuPopUp.DressBattleMatchTable, typeof(DressBattleMatchTable) },
+				{ Card.MenuPopUp.UserCardFullAttention, typeof(Gacha.CardFullAttention) },
+			};
+			Placeholders.Set(window, "popUpList", popUps.Select(p => (BasePopUpController)Placeholders.MakePrefab("CardMenuPopUp" + p.Key, p.Value)).ToArray());
 		}
 
 		/// <summary>The exchange screen's four card slots (center, right, back, left), each a card image with its message and stamp.</summary>

@@ -37,7 +37,10 @@ namespace Player
 		/// <summary>Components ("Type.field") a field's objects carry beside its type (an Animator on a button animated by its state).</summary>
 		public static readonly Dictionary<string, Type[]> ExtraComponents = new Dictionary<string, Type[]>();
 
-		/// <summary>Values ("Type.field") of plain fields a scene sets, such as a count of slots.</summary>
+		/// <summary>What an object of the type holds beside its fields, as its prefab was made (child objects, components found by lookup).</summary>
+		public static readonly Dictionary<Type, Action<Component>> Parts = new Dictionary<Type, Action<Component>>();
+
+		/// <summary>Values ("Type.field") of plain fields a scene or a data asset sets, such as a count of slots.</summary>
 		public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
 		/// <summary>Fills the game's components on root and below.</summary>
@@ -162,6 +165,14 @@ namespace Player
 			{
 				ScriptableObject data = ScriptableObject.CreateInstance(t);
 				data.name = name;
+				foreach (FieldInfo field in SerializedFields(t))
+				{
+					object set;
+					if (Values.TryGetValue(field.DeclaringType.Name + "." + field.Name, out set))
+					{
+						field.SetValue(data, set);
+					}
+				}
 				return data;
 			}
 			UnityEngine.Object made = IsPrefabField(c.GetType(), f) ? MakePrefab(name, t, path) : MakeChild(c.transform, name, t, path);
@@ -413,6 +424,11 @@ namespace Player
 			{
 				// An imported skinned mesh comes with its bones: here the one root bone.
 				((SkinnedMeshRenderer)c).bones = new[] { go.transform };
+			}
+			Action<Component> parts;
+			if (Parts.TryGetValue(type, out parts))
+			{
+				parts(c);
 			}
 			Fill(c, path ?? new HashSet<Type>());
 			return c;

@@ -12,6 +12,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			InvokePersistent();
 			foreach (Delegate call in Calls())
 			{
 				((UnityAction)call)();

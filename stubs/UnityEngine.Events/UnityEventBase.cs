@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Events.UnityEventBase: the listener list of a UnityEvent (runtime listeners only;
-// a listener added or removed while the event is raised takes effect from the next raise).
+// Stand-in for UnityEngine.Events.UnityEventBase: the listener list of a UnityEvent (a listener added or
+// removed while the event is raised takes effect from the next raise), and the persistent calls a scene
+// or prefab file keeps with it (target object and method name, copied with the object and raised first).
 using System;
 using System.Collections.Generic;
 
@@ -8,6 +9,34 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		private readonly List<Delegate> listeners = new List<Delegate>();
+
+		/// <summary>A call kept with the event as a scene or prefab file keeps it: the target object and the name of its method.</summary>
+		[Serializable]
+		private class PersistentCall
+		{
+			public Object target;
+			public string methodName;
+		}
+
+		[SerializeField]
+		private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+		internal void AddPersistentCall(Object target, string methodName)
+		{
+			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+		}
+
+		/// <summary>Raises the persistent calls (those without arguments) whose target still stands.</summary>
+		protected void InvokePersistent()
+		{
+			foreach (PersistentCall call in m_PersistentCalls.ToArray())
+			{
+				if (call.target != null)
+				{
+					((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), call.target, call.methodName))();
+				}
+			}
+		}
 
 		protected void AddCall(Delegate call)
 		{
@@ -38,7 +67,7 @@ namespace UnityEngine.Events
 
 		public int GetPersistentEventCount()
 		{
-			return 0;
+			return m_PersistentCalls.Count;
 		}
 	}
 }
