@@ -218,6 +218,8 @@ namespace Player
 			};
 			// The card get animation's spot light, a colour per genre.
 			Placeholders.Values["CardGetAnimationController.spotLightColors"] = Enumerable.Repeat(Color.white, Enum.GetValues(typeof(Card.Genre)).Length - 1).ToArray();
+			// The evolution's spot light, a colour for several characters (0) and for each.
+			Placeholders.Values["EvolutionAnimatorController.characterColor"] = Enumerable.Repeat(Color.white, Enum.GetValues(typeof(Card.Compatibility)).Length + 1).ToArray();
 			// The card tables place their icons in rows of five.
 			Placeholders.Values["PlacementSettings.maxColumnNum"] = 5;
 			const int materials = 3, maxSkillLevel = 5;

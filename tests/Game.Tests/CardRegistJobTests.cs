@@ -12,16 +12,8 @@ namespace Game.Tests
 		[Fact]
 		public void TypedSerialsAreCheckedListedAsBarsDeletedByTheirBarAndCappedAtFive()
 		{
-			RegistByUserInput input = null;
-			RegistController regist = Open<RegistController>(MenuType.CardRegist, screen => {
-				GameObject serial = (GameObject)Get(screen, "serialCode");
-				input = serial.AddComponent<RegistByUserInput>();
-				Player.Placeholders.Set(input, "register", screen);
-				Player.Placeholders.Fill(serial);
-				var view = (ScrollRect)Get(screen, "scrollView");
-				view.content = new GameObject("content", typeof(RectTransform)).GetComponent<RectTransform>();
-				view.content.SetParent(view.transform, false);
-			});
+			RegistController regist = Scene<RegistController>(MenuType.CardRegist);
+			RegistByUserInput input = regist.GetComponentInChildren<RegistByUserInput>();
 			var field = (InputField)Get(input, "inputField");
 			var registButton = (Button)Get(input, "registButton");
 			System.Action<string> type = code => { field.text = code; EngineLoop.Run(2); Click(registButton); };

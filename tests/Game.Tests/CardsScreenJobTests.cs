@@ -41,19 +41,33 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<ItemExchangeShopComplete>() != null, 3000));
 		}
 
-		[Fact]
-		public void TheDetailLockButtonStoresTheServersLockOnTheCard()
+		/// <summary>The user's cards, added as a received card is.</summary>
+		static void Cards(params string[] cards)
 		{
-			CardOverAllData card = new CardOverAllData();
-			card.Values.CardId = "c1";
-			SingletonClass<CardDataManager>.Instance.CardList.Add(card);
-			Reply("card/lock", "{\"lock_card\": {\"card_id\": \"c1\", \"is_lock\": true}}");
-			GameObject root = new GameObject("DetailPopUp");
-			DetailPopUpObject detail = root.AddComponent<DetailPopUpObject>();
-			Player.Placeholders.Fill(root);
-			typeof(DetailPopUpObject).GetField("detailCard", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(detail, card);
-			typeof(DetailPopUpObject).GetMethod("OnLockButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(detail, null);
-			Assert.True(EngineLoop.RunUntil(() => card.Values.IsLock, 3000));
+			foreach (var card in JsonUtility.FromJson<NwDataCardEntry.OutParameter>("{\"get_card_list\": [" + string.Join(",", cards) + "]}").get_card_list)
+			{
+				SingletonClass<CardDataManager>.Instance.AddValueData(card);
+			}
+		}
+
+		[Fact]
+		public void TheTableListsInThePopupsSortAndFilterAndADetailStoresItsLock()
+		{
+			Cards("{\"card_id\": \"c1\", \"category\": 2, \"ap\": 300, \"create_at\": \"2020-01-01 00:00:00\"}",
+				"{\"card_id\": \"c2\", \"category\": 4, \"ap\": 100, \"create_at\": \"2020-01-02 00:00:00\"}",
+				"{\"card_id\": \"c3\", \"category\": 2, \"ap\": 200, \"create_at\": \"2020-01-03 00:00:00\"}");
+			Reply("card/lock", "{\"lock_card\": {\"card_id\": \"c3\", \"is_lock\": true}}");
+			BaseTableController table = Scene<BaseTableController>(MenuType.CardTable);
+			System.Func<string[]> shown = () => ((System.Collections.Generic.List<CardIconController>)Get(table, "cardIconList")).Select(icon => icon.CardId).ToArray();
+			Assert.Equal(new[] { "c3", "c2", "c1" }, shown());
+			foreach (string button in new[] { "sortButton", "APRefine", "CategoryFilter", "Category2", "okButton" })
+			{
+				Do("click " + button);
+			}
+			Assert.Equal(new[] { "c3", "c1" }, shown());
+			Do("click BaseCard(Clone)");
+			Do("click lockButton");
+			Assert.True(SingletonClass<CardDataManager>.Instance.GetCardData("c3").Values.IsLock);
 		}
 
 		[Fact]
@@ -77,9 +91,8 @@ namespace Game.Tests
 		[Fact]
 		public void TheCollectionPagesAsTheServerCountsAndStopsAtTheLastPage()
 		{
-			BaseCard();
 			Reply("card/collection_list", "{\"card_count\": 25, \"show_count\": 10, \"card_list\": [{\"card_id\": \"c1\", \"possession_type\": 2}]}");
-			CollectionListController collection = Open<CollectionListController>(MenuType.CollectionList);
+			CollectionListController collection = Scene<CollectionListController>(MenuType.CollectionList);
 			Button right = (Button)typeof(BaseTableController).GetField("rightButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(collection);
 			for (int page = 2; page <= 3; page++)
 			{
@@ -89,53 +102,73 @@ namespace Game.Tests
 			Assert.False(right.interactable);
 		}
 
-		/// <summary>The card icon prefab, blank.</summary>
-		static void BaseCard()
+		[Fact]
+		public void ALimitBreakIsOfferedOnlyWithThePointsItCostsAndRunsToItsAnimationsEndShowingTheNewLevel()
 		{
-			GameObject icon = new GameObject("BaseCard");
-			icon.AddComponent<CardIconController>();
-			Player.Placeholders.Fill(icon);
-			Digits(icon);
-			foreach (NumberSpriteController number in icon.GetComponentsInChildren<NumberSpriteController>(true))
+			Cards("{\"card_id\": \"c1\", \"rare\": 1, \"ap\": 100, \"level\": 10, \"max_level\": 10, \"pile_count\": 1, \"compatibility\": \"1\", \"create_at\": \"2020-01-01 00:00:00\"}");
+			Reply("card/detail", "{\"card_data\": {\"card_id\": \"c1\", \"evolution_data\": {\"next_evolution_type\": 1, \"material_list\": []}}}");
+			Reply("card/evolution_info", "{\"user_data\": {\"fan_club_point\": 100}, \"evolution_card_data\": {\"need_fan_club_point\": 100, \"level\": 10, \"max_level\": 20, \"ap\": 150, \"material_list\": []}}");
+			Reply("card/evolution_play", "{\"base_evolution_card_data\": {\"card_id\": \"c1\"}, \"evolution_card_data\": {\"card_id\": \"c1a\", \"rare\": 2, \"ap\": 150, \"level\": 10, \"max_level\": 20, \"pile_count\": 1, \"compatibility\": \"1\"}}");
+			Enhance.EnhanceTableController.EnhanceType = Enhance.EnhanceType.CardLimiteBreak;
+			Scene<Enhance.EnhanceTableController>(MenuType.CardEnhanceTable);
+			Do("click BaseCard(Clone)");
+			Do("click variableButton");
+			var evolution = Object.FindObjectOfType<Enhance.SkillEnhanceOrEvolution.EvolutionController>();
+			MethodInfo check = evolution.GetType().GetMethod("CheckEnableEvolution", BindingFlags.Instance | BindingFlags.NonPublic);
+			SingletonClass<GameData>.Instance.UserData.Set(new NwDataCardEvolutionInfo.OutParameter.UserData { fan_club_point = 99 });
+			check.Invoke(evolution, null);
+			Assert.False(((Button)Get(evolution, "evolutionButton")).interactable);
+			SingletonClass<GameData>.Instance.UserData.Set(new NwDataCardEvolutionInfo.OutParameter.UserData { fan_club_point = 100 });
+			check.Invoke(evolution, null);
+			// A tap starts the animation, the skip button ends it.
+			foreach (string command in new[] { "click evolutionButton", "click popupOk", "tap", "press 320 568", "release" })
 			{
-				number.gameObject.AddComponent<Image>();
+				Do(command);
 			}
-			Resources.Register("BaseCard", icon);
-			// The game keeps loaded prefabs for its whole run; the emptied world has destroyed the last one.
-			((System.Collections.IDictionary)typeof(ResourceManager).GetField("loadedUnityObjects", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Remove("BaseCard");
+			Assert.Contains("afterLevel: Lv.10/20", Player.Screen.Texts());
 		}
 
 		[Fact]
-		public void LimitBreakIsOfferedOnlyWithTheFanClubPointsItCosts()
+		public void ASkillEnhanceRunsToItsAnimationsEndAndShowsTheNewLevel()
 		{
-			BaseCard();
-			CardOverAllData card = new CardOverAllData();
-			card.Values.CardId = "c1";
-			SingletonClass<CardDataManager>.Instance.CardList.Add(card);
+			Cards("{\"card_id\": \"c1\", \"skill_data\": {\"skill_id\": 1, \"skill_level\": 1, \"max_skill_level\": 5}}");
 			SingletonClass<CardDataManager>.Instance.EnhanceId = "c1";
-			Reply("card/evolution_info", "{\"user_data\": {\"fan_club_point\": 100}, \"evolution_card_data\": {\"need_fan_club_point\": 100, \"material_list\": []}}");
-			Enhance.EnhanceTableController.EnhanceType = Enhance.EnhanceType.CardLimiteBreak;
-			var evolution = Open<Enhance.SkillEnhanceOrEvolution.EvolutionController>(MenuType.CardEvolution);
-			Enhance.EnhanceTableController.EnhanceType = Enhance.EnhanceType.None;
-			Assert.True(((Button)Get(evolution, "evolutionButton")).interactable);
-			SingletonClass<GameData>.Instance.UserData.Set(new NwDataCardEvolutionInfo.OutParameter.UserData { fan_club_point = 99 });
-			evolution.GetType().GetMethod("CheckEnableEvolution", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(evolution, null);
-			Assert.False(((Button)Get(evolution, "evolutionButton")).interactable);
+			Reply("card/enhance_skill_info", "{\"user_data\": {\"fan_club_point\": 100}, \"enhance_card_data\": {\"need_fan_club_point\": 100, \"material_list\": [{\"material_id\": 1, \"possession_count\": 2, \"need_count\": 2}]}}");
+			Reply("card/enhance_skill_play", "{\"enhance_card_data\": {\"skill_data\": {\"skill_id\": 1, \"skill_level\": 2, \"max_skill_level\": 5}}}");
+			Scene<Enhance.SkillEnhanceOrEvolution.EnhanceSkillController>(MenuType.CardSkillEnhance);
+			Do("click enhanceButton");
+			Do("click popupOk");
+			Assert.Contains("afterLevel: Lv.2", Player.Screen.Texts());
 		}
 
 		[Fact]
 		public void SkillEnhanceWithTooFewPointsStopsAtThePointsPopup()
 		{
-			BaseCard();
-			CardOverAllData card = new CardOverAllData();
-			card.Values.CardId = "c1";
-			card.SkillValues.Set(1, 1, 5);
-			SingletonClass<CardDataManager>.Instance.CardList.Add(card);
+			Cards("{\"card_id\": \"c1\", \"skill_data\": {\"skill_id\": 1, \"skill_level\": 1, \"max_skill_level\": 5}}");
 			SingletonClass<CardDataManager>.Instance.EnhanceId = "c1";
 			Reply("card/enhance_skill_info", "{\"user_data\": {\"fan_club_point\": 99}, \"enhance_card_data\": {\"need_fan_club_point\": 100, \"material_list\": []}}");
-			var skill = Open<Enhance.SkillEnhanceOrEvolution.EnhanceSkillController>(MenuType.CardSkillEnhance);
-			Click((Button)Get(skill, "enhanceButton"));
+			Scene<Enhance.SkillEnhanceOrEvolution.EnhanceSkillController>(MenuType.CardSkillEnhance);
+			Do("click enhanceButton");
 			Assert.Contains(TextManager.Get(TextType.CardEnhance.NotEnoughFcPoint), Player.Screen.Texts());
+		}
+
+		[Fact]
+		public void ReleaseStaysOffUntilCardsArePickedThenSendsThemAndReloadsTheList()
+		{
+			Cards("{\"card_id\": \"c1\", \"rare\": 1, \"pile_count\": 2}", "{\"card_id\": \"c2\", \"rare\": 1, \"pile_count\": 1}");
+			SingletonClass<GameData>.Instance.UserData.Set(new NwDataCardRelease.OutParameter.UserData { card_count = 2 });
+			Reply("card/release_list", "{\"card_count\": 2, \"card_list\": [{\"card_id\": \"c1\", \"code_id\": 11}, {\"card_id\": \"c2\", \"code_id\": 12}]}");
+			Reply("card/release", "{\"user_data\": {\"card_count\": 2}, \"release_card_list\": [{\"card_id\": \"c1\", \"pile_count\": 1}, {\"card_id\": \"c2\", \"pile_count\": 3}]}");
+			ReleaseTableController release = Scene<ReleaseTableController>(MenuType.CardRelease);
+			Do("click popupOk");
+			Button releaseButton = (Button)Get(release, "releaseButton");
+			Assert.False(releaseButton.interactable);
+			foreach (string command in new[] { "click BaseCard(Clone)#1", "click variableButton", "click BaseCard(Clone)#2", "click variableButton", "click releaseButton", "click popupOk" })
+			{
+				Do(command);
+			}
+			Assert.Equal(3, SingletonClass<CardDataManager>.Instance.GetCardData("c2").Values.PileCount);
+			Assert.False(releaseButton.interactable);
 		}
 	}
 }

@@ -42,6 +42,11 @@ namespace Game.Tests
 			{
 				f.SetValue(null, null);
 			}
+			// The game keeps what it loads for its whole run; a fresh start has loaded nothing.
+			foreach (FieldInfo f in typeof(ResourceManager).GetFields(Statics).Where(f => typeof(System.Collections.IDictionary).IsAssignableFrom(f.FieldType)))
+			{
+				((System.Collections.IDictionary)f.GetValue(null))?.Clear();
+			}
 		}
 
 		static bool IsPlain(Type t)

@@ -58,10 +58,11 @@ namespace Game.Tests
 			Directory.Delete(folder, true);
 		}
 
-		/// <summary>Forgets the pooled popup windows the emptied world has destroyed.</summary>
+		/// <summary>Forgets the pooled popup windows (and the card popups' window) the emptied world has destroyed.</summary>
 		static void ClearPopups()
 		{
 			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+			typeof(CardPopUpWindow).GetField("window", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
 		/// <summary>The server's reply to the API path (e.g. "friend/list"), as JSON.</summary>
@@ -92,7 +93,6 @@ namespace Game.Tests
 				if (name == "Menu")
 				{
 					Player.SceneList.Build(name);
-					new GameObject("CardPopUpWindow").AddComponent<CardPopUpWindow>();
 					Digits(Object.FindObjectOfType<Menu>().gameObject);
 					return;
 				}
@@ -115,6 +115,23 @@ namespace Game.Tests
 			Console.SetOut(console);
 			Assert.True(finished, log + " " + Menu.CurMenuType + " " + Menu.IsChanging + " " + (screen && screen.IsInitFailed));
 			return screen;
+		}
+
+		/// <summary>The menu scene opening the screen as its first page, both built from the player's scene list.</summary>
+		protected static T Scene<T>(MenuType type) where T : MenuObject
+		{
+			SceneManager.SceneBuilder = Player.SceneList.Build;
+			Menu.NextMenu = type;
+			SceneManager.LoadScene("Menu");
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == type && !Menu.IsChanging, 3000));
+			new Player.Screen().Settle();
+			return Object.FindObjectOfType<T>();
+		}
+
+		/// <summary>A typed command as the player takes it ("click NAME#N", "tap"), then the frames until the screen settles.</summary>
+		protected static void Do(string command)
+		{
+			new Player.Screen().Execute(command);
 		}
 
 		/// <summary>Number displays as the scene has them: a few digit images and the ten digit sprites.</summary>
