@@ -39,5 +39,20 @@ namespace Game.Tests
 			EngineLoop.Run(2);
 			Assert.False(field.interactable);
 		}
+
+		[Fact]
+		public void TwoSentSerialsShowTheNewCardThenTheResultOfEach()
+		{
+			Reply("card/entry", "{\"user_data\": {\"total_card_count\": 1}, \"regist_list\": [{\"code\": \"ABCDEFGH12345678\", \"card_id\": \"c1\", \"status_code\": 1, \"is_initial_entry\": true}, {\"code\": \"QRSTUVWX87654321\", \"status_code\": 2}],"
+				+ " \"get_card_list\": [{\"card_id\": \"c1\", \"rare\": 1, \"category\": 2, \"genre\": 2, \"pile_count\": 1}]}");
+			Scene<RegistController>(MenuType.CardRegist);
+			// The guide, two codes sent; a tap starts the new card's animation, a second ends it.
+			foreach (string command in new[] { "click popupOk", "input serialInputField abcdefgh12345678", "click registButton", "input serialInputField qrstuvwx87654321", "click registButton", "click sendButton", "click popupOk", "tap", "tap" })
+			{
+				Do(command);
+			}
+			Assert.Equal(new[] { "RegistResult.ResultSucceed", "RegistResult.ResultFailed", "RegistResult.Succeed", "RegistResult.Already" },
+				Object.FindObjectOfType<RegistPopUpController>().GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t.StartsWith("RegistResult")));
+		}
 	}
 }
