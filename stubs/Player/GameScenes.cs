@@ -81,10 +81,37 @@ namespace Player
 			// The menu's cameras, one for each CameraType; the live select carousel's jacket slots.
 			Placeholders.ArraySizes["MenuCameraManager.menuCameras"] = Enum.GetValues(typeof(CameraType)).Length;
 			Placeholders.Values["LiveSelectJacketManager.jacketNum"] = 5;
-			Scenes["Live"] = () => BuildRoot("Live", typeof(LiveMain));
-			Scenes["Live2D"] = () => BuildRoot("Live2D", typeof(Live2DMain));
-			Scenes["LiveMovie"] = () => BuildRoot("LiveMovie", typeof(LiveMovieMain));
-			Scenes["LiveResult"] = () => BuildRoot("LiveResult", typeof(LiveResult));
+			// The live's score gauge: a label for each of the four score targets.
+			Placeholders.ArraySizes["LiveScoreBoard.rankLabels"] = 4;
+			// The live's two curtains (the loading one and the start one), the 2D monitor's two cards (front and back).
+			Placeholders.ArraySizes["ScreenCurtain.curtains"] = 2;
+			Placeholders.ArraySizes["MonitorCardViewController.showCards"] = 2;
+			// The mini game's effect, voice and face for each grade; its shape textures and the result's character pictures, one for each character.
+			foreach (string texs in new[] { "MiniGameObject.unitTexs", "MiniGameObject.playerTexs", "CharaExpGauge.charaTexs" })
+			{
+				Placeholders.Values[texs] = Enum.GetValues(typeof(GameUnit.Name)).Cast<GameUnit.Name>().Select(c => (Texture)new Texture2D(1, 1) { name = texs + c }).ToArray();
+			}
+			// The result: a text per judgement, a label and a rating per score target, a sound per rank.
+			Placeholders.ArraySizes["LiveResult.evaluateTexts"] = Enum.GetValues(typeof(RhythmEvaluateType)).Length;
+			Placeholders.ArraySizes["LiveResult.rankLabels"] = 4;
+			Placeholders.ArraySizes["LiveResult.ratingObjs"] = 4;
+			Placeholders.ArraySizes["LiveResult.gradePassEffImage"] = 4;
+			foreach (string sounds in new[] { "clearVoiceNames", "clearSeNames", "clearNarratorNames" })
+			{
+				Placeholders.Values["LiveResult." + sounds] = Enumerable.Repeat(string.Empty, Enum.GetValues(typeof(Live.Rank)).Length).ToArray();
+			}
+			// Number images: ten digits, the comma and the plus sign.
+			Placeholders.Values["ImageValue.valSpr"] = Enumerable.Range(0, 12).Select(i => Sprite.Create(null, new Rect(0f, 0f, 0f, 0f), Vector2.zero)).ToArray();
+			int grades = Enum.GetValues(typeof(Live.MiniGame.EvaluateType)).Length;
+			Placeholders.ArraySizes["MiniGameManager.effectAnimes"] = grades;
+			Placeholders.Values["MiniGameManager.voiceNameFormats"] = Enumerable.Repeat(string.Empty, grades).ToArray();
+			Placeholders.Values["MiniGameManager.facialTypes"] = new CharacterMotions.Facial[grades];
+			Scenes["Live"] = () => BuildLive("Live", typeof(LiveMain), typeof(LiveUnit), typeof(LiveEffect3D), typeof(LiveLightingManager), typeof(LiveStartAction), typeof(Monitor), typeof(LiveFanser), typeof(LiveSeriesComp), typeof(SpecialEffectManager));
+			Scenes["Live2D"] = () => BuildLive("Live2D", typeof(Live2DMain), typeof(Live2DMonitor));
+			Scenes["LiveMovie"] = () => BuildLive("LiveMovie", typeof(LiveMovieMain), typeof(CriMovieController));
+			Scenes["LiveResult"] = BuildLiveResult;
+			// The live is played against its clock from its start to its end.
+			TimedChecks.Add(() => LiveData.IsLiveStart && LiveData.ResultData == null && LiveMain.Instance != null);
 			Scenes["DressBattle"] = () => BuildRoot("DressBattle", typeof(Dress.DressBattle));
 			Placeholders.ArraySizes["MenuBanner.bannerImage"] = 2;
 			foreach (string part in new[] { "presentListCustomParts", "loginBonusCustomParts", "eventLoginBonusCustomParts", "cardGetAnime", "NewUserLoginBonus", "premiumLoginBonus" })
@@ -93,6 +120,8 @@ namespace Player
 			}
 			AddScreenParts();
 			CardParts();
+			ScenarioParts();
+			HomeParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
@@ -124,6 +153,66 @@ namespace Player
 			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));
 			Tabs("Shop", Enum.GetValues(typeof(Shop.ShopType)).Cast<Shop.ShopType>().Where(t => t != Shop.ShopType.None).Select(t => t.ToString()));
 			Tabs("ItemExchangeShop", Enum.GetNames(typeof(ItemExchange.ItemExchangeShop.ExchangeShopType)).Skip(1));
+			// The rhythm popups' guide animations, one a beat of the four-beat bar.
+			Placeholders.ArraySizes["AdjustExampleOptionPopUpController.guideAnime"] = 4;
+			Placeholders.ArraySizes["AdjustTapOptionPopUpController.guideAnime"] = 4;
+		}
+
+		/// <summary>The scenario screens' parts: a chapter row's story slots, the reader's text rows (as many as a message has) and their
+		/// material, the event chapters' page buttons; each scenario screen comes with the corner effect prefab the corner data refers to.</summary>
+		static void ScenarioParts()
+		{
+			Placeholders.ArraySizes["ScenarioMainListItem.storyDatas"] = 3;
+			Placeholders.ArraySizes["ScenarioMenu.messageTexts"] = 3;
+			Placeholders.Values["ScenarioMenu.messageBaseMaterial"] = new Material((Shader)null) { name = "messageBaseMaterial" };
+			Placeholders.ArraySizes["ScenarioEventList.pageButtons"] = 10;
+			foreach (MenuType type in new[] { MenuType.ScenarioTop, MenuType.ScenarioMainList, MenuType.ScenarioEventList, MenuType.ScenarioEventStoryList, MenuType.Scenario })
+			{
+				string name = type.ToString();
+				Scenes[name] = () =>
+				{
+					if (!Resources.Load<CornerEffect>("scenario/CornerEffect"))
+					{
+						Resources.Register("scenario/CornerEffect", Placeholders.MakePrefab("CornerEffect", typeof(CornerEffect)));
+					}
+					BuildScreen(name, MenuScreens[type]);
+				};
+			}
+			Scenes["ScenarioEventList"] += () => EventChapterBanner(UnityEngine.Object.FindObjectsOfType<Scenario.ScenarioEventList>().Last());
+		}
+
+		/// <summary>The event chapter template: a banner picture as a button, with its New and Lock marks.</summary>
+		static void EventChapterBanner(Scenario.ScenarioEventList list)
+		{
+			GameObject banner = (GameObject)Placeholders.MakePrefab("baseItem", typeof(GameObject));
+			banner.AddComponent<Button>().targetGraphic = banner.AddComponent<RawImage>();
+			Placeholders.MakeChild(banner.transform, "New", typeof(GameObject));
+			Placeholders.MakeChild(banner.transform, "Lock", typeof(GameObject));
+			Placeholders.Set(list, "baseItem", banner);
+		}
+
+		/// <summary>Home and the friend screens: the banner images animated in and out, the news rows, the two-item purchase list, the friend popups and the friend room's deck.</summary>
+		static void HomeParts()
+		{
+			Placeholders.ExtraComponents["MenuBanner.bannerImage"] = new[] { typeof(Animator) };
+			foreach (string list in new[] { "MenuNewsList", "MenuHistoryNewsList" })
+			{
+				Placeholders.ExtraComponents[list + ".newsListBoardPrefab"] = new[] { typeof(MenuNewsListBoard), typeof(Button) };
+			}
+			// The header's item purchase list: two items, each its buy button, count and price.
+			foreach (string part in new[] { "buttons", "itemCounts", "purchaseCountTexts" })
+			{
+				Placeholders.ArraySizes["LiveItemPurchase." + part] = 2;
+			}
+			// The friend tabs' confirm popup, a prefab as their rows have it.
+			foreach (string tab in new[] { "FriendViewController", "FriendApplicateController", "FriendApprovalController" })
+			{
+				Placeholders.PrefabFields.Add(tab + ".commonPop");
+			}
+			// One genre image and one card slot per deck part (the friend room's deck).
+			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = Placeholders.ArraySizes["DeckSettingController.deckRes"] = Enum.GetValues(typeof(PartsType)).Length;
+			// The card icon prefab the friend room's deck clones, blank.
+			Scenes["FriendRoom"] = () => { Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController))); BuildScreen("FriendRoom", typeof(FriendRoomController)); };
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)
@@ -145,7 +234,87 @@ namespace Player
 			// The option screens' popup window (woken before the option screen that clears it), a popup prefab per option menu.
 			Component options = (Component)Placeholders.MakeChild(menu.transform, "OptionPopUpWindow", typeof(OptionPopUpWindow));
 			Type[] popUps = { typeof(MenuVolumeSet), typeof(AdjustTopOptionPopUpController), typeof(AdjustExampleOptionPopUpController), typeof(AdjustTapOptionPopUpController), typeof(PolicyOptionPopUpController), typeof(HelpOptionPopUpController) };
-			Placeholders.Set(options, "popUpList", popUps.Select((t, i) => ((Component)Placeholders.MakePrefab("OptionMenuPopUp" + (Option.MenuPopUp)i, t)).gameObject).ToArray());
+			GameObject[] popUpList = popUps.Select((t, i) => ((Component)Placeholders.MakePrefab("OptionMenuPopUp" + (Option.MenuPopUp)i, t)).gameObject).ToArray();
+			Placeholders.Set(options, "popUpList", popUpList);
+			// The volume popup: sliders from mute to max and its decide, reset and cancel buttons, joined as the scene joins them.
+			MenuVolumeSet volume = popUpList[(int)Option.MenuPopUp.VolumeSetting].GetComponent<MenuVolumeSet>();
+			foreach (string[] slider in new[] { new[] { "bgmSlider", "SetBgmVolume" }, new[] { "seSlider", "SetSeVolume" }, new[] { "voiceSlider", "SetVoiceVolume" } })
+			{
+				Join(Range((Slider)typeof(MenuVolumeSet).GetField(slider[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(volume), 0, 10), volume, slider[1]);
+			}
+			foreach (string[] button in new[] { new[] { "decideButton", "Decide" }, new[] { "resetButton", "Reset" }, new[] { "cancelButton", "Revoke" } })
+			{
+				Join((Button)Placeholders.MakeChild(volume.transform, button[0], typeof(Button)), volume, button[1]);
+			}
+			// The rhythm adjust slider: frames early (below zero) or late.
+			foreach (MenuRhythmAdjust adjust in popUpList.Select(p => p.GetComponentInChildren<MenuRhythmAdjust>(true)).Where(a => a != null))
+			{
+				Join(Range((Slider)typeof(MenuRhythmAdjust).GetField("slider", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(adjust), -10, 10), adjust, "SetValue");
+			}
+			// Each guide animation is an animated object.
+			foreach (GameObject popUp in popUpList)
+			{
+				System.Reflection.FieldInfo guides = popUp.GetComponent<MonoBehaviour>().GetType().GetField("guideAnime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+				foreach (GameObject guide in guides == null ? new GameObject[0] : (GameObject[])guides.GetValue(popUp.GetComponent<MonoBehaviour>()))
+				{
+					guide.AddComponent<Animator>();
+				}
+			}
+			Placeholders.Values["MenuOption.qualityPopup"] = ((Component)Placeholders.MakePrefab("qualityPopup", typeof(OptionQualityPopup))).gameObject;
+			// The help list's item: a button with its label.
+			Button helpItem = (Button)Placeholders.MakePrefab("helpItem", typeof(Button));
+			Placeholders.MakeChild(helpItem.transform, "helpItemText", typeof(Text));
+			HelpOptionPopUpController help = popUpList[(int)Option.MenuPopUp.Help].GetComponent<HelpOptionPopUpController>();
+			Placeholders.Set(help, "addItemParts", helpItem.gameObject);
+			// Its lists' contents are objects of the popup, not prefabs.
+			foreach (string[] content in new[] { new[] { "head1ContentBase", "head1ScrollViewRoot" }, new[] { "head2ContentBase", "head2ScrollViewRoot" }, new[] { "detailContentBase", "detailScrollViewRoot" } })
+			{
+				object root = typeof(HelpOptionPopUpController).GetField(content[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(help);
+				Transform parent = root is GameObject ? ((GameObject)root).transform : ((Component)root).transform;
+				Placeholders.Set(help, content[0], Placeholders.MakeChild(parent, content[0], typeof(GameObject)));
+			}
+		}
+
+		static Slider Range(Slider slider, float min, float max)
+		{
+			slider.minValue = min;
+			slider.maxValue = max;
+			slider.wholeNumbers = true;
+			return slider;
+		}
+
+		/// <summary>Joins a button's or a slider's event to a method of a component of the same prefab, as a scene file's listener does.</summary>
+		static void Join(Selectable source, Component target, string method)
+		{
+			PersistentCall call = source.gameObject.AddComponent<PersistentCall>();
+			call.source = source;
+			call.target = target;
+			call.method = method;
+		}
+
+		/// <summary>
+		/// A listener the scene file holds (Unity's persistent call): the object and the method's name are
+		/// kept, so each copy of a prefab joins its own objects when it wakes.
+		/// </summary>
+		public class PersistentCall : MonoBehaviour
+		{
+			public Selectable source;
+			public Component target;
+			public string method;
+
+			void Awake()
+			{
+				System.Reflection.MethodInfo m = target.GetType().GetMethod(method);
+				Slider slider = source as Slider;
+				if (slider != null)
+				{
+					slider.onValueChanged.AddListener(v => m.Invoke(target, new object[] { v }));
+				}
+				else
+				{
+					((Button)source).onClick.AddListener(() => m.Invoke(target, null));
+				}
+			}
 		}
 
 		/// <summary>A menu screen; the home screen also has the live button its scene wires to OnLive.</summary>
@@ -164,6 +333,7 @@ namespace Player
 			{
 				Button live = (Button)Placeholders.MakeChild(root.transform, "liveButton", typeof(Button));
 				live.onClick.AddListener(((MenuTop)screen).OnLive);
+				live.gameObject.AddComponent<Tutorial.TutorialObject>();
 			}
 			else
 			{
@@ -340,6 +510,152 @@ namespace Player
 			}
 		}
 
+		/// <summary>
+		/// A live scene: its main with the parts every live has (pause, UI, sound, the rhythm game and
+		/// its two touch halves, effects, cameras, skills, the curtain) and the parts of its kind.
+		/// </summary>
+		static void BuildLive(string name, Type main, params Type[] parts)
+		{
+			GameObject root = new GameObject(name);
+			root.SetActive(false);
+			Type[] common = { typeof(UICamera), typeof(RhythmCamera), typeof(UITouchManager), typeof(LivePause), typeof(LiveSound), typeof(LiveUI), typeof(RhythmManager), typeof(LiveEffect2D), typeof(LiveCameraManager), typeof(Skill.SkillManager), typeof(ScreenCurtain), typeof(TapEffectManager) };
+			foreach (Type part in common.Concat(parts))
+			{
+				Placeholders.MakeChild(root.transform, part.Name, part);
+			}
+			// The tap effects are placed by the camera they hang on.
+			root.GetComponentInChildren<TapEffectManager>(true).gameObject.AddComponent<Camera>();
+			root.AddComponent(main);
+			LiveEffect2D effects = root.GetComponentInChildren<LiveEffect2D>(true);
+			Placeholders.Set(effects, "touchEffectBaseObjArray", Effects("touchEffect", (int)TouchEffectType.Max));
+			Placeholders.Set(effects, "reelEffectBaseObjArray", Effects("reelEffect", 2));
+			RhythmLayout(root.GetComponentInChildren<RhythmManager>(true));
+			PauseLayout(root.GetComponentInChildren<LivePause>(true));
+			Placeholders.Fill(root);
+			BlankMaterials(root);
+			root.SetActive(true);
+		}
+
+		/// <summary>
+		/// The particles' renderers, the other renderers' mesh filters, blank materials for all: on
+		/// the objects under root and on the templates their fields hold.
+		/// </summary>
+		static void BlankMaterials(GameObject root)
+		{
+			BlankMaterials(root, new HashSet<GameObject>());
+		}
+
+		static void BlankMaterials(GameObject root, HashSet<GameObject> done)
+		{
+			if (!done.Add(root))
+			{
+				return;
+			}
+			foreach (MonoBehaviour c in root.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().Assembly == typeof(LiveMain).Assembly))
+			{
+				foreach (object value in Placeholders.SerializedFields(c.GetType()).Select(f => f.GetValue(c)))
+				{
+					IEnumerable<object> held = value is System.Collections.IList ? ((System.Collections.IList)value).Cast<object>() : new[] { value };
+					foreach (UnityEngine.Object o in held.Select(h => h is LiveEffect2D.FeverAnime ? ((LiveEffect2D.FeverAnime)h).effect : h).OfType<UnityEngine.Object>().Where(o => o))
+					{
+						GameObject go = o is Component ? ((Component)o).gameObject : o as GameObject;
+						if (go != null && go.transform.root != root.transform)
+						{
+							BlankMaterials(go.transform.root.gameObject, done);
+						}
+					}
+				}
+			}
+			foreach (ParticleSystem particle in root.GetComponentsInChildren<ParticleSystem>(true).Where(p => p.GetComponent<Renderer>() == null))
+			{
+				particle.gameObject.AddComponent<Renderer>();
+			}
+			foreach (Renderer mesh in root.GetComponentsInChildren<Renderer>(true).Where(m => m.GetComponent<MeshFilter>() == null && m.GetComponent<ParticleSystem>() == null))
+			{
+				mesh.gameObject.AddComponent<MeshFilter>();
+			}
+			foreach (Renderer renderer in root.GetComponentsInChildren<Renderer>(true).Where(r => r.sharedMaterial == null))
+			{
+				renderer.sharedMaterial = new Material((Shader)null);
+			}
+		}
+
+		/// <summary>Particle effect prefabs, one for each kind.</summary>
+		static ParticleSortingLayer[] Effects(string name, int count)
+		{
+			return Enumerable.Range(0, count).Select(i => (ParticleSortingLayer)Placeholders.MakePrefab(name + i, typeof(ParticleSortingLayer))).ToArray();
+		}
+
+		/// <summary>The pause button, and the pause window's buttons: back to the live, retire to the menu.</summary>
+		static void PauseLayout(LivePause pause)
+		{
+			Button pauseButton = (Button)Placeholders.MakeChild(pause.transform, "pauseButton", typeof(Button));
+			pauseButton.onClick.AddListener(pause.OnPauseEvent);
+			Placeholders.Set(pause, "pauseBtn", pauseButton.gameObject);
+			GameObject window = (GameObject)Placeholders.MakeChild(pause.transform, "pauseWindow", typeof(GameObject));
+			((Button)Placeholders.MakeChild(window.transform, "resumeButton", typeof(Button))).onClick.AddListener(pause.OnPauseEvent);
+			((Button)Placeholders.MakeChild(window.transform, "retireButton", typeof(Button))).onClick.AddListener(pause.OnBackMenu);
+			window.SetActive(false);
+			Placeholders.Set(pause, "pauseWindow", window);
+			Placeholders.Set(pause, "menuSceneName", "Menu");
+		}
+
+		/// <summary>
+		/// The rhythm game: a touch half each side (left, right), the six lanes (left and right of
+		/// the middle, top and bottom rows), the judgement window, a lane texture per fever step.
+		/// </summary>
+		static void RhythmLayout(RhythmManager rhythm)
+		{
+			LiveTouch[] touches = new LiveTouch[2];
+			for (int i = 0; i < touches.Length; i++)
+			{
+				touches[i] = (LiveTouch)Placeholders.MakeChild(rhythm.transform, (CheckerType)i + "Touch", typeof(LiveTouch));
+				Placeholders.Set(touches[i], "isLeft", i == (int)CheckerType.Left);
+			}
+			Placeholders.Set(rhythm, "touches", touches);
+			RhythmManager.PathData[] paths = Enum.GetValues(typeof(RhythmManager.PathType)).Cast<RhythmManager.PathType>().Select(path => new RhythmManager.PathData
+			{
+				lane = ((MeshRenderer)Placeholders.MakeChild(rhythm.transform, path.ToString(), typeof(MeshRenderer))).transform,
+				checkerType = (int)path % 2 == 0 ? CheckerType.Left : CheckerType.Right,
+			}).ToArray();
+			foreach (RhythmManager.PathData path in paths)
+			{
+				path.lane.gameObject.SetActive(false);
+			}
+			Placeholders.Set(rhythm, "pathDatas", paths);
+			// The notes: prefabs laid out on the rhythm canvas.
+			foreach (Type note in new[] { typeof(TapNote), typeof(FlickNote), typeof(LongTapNote), typeof(LongTapEndNote) })
+			{
+				GameObject prefab = new GameObject(note.Name, typeof(RectTransform));
+				prefab.SetActive(false);
+				prefab.AddComponent(note);
+				Placeholders.Fill(prefab);
+				EngineLoop.MakePrefab(prefab);
+				Placeholders.Set(rhythm, char.ToLowerInvariant(note.Name[0]) + note.Name.Substring(1), prefab.GetComponent(note));
+			}
+			Placeholders.Set(rhythm, "maxEvaluateTime", 0.2f);
+			Placeholders.Set(rhythm, "laneMaterial", new Material((Shader)null));
+			Placeholders.Set(rhythm, "laneTextures", Enum.GetValues(typeof(Live.FeverType)).Cast<Live.FeverType>().Select(f => new Texture2D(1, 1) { name = "lane" + f }).ToArray());
+		}
+
+		/// <summary>The live result; its number images are copies of a UI image.</summary>
+		static void BuildLiveResult()
+		{
+			GameObject root = new GameObject("LiveResult");
+			root.SetActive(false);
+			root.AddComponent<LiveResult>();
+			Placeholders.Fill(root);
+			foreach (ImageValue number in root.GetComponentsInChildren<ImageValue>(true))
+			{
+				GameObject digit = new GameObject("imgBase", typeof(RectTransform));
+				digit.SetActive(false);
+				Image image = digit.AddComponent<Image>();
+				EngineLoop.MakePrefab(digit);
+				Placeholders.Set(number, "imgBase", image);
+			}
+			root.SetActive(true);
+		}
+
 		static void BuildRoot(string name, Type type)
 		{
 			GameObject root = new GameObject(name);
@@ -351,9 +667,21 @@ namespace Player
 		static void BuildOutdoorStage()
 		{
 			GameObject root = new GameObject("Stage");
+			root.SetActive(false);
 			LiveStageMain stage = root.AddComponent<LiveStageMain>();
 			Placeholders.Set(stage, "stageModel", Placeholders.MakeChild(root.transform, "stageModel", typeof(LiveStageOutDoor)));
 			Placeholders.Fill(root);
+			// The monitor and the moving screens are meshes, the cyalumes particles.
+			foreach (Component mesh in root.GetComponentsInChildren<LiveStageMonitor>(true).Cast<Component>().Concat(root.GetComponentsInChildren<LiveStageUVObject>(true)))
+			{
+				mesh.gameObject.AddComponent<MeshRenderer>();
+			}
+			foreach (ParticleCyalume cyalume in root.GetComponentsInChildren<ParticleCyalume>(true))
+			{
+				cyalume.gameObject.AddComponent<ParticleSystem>();
+			}
+			BlankMaterials(root);
+			root.SetActive(true);
 		}
 	}
 }
