@@ -12,7 +12,7 @@ namespace Game.Tests
 		[Fact]
 		public void TypedSerialsAreCheckedListedAsBarsDeletedByTheirBarAndCappedAtFive()
 		{
-			RegistController regist = Scene<RegistController>(MenuType.CardRegist);
+			RegistController regist = Start<RegistController>(MenuType.CardRegist);
 			RegistByUserInput input = regist.GetComponentInChildren<RegistByUserInput>();
 			var field = (InputField)Get(input, "inputField");
 			var registButton = (Button)Get(input, "registButton");
@@ -45,9 +45,9 @@ namespace Game.Tests
 		{
 			Reply("card/entry", "{\"user_data\": {\"total_card_count\": 1}, \"regist_list\": [{\"code\": \"ABCDEFGH12345678\", \"card_id\": \"c1\", \"status_code\": 1, \"is_initial_entry\": true}, {\"code\": \"QRSTUVWX87654321\", \"status_code\": 2}],"
 				+ " \"get_card_list\": [{\"card_id\": \"c1\", \"rare\": 1, \"category\": 2, \"genre\": 2, \"pile_count\": 1}]}");
-			Scene<RegistController>(MenuType.CardRegist);
-			// The guide, two codes sent; a tap starts the new card's animation, a second ends it.
-			foreach (string command in new[] { "click popupOk", "input serialInputField abcdefgh12345678", "click registButton", "input serialInputField qrstuvwx87654321", "click registButton", "click sendButton", "click popupOk", "tap", "tap" })
+			Start<RegistController>(MenuType.CardRegist);
+			// Two codes sent; a tap starts the new card's animation, a second ends it.
+			foreach (string command in new[] { "input serialInputField abcdefgh12345678", "click registButton", "input serialInputField qrstuvwx87654321", "click registButton", "click sendButton", "click popupOk", "tap", "tap" })
 			{
 				Do(command);
 			}

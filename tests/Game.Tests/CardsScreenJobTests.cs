@@ -57,7 +57,7 @@ namespace Game.Tests
 				"{\"card_id\": \"c2\", \"category\": 4, \"ap\": 100, \"create_at\": \"2020-01-02 00:00:00\"}",
 				"{\"card_id\": \"c3\", \"category\": 2, \"ap\": 200, \"create_at\": \"2020-01-03 00:00:00\"}");
 			Reply("card/lock", "{\"lock_card\": {\"card_id\": \"c3\", \"is_lock\": true}}");
-			BaseTableController table = Scene<BaseTableController>(MenuType.CardTable);
+			BaseTableController table = Start<BaseTableController>(MenuType.CardTable);
 			System.Func<string[]> shown = () => ((System.Collections.Generic.List<CardIconController>)Get(table, "cardIconList")).Select(icon => icon.CardId).ToArray();
 			Assert.Equal(new[] { "c3", "c2", "c1" }, shown());
 			foreach (string button in new[] { "sortButton", "APRefine", "CategoryFilter", "Category2", "okButton" })
@@ -92,7 +92,7 @@ namespace Game.Tests
 		public void TheCollectionPagesAsTheServerCountsAndStopsAtTheLastPage()
 		{
 			Reply("card/collection_list", "{\"card_count\": 25, \"show_count\": 10, \"card_list\": [{\"card_id\": \"c1\", \"possession_type\": 2}]}");
-			CollectionListController collection = Scene<CollectionListController>(MenuType.CollectionList);
+			CollectionListController collection = Start<CollectionListController>(MenuType.CollectionList);
 			Button right = (Button)typeof(BaseTableController).GetField("rightButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(collection);
 			for (int page = 2; page <= 3; page++)
 			{
@@ -110,7 +110,7 @@ namespace Game.Tests
 			Reply("card/evolution_info", "{\"user_data\": {\"fan_club_point\": 100}, \"evolution_card_data\": {\"need_fan_club_point\": 100, \"level\": 10, \"max_level\": 20, \"ap\": 150, \"material_list\": []}}");
 			Reply("card/evolution_play", "{\"base_evolution_card_data\": {\"card_id\": \"c1\"}, \"evolution_card_data\": {\"card_id\": \"c1a\", \"rare\": 2, \"ap\": 150, \"level\": 10, \"max_level\": 20, \"pile_count\": 1, \"compatibility\": \"1\"}}");
 			Enhance.EnhanceTableController.EnhanceType = Enhance.EnhanceType.CardLimiteBreak;
-			Scene<Enhance.EnhanceTableController>(MenuType.CardEnhanceTable);
+			Start<Enhance.EnhanceTableController>(MenuType.CardEnhanceTable);
 			Do("click BaseCard(Clone)");
 			Do("click variableButton");
 			var evolution = Object.FindObjectOfType<Enhance.SkillEnhanceOrEvolution.EvolutionController>();
@@ -135,7 +135,7 @@ namespace Game.Tests
 			SingletonClass<CardDataManager>.Instance.EnhanceId = "c1";
 			Reply("card/enhance_skill_info", "{\"user_data\": {\"fan_club_point\": 100}, \"enhance_card_data\": {\"need_fan_club_point\": 100, \"material_list\": [{\"material_id\": 1, \"possession_count\": 2, \"need_count\": 2}]}}");
 			Reply("card/enhance_skill_play", "{\"enhance_card_data\": {\"skill_data\": {\"skill_id\": 1, \"skill_level\": 2, \"max_skill_level\": 5}}}");
-			Scene<Enhance.SkillEnhanceOrEvolution.EnhanceSkillController>(MenuType.CardSkillEnhance);
+			Start<Enhance.SkillEnhanceOrEvolution.EnhanceSkillController>(MenuType.CardSkillEnhance);
 			Do("click enhanceButton");
 			Do("click popupOk");
 			Assert.Contains("afterLevel: Lv.2", Player.Screen.Texts());
@@ -147,7 +147,7 @@ namespace Game.Tests
 			Cards("{\"card_id\": \"c1\", \"skill_data\": {\"skill_id\": 1, \"skill_level\": 1, \"max_skill_level\": 5}}");
 			SingletonClass<CardDataManager>.Instance.EnhanceId = "c1";
 			Reply("card/enhance_skill_info", "{\"user_data\": {\"fan_club_point\": 99}, \"enhance_card_data\": {\"need_fan_club_point\": 100, \"material_list\": []}}");
-			Scene<Enhance.SkillEnhanceOrEvolution.EnhanceSkillController>(MenuType.CardSkillEnhance);
+			Start<Enhance.SkillEnhanceOrEvolution.EnhanceSkillController>(MenuType.CardSkillEnhance);
 			Do("click enhanceButton");
 			Assert.Contains(TextManager.Get(TextType.CardEnhance.NotEnoughFcPoint), Player.Screen.Texts());
 		}
@@ -159,8 +159,7 @@ namespace Game.Tests
 			SingletonClass<GameData>.Instance.UserData.Set(new NwDataCardRelease.OutParameter.UserData { card_count = 2 });
 			Reply("card/release_list", "{\"card_count\": 2, \"card_list\": [{\"card_id\": \"c1\", \"code_id\": 11}, {\"card_id\": \"c2\", \"code_id\": 12}]}");
 			Reply("card/release", "{\"user_data\": {\"card_count\": 2}, \"release_card_list\": [{\"card_id\": \"c1\", \"pile_count\": 1}, {\"card_id\": \"c2\", \"pile_count\": 3}]}");
-			ReleaseTableController release = Scene<ReleaseTableController>(MenuType.CardRelease);
-			Do("click popupOk");
+			ReleaseTableController release = Start<ReleaseTableController>(MenuType.CardRelease);
 			Button releaseButton = (Button)Get(release, "releaseButton");
 			Assert.False(releaseButton.interactable);
 			foreach (string command in new[] { "click BaseCard(Clone)#1", "click variableButton", "click BaseCard(Clone)#2", "click variableButton", "click releaseButton", "click popupOk" })

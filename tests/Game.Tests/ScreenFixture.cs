@@ -117,17 +117,6 @@ namespace Game.Tests
 			return screen;
 		}
 
-		/// <summary>The menu scene opening the screen as its first page, both built from the player's scene list.</summary>
-		protected static T Scene<T>(MenuType type) where T : MenuObject
-		{
-			SceneManager.SceneBuilder = Player.SceneList.Build;
-			Menu.NextMenu = type;
-			SceneManager.LoadScene("Menu");
-			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == type && !Menu.IsChanging, 3000));
-			new Player.Screen().Settle();
-			return Object.FindObjectOfType<T>();
-		}
-
 		/// <summary>A typed command as the player takes it ("click NAME#N", "tap"), then the frames until the screen settles.</summary>
 		protected static void Do(string command)
 		{
