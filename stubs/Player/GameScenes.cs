@@ -64,6 +64,7 @@ namespace Player
 			{ MenuType.Vote, typeof(Vote.VoteController) },
 			{ MenuType.Option, typeof(MenuOption) },
 			{ MenuType.OptionSupport, typeof(MenuOptionSupport) },
+			{ MenuType.MovieViewer, typeof(MovieViewer.MovieViewer) },
 		};
 
 		/// <summary>Screens whose footer shows the decision button beside the back button.</summary>
@@ -122,6 +123,8 @@ namespace Player
 			CardParts();
 			ScenarioParts();
 			HomeParts();
+			MyRoomParts();
+			VoteParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
@@ -213,6 +216,56 @@ namespace Player
 			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = Placeholders.ArraySizes["DeckSettingController.deckRes"] = Enum.GetValues(typeof(PartsType)).Length;
 			// The card icon prefab the friend room's deck clones, blank.
 			Scenes["FriendRoom"] = () => { Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController))); BuildScreen("FriendRoom", typeof(FriendRoomController)); };
+		}
+
+		/// <summary>
+		/// My room's fixed sets: three slots of each goods kind in the room and in a goods zoom, the
+		/// collection's page (a data asset), a clear and a full combo count per level, a rarity mark per
+		/// goods rarity, a button, picture and level display per character.
+		/// </summary>
+		static void MyRoomParts()
+		{
+			foreach (string slots in new[] { "RoomGoodsItems.posterButtons", "RoomGoodsItems.roomPosters", "RoomGoodsItems.roomBadges", "RoomGoodsItems.roomDolls", "GoodsAreaZoom.goodsButtons" })
+			{
+				Placeholders.ArraySizes[slots] = 3;
+			}
+			Placeholders.ExtraComponents["GoodsAreaZoom.goodsButtons"] = new[] { typeof(RawImage) };
+			PlacementSettings page = ScriptableObject.CreateInstance<PlacementSettings>();
+			Placeholders.Set(page, "maxRowNum", 2);
+			Placeholders.Set(page, "maxColumnNum", 3);
+			Placeholders.Values["GoodsCollectionList.placeSetting"] = page;
+			Placeholders.Values["PlacementController.settings"] = page;
+			Placeholders.ArraySizes["MyStatusPopup.clearTextList"] = 3;
+			Placeholders.ArraySizes["MyStatusPopup.fullComboTextList"] = 3;
+			Placeholders.ArraySizes["GoodsListItem.rareImages"] = Enum.GetValues(typeof(MyroomDataManager.GoodsRarity)).Length;
+			Placeholders.ArraySizes["RareRank.stars"] = Enum.GetValues(typeof(MyroomDataManager.GoodsRarity)).Length;
+			string[] charas = Enum.GetNames(typeof(GameUnit.Name));
+			foreach (string screen in new[] { "MyRoomOshimenSelect", "MyRoomOshimenLevel" })
+			{
+				Placeholders.ArrayNames[screen + ".oshimenButtons"] = charas;
+				Placeholders.ArraySizes[screen + ".oshimenImages"] = charas.Length;
+				foreach (string textures in new[] { ".oshimenTextureOff", ".oshimenTextureOn" })
+				{
+					Placeholders.Values[screen + textures] = charas.Select(c => (Texture)new Texture2D(1, 1)).ToArray();
+				}
+			}
+			foreach (string levels in new[] { "oshimenLevelMax", "levelCounts", "expGauge" })
+			{
+				Placeholders.ArraySizes["MyRoomOshimenLevel." + levels] = charas.Length;
+			}
+		}
+
+		/// <summary>
+		/// The vote screen's fixed sets: a pick toggle per character, a picture per character and a mark
+		/// between two in a pair, the result's three rank rows.
+		/// </summary>
+		static void VoteParts()
+		{
+			string[] charas = Enum.GetNames(typeof(GameUnit.Name));
+			Placeholders.ArrayNames["VoteToggleFunctionManager.toggleFunctions"] = charas;
+			Placeholders.ArraySizes["VoteCombinationObject.charaImageArray"] = charas.Length;
+			Placeholders.ArraySizes["VoteCombinationObject.markImageArray"] = charas.Length - 1;
+			Placeholders.ArraySizes["VoteResultPopup.rankObjectArray"] = 3;
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)

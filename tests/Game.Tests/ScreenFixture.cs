@@ -135,18 +135,35 @@ namespace Game.Tests
 			return Object.FindObjectOfType<T>();
 		}
 
-		/// <summary>Taps the button of that name as the player's click does ("NAME#N": the N-th active one), then waits until the condition holds.</summary>
+		/// <summary>Taps the button of that name as the player's click does ("NAME#N": the N-th active one), then waits until the condition holds and the screen settles.</summary>
 		protected static void Tap(string name, Func<bool> until = null)
 		{
 			Player.Screen.Click(name);
 			Assert.True(EngineLoop.RunUntil(until ?? (() => true), 1200), name + " " + Menu.CurMenuType + " " + Player.Screen.Texts());
-			EngineLoop.Run(5);
+			new Player.Screen().Settle();
 		}
 
 		/// <summary>Whether a popup window shows the message.</summary>
 		protected static bool Shows(string message)
 		{
 			return Object.FindObjectsOfType<PopupWindow>().Any(w => w.IsActive && w.DetailText.text == message);
+		}
+
+		/// <summary>The menu opening the screen as its first page, every scene built by the player's scene list; the screen settled.</summary>
+		protected static T OpenScene<T>(MenuType type) where T : MenuObject
+		{
+			SceneManager.SceneBuilder = Player.SceneList.Build;
+			Menu.NextMenu = type;
+			SceneManager.LoadScene("Menu");
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == type && !Menu.IsChanging, 3000));
+			new Player.Screen().Settle();
+			return Object.FindObjectOfType<T>();
+		}
+
+		/// <summary>The text of the active Text of that name (the last one in tree order).</summary>
+		protected static string TextOf(string name)
+		{
+			return Object.FindObjectsOfType<Text>().Last(t => t.name == name).text;
 		}
 
 		/// <summary>Number displays as the scene has them: a few digit images and the ten digit sprites.</summary>
