@@ -194,7 +194,7 @@ namespace Player
 			Placeholders.Set(list, "baseItem", banner);
 		}
 
-		/// <summary>Home and the friend screens: the banner images animated in and out, the news rows, the two-item purchase list, the friend popups and the friend room's deck.</summary>
+		/// <summary>Home and the friend screens: the banner images animated in and out, the news rows, the two-item purchase list, the friend popups and the friend room's deck parts.</summary>
 		static void HomeParts()
 		{
 			Placeholders.ExtraComponents["MenuBanner.bannerImage"] = new[] { typeof(Animator) };
@@ -214,8 +214,6 @@ namespace Player
 			}
 			// One genre image and one card slot per deck part (the friend room's deck).
 			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = Placeholders.ArraySizes["DeckSettingController.deckRes"] = Enum.GetValues(typeof(PartsType)).Length;
-			// The card icon prefab the friend room's deck clones, blank.
-			Scenes["FriendRoom"] = () => { Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController))); BuildScreen("FriendRoom", typeof(FriendRoomController)); };
 		}
 
 		/// <summary>
