@@ -133,7 +133,7 @@ namespace Player
 		/// <summary>The other scenes that build character models and deck cards register them as the deck select does.</summary>
 		static void AddModelScenes()
 		{
-			foreach (string name in new[] { "CardDeck", "DressDeckEdit", "DressBattle", "Live", "Live2D", "LiveMovie" })
+			foreach (string name in new[] { "CardDeck", "DressDeckEdit", "DressBattle", "Live", "Live2D", "LiveMovie", "FriendRoom" })
 			{
 				Action build = Scenes[name];
 				Scenes[name] = () => { CharacterModels(); build(); };
@@ -439,10 +439,6 @@ namespace Player
 			Placeholders.ArrayNames["FaceModel.childs"] = new[] { "RightIris_BB", "LeftIris_BB", "RightEye_BB", "LeftEye_BB" };
 			Placeholders.Values["FaceModel.tallRate"] = 1f;
 			Placeholders.Values["CharaModel.motionData"] = MotionData(charas);
-			// The deck's card slots and genre icons, one per deck part.
-			string[] parts = Enum.GetNames(typeof(PartsType));
-			Placeholders.ArrayNames["DeckSettingController.deckRes"] = parts;
-			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = parts.Length;
 			// The deck select's flick cards fly off by their animation.
 			Placeholders.ExtraComponents["SelectDeckController.flickCardPrefab"] = new[] { typeof(Animator) };
 			Placeholders.ExtraComponents["SelectDeckController.flickCardThreePrefab"] = new[] { typeof(Animator) };
