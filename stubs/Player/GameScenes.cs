@@ -68,7 +68,7 @@ namespace Player
 		};
 
 		/// <summary>Screens whose footer shows the decision button beside the back button.</summary>
-		static readonly HashSet<string> DecisionFooters = new HashSet<string> { "LiveSelect", "MenuResult", "MenuResultChara" };
+		static readonly HashSet<string> DecisionFooters = new HashSet<string> { "LiveSelect", "SelectDeck", "MenuResult", "MenuResultChara" };
 
 		static void AddGameScenes()
 		{
@@ -121,6 +121,8 @@ namespace Player
 			}
 			AddScreenParts();
 			CardParts();
+			AddLiveSelectParts();
+			AddModelParts();
 			ScenarioParts();
 			HomeParts();
 			MyRoomParts();
@@ -128,6 +130,17 @@ namespace Player
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
+			}
+			AddModelScenes();
+		}
+
+		/// <summary>The other scenes that build character models and deck cards register them as the deck select does.</summary>
+		static void AddModelScenes()
+		{
+			foreach (string name in new[] { "CardDeck", "DressDeckEdit", "DressBattle", "Live", "Live2D", "LiveMovie", "FriendRoom" })
+			{
+				Action build = Scenes[name];
+				Scenes[name] = () => { CharacterModels(); build(); };
 			}
 		}
 
@@ -264,6 +277,25 @@ namespace Player
 			Placeholders.ArraySizes["VoteCombinationObject.charaImageArray"] = charas.Length;
 			Placeholders.ArraySizes["VoteCombinationObject.markImageArray"] = charas.Length - 1;
 			Placeholders.ArraySizes["VoteResultPopup.rankObjectArray"] = 3;
+		}
+
+		/// <summary>
+		/// The live select's fixed sets: a level button per difficulty (LevelType 1 up), a music type button per
+		/// MusicType, and the carousel's arc and drag rates.
+		/// </summary>
+		static void AddLiveSelectParts()
+		{
+			Placeholders.ArrayNames["LiveSelectBoard.levelButtons"] = Enum.GetNames(typeof(Live.LevelType)).Skip(1).Select(l => l + "Button").ToArray();
+			string[] musicTypes = Enum.GetNames(typeof(Live.MusicType)).Select(m => m + "MusicButton").ToArray();
+			Placeholders.ArrayNames["LiveSelectBoard.musicTypeButtons"] = musicTypes;
+			Placeholders.ArraySizes["LiveSelectBoard.musicTypeTextImages"] = musicTypes.Length;
+			Placeholders.Values["LiveSelectJacketManager.startAngle"] = 120f;
+			Placeholders.Values["LiveSelectJacketManager.endAngle"] = 240f;
+			Placeholders.Values["LiveSelectJacketManager.radiusDist"] = new Vector2(400f, 600f);
+			Placeholders.Values["LiveSelectJacketManager.dragRate"] = 0.002f;
+			Placeholders.Values["LiveSelectJacketManager.revisionRate"] = 10f;
+			// The carousel takes drags over the whole screen.
+			Placeholders.Parts[typeof(LiveSelectJacketManager)] = jackets => ((RectTransform)jackets.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)
@@ -550,6 +582,51 @@ namespace Player
 				slots[i].stampImage = (Image)Placeholders.MakeChild(card.transform, "stampImage", typeof(Image));
 			}
 			Placeholders.Set(cards, "cardObjs", slots);
+		}
+
+		/// <summary>
+		/// The character model prefab as the game's model code reads it: the motion controller (with its Animator)
+		/// on a child and the eye controller beside the model; a face per character, each with the eye bones the eye
+		/// controller looks up by name; the motions (a blank base controller and blank clips, one set per character).
+		/// </summary>
+		static void AddModelParts()
+		{
+			Placeholders.Parts[typeof(CharaModel)] = model => {
+				Placeholders.MakeChild(model.transform, "Motion", typeof(CharacterMotionController));
+				model.gameObject.AddComponent<EyeController>();
+			};
+			Placeholders.Parts[typeof(CharacterMotionController)] = motion => {
+				if (motion.GetComponent<Animator>() == null)
+				{
+					motion.gameObject.AddComponent<Animator>();
+				}
+			};
+			int charas = Enum.GetValues(typeof(GameUnit.Name)).Length;
+			Placeholders.PrefabFields.Add("CharaModel.faceModels");
+			Placeholders.ArraySizes["CharaModel.faceModels"] = charas;
+			Placeholders.ArrayNames["FaceModel.childs"] = new[] { "RightIris_BB", "LeftIris_BB", "RightEye_BB", "LeftEye_BB" };
+			Placeholders.Values["FaceModel.tallRate"] = 1f;
+			Placeholders.Values["CharaModel.motionData"] = MotionData(charas);
+			// The deck select's flick cards fly off by their animation.
+			Placeholders.ExtraComponents["SelectDeckController.flickCardPrefab"] = new[] { typeof(Animator) };
+			Placeholders.ExtraComponents["SelectDeckController.flickCardThreePrefab"] = new[] { typeof(Animator) };
+		}
+
+		static UnitMotionData MotionData(int charas)
+		{
+			UnitMotionData data = ScriptableObject.CreateInstance<UnitMotionData>();
+			data.name = "motionData";
+			Func<Type, AnimationClip[]> clips = e => Enum.GetValues(e).Cast<object>().Select(v => new AnimationClip { name = e.Name + v }).ToArray();
+			UnitMotionData.MotionDatas[] motions = Enumerable.Range(0, charas).Select(i => new UnitMotionData.MotionDatas {
+				resultAnime = new AnimationClip(), defaultAnime = new AnimationClip(), smileAnime = new AnimationClip(), angerAnime = new AnimationClip(),
+				sadAnime = new AnimationClip(), kimeAnime = new AnimationClip(), surpriseAnime = new AnimationClip(), popsAnime = new AnimationClip(),
+				danceAnime = new AnimationClip(), melodyAnime = new AnimationClip(), rockAnime = new AnimationClip(),
+				mouthOpenAnimes = clips(typeof(CharacterMotions.MouthType)), mouthCloseAnimes = clips(typeof(CharacterMotions.MouthType)),
+				eyeSaccadeAnimes = clips(typeof(CharacterMotions.EyeSaccadeType)), lidShotAnimes = clips(typeof(CharacterMotions.LidShotType)),
+			}).ToArray();
+			Placeholders.Set(data, "baseController", new RuntimeAnimatorController { name = "baseController" });
+			Placeholders.Set(data, "motions", motions);
+			return data;
 		}
 
 		/// <summary>The character models the game loads by name: each character's default hair.</summary>

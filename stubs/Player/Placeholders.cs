@@ -100,7 +100,13 @@ namespace Player
 					{
 						continue;
 					}
-					UnityEngine.Object made = target == c && Required(c.GetType(), t) ? c.GetComponent(t) : Make(c, f, f.Name, t, path) as UnityEngine.Object;
+					bool own = target == c && Required(c.GetType(), t);
+					UnityEngine.Object made = own ? c.GetComponent(t) : Make(c, f, f.Name, t, path) as UnityEngine.Object;
+					if (own && made != null)
+					{
+						// The required component beside it is filled before the holder wakes and uses it.
+						Fill((Component)made, path);
+					}
 					if (made != null)
 					{
 						f.SetValue(target, made);
