@@ -91,6 +91,7 @@ namespace Player
 				Placeholders.PrefabFields.Add("MenuTop." + part);
 			}
 			AddScreenParts();
+			GachaParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
@@ -114,6 +115,36 @@ namespace Player
 			Tabs("Friend", Enum.GetNames(typeof(Friend.TabKind)));
 			Tabs("Shop", Enum.GetValues(typeof(Shop.ShopType)).Cast<Shop.ShopType>().Where(t => t != Shop.ShopType.None).Select(t => t.ToString()));
 			Tabs("ItemExchangeShop", Enum.GetNames(typeof(ItemExchange.ItemExchangeShop.ExchangeShopType)).Skip(1));
+		}
+
+		/// <summary>
+		/// The gacha screen: a tab per gacha the list can hold (one of each type), the card get
+		/// animation prefab with a spotlight colour per genre, the lineup, shop description and
+		/// specified transactions buttons holding their popup prefabs, the lineup's two rate tabs.
+		/// </summary>
+		static void GachaParts()
+		{
+			Placeholders.ArraySizes["GachaController.tabButtons"] = Enum.GetValues(typeof(Gacha.GachaType)).Length;
+			Placeholders.Values["CardGetAnimationController.spotLightColors"] = new[] { Color.white, Color.white, Color.white, Color.white };
+			Placeholders.ArraySizes["LineupPopup.provisionTabControllers"] = 2;
+			Placeholders.ArraySizes["LineupPopup.tabButtons"] = 2;
+			// A rate row per base rarity (Normal to UltraRare).
+			Placeholders.ArraySizes["ProvisionTabController.rareRateObjList"] = CardOverAllData.BaseRarities.Length - 2;
+			Placeholders.ArraySizes["ProvisionTabController.rareTextList"] = CardOverAllData.BaseRarities.Length - 2;
+			Scenes["Gacha"] = () =>
+			{
+				Placeholders.Values["GachaController.animationPrefab"] = ((Component)Placeholders.MakePrefab("animationPrefab", typeof(CardGetAnimationController))).gameObject;
+				BuildScreen("Gacha", typeof(Gacha.GachaController));
+				Gacha.GachaController gacha = UnityEngine.Object.FindObjectOfType<Gacha.GachaController>();
+				Type[] popUps = { typeof(Gacha.LineupPopup), typeof(GachaShopDescriptionPopup), typeof(DisplaySpecifiedTrancationsPopup) };
+				string[] buttons = { "lineUp", "shopDetail", "specifiedTransact" };
+				for (int i = 0; i < buttons.Length; i++)
+				{
+					PlayButtonForMonoBehavior button = (PlayButtonForMonoBehavior)typeof(Gacha.GachaController).GetField(buttons[i], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gacha);
+					Placeholders.Set(button, "isOutSideSet", true);
+					Placeholders.Set(button, "setValue", Placeholders.MakePrefab(popUps[i].Name, popUps[i]));
+				}
+			};
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)

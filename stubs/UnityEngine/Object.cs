@@ -14,7 +14,7 @@ namespace UnityEngine
 
 		public virtual string name
 		{
-			get { return objectName; }
+			get { return objectName ?? string.Empty; }
 			set { objectName = value; }
 		}
 
