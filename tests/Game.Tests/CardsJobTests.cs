@@ -54,6 +54,7 @@ namespace Game.Tests
 		{
 			server.Stop();
 			EngineLoop.Reset();
+			ScreenFixture.ClearPopups();
 			Directory.Delete(folder, true);
 		}
 
@@ -96,22 +97,69 @@ namespace Game.Tests
 			return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 		}
 
-		[Fact]
-		public void GachaListThenATicketPlayHandsTheUpdatedCardsToTheCardList()
+		/// <summary>The gacha scene as the player builds it, its list loaded.</summary>
+		static GachaController Gacha()
 		{
-			Serve("gacha/list", "{\"user_data\": {\"carddass_ticket\": 3}, \"gacha_list\": [{\"gacha_id\": 5, \"gacha_type\": 1, \"pack_list\": [{\"pack_id\": 1, \"use_ticket_count\": 1, \"get_card_count\": 1}]}]}");
-			Serve("gacha/play", "{\"user_data\": {\"carddass_ticket\": 2}, \"get_card_list\": [{\"card_id\": \"c1\", \"is_new\": true}], \"update_card_list\": [{\"card_id\": \"c1\", \"pile_count\": 1}]}");
 			GachaController gacha = Screen<GachaController>(MenuType.Gacha);
 			bool ready = false;
 			gacha.Init(() => ready = true);
 			Assert.True(EngineLoop.RunUntil(() => ready, 3000));
-			Assert.Equal(5, Get<System.Collections.Generic.List<GachaData>>(gacha, "gachaList")[0].GachaId);
-			Assert.Equal(3, SingletonClass<GameData>.Instance.UserData.CarddassTicket);
+			return gacha;
+		}
 
-			Call(gacha, "PlayTicketGacha", 1);
+		/// <summary>A typed command of the player, run until the screen settles.</summary>
+		static void Do(string command)
+		{
+			new Player.Screen().Execute(command);
+		}
+
+		[Fact]
+		public void AFreePackIsDrawnWithATicketShownAndClosedBackToTheGachaScreen()
+		{
+			Serve("gacha/list", "{\"user_data\": {\"carddass_ticket\": 3}, \"gacha_list\": [{\"gacha_id\": 5, \"gacha_type\": 1, \"pack_list\": [{\"pack_id\": 1, \"use_ticket_count\": 1, \"get_card_count\": 1}, {\"pack_id\": 2, \"use_ticket_count\": 10, \"get_card_count\": 10}]}]}");
+			Serve("gacha/play", "{\"user_data\": {\"carddass_ticket\": 2}, \"get_card_list\": [{\"card_id\": \"c1\", \"category\": 1, \"rare\": 1, \"is_new\": true}], \"update_card_list\": [{\"card_id\": \"c1\", \"category\": 1, \"rare\": 1, \"pile_count\": 1}]}");
+			GachaController gacha = Gacha();
+			Assert.Equal(3, SingletonClass<GameData>.Instance.UserData.CarddassTicket);
+			// Three tickets do not pay for the ten-ticket pack.
+			Assert.Equal(new[] { true, false }, gacha.GetComponentsInChildren<PackBoardController>().Select(board => board.PlayButton.PlayButton.IsInteractable()));
+
+			Do("click playButton");
+			Do("click popupOk");
 			Assert.True(EngineLoop.RunUntil(() => SingletonClass<CardDataManager>.Instance.CardList.Count == 1, 3000));
 			Assert.Equal("c1", SingletonClass<CardDataManager>.Instance.CardList[0].Values.CardId);
 			Assert.Equal(2, SingletonClass<GameData>.Instance.UserData.CarddassTicket);
+			// A tap starts the reveal, a second skips to its end; the card's popup closes back to the gacha screen.
+			Do("tap");
+			Do("tap");
+			Assert.Contains("DricaShop.GetFormat", Player.Screen.Texts());
+			Do("click popupNo");
+			Assert.Null(Get<GameObject>(gacha, "animationObj"));
+			Assert.True(Get<CanvasGroup>(gacha, "uiCanvas").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void APremiumPackWithoutTicketsAsksAValidBirthdayThenTheStoreDeclines()
+		{
+			PurchaseManager.Reset();
+			SingletonMonoBehaviour<PurchaseManager>.Instance.Initialize(new[] { "pack_1" }, null, null);
+			SingletonClass<GameData>.Instance.UserData.Set(new NwDataPurchaseItemList.OutParameter.UserData { product_rank = (int)ProductRank.Unconfirmed });
+			Serve("gacha/list", "{\"gacha_list\": [{\"gacha_id\": 6, \"gacha_type\": 2, \"pack_list\": [{\"pack_id\": 1, \"product_id\": \"pack_1\", \"use_ticket_count\": 1, \"get_card_count\": 1}]}]}");
+			Serve("purchase/get_product", "{\"product_id\": \"pack_1\", \"limit_product_count\": 20000}");
+			Gacha();
+			Do("click playButton");
+			Do("click popupOk");
+			Assert.Contains("under20LimitText", Player.Screen.Texts());
+
+			// The register button takes eight digits only.
+			Do("input inputField 1990010");
+			Assert.False(GameObject.Find("popupOk").GetComponent<Button>().IsInteractable());
+			Do("input inputField 19900101");
+			Do("click popupOk");
+			Assert.Contains("Purchase.ConfirmBirthday", Player.Screen.Texts());
+			Do("click popupOk");
+			Assert.Contains("SystemError.IAPPurchaseFailed", Player.Screen.Texts());
+			Do("click popupOk");
+			Assert.Empty(SingletonClass<CardDataManager>.Instance.CardList);
 		}
 
 		[Fact]

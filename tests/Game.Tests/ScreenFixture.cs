@@ -59,7 +59,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Forgets the pooled popup windows the emptied world has destroyed.</summary>
-		static void ClearPopups()
+		internal static void ClearPopups()
 		{
 			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		}
