@@ -133,14 +133,14 @@ namespace Player
 			Placeholders.ArraySizes["ProvisionTabController.rareTextList"] = CardOverAllData.BaseRarities.Length - 2;
 			Scenes["Gacha"] = () =>
 			{
-				Placeholders.Values["GachaController.animationPrefab"] = ((Component)Placeholders.MakePrefab("animationPrefab", typeof(CardGetAnimationController))).gameObject;
 				BuildScreen("Gacha", typeof(Gacha.GachaController));
 				Gacha.GachaController gacha = UnityEngine.Object.FindObjectOfType<Gacha.GachaController>();
+				Placeholders.Set(gacha, "animationPrefab", ((Component)Placeholders.MakePrefab("animationPrefab", typeof(CardGetAnimationController))).gameObject);
 				Type[] popUps = { typeof(Gacha.LineupPopup), typeof(GachaShopDescriptionPopup), typeof(DisplaySpecifiedTrancationsPopup) };
 				string[] buttons = { "lineUp", "shopDetail", "specifiedTransact" };
 				for (int i = 0; i < buttons.Length; i++)
 				{
-					PlayButtonForMonoBehavior button = (PlayButtonForMonoBehavior)typeof(Gacha.GachaController).GetField(buttons[i], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(gacha);
+					Component button = (Component)Placeholders.SerializedFields(gacha.GetType()).First(f => f.Name == buttons[i]).GetValue(gacha);
 					Placeholders.Set(button, "isOutSideSet", true);
 					Placeholders.Set(button, "setValue", Placeholders.MakePrefab(popUps[i].Name, popUps[i]));
 				}
