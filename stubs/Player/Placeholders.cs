@@ -34,10 +34,13 @@ namespace Player
 		/// <summary>Element names ("Type.field") of arrays and lists a scene holds one named object each of (a button per tab).</summary>
 		public static readonly Dictionary<string, string[]> ArrayNames = new Dictionary<string, string[]>();
 
-		/// <summary>Components ("Type.field") a field's objects carry beside its type (an Animator on a button animated by its state).</summary>
+		/// <summary>Components ("Type.field") a field's objects carry beside its type (an Animator on a button animated by its state; a row prefab's parts), filled in turn.</summary>
 		public static readonly Dictionary<string, Type[]> ExtraComponents = new Dictionary<string, Type[]>();
 
-		/// <summary>Values ("Type.field") of plain fields a scene sets, such as a count of slots.</summary>
+		/// <summary>What an object of the type holds beside its fields, as its prefab was made (child objects, components found by lookup).</summary>
+		public static readonly Dictionary<Type, Action<Component>> Parts = new Dictionary<Type, Action<Component>>();
+
+		/// <summary>Values ("Type.field") of plain fields a scene or a data asset sets, such as a count of slots.</summary>
 		public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
 		/// <summary>Fills the game's components on root and below.</summary>
@@ -162,15 +165,24 @@ namespace Player
 			{
 				ScriptableObject data = ScriptableObject.CreateInstance(t);
 				data.name = name;
+				foreach (FieldInfo field in SerializedFields(t))
+				{
+					object set;
+					if (Values.TryGetValue(field.DeclaringType.Name + "." + field.Name, out set))
+					{
+						field.SetValue(data, set);
+					}
+				}
 				return data;
 			}
 			UnityEngine.Object made = IsPrefabField(c.GetType(), f) ? MakePrefab(name, t, path) : MakeChild(c.transform, name, t, path);
 			Type[] extra;
-			if (made is Component && ExtraComponents.TryGetValue(f.DeclaringType.Name + "." + f.Name, out extra))
+			if (made != null && ExtraComponents.TryGetValue(f.DeclaringType.Name + "." + f.Name, out extra))
 			{
+				GameObject go = made as GameObject ?? ((Component)made).gameObject;
 				foreach (Type e in extra)
 				{
-					((Component)made).gameObject.AddComponent(e);
+					Fill(go.AddComponent(e), path);
 				}
 			}
 			return made;
@@ -413,6 +425,11 @@ namespace Player
 			{
 				// An imported skinned mesh comes with its bones: here the one root bone.
 				((SkinnedMeshRenderer)c).bones = new[] { go.transform };
+			}
+			Action<Component> parts;
+			if (Parts.TryGetValue(type, out parts))
+			{
+				parts(c);
 			}
 			Fill(c, path ?? new HashSet<Type>());
 			return c;

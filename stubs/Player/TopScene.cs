@@ -21,6 +21,12 @@ namespace Player
 			BusyChecks.Add(() => LoaderManager.Instance != null && LoaderManager.IsLoading);
 			Placeholders.PrefabFields.Add("Top.registLandalin");
 			Placeholders.PrefabFields.Add("GameGenerator.controller");
+			// The buttons the tutorial picks up carry its marker (object id 0).
+			foreach (string field in new[] { "MenuTop.gachaButton", "Menu.homeButton", "MenuFooter.decisionBtn", "BaseDeckController.recommendButton", "PackBoardController.playButton",
+				"ScenarioCornerListItem.readButton", "StoryData.readButton" })
+			{
+				Placeholders.ExtraComponents[field] = new[] { typeof(TutorialObject) };
+			}
 		}
 
 		static void BuildTop()
@@ -85,6 +91,7 @@ namespace Player
 				PopupWindow.ButtonData data = new PopupWindow.ButtonData();
 				Button button = (Button)Placeholders.MakeChild(root.transform, name, typeof(Button));
 				button.gameObject.AddComponent<Image>();
+				button.gameObject.AddComponent<TutorialObject>();
 				Placeholders.Set(data, "button", button);
 				Placeholders.Set(data, "image", Placeholders.MakeChild(button.transform, "image", typeof(Image)));
 				return data;
@@ -96,6 +103,15 @@ namespace Player
 				Placeholders.Set(data, "type", type == PopupWindow.ButtonSingleSpriteType.Decision || type == PopupWindow.ButtonSingleSpriteType.Yes
 					? PopupWindow.ButtonType.Decision : PopupWindow.ButtonType.Cancel);
 				Placeholders.Set(data, "singleType", type);
+				return data;
+			}).ToArray());
+			// The buttons' sprites for each button kind: none, a closing button, or a deciding and a cancelling button.
+			Placeholders.Set(window, "buttonSpriteDatas", Enum.GetValues(typeof(PopupWindow.ButtonSpriteType)).Cast<PopupWindow.ButtonSpriteType>().Select(type => {
+				PopupWindow.ButtonType[] types = type == PopupWindow.ButtonSpriteType.None ? new PopupWindow.ButtonType[0]
+					: type == PopupWindow.ButtonSpriteType.Close ? new[] { PopupWindow.ButtonType.Cancel } : new[] { PopupWindow.ButtonType.Decision, PopupWindow.ButtonType.Cancel };
+				PopupWindow.ButtonSpriteData data = new PopupWindow.ButtonSpriteData();
+				Placeholders.Set(data, "sprites", types.Select(t => Sprite.Create(null, new Rect(0f, 0f, 0f, 0f), Vector2.zero)).ToArray());
+				Placeholders.Set(data, "types", types);
 				return data;
 			}).ToArray());
 			Placeholders.Set(window, "sizeDatas", new[] { new PopupWindow.WindowSize(), new PopupWindow.WindowSize(), new PopupWindow.WindowSize() });
@@ -113,6 +129,14 @@ namespace Player
 			GameObject blocker = new GameObject("blockerObject", typeof(Canvas), typeof(CanvasGroup), typeof(CanvasCameraSetter));
 			blocker.transform.SetParent(root.transform, false);
 			Placeholders.Set(manager, "blockerObject", blocker);
+			// The message board (hidden until a message opens) holds the message text.
+			Component board = Hidden(root.transform, "messageBoardAnime", typeof(Animator));
+			Placeholders.Set(manager, "messageBoardAnime", board);
+			Placeholders.Set(manager, "messageText", Placeholders.MakeChild(board.transform, "messageText", typeof(Text)));
+			// The tracking events sent at the save points, one a save point of the tutorial data.
+			int[] events = Enumerable.Range(1, 6).ToArray();
+			Placeholders.Set(manager, "tutorialEventIdForIOS", events);
+			Placeholders.Set(manager, "tutorialEventIdForAndroid", events);
 			Placeholders.Fill(root);
 			EngineLoop.MakePrefab(root);
 			return root;

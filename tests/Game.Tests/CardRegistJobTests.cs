@@ -12,16 +12,8 @@ namespace Game.Tests
 		[Fact]
 		public void TypedSerialsAreCheckedListedAsBarsDeletedByTheirBarAndCappedAtFive()
 		{
-			RegistByUserInput input = null;
-			RegistController regist = Open<RegistController>(MenuType.CardRegist, screen => {
-				GameObject serial = (GameObject)Get(screen, "serialCode");
-				input = serial.AddComponent<RegistByUserInput>();
-				Player.Placeholders.Set(input, "register", screen);
-				Player.Placeholders.Fill(serial);
-				var view = (ScrollRect)Get(screen, "scrollView");
-				view.content = new GameObject("content", typeof(RectTransform)).GetComponent<RectTransform>();
-				view.content.SetParent(view.transform, false);
-			});
+			RegistController regist = Start<RegistController>(MenuType.CardRegist);
+			RegistByUserInput input = regist.GetComponentInChildren<RegistByUserInput>();
 			var field = (InputField)Get(input, "inputField");
 			var registButton = (Button)Get(input, "registButton");
 			System.Action<string> type = code => { field.text = code; EngineLoop.Run(2); Click(registButton); };
@@ -46,6 +38,21 @@ namespace Game.Tests
 			Assert.False(regist.SetSerialCode("CODE900000000000"));
 			EngineLoop.Run(2);
 			Assert.False(field.interactable);
+		}
+
+		[Fact]
+		public void TwoSentSerialsShowTheNewCardThenTheResultOfEach()
+		{
+			Reply("card/entry", "{\"user_data\": {\"total_card_count\": 1}, \"regist_list\": [{\"code\": \"ABCDEFGH12345678\", \"card_id\": \"c1\", \"status_code\": 1, \"is_initial_entry\": true}, {\"code\": \"QRSTUVWX87654321\", \"status_code\": 2}],"
+				+ " \"get_card_list\": [{\"card_id\": \"c1\", \"rare\": 1, \"category\": 2, \"genre\": 2, \"pile_count\": 1}]}");
+			Start<RegistController>(MenuType.CardRegist);
+			// Two codes sent; a tap starts the new card's animation, a second ends it.
+			foreach (string command in new[] { "input serialInputField abcdefgh12345678", "click registButton", "input serialInputField qrstuvwx87654321", "click registButton", "click sendButton", "click popupOk", "tap", "tap" })
+			{
+				Do(command);
+			}
+			Assert.Equal(new[] { "RegistResult.ResultSucceed", "RegistResult.ResultFailed", "RegistResult.Succeed", "RegistResult.Already" },
+				Object.FindObjectOfType<RegistPopUpController>().GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t.StartsWith("RegistResult")));
 		}
 	}
 }

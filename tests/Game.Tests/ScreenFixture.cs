@@ -42,7 +42,7 @@ namespace Game.Tests
 			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
 			var prefab = (GameController)typeof(Player.SceneList).GetMethod("GameControllerPrefab", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 			SingletonMonoBehaviour<GameController>.MakeInstance(prefab);
-			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"max_stamina\": 50, \"max_exp\": 500, \"exp\": 320, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}}");
+			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"user_code\": \"100000000001\", \"max_stamina\": 50, \"max_exp\": 500, \"exp\": 320, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}}");
 			Assert.Null(Run(NetworkManager.Initialize));
 			Assert.Null(Run(NetworkManager.ExecEntry));
 			bool done = false;
@@ -58,10 +58,11 @@ namespace Game.Tests
 			Directory.Delete(folder, true);
 		}
 
-		/// <summary>Forgets the pooled popup windows the emptied world has destroyed.</summary>
+		/// <summary>Forgets the pooled popup windows (and the card popups' window) the emptied world has destroyed.</summary>
 		internal static void ClearPopups()
 		{
 			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+			typeof(CardPopUpWindow).GetField("window", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
 		/// <summary>The server's reply to the API path (e.g. "friend/list"), as JSON.</summary>
@@ -92,7 +93,6 @@ namespace Game.Tests
 				if (name == "Menu")
 				{
 					Player.SceneList.Build(name);
-					new GameObject("CardPopUpWindow").AddComponent<CardPopUpWindow>();
 					Digits(Object.FindObjectOfType<Menu>().gameObject);
 					return;
 				}
@@ -115,6 +115,55 @@ namespace Game.Tests
 			Console.SetOut(console);
 			Assert.True(finished, log + " " + Menu.CurMenuType + " " + Menu.IsChanging + " " + (screen && screen.IsInitFailed));
 			return screen;
+		}
+
+		/// <summary>A typed command as the player takes it ("click NAME#N", "tap"), then the frames until the screen settles.</summary>
+		protected static void Do(string command)
+		{
+			new Player.Screen().Execute(command);
+		}
+
+		/// <summary>The menu scene opening the screen as its first page, every scene as the player builds it; the guides and rule pages already read.</summary>
+		protected static T Start<T>(MenuType type) where T : MenuObject
+		{
+			UserDataLoader.SaveData.IsManualAlreadys = Enumerable.Repeat(true, 64).ToArray();
+			UserDataLoader.SaveData.IsReadIllustChangeRule = UserDataLoader.SaveData.IsReadFriendRule = true;
+			SceneManager.SceneBuilder = Player.SceneList.Build;
+			Menu.NextMenu = type;
+			SceneManager.LoadScene("Menu");
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == type && !Menu.IsBusy, 3000), Menu.CurMenuType + " " + Player.Screen.Texts());
+			return Object.FindObjectOfType<T>();
+		}
+
+		/// <summary>Taps the button of that name as the player's click does ("NAME#N": the N-th active one), then waits until the condition holds and the screen settles.</summary>
+		protected static void Tap(string name, Func<bool> until = null)
+		{
+			Player.Screen.Click(name);
+			Assert.True(EngineLoop.RunUntil(until ?? (() => true), 1200), name + " " + Menu.CurMenuType + " " + Player.Screen.Texts());
+			new Player.Screen().Settle();
+		}
+
+		/// <summary>Whether a popup window shows the message.</summary>
+		protected static bool Shows(string message)
+		{
+			return Object.FindObjectsOfType<PopupWindow>().Any(w => w.IsActive && w.DetailText.text == message);
+		}
+
+		/// <summary>The menu opening the screen as its first page, every scene built by the player's scene list; the screen settled.</summary>
+		protected static T OpenScene<T>(MenuType type) where T : MenuObject
+		{
+			SceneManager.SceneBuilder = Player.SceneList.Build;
+			Menu.NextMenu = type;
+			SceneManager.LoadScene("Menu");
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == type && !Menu.IsChanging, 3000));
+			new Player.Screen().Settle();
+			return Object.FindObjectOfType<T>();
+		}
+
+		/// <summary>The text of the active Text of that name (the last one in tree order).</summary>
+		protected static string TextOf(string name)
+		{
+			return Object.FindObjectsOfType<Text>().Last(t => t.name == name).text;
 		}
 
 		/// <summary>Number displays as the scene has them: a few digit images and the ten digit sprites.</summary>
