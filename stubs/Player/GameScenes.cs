@@ -120,6 +120,7 @@ namespace Player
 				Placeholders.PrefabFields.Add("MenuTop." + part);
 			}
 			AddScreenParts();
+			GachaParts();
 			CardParts();
 			AddLiveSelectParts();
 			AddModelParts();
@@ -296,6 +297,36 @@ namespace Player
 			Placeholders.Values["LiveSelectJacketManager.revisionRate"] = 10f;
 			// The carousel takes drags over the whole screen.
 			Placeholders.Parts[typeof(LiveSelectJacketManager)] = jackets => ((RectTransform)jackets.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
+		}
+
+		/// <summary>
+		/// The gacha screen: a tab per gacha the list can hold (one of each type), the card get
+		/// animation prefab with a spotlight colour per genre, the lineup, shop description and
+		/// specified transactions buttons holding their popup prefabs, the lineup's two rate tabs.
+		/// </summary>
+		static void GachaParts()
+		{
+			Placeholders.ArraySizes["GachaController.tabButtons"] = Enum.GetValues(typeof(Gacha.GachaType)).Length;
+			Placeholders.Values["CardGetAnimationController.spotLightColors"] = new[] { Color.white, Color.white, Color.white, Color.white };
+			Placeholders.ArraySizes["LineupPopup.provisionTabControllers"] = 2;
+			Placeholders.ArraySizes["LineupPopup.tabButtons"] = 2;
+			// A rate row per base rarity (Normal to UltraRare).
+			Placeholders.ArraySizes["ProvisionTabController.rareRateObjList"] = CardOverAllData.BaseRarities.Length - 2;
+			Placeholders.ArraySizes["ProvisionTabController.rareTextList"] = CardOverAllData.BaseRarities.Length - 2;
+			Scenes["Gacha"] = () =>
+			{
+				BuildScreen("Gacha", typeof(Gacha.GachaController));
+				Gacha.GachaController gacha = UnityEngine.Object.FindObjectOfType<Gacha.GachaController>();
+				Placeholders.Set(gacha, "animationPrefab", ((Component)Placeholders.MakePrefab("animationPrefab", typeof(CardGetAnimationController))).gameObject);
+				Type[] popUps = { typeof(Gacha.LineupPopup), typeof(GachaShopDescriptionPopup), typeof(DisplaySpecifiedTrancationsPopup) };
+				string[] buttons = { "lineUp", "shopDetail", "specifiedTransact" };
+				for (int i = 0; i < buttons.Length; i++)
+				{
+					Component button = (Component)Placeholders.SerializedFields(gacha.GetType()).First(f => f.Name == buttons[i]).GetValue(gacha);
+					Placeholders.Set(button, "isOutSideSet", true);
+					Placeholders.Set(button, "setValue", Placeholders.MakePrefab(popUps[i].Name, popUps[i]));
+				}
+			};
 		}
 
 		static void Tabs(string screen, IEnumerable<string> tabs)
