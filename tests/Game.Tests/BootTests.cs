@@ -51,7 +51,6 @@ namespace Game.Tests
 			scenes.Clear();
 			Application.persistentDataPath = folder;
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			// The account-link prompt (once a run) is left out.
 			Top.isCheckLandalinLogin = true;
 			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;

@@ -132,8 +132,6 @@ namespace Game.Tests
 				+ "\"card_exp_list\": [{\"level\": 3, \"need_exp\": 100, \"ap\": 320}, {\"level\": 4, \"need_exp\": 150, \"ap\": 340}],"
 				+ "\"enhance_rarity_list\": [{\"rare\": 1, \"base_get_exp\": 50}, {\"rare\": 2, \"base_get_exp\": 80}],"
 				+ "\"enhance_item_list\": [{\"item_id\": 1, \"item_count\": 3, \"base_get_exp\": 10}, {\"item_id\": 2, \"item_count\": 6, \"base_get_exp\": 10}]}");
-			// The game keeps loaded prefabs for its whole run; the emptied world has destroyed the last card icon.
-			((System.Collections.IDictionary)typeof(ResourceManager).GetField("loadedUnityObjects", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Remove("BaseCard");
 			var synthesis = Screen<Enhance.Synthesis.EnhanceController>(MenuType.CardEnhance);
 			bool ready = false;
 			synthesis.Init(() => ready = true);

@@ -42,6 +42,10 @@ namespace Game.Tests
 			{
 				f.SetValue(null, null);
 			}
+			// The game's asset caches and pooled popup windows hold the emptied world's destroyed objects.
+			ResourceManager.Clear();
+			((System.Collections.IDictionary)typeof(ResourceManager).GetField("loadedUnityObjects", Statics).GetValue(null)).Clear();
+			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", Statics).GetValue(null)).Clear();
 		}
 
 		static bool IsPlain(Type t)

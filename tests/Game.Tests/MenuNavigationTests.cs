@@ -59,7 +59,6 @@ namespace Game.Tests
 			EngineLoop.Reset();
 			Application.persistentDataPath = folder;
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			Top.isCheckLandalinLogin = true;
 			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
 			Player.Program.Start();

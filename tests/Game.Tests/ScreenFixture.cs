@@ -28,7 +28,6 @@ namespace Game.Tests
 		protected ScreenFixture()
 		{
 			EngineLoop.Reset();
-			ClearPopups();
 			Directory.CreateDirectory(folder);
 			Application.persistentDataPath = folder;
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
@@ -54,14 +53,7 @@ namespace Game.Tests
 		{
 			server.Stop();
 			EngineLoop.Reset();
-			ClearPopups();
 			Directory.Delete(folder, true);
-		}
-
-		/// <summary>Forgets the pooled popup windows the emptied world has destroyed.</summary>
-		static void ClearPopups()
-		{
-			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		}
 
 		/// <summary>The server's reply to the API path (e.g. "friend/list"), as JSON.</summary>

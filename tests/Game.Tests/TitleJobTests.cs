@@ -58,7 +58,6 @@ namespace Game.Tests
 			scenes.Clear();
 			Application.persistentDataPath = folder;
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			UrlSchemeReceiver.BnServerResponseEvent = null;
 			Top.isCheckLandalinLogin = !linkOffered;
 			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
