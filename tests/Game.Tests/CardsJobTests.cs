@@ -54,7 +54,6 @@ namespace Game.Tests
 		{
 			server.Stop();
 			EngineLoop.Reset();
-			ScreenFixture.ClearPopups();
 			Directory.Delete(folder, true);
 		}
 

@@ -140,7 +140,6 @@ namespace Game.Tests
 			((System.Collections.IDictionary)typeof(ResourceManager).GetField("loadedUnityObjects", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 			Application.persistentDataPath = Path.Combine(folder, "app");
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			Top.isCheckLandalinLogin = true;
 			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
 			Player.Program.Start();
