@@ -133,6 +133,7 @@ namespace Player
 				Scenes[stage.ToString()] = BuildOutdoorStage;
 			}
 			AddModelScenes();
+			Live3DParts();
 		}
 
 		/// <summary>The other scenes that build character models and deck cards register them as the deck select does.</summary>
@@ -143,6 +144,41 @@ namespace Player
 				Action build = Scenes[name];
 				Scenes[name] = () => { CharacterModels(); build(); };
 			}
+		}
+
+		/// <summary>
+		/// The 3D live's parts: the unit's character model a prefab with a stage slot per dancer of the
+		/// shipped script, the camera rig's base controller, the stage effects' meshes, a wait time per
+		/// laser animator, the beam's colour and material.
+		/// </summary>
+		static void Live3DParts()
+		{
+			Placeholders.PrefabFields.Add("LiveUnit.baseModel");
+			Placeholders.ArraySizes["LiveUnit.unitTrans"] = 3;
+			Placeholders.Values["LiveCamera.baseController"] = new AnimatorOverrideController { name = "baseController" };
+			Placeholders.Values["LaserBeam.waitTime"] = new float[1];
+			Placeholders.Values["LiveEffect3D.beamColors"] = new[] { Color.white };
+			Placeholders.Values["LiveEffect3D.beamMaterial"] = new Material((Shader)null) { name = "beamMaterial" };
+			// The start action: a card place for each of the four deck cards, its five unit motions and four camera motions.
+			Placeholders.Values["LiveStartAction.cardDefaultPos"] = new Vector3[4];
+			Placeholders.Values["LiveStartAction.unitAnimes"] = Enumerable.Range(0, 5).Select(i => new AnimationClip { name = "unitAnime" + i }).ToArray();
+			Placeholders.Values["LiveStartAction.cameraAnimes"] = Enumerable.Range(0, 4).Select(i => new AnimationClip { name = "cameraAnime" + i }).ToArray();
+			// The costume change: its five camera motions, a face motion per character, the places of three or four cards flying in.
+			Placeholders.Values["CostumeChange.cameraAnimes"] = Enumerable.Range(0, 5).Select(i => new AnimationClip { name = "cameraAnime" + i }).ToArray();
+			Placeholders.Values["CostumeChange.facialAnimes"] = Enum.GetNames(typeof(GameUnit.Name)).Select(c => new AnimationClip { name = "coschange_" + c }).ToArray();
+			Placeholders.Values["CostumeChange.threeCardPos"] = new Vector3[3];
+			Placeholders.Values["CostumeChange.fourCardPos"] = new Vector3[4];
+			// The floating cards are particles coloured in the member's colour.
+			Placeholders.ExtraComponents["LiveStartAction.floatingCards"] = new[] { typeof(ParticleSystem), typeof(ParticleUnitColor) };
+			// A live card's renderer carries its front and back material.
+			Placeholders.Parts[typeof(LiveCard)] = card => {
+				MeshRenderer renderer = (MeshRenderer)Placeholders.MakeChild(card.transform, "cardRenderer", typeof(MeshRenderer));
+				renderer.sharedMaterials = new[] { new Material((Shader)null) { name = "front" }, new Material((Shader)null) { name = "back" } };
+				Placeholders.Set(card, "cardRenderer", renderer);
+			};
+			// The spotlight's cone: its tip and a ring of 32.
+			Placeholders.Parts[typeof(SpotLightMesh)] = light => light.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new Vector3[33] };
+			Placeholders.Parts[typeof(MeshWave)] = wave => wave.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh();
 		}
 
 		/// <summary>The screens' fixed sets: a button per menu entry or tab (tab buttons animated by their state), the banners' two images.</summary>
