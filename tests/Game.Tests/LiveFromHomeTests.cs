@@ -120,6 +120,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheFlickOfA3DSongPlaysTheLiveToItsResult()
+		{
+			string targets = "\"score_target_list\": [{\"score\": 10}, {\"score\": 20}, {\"score\": 40}, {\"score\": 80}]";
+			Reply("live/result", "{\"result_data\": {" + targets + ", \"combo_target_list\": [{\"combo\": 2}, {\"combo\": 4}, {\"combo\": 6}, {\"combo\": 8}], \"clear_target_list\": [{\"clear_count\": 1}, {\"clear_count\": 2}, {\"clear_count\": 3}, {\"clear_count\": 4}]}}");
+			Flick("{\"back_costume_ids\": \"1,1,1,1\", \"full_perfect_bonus_point\": 1000, " + targets + "}", false, false, 1);
+			Assert.True(EngineLoop.RunUntil(() => LiveData.IsLiveStart, 6000));
+			Assert.Equal("Live", SceneManager.GetActiveScene().name);
+			foreach (var note in LiveData.CurRhythmScript.rhythmDatas)
+			{
+				LiveStageTests.Hit(0f)(note);
+			}
+			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("LiveResult").isLoaded, 6000));
+			Assert.Equal(8, LiveData.EvaluateTypes[RhythmEvaluateType.Perfect]);
+			Assert.Equal(8 * 4 + 1000, LiveData.Score);  // the deck's appeal 40 at the rate 0.1 a perfect, and the full perfect bonus
+			EngineLoop.Run(60);
+			Assert.Contains("scoreText: 1,032", Player.Screen.Texts());
+		}
+
+		[Fact]
 		public void StaminaNotEnoughForThePlayGoesBackToTheLiveSelect()
 		{
 			Flick("{\"error\": {\"code\": 300202, \"message\": \"Stamina\"}}", false, false, 1);

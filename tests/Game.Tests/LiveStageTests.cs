@@ -55,7 +55,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Touches the note late by the given seconds on its side of the screen: a tap, a long tap held to its end, an upward flick.</summary>
-		static Action<RhythmData> Hit(float late)
+		internal static Action<RhythmData> Hit(float late)
 		{
 			return note =>
 			{
