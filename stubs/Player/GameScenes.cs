@@ -120,6 +120,8 @@ namespace Player
 				Placeholders.PrefabFields.Add("MenuTop." + part);
 			}
 			AddScreenParts();
+			GachaParts();
+			CardParts();
 			AddLiveSelectParts();
 			AddModelParts();
 			ScenarioParts();
@@ -133,16 +135,50 @@ namespace Player
 				Scenes[stage.ToString()] = BuildOutdoorStage;
 			}
 			AddModelScenes();
+			Live3DParts();
 		}
 
 		/// <summary>The other scenes that build character models and deck cards register them as the deck select does.</summary>
 		static void AddModelScenes()
 		{
-			foreach (string name in new[] { "CardDeck", "DressDeckEdit", "DressBattle", "Live", "Live2D", "LiveMovie" })
+			foreach (string name in new[] { "CardDeck", "DressDeckEdit", "DressBattle", "Live", "Live2D", "LiveMovie", "FriendRoom" })
 			{
 				Action build = Scenes[name];
 				Scenes[name] = () => { CharacterModels(); build(); };
 			}
+		}
+
+		/// <summary>
+		/// The 3D live's parts: the unit's character model a prefab with a stage slot per dancer of the
+		/// shipped script, the camera rig's base controller, the stage effects' meshes, a wait time per
+		/// laser animator, the beam's colour and material.
+		/// </summary>
+		static void Live3DParts()
+		{
+			Placeholders.PrefabFields.Add("LiveUnit.baseModel");
+			Placeholders.ArraySizes["LiveUnit.unitTrans"] = 3;
+			Placeholders.Values["LiveCamera.baseController"] = new AnimatorOverrideController { name = "baseController" };
+			Placeholders.Values["LaserBeam.waitTime"] = new float[1];
+			Placeholders.Values["LiveEffect3D.beamColors"] = new[] { Color.white };
+			Placeholders.Values["LiveEffect3D.beamMaterial"] = new Material((Shader)null) { name = "beamMaterial" };
+			// The start action: a card place for each of the four deck cards, its five unit motions and four camera motions.
+			Placeholders.Values["LiveStartAction.cardDefaultPos"] = new Vector3[4];
+			Placeholders.Values["LiveStartAction.unitAnimes"] = Enumerable.Range(0, 5).Select(i => new AnimationClip { name = "unitAnime" + i }).ToArray();
+			Placeholders.Values["LiveStartAction.cameraAnimes"] = Enumerable.Range(0, 4).Select(i => new AnimationClip { name = "cameraAnime" + i }).ToArray();
+			// The costume change: its five camera motions, a face motion per character, the places of three or four cards flying in.
+			Placeholders.Values["CostumeChange.cameraAnimes"] = Enumerable.Range(0, 5).Select(i => new AnimationClip { name = "cameraAnime" + i }).ToArray();
+			Placeholders.Values["CostumeChange.facialAnimes"] = Enum.GetNames(typeof(GameUnit.Name)).Select(c => new AnimationClip { name = "coschange_" + c }).ToArray();
+			// The floating cards are particles coloured in the member's colour.
+			Placeholders.ExtraComponents["LiveStartAction.floatingCards"] = new[] { typeof(ParticleSystem), typeof(ParticleUnitColor) };
+			// A live card's renderer carries its front and back material.
+			Placeholders.Parts[typeof(LiveCard)] = card => {
+				MeshRenderer renderer = (MeshRenderer)Placeholders.MakeChild(card.transform, "cardRenderer", typeof(MeshRenderer));
+				renderer.sharedMaterials = new[] { new Material((Shader)null) { name = "front" }, new Material((Shader)null) { name = "back" } };
+				Placeholders.Set(card, "cardRenderer", renderer);
+			};
+			// The spotlight's cone: its tip and a ring of 32.
+			Placeholders.Parts[typeof(SpotLightMesh)] = light => light.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new Vector3[33] };
+			Placeholders.Parts[typeof(MeshWave)] = wave => wave.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh();
 		}
 
 		/// <summary>The screens' fixed sets: a button per menu entry or tab (tab buttons animated by their state), the banners' two images.</summary>
@@ -208,7 +244,7 @@ namespace Player
 			Placeholders.Set(list, "baseItem", banner);
 		}
 
-		/// <summary>Home and the friend screens: the banner images animated in and out, the news rows, the two-item purchase list, the friend popups and the friend room's deck.</summary>
+		/// <summary>Home and the friend screens: the banner images animated in and out, the news rows, the two-item purchase list, the friend popups and the friend room's deck parts.</summary>
 		static void HomeParts()
 		{
 			Placeholders.ExtraComponents["MenuBanner.bannerImage"] = new[] { typeof(Animator) };
@@ -228,8 +264,6 @@ namespace Player
 			}
 			// One genre image and one card slot per deck part (the friend room's deck).
 			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = Placeholders.ArraySizes["DeckSettingController.deckRes"] = Enum.GetValues(typeof(PartsType)).Length;
-			// The card icon prefab the friend room's deck clones, blank.
-			Scenes["FriendRoom"] = () => { Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController))); BuildScreen("FriendRoom", typeof(FriendRoomController)); };
 		}
 
 		/// <summary>
@@ -311,31 +345,16 @@ namespace Player
 			Placeholders.Values["DressCamera.baseController"] = new AnimatorOverrideController();
 			// The opening's four flying cards and its motions (the unit's and the camera's, blank).
 			Placeholders.Values["StartAction.cardDefaultPos"] = new Vector3[Enum.GetValues(typeof(PartsType)).Length];
-			foreach (string motions in new[] { "StartAction.unitAnimes", "StartAction.cameraAnimes", "CostumeChange.cameraAnimes", "CostumeChange.facialAnimes" })
+			foreach (string motions in new[] { "StartAction.unitAnimes", "StartAction.cameraAnimes" })
 			{
 				Placeholders.Values[motions] = Enumerable.Range(0, 5).Select(i => new AnimationClip { name = motions + i }).ToArray();
 			}
-			Placeholders.Values["CostumeChange.threeCardPos"] = new Vector3[3];
-			Placeholders.Values["CostumeChange.fourCardPos"] = new Vector3[4];
-			// Each flying card's front and back materials; the floating cards' colour.
-			Placeholders.Parts[typeof(LiveCard)] = card =>
-			{
-				MeshRenderer face = (MeshRenderer)Placeholders.MakeChild(card.transform, "cardRenderer", typeof(MeshRenderer));
-				face.sharedMaterials = new[] { new Material((Shader)null), new Material((Shader)null) };
-				Placeholders.Set(card, "cardRenderer", face);
-			};
+			// The floating cards are particles coloured in the member's colour.
 			Placeholders.ExtraComponents["StartAction.floatingCards"] = new[] { typeof(ParticleSystem), typeof(ParticleUnitColor) };
 			// The battle point gauges take half a second to rise.
 			Placeholders.Values["Dress2DUIController.requireTime"] = 0.5f;
 			// A card slot per deck part on each side of the battle.
 			Placeholders.ArraySizes["UnitDeckController.parentObjs"] = Enum.GetValues(typeof(PartsType)).Length;
-			// The 3D effects' set: no waves, beams or spot lights; a blank beam material of one colour.
-			foreach (string effects in new[] { "meshWaves", "laserBeams", "spotLights" })
-			{
-				Placeholders.ArraySizes["LiveEffect3D." + effects] = 0;
-			}
-			Placeholders.Values["LiveEffect3D.beamMaterial"] = new Material((Shader)null) { name = "beamMaterial" };
-			Placeholders.Values["LiveEffect3D.beamColors"] = new[] { Color.white };
 			Scenes["DressBattle"] = () =>
 			{
 				GameObject root = new GameObject("DressBattle");
@@ -377,6 +396,36 @@ namespace Player
 			Placeholders.Parts[typeof(LiveSelectJacketManager)] = jackets => ((RectTransform)jackets.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
 		}
 
+		/// <summary>
+		/// The gacha screen: a tab per gacha the list can hold (one of each type), the card get
+		/// animation prefab with a spotlight colour per genre, the lineup, shop description and
+		/// specified transactions buttons holding their popup prefabs, the lineup's two rate tabs.
+		/// </summary>
+		static void GachaParts()
+		{
+			Placeholders.ArraySizes["GachaController.tabButtons"] = Enum.GetValues(typeof(Gacha.GachaType)).Length;
+			Placeholders.Values["CardGetAnimationController.spotLightColors"] = new[] { Color.white, Color.white, Color.white, Color.white };
+			Placeholders.ArraySizes["LineupPopup.provisionTabControllers"] = 2;
+			Placeholders.ArraySizes["LineupPopup.tabButtons"] = 2;
+			// A rate row per base rarity (Normal to UltraRare).
+			Placeholders.ArraySizes["ProvisionTabController.rareRateObjList"] = CardOverAllData.BaseRarities.Length - 2;
+			Placeholders.ArraySizes["ProvisionTabController.rareTextList"] = CardOverAllData.BaseRarities.Length - 2;
+			Scenes["Gacha"] = () =>
+			{
+				BuildScreen("Gacha", typeof(Gacha.GachaController));
+				Gacha.GachaController gacha = UnityEngine.Object.FindObjectOfType<Gacha.GachaController>();
+				Placeholders.Set(gacha, "animationPrefab", ((Component)Placeholders.MakePrefab("animationPrefab", typeof(CardGetAnimationController))).gameObject);
+				Type[] popUps = { typeof(Gacha.LineupPopup), typeof(GachaShopDescriptionPopup), typeof(DisplaySpecifiedTrancationsPopup) };
+				string[] buttons = { "lineUp", "shopDetail", "specifiedTransact" };
+				for (int i = 0; i < buttons.Length; i++)
+				{
+					Component button = (Component)Placeholders.SerializedFields(gacha.GetType()).First(f => f.Name == buttons[i]).GetValue(gacha);
+					Placeholders.Set(button, "isOutSideSet", true);
+					Placeholders.Set(button, "setValue", Placeholders.MakePrefab(popUps[i].Name, popUps[i]));
+				}
+			};
+		}
+
 		static void Tabs(string screen, IEnumerable<string> tabs)
 		{
 			string[] names = tabs.Select(t => t + "Tab").ToArray();
@@ -392,14 +441,7 @@ namespace Player
 			{
 				Placeholders.MakeChild(menu.transform, t.Name, t);
 			}
-			// The card icon the card tables clone (its level drawn on an image), and the card detail popup they open.
-			if (!Resources.Load<CardIconController>("BaseCard"))
-			{
-				Placeholders.ExtraComponents["CardIconController.levelNum"] = new[] { typeof(Image) };
-				Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController)));
-			}
-			Placeholders.Set(menu.GetComponentInChildren<CardPopUpWindow>(), "popUpList", new[] { (BasePopUpController)Placeholders.MakePrefab("CardMenuPopUp" + Card.MenuPopUp.Detail, typeof(DetailPopUpController)) });
-			DeckPopUps(menu.GetComponentInChildren<CardPopUpWindow>(true));
+			CardPrefabs(menu.GetComponentInChildren<CardPopUpWindow>());
 			// The option screens' popup window (woken before the option screen that clears it), a popup prefab per option menu.
 			Component options = (Component)Placeholders.MakeChild(menu.transform, "OptionPopUpWindow", typeof(OptionPopUpWindow));
 			Type[] popUps = { typeof(MenuVolumeSet), typeof(AdjustTopOptionPopUpController), typeof(AdjustExampleOptionPopUpController), typeof(AdjustTapOptionPopUpController), typeof(PolicyOptionPopUpController), typeof(HelpOptionPopUpController) };
@@ -486,23 +528,6 @@ namespace Player
 			}
 		}
 
-		/// <summary>The card popup window's deck popups, each a prefab named after its MenuPopUp.</summary>
-		static void DeckPopUps(CardPopUpWindow window)
-		{
-			Dictionary<Card.MenuPopUp, Type> popUps = new Dictionary<Card.MenuPopUp, Type>
-			{
-				{ Card.MenuPopUp.DeckConfirm, typeof(DeckConfirmPopUpController) },
-				{ Card.MenuPopUp.DeckRecommend, typeof(DeckRecommendPopUpController) },
-				{ Card.MenuPopUp.DeckSelectRecommend, typeof(DeckSelectRecommendPopUpController) },
-				{ Card.MenuPopUp.BonusEditDetail, typeof(EditBonusDetailPopUpController) },
-				{ Card.MenuPopUp.BonusSelectDetail, typeof(SelectBonusDetailPopUpController) },
-				{ Card.MenuPopUp.PrevDeck, typeof(PrevDeckPopUpController) },
-				{ Card.MenuPopUp.DressBattleMatchTable, typeof(DressBattleMatchTable) },
-			};
-			BasePopUpController[] list = (BasePopUpController[])typeof(CardPopUpWindow).GetField("popUpList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
-			Placeholders.Set(window, "popUpList", list.Concat(popUps.Select(p => (BasePopUpController)Placeholders.MakePrefab("CardMenuPopUp" + p.Key, p.Value))).ToArray());
-		}
-
 		/// <summary>A menu screen; the home screen also has the live button its scene wires to OnLive.</summary>
 		static void BuildScreen(string name, Type type)
 		{
@@ -527,11 +552,150 @@ namespace Player
 				Placeholders.Set(screen, "homeButtonType", Menu.ChangeType.Show);
 				Placeholders.Set(screen, "footerType", DecisionFooters.Contains(name) ? MenuFooter.Type.ReturnDecision : MenuFooter.Type.Return);
 			}
+			Action<Component> parts;
+			if (Placeholders.Parts.TryGetValue(type, out parts))
+			{
+				parts(screen);
+			}
 			Placeholders.Fill(root);
 			foreach (ItemExchange.ItemExchangeMainCardManager cards in root.GetComponentsInChildren<ItemExchange.ItemExchangeMainCardManager>(true))
 			{
 				CardObjs(cards);
 			}
+		}
+
+		/// <summary>
+		/// The card screens' parts: the close button of the popups that have none of their own, the sort popup's
+		/// buttons, sort keys and filters, the serial entry of the registration screen, the enhance animations'
+		/// material slots (renderers holding a blank material), a star per skill level.
+		/// </summary>
+		static void CardParts()
+		{
+			foreach (Type popUp in new[] { typeof(DetailPopUpController), typeof(DressDetailPopUpController), typeof(EnhanceSkillPopUpController) })
+			{
+				Placeholders.Parts[popUp] = c => Wire(c.transform, "closeButton", ((BasePopUpController)c).Close);
+			}
+			// The registration result's first line stands in its list (the other lines are its copies).
+			Placeholders.Parts[typeof(RegistPopUpController)] = c => {
+				Wire(c.transform, "closeButton", ((BasePopUpController)c).Close);
+				GameObject content = (GameObject)Placeholders.MakeChild(c.transform, "content", typeof(GameObject));
+				Placeholders.Set(c, "content", content);
+				Placeholders.Set(c, "textObject", Placeholders.MakeChild(content.transform, "textObject", typeof(Text)));
+			};
+			Placeholders.Parts[typeof(SortPopupController)] = SortParts;
+			// A filter's choice draws on the image of the button it requires.
+			Placeholders.Parts[typeof(IconButton)] = c => c.GetComponent<Button>().targetGraphic = c.gameObject.AddComponent<Image>();
+			Placeholders.Parts[typeof(RegistController)] = c => {
+				GameObject serial = new GameObject("serialCode", typeof(RectTransform));
+				serial.transform.SetParent(c.transform, false);
+				RegistByUserInput input = serial.AddComponent<RegistByUserInput>();
+				Placeholders.Set(input, "register", c);
+				Placeholders.Set(input, "inputField", Placeholders.MakeChild(serial.transform, "serialInputField", typeof(InputField)));
+				Placeholders.Fill(serial);
+				Placeholders.Set(c, "serialCode", serial);
+				ScrollRect view = (ScrollRect)Placeholders.MakeChild(c.transform, "scrollView", typeof(ScrollRect));
+				view.content = (RectTransform)Placeholders.MakeChild(view.transform, "content", typeof(RectTransform));
+				Placeholders.Set(c, "scrollView", view);
+			};
+			// The card get animation's spot light, a colour per genre.
+			Placeholders.Values["CardGetAnimationController.spotLightColors"] = Enumerable.Repeat(Color.white, Enum.GetValues(typeof(Card.Genre)).Length - 1).ToArray();
+			// The evolution's spot light, a colour for several characters (0) and for each.
+			Placeholders.Values["EvolutionAnimatorController.characterColor"] = Enumerable.Repeat(Color.white, Enum.GetValues(typeof(Card.Compatibility)).Length + 1).ToArray();
+			// The card tables place their icons in rows of five.
+			Placeholders.Values["PlacementSettings.maxColumnNum"] = 5;
+			const int materials = 3, maxSkillLevel = 5;
+			Placeholders.ArraySizes["EnhanceSkillAnimationController.materialIconList"] = materials;
+			Placeholders.ArraySizes["EnhanceSkillAnimationController.levelParticles"] = maxSkillLevel - 1;
+			Placeholders.ArraySizes["EnhanceSkillController.levelStars"] = maxSkillLevel;
+			Placeholders.Parts[typeof(Enhance.SkillEnhanceOrEvolution.EvolutionAnimatorController)] = c => {
+				Placeholders.Set(c, "materialRenderers", Enumerable.Range(0, materials).Select(i => Renderer(c.transform, "materialRenderers" + i, 1)).ToArray());
+				Placeholders.Set(c, "cardRenderer", Renderer(c.transform, "cardRenderer", 2));
+				foreach (string stamp in new[] { "frontStamp", "backStamp", "backStampUR" })
+				{
+					Placeholders.Set(c, stamp, Renderer(c.transform, stamp, 1));
+				}
+			};
+		}
+
+		/// <summary>A mesh renderer holding blank materials.</summary>
+		static MeshRenderer Renderer(Transform parent, string name, int materials)
+		{
+			MeshRenderer renderer = (MeshRenderer)Placeholders.MakeChild(parent, name, typeof(MeshRenderer));
+			renderer.sharedMaterials = Enumerable.Range(0, materials).Select(i => new Material((Shader)null) { name = name + i }).ToArray();
+			return renderer;
+		}
+
+		/// <summary>A button under the parent whose click the scene wires to the method.</summary>
+		static Button Wire(Transform parent, string name, UnityEngine.Events.UnityAction call)
+		{
+			Button button = (Button)Placeholders.MakeChild(parent, name, typeof(Button));
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, call);
+			return button;
+		}
+
+		/// <summary>
+		/// The sort popup: OK, cancel and the ascending switch; a sort key per RefineType ("RareRefine"); a
+		/// filter per narrowing ("CategoryFilter") with its choices ("Category2"; brands and styles from
+		/// their data), the style filter in the dress deck's popup only.
+		/// </summary>
+		static void SortParts(Component c)
+		{
+			SortPopupController sort = (SortPopupController)c;
+			Wire(c.transform, "okButton", sort.OK);
+			Wire(c.transform, "cancelButton", sort.Cancel);
+			Wire(c.transform, "ascendButton", sort.Ascend);
+			Placeholders.Set(c, "refineControllers", Enum.GetValues(typeof(RefineType)).Cast<RefineType>().Select(type => {
+				GameObject go = new GameObject(type + "Refine", typeof(RectTransform), typeof(Button));
+				go.transform.SetParent(c.transform, false);
+				RefineController refine = go.AddComponent<RefineController>();
+				Placeholders.Set(refine, "refineType", type);
+				Placeholders.Fill(go);
+				return refine;
+			}).ToArray());
+			Dictionary<NarrowType, int> choices = new Dictionary<NarrowType, int> {
+				{ NarrowType.Brand, 1 }, { NarrowType.Category, Enum.GetValues(typeof(CategoryType)).Length + 1 },
+				{ NarrowType.Idol, Enum.GetValues(typeof(GameUnit.Name)).Length + 1 }, { NarrowType.Genre, Enum.GetValues(typeof(Card.Genre)).Length },
+			};
+			if (c.name == "CardMenuPopUp" + Card.MenuPopUp.DressEditSort)
+			{
+				choices[NarrowType.Style] = 1;
+			}
+			Placeholders.Set(c, "filterControllers", choices.Select(choice => {
+				Type type = choice.Key == NarrowType.Brand ? typeof(BrandFilterController) : choice.Key == NarrowType.Style ? typeof(StyleFilterController) : typeof(FilterController);
+				GameObject go = new GameObject(choice.Key + "Filter", typeof(RectTransform));
+				go.transform.SetParent(c.transform, false);
+				FilterController filter = (FilterController)go.AddComponent(type);
+				Placeholders.Set(filter, "narrowType", choice.Key);
+				Placeholders.Set(filter, "iconButtonList", Enumerable.Range(0, choice.Value).Select(i => (IconButton)Placeholders.MakeChild(go.transform, choice.Key.ToString() + i, typeof(IconButton))).ToList());
+				Placeholders.Fill(go);
+				return filter;
+			}).ToArray());
+		}
+
+		/// <summary>The card icon the card tables clone (its level drawn on an image), its outlines, a card popup prefab per Card.MenuPopUp.</summary>
+		static void CardPrefabs(CardPopUpWindow window)
+		{
+			if (!Resources.Load<CardIconController>("BaseCard"))
+			{
+				Placeholders.ExtraComponents["CardIconController.levelNum"] = new[] { typeof(Image) };
+				Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController)));
+				foreach (string outline in new[] { "CardOutline", "CardOutlineA" })
+				{
+					Resources.Register(outline, Placeholders.MakePrefab(outline, typeof(Animator)));
+				}
+			}
+			Dictionary<Card.MenuPopUp, Type> popUps = new Dictionary<Card.MenuPopUp, Type> {
+				{ Card.MenuPopUp.Regist, typeof(RegistPopUpController) }, { Card.MenuPopUp.Sort, typeof(SortPopupController) },
+				{ Card.MenuPopUp.EditSort, typeof(SortPopupController) }, { Card.MenuPopUp.CollectionSort, typeof(SortPopupController) },
+				{ Card.MenuPopUp.DeckConfirm, typeof(DeckConfirmPopUpController) }, { Card.MenuPopUp.DeckRecommend, typeof(DeckRecommendPopUpController) },
+				{ Card.MenuPopUp.DeckSelectRecommend, typeof(DeckSelectRecommendPopUpController) }, { Card.MenuPopUp.BonusEditDetail, typeof(EditBonusDetailPopUpController) },
+				{ Card.MenuPopUp.BonusSelectDetail, typeof(SelectBonusDetailPopUpController) }, { Card.MenuPopUp.SeriesList, typeof(SeriesListPopUpController) },
+				{ Card.MenuPopUp.Detail, typeof(DetailPopUpController) }, { Card.MenuPopUp.SkillEnhanceCard, typeof(EnhanceSkillPopUpController) },
+				{ Card.MenuPopUp.DressDetail, typeof(DressDetailPopUpController) }, { Card.MenuPopUp.DressEditSort, typeof(SortPopupController) },
+				{ Card.MenuPopUp.PrevDeck, typeof(PrevDeckPopUpController) }, { Card.MenuPopUp.DressBattleMatchTable, typeof(DressBattleMatchTable) },
+				{ Card.MenuPopUp.UserCardFullAttention, typeof(Gacha.CardFullAttention) },
+			};
+			Placeholders.Set(window, "popUpList", popUps.Select(p => (BasePopUpController)Placeholders.MakePrefab("CardMenuPopUp" + p.Key, p.Value)).ToArray());
 		}
 
 		/// <summary>The exchange screen's four card slots (center, right, back, left), each a card image with its message and stamp.</summary>
@@ -571,10 +735,6 @@ namespace Player
 			Placeholders.ArrayNames["FaceModel.childs"] = new[] { "RightIris_BB", "LeftIris_BB", "RightEye_BB", "LeftEye_BB" };
 			Placeholders.Values["FaceModel.tallRate"] = 1f;
 			Placeholders.Values["CharaModel.motionData"] = MotionData(charas);
-			// The deck's card slots and genre icons, one per deck part.
-			string[] parts = Enum.GetNames(typeof(PartsType));
-			Placeholders.ArrayNames["DeckSettingController.deckRes"] = parts;
-			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = parts.Length;
 			// The deck select's flick cards fly off by their animation.
 			Placeholders.ExtraComponents["SelectDeckController.flickCardPrefab"] = new[] { typeof(Animator) };
 			Placeholders.ExtraComponents["SelectDeckController.flickCardThreePrefab"] = new[] { typeof(Animator) };

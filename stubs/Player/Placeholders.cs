@@ -40,7 +40,7 @@ namespace Player
 		/// <summary>What an object of the type holds beside its fields, as its prefab was made (child objects, components found by lookup).</summary>
 		public static readonly Dictionary<Type, Action<Component>> Parts = new Dictionary<Type, Action<Component>>();
 
-		/// <summary>Values ("Type.field") of plain fields a scene sets, such as a count of slots.</summary>
+		/// <summary>Values ("Type.field") of plain fields a scene or a data asset sets, such as a count of slots.</summary>
 		public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
 		/// <summary>Fills the game's components on root and below.</summary>
@@ -171,6 +171,14 @@ namespace Player
 			{
 				ScriptableObject data = ScriptableObject.CreateInstance(t);
 				data.name = name;
+				foreach (FieldInfo field in SerializedFields(t))
+				{
+					object set;
+					if (Values.TryGetValue(field.DeclaringType.Name + "." + field.Name, out set))
+					{
+						field.SetValue(data, set);
+					}
+				}
 				return data;
 			}
 			UnityEngine.Object made = IsPrefabField(c.GetType(), f) ? MakePrefab(name, t, path) : MakeChild(c.transform, name, t, path);

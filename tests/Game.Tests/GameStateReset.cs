@@ -19,7 +19,6 @@ namespace Game.Tests
 
 		static List<KeyValuePair<FieldInfo, object>> saved;
 		static List<FieldInfo> singletons;
-		static List<FieldInfo> caches;
 
 		[ModuleInitializer]
 		internal static void Hook()
@@ -30,8 +29,6 @@ namespace Game.Tests
 				.Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
 			singletons = types.SelectMany(t => new[] { Instance(typeof(SingletonClass<>), t), Instance(typeof(SingletonMonoBehaviour<>), t) })
 				.Where(f => f != null).ToList();
-			caches = types.SelectMany(t => t.GetFields(Statics))
-				.Where(f => f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(Dictionary<,>) && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType.GetGenericArguments()[1])).ToList();
 			EngineLoop.OnReset += Reset;
 		}
 
@@ -45,14 +42,12 @@ namespace Game.Tests
 			{
 				f.SetValue(null, null);
 			}
-			// Caches of loaded objects by name forget the objects the emptied world destroyed.
-			foreach (System.Collections.IDictionary cache in caches.Select(f => (System.Collections.IDictionary)f.GetValue(null)).Where(c => c != null))
+			// The game keeps what it loads for its whole run, and pools its popup windows; a fresh start has neither.
+			foreach (FieldInfo f in typeof(ResourceManager).GetFields(Statics).Where(f => typeof(System.Collections.IDictionary).IsAssignableFrom(f.FieldType)))
 			{
-				foreach (object key in cache.Keys.Cast<object>().Where(k => cache[k] is UnityEngine.Object && !(UnityEngine.Object)cache[k]).ToList())
-				{
-					cache.Remove(key);
-				}
+				((System.Collections.IDictionary)f.GetValue(null))?.Clear();
 			}
+			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", Statics).GetValue(null)).Clear();
 		}
 
 		static bool IsPlain(Type t)

@@ -28,7 +28,6 @@ namespace Game.Tests
 		protected ScreenFixture()
 		{
 			EngineLoop.Reset();
-			ClearPopups();
 			Directory.CreateDirectory(folder);
 			Application.persistentDataPath = folder;
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
@@ -54,14 +53,7 @@ namespace Game.Tests
 		{
 			server.Stop();
 			EngineLoop.Reset();
-			ClearPopups();
 			Directory.Delete(folder, true);
-		}
-
-		/// <summary>Forgets the pooled popup windows the emptied world has destroyed.</summary>
-		static void ClearPopups()
-		{
-			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		}
 
 		/// <summary>The server's reply to the API path (e.g. "friend/list"), as JSON.</summary>
@@ -92,7 +84,6 @@ namespace Game.Tests
 				if (name == "Menu")
 				{
 					Player.SceneList.Build(name);
-					new GameObject("CardPopUpWindow").AddComponent<CardPopUpWindow>();
 					Digits(Object.FindObjectOfType<Menu>().gameObject);
 					return;
 				}
@@ -115,6 +106,12 @@ namespace Game.Tests
 			Console.SetOut(console);
 			Assert.True(finished, log + " " + Menu.CurMenuType + " " + Menu.IsChanging + " " + (screen && screen.IsInitFailed));
 			return screen;
+		}
+
+		/// <summary>A typed command as the player takes it ("click NAME#N", "tap"), then the frames until the screen settles.</summary>
+		protected static void Do(string command)
+		{
+			new Player.Screen().Execute(command);
 		}
 
 		/// <summary>The menu scene opening the screen as its first page, every scene as the player builds it; the guides and rule pages already read.</summary>
