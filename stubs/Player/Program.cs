@@ -1,5 +1,5 @@
 // Stand-in for the Unity player: sets the application folders, starts the game server stand-in,
-// builds each scene from the scene list, loads "Top", runs the frames and reads typed commands.
+// builds each scene from the scene list, loads "Top" (or the scene named), runs the frames and reads typed commands.
 using System;
 using System.IO;
 using Server;
@@ -11,10 +11,11 @@ namespace Player
 {
 	public static class Program
 	{
-		const string Usage = "usage: Player [--data-path DIR] [--server URL | --server-data DIR]\n"
+		const string Usage = "usage: Player [--data-path DIR] [--server URL | --server-data DIR] [--scene NAME]\n"
 			+ "  --data-path DIR    the app's saved data (PlayerPrefs, downloads); kept across runs\n"
 			+ "  --server URL       use the game server at URL instead of starting the stand-in\n"
 			+ "  --server-data DIR  JSON answers for the server stand-in (DIR/home/index.json answers /home/index/)\n"
+			+ "  --scene NAME       start the scene of that name instead of Top, as the editor plays the open scene\n"
 			+ "commands, one a line: " + Screen.Commands;
 
 		public static int Main(string[] args)
@@ -22,6 +23,7 @@ namespace Player
 			string dataPath = DefaultDataPath();
 			string serverUrl = null;
 			string serverData = null;
+			string scene = SceneList.FirstScene;
 			for (int i = 0; i < args.Length; i++)
 			{
 				string value = i + 1 < args.Length ? args[i + 1] : null;
@@ -30,6 +32,7 @@ namespace Player
 				case "--data-path": dataPath = value; i++; break;
 				case "--server": serverUrl = value; i++; break;
 				case "--server-data": serverData = value; i++; break;
+				case "--scene": scene = value; i++; break;
 				default: value = null; break;
 				}
 				if (value == null)
@@ -55,7 +58,7 @@ namespace Player
 			}
 			try
 			{
-				Start();
+				Start(scene);
 				Screen screen = new Screen();
 				screen.Settle();
 				string line;
@@ -82,11 +85,11 @@ namespace Player
 			return 0;
 		}
 
-		/// <summary>Sets the scene builder and loads the first scene (it is built at the next frame).</summary>
-		public static void Start()
+		/// <summary>Sets the scene builder and loads the first scene, or the one named (it is built at the next frame).</summary>
+		public static void Start(string scene = SceneList.FirstScene)
 		{
 			SceneManager.SceneBuilder = SceneList.Build;
-			SceneManager.LoadScene(SceneList.FirstScene);
+			SceneManager.LoadScene(scene);
 		}
 
 		/// <summary>A folder under the user's home, so a second start finds the stored account.</summary>

@@ -24,6 +24,7 @@ namespace Player
 		{
 			AddScenes();
 			AddGameScenes();
+			DebugScenes();
 		}
 
 		static partial void AddScenes();
