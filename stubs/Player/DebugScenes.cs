@@ -12,6 +12,13 @@ namespace Player
 	{
 		static void DebugScenes()
 		{
+			// The live's model template is a prefab; the live camera's motions are a blank override controller.
+			Placeholders.PrefabFields.Add("LiveUnit.baseModel");
+			Placeholders.Values["LiveCamera.baseController"] = new AnimatorOverrideController { name = "baseController" };
+			// The fan service label's stars, one for each rarity above Failed, each shown at its start time.
+			int stars = Enum.GetValues(typeof(LiveFanser.Rarity)).Length - 1;
+			Placeholders.ArraySizes["LiveFanserLabel.stars"] = stars;
+			Placeholders.Values["LiveFanserLabel.startTimes"] = new float[stars];
 			Scenes["ScenarioDemo"] = () => {
 				GameObject root = DebugRoot("ScenarioDemo", typeof(ScenarioDemo));
 				ScenarioDemo demo = root.GetComponent<ScenarioDemo>();
@@ -24,6 +31,29 @@ namespace Player
 				}
 				Placeholders.Fill(root);
 			};
+			Scenes["SpecialEffectViewer"] = () => {
+				GameObject root = DebugRoot("SpecialEffectViewer", typeof(SpecialEffectViewer));
+				Placeholders.Set(root.GetComponent<SpecialEffectViewer>(), "settings", Resources.Load<SpecialEffectViewerSettings>("viewer/SpecialEffectViewerSettings"));
+				LiveParts(root);
+			};
+		}
+
+		/// <summary>The live's parts a viewer plays its models and clips with, and the stage they stand on.</summary>
+		static void LiveParts(GameObject root)
+		{
+			root.SetActive(false);
+			foreach (Type part in new[] { typeof(LiveUnit), typeof(LiveCameraManager), typeof(LiveLightingManager), typeof(Monitor), typeof(LiveFanser), typeof(LiveSeriesComp), typeof(SpecialEffectManager), typeof(LiveEffect2D) })
+			{
+				Placeholders.MakeChild(root.transform, part.Name, part);
+			}
+			LiveEffect2D effects = root.GetComponentInChildren<LiveEffect2D>(true);
+			Placeholders.Set(effects, "touchEffectBaseObjArray", Effects("touchEffect", (int)TouchEffectType.Max));
+			Placeholders.Set(effects, "reelEffectBaseObjArray", Effects("reelEffect", 2));
+			Placeholders.Fill(root);
+			BlankMaterials(root);
+			CharacterModels();
+			BuildOutdoorStage();
+			root.SetActive(true);
 		}
 
 		/// <summary>A debug scene's root, beside the GameController the scene holds (as Top holds it) and the sign-in its code waits for.</summary>
