@@ -212,6 +212,22 @@ public class Viewer : MonoBehaviour
 	#endregion
 
 	/// <summary>
+	/// Coroutine: once the user's data is there, loads the live data the units are built from (as the
+	/// special-effect viewer does), then initializes.
+	/// </summary>
+	IEnumerator Start()
+	{
+		LivePlayData.SetDebug(1, 1, Live.LevelType.Easy, 0, string.Empty);
+
+		while (!LoginController.IsGetUserInfo)
+		{
+			yield return null;
+		}
+
+		LiveData.LoadLiveData(isSucceeded => this.StartCoroutine(this.Initialize()));
+	}
+
+	/// <summary>
 	/// コルーチン：ビューワーの初期化.<br />
 	/// Coroutine: Initialize.
 	/// </summary>

@@ -630,7 +630,7 @@ namespace Player
 		/// <summary>The outdoor stage: the stage's root with its model.</summary>
 		static void BuildOutdoorStage()
 		{
-			GameObject root = new GameObject("Stage");
+			GameObject root = new GameObject("LiveStage");
 			root.SetActive(false);
 			LiveStageMain stage = root.AddComponent<LiveStageMain>();
 			Placeholders.Set(stage, "stageModel", Placeholders.MakeChild(root.transform, "stageModel", typeof(LiveStageOutDoor)));

@@ -20,7 +20,7 @@ namespace Player
 {
 	public class Screen
 	{
-		public const string Commands = "click NAME[#N] | input NAME TEXT | slider NAME[#N] VALUE | tap [X Y] | press X Y | move X Y | release"
+		public const string Commands = "click NAME[#N] | input NAME TEXT | slider NAME[#N] VALUE | dropdown NAME[#N] INDEX | tap [X Y] | press X Y | move X Y | release"
 			+ " | pause | resume | open URL | frames N | texts | tree | scene | quit";
 
 		/// <summary>Frames the screen must stay unchanged, with nothing busy, to count as settled.</summary>
@@ -52,6 +52,11 @@ namespace Player
 				case "slider":
 					string[] nameValue = arg.Split(new[] { ' ' }, 2);
 					SetSlider(nameValue[0], float.Parse(nameValue.Length > 1 ? nameValue[1] : "", System.Globalization.CultureInfo.InvariantCulture));
+					Settle();
+					break;
+				case "dropdown":
+					string[] nameIndex = arg.Split(new[] { ' ' }, 2);
+					SetDropdown(nameIndex[0], int.Parse(nameIndex.Length > 1 ? nameIndex[1] : ""));
 					Settle();
 					break;
 				case "tap":
@@ -149,6 +154,16 @@ namespace Player
 			if (Usable(slider, name, "slider"))
 			{
 				slider.value = value;
+			}
+		}
+
+		/// <summary>Chooses the option (from 0) of the active Dropdown of that name ("NAME#N" as for click), raising onValueChanged.</summary>
+		public static void SetDropdown(string name, int index)
+		{
+			Dropdown dropdown = Find<Dropdown>(name);
+			if (Usable(dropdown, name, "dropdown"))
+			{
+				dropdown.value = index;
 			}
 		}
 
