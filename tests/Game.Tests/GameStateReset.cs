@@ -9,7 +9,7 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// Each test runs in the same process, so the game's static flags and values (numbers, enums,
-	/// strings, cached objects of the emptied world) are put back to what they were before the first test, and its singletons are
+	/// strings, cached objects of the emptied world, caches of them by name) are put back to what they were before the first test, and its singletons are
 	/// cleared, whenever a test empties the world with EngineLoop.Reset, as a fresh start of the
 	/// program would have them.
 	/// </summary>
@@ -19,6 +19,7 @@ namespace Game.Tests
 
 		static List<KeyValuePair<FieldInfo, object>> saved;
 		static List<FieldInfo> singletons;
+		static List<System.Collections.IDictionary> caches;
 
 		[ModuleInitializer]
 		internal static void Hook()
@@ -29,6 +30,10 @@ namespace Game.Tests
 				.Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
 			singletons = types.SelectMany(t => new[] { Instance(typeof(SingletonClass<>), t), Instance(typeof(SingletonMonoBehaviour<>), t) })
 				.Where(f => f != null).ToList();
+			// Caches of engine objects by name (models, textures), empty at the program's start.
+			caches = types.SelectMany(t => t.GetFields(Statics))
+				.Where(f => f.FieldType.IsGenericType && typeof(System.Collections.IDictionary).IsAssignableFrom(f.FieldType) && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType.GetGenericArguments().Last()))
+				.Select(f => (System.Collections.IDictionary)f.GetValue(null)).Where(d => d != null && d.Count == 0).ToList();
 			EngineLoop.OnReset += Reset;
 		}
 
@@ -41,6 +46,10 @@ namespace Game.Tests
 			foreach (FieldInfo f in singletons)
 			{
 				f.SetValue(null, null);
+			}
+			foreach (System.Collections.IDictionary cache in caches)
+			{
+				cache.Clear();
 			}
 		}
 

@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Scenario;
+using Server;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using VELBEVEX.Network;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The debug scenes started by name as the player starts them (--scene), with a fresh data folder
+	/// and a server whose user has one deck.
+	/// </summary>
+	public class DebugSceneTests : IDisposable
+	{
+		readonly string folder = Path.Combine(Path.GetTempPath(), "debugscenetest-" + Guid.NewGuid().ToString("N"));
+		readonly GameServer server;
+
+		public DebugSceneTests()
+		{
+			Directory.CreateDirectory(Path.Combine(folder, "server", "title"));
+			File.WriteAllText(Path.Combine(folder, "server", "title", "get_user.json"), "{\"card_list\": [{\"card_id\": \"c2\", \"category\": 2, \"pile_count\": 1}, {\"card_id\": \"c3\", \"category\": 4, \"pile_count\": 1}, {\"card_id\": \"c4\", \"category\": 1, \"pile_count\": 1}, {\"card_id\": \"c5\", \"category\": 5, \"pile_count\": 1}],"
+				+ " \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"c2,c3,c5,c4\"}]}");
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			server = new GameServer(port, Path.Combine(folder, "server"));
+			server.Start();
+			EngineLoop.Reset();
+			Application.persistentDataPath = Path.Combine(folder, "app");
+			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
+		}
+
+		public void Dispose()
+		{
+			server.Stop();
+			EngineLoop.Reset();
+			Directory.Delete(folder, true);
+		}
+
+		static void Until(Func<bool> done)
+		{
+			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return done(); }, 6000), SceneManager.GetActiveScene().name + " " + Player.Screen.Tree());
+		}
+
+		static void BackToTop(string button)
+		{
+			Player.Screen.Click(button);
+			Until(() => SceneManager.GetActiveScene().name == "Top");
+		}
+
+		[Fact]
+		public void TheScenarioDemoPlaysTheShippedScriptToItsEndInTheMenu()
+		{
+			Player.Program.Start("ScenarioDemo");
+			ScenarioManager manager = null;
+			Until(() => Menu.CurMenuType == MenuType.Scenario && (manager = Object.FindObjectOfType<ScenarioManager>()) != null && manager.CurrentState == ScenarioManager.State.Message);
+			Assert.Equal("m001_001", global::Scenario.Scenario.PlayData.ScriptName);
+			for (int shown = 0; manager.CurrentState != ScenarioManager.State.End && shown < 20; shown++)
+			{
+				Player.Screen.Click("nextButton");
+				EngineLoop.Run(20);
+			}
+			Assert.Equal(ScenarioAssetLoader.Script.CommandList.Count - 1, manager.CommandProgress);
+			Until(() => Menu.CurMenuType == MenuType.MenuTop);
+		}
+
+		[Fact]
+		public void TheSpecialEffectViewerPlaysAFanServiceThenGoesBackToTheTitle()
+		{
+			Player.Program.Start("SpecialEffectViewer");
+			Until(() => Object.FindObjectOfType<LiveUnit>() != null && LiveUnit.EventModel != null && LiveUnit.IsLoadingFinished);
+			EngineLoop.Run(5);
+			Player.Screen.Click("playFanserBtn");
+			Until(() => LiveData.ActiveFanserData != null && LiveData.ActiveFanserData.id == 0 && GameObject.Find("canvasGroup") == null);
+			Until(() => GameObject.Find("canvasGroup") != null);
+			BackToTop("backBtn");
+		}
+
+		[Fact]
+		public void TheViewerShowsACharacterInItsCostumeOnAStagePlayingAMotion()
+		{
+			Player.Program.Start("Viewer");
+			Until(() => Object.FindObjectOfType<LiveUnit>() != null && LiveUnit.OshimenUnit != null && LiveUnit.IsLoadingFinished && Object.FindObjectOfType<TransitionManager>() != null);
+			// The settings' costume (blank art) is loaded on the model.
+			Assert.False(LiveUnit.IsLoadingError);
+			EngineLoop.Run(5);
+			Player.Screen.SetDropdown("bgDropdown", 1);
+			Until(() => GameObject.Find("LiveStage") != null);
+			Player.Screen.SetDropdown("animeDropdown", 1);
+			AnimatorOverrideController motions = (AnimatorOverrideController)LiveUnit.OshimenUnit.MyMotionController.MyAnimator.runtimeAnimatorController;
+			Assert.Equal("Dance", motions["ViewerBase"].name);
+			BackToTop("backButton");
+		}
+	}
+}
