@@ -64,6 +64,7 @@ namespace Player
 			{ MenuType.Vote, typeof(Vote.VoteController) },
 			{ MenuType.Option, typeof(MenuOption) },
 			{ MenuType.OptionSupport, typeof(MenuOptionSupport) },
+			{ MenuType.MovieViewer, typeof(MovieViewer.MovieViewer) },
 		};
 
 		/// <summary>Screens whose footer shows the decision button beside the back button.</summary>
@@ -119,10 +120,14 @@ namespace Player
 				Placeholders.PrefabFields.Add("MenuTop." + part);
 			}
 			AddScreenParts();
-			ScenarioParts();
-			HomeParts();
+			GachaParts();
+			CardParts();
 			AddLiveSelectParts();
 			AddModelParts();
+			ScenarioParts();
+			HomeParts();
+			MyRoomParts();
+			VoteParts();
 			foreach (LiveStageType stage in Enum.GetValues(typeof(LiveStageType)))
 			{
 				Scenes[stage.ToString()] = BuildOutdoorStage;
@@ -133,7 +138,7 @@ namespace Player
 		/// <summary>The other scenes that build character models and deck cards register them as the deck select does.</summary>
 		static void AddModelScenes()
 		{
-			foreach (string name in new[] { "CardDeck", "DressDeckEdit", "DressBattle", "Live", "Live2D", "LiveMovie" })
+			foreach (string name in new[] { "CardDeck", "DressDeckEdit", "DressBattle", "Live", "Live2D", "LiveMovie", "FriendRoom" })
 			{
 				Action build = Scenes[name];
 				Scenes[name] = () => { CharacterModels(); build(); };
@@ -203,7 +208,7 @@ namespace Player
 			Placeholders.Set(list, "baseItem", banner);
 		}
 
-		/// <summary>Home and the friend screens: the banner images animated in and out, the news rows, the two-item purchase list, the friend popups and the friend room's deck.</summary>
+		/// <summary>Home and the friend screens: the banner images animated in and out, the news rows, the two-item purchase list, the friend popups and the friend room's deck parts.</summary>
 		static void HomeParts()
 		{
 			Placeholders.ExtraComponents["MenuBanner.bannerImage"] = new[] { typeof(Animator) };
@@ -223,8 +228,56 @@ namespace Player
 			}
 			// One genre image and one card slot per deck part (the friend room's deck).
 			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = Placeholders.ArraySizes["DeckSettingController.deckRes"] = Enum.GetValues(typeof(PartsType)).Length;
-			// The card icon prefab the friend room's deck clones, blank.
-			Scenes["FriendRoom"] = () => { Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController))); BuildScreen("FriendRoom", typeof(FriendRoomController)); };
+		}
+
+		/// <summary>
+		/// My room's fixed sets: three slots of each goods kind in the room and in a goods zoom, the
+		/// collection's page (a data asset), a clear and a full combo count per level, a rarity mark per
+		/// goods rarity, a button, picture and level display per character.
+		/// </summary>
+		static void MyRoomParts()
+		{
+			foreach (string slots in new[] { "RoomGoodsItems.posterButtons", "RoomGoodsItems.roomPosters", "RoomGoodsItems.roomBadges", "RoomGoodsItems.roomDolls", "GoodsAreaZoom.goodsButtons" })
+			{
+				Placeholders.ArraySizes[slots] = 3;
+			}
+			Placeholders.ExtraComponents["GoodsAreaZoom.goodsButtons"] = new[] { typeof(RawImage) };
+			PlacementSettings page = ScriptableObject.CreateInstance<PlacementSettings>();
+			Placeholders.Set(page, "maxRowNum", 2);
+			Placeholders.Set(page, "maxColumnNum", 3);
+			Placeholders.Values["GoodsCollectionList.placeSetting"] = page;
+			Placeholders.Values["PlacementController.settings"] = page;
+			Placeholders.ArraySizes["MyStatusPopup.clearTextList"] = 3;
+			Placeholders.ArraySizes["MyStatusPopup.fullComboTextList"] = 3;
+			Placeholders.ArraySizes["GoodsListItem.rareImages"] = Enum.GetValues(typeof(MyroomDataManager.GoodsRarity)).Length;
+			Placeholders.ArraySizes["RareRank.stars"] = Enum.GetValues(typeof(MyroomDataManager.GoodsRarity)).Length;
+			string[] charas = Enum.GetNames(typeof(GameUnit.Name));
+			foreach (string screen in new[] { "MyRoomOshimenSelect", "MyRoomOshimenLevel" })
+			{
+				Placeholders.ArrayNames[screen + ".oshimenButtons"] = charas;
+				Placeholders.ArraySizes[screen + ".oshimenImages"] = charas.Length;
+				foreach (string textures in new[] { ".oshimenTextureOff", ".oshimenTextureOn" })
+				{
+					Placeholders.Values[screen + textures] = charas.Select(c => (Texture)new Texture2D(1, 1)).ToArray();
+				}
+			}
+			foreach (string levels in new[] { "oshimenLevelMax", "levelCounts", "expGauge" })
+			{
+				Placeholders.ArraySizes["MyRoomOshimenLevel." + levels] = charas.Length;
+			}
+		}
+
+		/// <summary>
+		/// The vote screen's fixed sets: a pick toggle per character, a picture per character and a mark
+		/// between two in a pair, the result's three rank rows.
+		/// </summary>
+		static void VoteParts()
+		{
+			string[] charas = Enum.GetNames(typeof(GameUnit.Name));
+			Placeholders.ArrayNames["VoteToggleFunctionManager.toggleFunctions"] = charas;
+			Placeholders.ArraySizes["VoteCombinationObject.charaImageArray"] = charas.Length;
+			Placeholders.ArraySizes["VoteCombinationObject.markImageArray"] = charas.Length - 1;
+			Placeholders.ArraySizes["VoteResultPopup.rankObjectArray"] = 3;
 		}
 
 		/// <summary>
@@ -246,6 +299,36 @@ namespace Player
 			Placeholders.Parts[typeof(LiveSelectJacketManager)] = jackets => ((RectTransform)jackets.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
 		}
 
+		/// <summary>
+		/// The gacha screen: a tab per gacha the list can hold (one of each type), the card get
+		/// animation prefab with a spotlight colour per genre, the lineup, shop description and
+		/// specified transactions buttons holding their popup prefabs, the lineup's two rate tabs.
+		/// </summary>
+		static void GachaParts()
+		{
+			Placeholders.ArraySizes["GachaController.tabButtons"] = Enum.GetValues(typeof(Gacha.GachaType)).Length;
+			Placeholders.Values["CardGetAnimationController.spotLightColors"] = new[] { Color.white, Color.white, Color.white, Color.white };
+			Placeholders.ArraySizes["LineupPopup.provisionTabControllers"] = 2;
+			Placeholders.ArraySizes["LineupPopup.tabButtons"] = 2;
+			// A rate row per base rarity (Normal to UltraRare).
+			Placeholders.ArraySizes["ProvisionTabController.rareRateObjList"] = CardOverAllData.BaseRarities.Length - 2;
+			Placeholders.ArraySizes["ProvisionTabController.rareTextList"] = CardOverAllData.BaseRarities.Length - 2;
+			Scenes["Gacha"] = () =>
+			{
+				BuildScreen("Gacha", typeof(Gacha.GachaController));
+				Gacha.GachaController gacha = UnityEngine.Object.FindObjectOfType<Gacha.GachaController>();
+				Placeholders.Set(gacha, "animationPrefab", ((Component)Placeholders.MakePrefab("animationPrefab", typeof(CardGetAnimationController))).gameObject);
+				Type[] popUps = { typeof(Gacha.LineupPopup), typeof(GachaShopDescriptionPopup), typeof(DisplaySpecifiedTrancationsPopup) };
+				string[] buttons = { "lineUp", "shopDetail", "specifiedTransact" };
+				for (int i = 0; i < buttons.Length; i++)
+				{
+					Component button = (Component)Placeholders.SerializedFields(gacha.GetType()).First(f => f.Name == buttons[i]).GetValue(gacha);
+					Placeholders.Set(button, "isOutSideSet", true);
+					Placeholders.Set(button, "setValue", Placeholders.MakePrefab(popUps[i].Name, popUps[i]));
+				}
+			};
+		}
+
 		static void Tabs(string screen, IEnumerable<string> tabs)
 		{
 			string[] names = tabs.Select(t => t + "Tab").ToArray();
@@ -261,14 +344,7 @@ namespace Player
 			{
 				Placeholders.MakeChild(menu.transform, t.Name, t);
 			}
-			// The card icon the card tables clone (its level drawn on an image), and the card detail popup they open.
-			if (!Resources.Load<CardIconController>("BaseCard"))
-			{
-				Placeholders.ExtraComponents["CardIconController.levelNum"] = new[] { typeof(Image) };
-				Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController)));
-			}
-			Placeholders.Set(menu.GetComponentInChildren<CardPopUpWindow>(), "popUpList", new[] { (BasePopUpController)Placeholders.MakePrefab("CardMenuPopUp" + Card.MenuPopUp.Detail, typeof(DetailPopUpController)) });
-			DeckPopUps(menu.GetComponentInChildren<CardPopUpWindow>(true));
+			CardPrefabs(menu.GetComponentInChildren<CardPopUpWindow>());
 			// The option screens' popup window (woken before the option screen that clears it), a popup prefab per option menu.
 			Component options = (Component)Placeholders.MakeChild(menu.transform, "OptionPopUpWindow", typeof(OptionPopUpWindow));
 			Type[] popUps = { typeof(MenuVolumeSet), typeof(AdjustTopOptionPopUpController), typeof(AdjustExampleOptionPopUpController), typeof(AdjustTapOptionPopUpController), typeof(PolicyOptionPopUpController), typeof(HelpOptionPopUpController) };
@@ -355,22 +431,6 @@ namespace Player
 			}
 		}
 
-		/// <summary>The card popup window's deck popups, each a prefab named after its MenuPopUp.</summary>
-		static void DeckPopUps(CardPopUpWindow window)
-		{
-			Dictionary<Card.MenuPopUp, Type> popUps = new Dictionary<Card.MenuPopUp, Type>
-			{
-				{ Card.MenuPopUp.DeckConfirm, typeof(DeckConfirmPopUpController) },
-				{ Card.MenuPopUp.DeckRecommend, typeof(DeckRecommendPopUpController) },
-				{ Card.MenuPopUp.DeckSelectRecommend, typeof(DeckSelectRecommendPopUpController) },
-				{ Card.MenuPopUp.BonusEditDetail, typeof(EditBonusDetailPopUpController) },
-				{ Card.MenuPopUp.BonusSelectDetail, typeof(SelectBonusDetailPopUpController) },
-				{ Card.MenuPopUp.PrevDeck, typeof(PrevDeckPopUpController) },
-			};
-			BasePopUpController[] list = (BasePopUpController[])typeof(CardPopUpWindow).GetField("popUpList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
-			Placeholders.Set(window, "popUpList", list.Concat(popUps.Select(p => (BasePopUpController)Placeholders.MakePrefab("CardMenuPopUp" + p.Key, p.Value))).ToArray());
-		}
-
 		/// <summary>A menu screen; the home screen also has the live button its scene wires to OnLive.</summary>
 		static void BuildScreen(string name, Type type)
 		{
@@ -395,11 +455,150 @@ namespace Player
 				Placeholders.Set(screen, "homeButtonType", Menu.ChangeType.Show);
 				Placeholders.Set(screen, "footerType", DecisionFooters.Contains(name) ? MenuFooter.Type.ReturnDecision : MenuFooter.Type.Return);
 			}
+			Action<Component> parts;
+			if (Placeholders.Parts.TryGetValue(type, out parts))
+			{
+				parts(screen);
+			}
 			Placeholders.Fill(root);
 			foreach (ItemExchange.ItemExchangeMainCardManager cards in root.GetComponentsInChildren<ItemExchange.ItemExchangeMainCardManager>(true))
 			{
 				CardObjs(cards);
 			}
+		}
+
+		/// <summary>
+		/// The card screens' parts: the close button of the popups that have none of their own, the sort popup's
+		/// buttons, sort keys and filters, the serial entry of the registration screen, the enhance animations'
+		/// material slots (renderers holding a blank material), a star per skill level.
+		/// </summary>
+		static void CardParts()
+		{
+			foreach (Type popUp in new[] { typeof(DetailPopUpController), typeof(DressDetailPopUpController), typeof(EnhanceSkillPopUpController) })
+			{
+				Placeholders.Parts[popUp] = c => Wire(c.transform, "closeButton", ((BasePopUpController)c).Close);
+			}
+			// The registration result's first line stands in its list (the other lines are its copies).
+			Placeholders.Parts[typeof(RegistPopUpController)] = c => {
+				Wire(c.transform, "closeButton", ((BasePopUpController)c).Close);
+				GameObject content = (GameObject)Placeholders.MakeChild(c.transform, "content", typeof(GameObject));
+				Placeholders.Set(c, "content", content);
+				Placeholders.Set(c, "textObject", Placeholders.MakeChild(content.transform, "textObject", typeof(Text)));
+			};
+			Placeholders.Parts[typeof(SortPopupController)] = SortParts;
+			// A filter's choice draws on the image of the button it requires.
+			Placeholders.Parts[typeof(IconButton)] = c => c.GetComponent<Button>().targetGraphic = c.gameObject.AddComponent<Image>();
+			Placeholders.Parts[typeof(RegistController)] = c => {
+				GameObject serial = new GameObject("serialCode", typeof(RectTransform));
+				serial.transform.SetParent(c.transform, false);
+				RegistByUserInput input = serial.AddComponent<RegistByUserInput>();
+				Placeholders.Set(input, "register", c);
+				Placeholders.Set(input, "inputField", Placeholders.MakeChild(serial.transform, "serialInputField", typeof(InputField)));
+				Placeholders.Fill(serial);
+				Placeholders.Set(c, "serialCode", serial);
+				ScrollRect view = (ScrollRect)Placeholders.MakeChild(c.transform, "scrollView", typeof(ScrollRect));
+				view.content = (RectTransform)Placeholders.MakeChild(view.transform, "content", typeof(RectTransform));
+				Placeholders.Set(c, "scrollView", view);
+			};
+			// The card get animation's spot light, a colour per genre.
+			Placeholders.Values["CardGetAnimationController.spotLightColors"] = Enumerable.Repeat(Color.white, Enum.GetValues(typeof(Card.Genre)).Length - 1).ToArray();
+			// The evolution's spot light, a colour for several characters (0) and for each.
+			Placeholders.Values["EvolutionAnimatorController.characterColor"] = Enumerable.Repeat(Color.white, Enum.GetValues(typeof(Card.Compatibility)).Length + 1).ToArray();
+			// The card tables place their icons in rows of five.
+			Placeholders.Values["PlacementSettings.maxColumnNum"] = 5;
+			const int materials = 3, maxSkillLevel = 5;
+			Placeholders.ArraySizes["EnhanceSkillAnimationController.materialIconList"] = materials;
+			Placeholders.ArraySizes["EnhanceSkillAnimationController.levelParticles"] = maxSkillLevel - 1;
+			Placeholders.ArraySizes["EnhanceSkillController.levelStars"] = maxSkillLevel;
+			Placeholders.Parts[typeof(Enhance.SkillEnhanceOrEvolution.EvolutionAnimatorController)] = c => {
+				Placeholders.Set(c, "materialRenderers", Enumerable.Range(0, materials).Select(i => Renderer(c.transform, "materialRenderers" + i, 1)).ToArray());
+				Placeholders.Set(c, "cardRenderer", Renderer(c.transform, "cardRenderer", 2));
+				foreach (string stamp in new[] { "frontStamp", "backStamp", "backStampUR" })
+				{
+					Placeholders.Set(c, stamp, Renderer(c.transform, stamp, 1));
+				}
+			};
+		}
+
+		/// <summary>A mesh renderer holding blank materials.</summary>
+		static MeshRenderer Renderer(Transform parent, string name, int materials)
+		{
+			MeshRenderer renderer = (MeshRenderer)Placeholders.MakeChild(parent, name, typeof(MeshRenderer));
+			renderer.sharedMaterials = Enumerable.Range(0, materials).Select(i => new Material((Shader)null) { name = name + i }).ToArray();
+			return renderer;
+		}
+
+		/// <summary>A button under the parent whose click the scene wires to the method.</summary>
+		static Button Wire(Transform parent, string name, UnityEngine.Events.UnityAction call)
+		{
+			Button button = (Button)Placeholders.MakeChild(parent, name, typeof(Button));
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, call);
+			return button;
+		}
+
+		/// <summary>
+		/// The sort popup: OK, cancel and the ascending switch; a sort key per RefineType ("RareRefine"); a
+		/// filter per narrowing ("CategoryFilter") with its choices ("Category2"; brands and styles from
+		/// their data), the style filter in the dress deck's popup only.
+		/// </summary>
+		static void SortParts(Component c)
+		{
+			SortPopupController sort = (SortPopupController)c;
+			Wire(c.transform, "okButton", sort.OK);
+			Wire(c.transform, "cancelButton", sort.Cancel);
+			Wire(c.transform, "ascendButton", sort.Ascend);
+			Placeholders.Set(c, "refineControllers", Enum.GetValues(typeof(RefineType)).Cast<RefineType>().Select(type => {
+				GameObject go = new GameObject(type + "Refine", typeof(RectTransform), typeof(Button));
+				go.transform.SetParent(c.transform, false);
+				RefineController refine = go.AddComponent<RefineController>();
+				Placeholders.Set(refine, "refineType", type);
+				Placeholders.Fill(go);
+				return refine;
+			}).ToArray());
+			Dictionary<NarrowType, int> choices = new Dictionary<NarrowType, int> {
+				{ NarrowType.Brand, 1 }, { NarrowType.Category, Enum.GetValues(typeof(CategoryType)).Length + 1 },
+				{ NarrowType.Idol, Enum.GetValues(typeof(GameUnit.Name)).Length + 1 }, { NarrowType.Genre, Enum.GetValues(typeof(Card.Genre)).Length },
+			};
+			if (c.name == "CardMenuPopUp" + Card.MenuPopUp.DressEditSort)
+			{
+				choices[NarrowType.Style] = 1;
+			}
+			Placeholders.Set(c, "filterControllers", choices.Select(choice => {
+				Type type = choice.Key == NarrowType.Brand ? typeof(BrandFilterController) : choice.Key == NarrowType.Style ? typeof(StyleFilterController) : typeof(FilterController);
+				GameObject go = new GameObject(choice.Key + "Filter", typeof(RectTransform));
+				go.transform.SetParent(c.transform, false);
+				FilterController filter = (FilterController)go.AddComponent(type);
+				Placeholders.Set(filter, "narrowType", choice.Key);
+				Placeholders.Set(filter, "iconButtonList", Enumerable.Range(0, choice.Value).Select(i => (IconButton)Placeholders.MakeChild(go.transform, choice.Key.ToString() + i, typeof(IconButton))).ToList());
+				Placeholders.Fill(go);
+				return filter;
+			}).ToArray());
+		}
+
+		/// <summary>The card icon the card tables clone (its level drawn on an image), its outlines, a card popup prefab per Card.MenuPopUp.</summary>
+		static void CardPrefabs(CardPopUpWindow window)
+		{
+			if (!Resources.Load<CardIconController>("BaseCard"))
+			{
+				Placeholders.ExtraComponents["CardIconController.levelNum"] = new[] { typeof(Image) };
+				Resources.Register("BaseCard", Placeholders.MakePrefab("BaseCard", typeof(CardIconController)));
+				foreach (string outline in new[] { "CardOutline", "CardOutlineA" })
+				{
+					Resources.Register(outline, Placeholders.MakePrefab(outline, typeof(Animator)));
+				}
+			}
+			Dictionary<Card.MenuPopUp, Type> popUps = new Dictionary<Card.MenuPopUp, Type> {
+				{ Card.MenuPopUp.Regist, typeof(RegistPopUpController) }, { Card.MenuPopUp.Sort, typeof(SortPopupController) },
+				{ Card.MenuPopUp.EditSort, typeof(SortPopupController) }, { Card.MenuPopUp.CollectionSort, typeof(SortPopupController) },
+				{ Card.MenuPopUp.DeckConfirm, typeof(DeckConfirmPopUpController) }, { Card.MenuPopUp.DeckRecommend, typeof(DeckRecommendPopUpController) },
+				{ Card.MenuPopUp.DeckSelectRecommend, typeof(DeckSelectRecommendPopUpController) }, { Card.MenuPopUp.BonusEditDetail, typeof(EditBonusDetailPopUpController) },
+				{ Card.MenuPopUp.BonusSelectDetail, typeof(SelectBonusDetailPopUpController) }, { Card.MenuPopUp.SeriesList, typeof(SeriesListPopUpController) },
+				{ Card.MenuPopUp.Detail, typeof(DetailPopUpController) }, { Card.MenuPopUp.SkillEnhanceCard, typeof(EnhanceSkillPopUpController) },
+				{ Card.MenuPopUp.DressDetail, typeof(DressDetailPopUpController) }, { Card.MenuPopUp.DressEditSort, typeof(SortPopupController) },
+				{ Card.MenuPopUp.PrevDeck, typeof(PrevDeckPopUpController) }, { Card.MenuPopUp.DressBattleMatchTable, typeof(DressBattleMatchTable) },
+				{ Card.MenuPopUp.UserCardFullAttention, typeof(Gacha.CardFullAttention) },
+			};
+			Placeholders.Set(window, "popUpList", popUps.Select(p => (BasePopUpController)Placeholders.MakePrefab("CardMenuPopUp" + p.Key, p.Value)).ToArray());
 		}
 
 		/// <summary>The exchange screen's four card slots (center, right, back, left), each a card image with its message and stamp.</summary>
@@ -439,10 +638,6 @@ namespace Player
 			Placeholders.ArrayNames["FaceModel.childs"] = new[] { "RightIris_BB", "LeftIris_BB", "RightEye_BB", "LeftEye_BB" };
 			Placeholders.Values["FaceModel.tallRate"] = 1f;
 			Placeholders.Values["CharaModel.motionData"] = MotionData(charas);
-			// The deck's card slots and genre icons, one per deck part.
-			string[] parts = Enum.GetNames(typeof(PartsType));
-			Placeholders.ArrayNames["DeckSettingController.deckRes"] = parts;
-			Placeholders.ArraySizes["DeckCardGenreController.genreImage"] = parts.Length;
 			// The deck select's flick cards fly off by their animation.
 			Placeholders.ExtraComponents["SelectDeckController.flickCardPrefab"] = new[] { typeof(Animator) };
 			Placeholders.ExtraComponents["SelectDeckController.flickCardThreePrefab"] = new[] { typeof(Animator) };
