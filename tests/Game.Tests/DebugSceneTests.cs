@@ -37,6 +37,7 @@ namespace Game.Tests
 			EngineLoop.Reset();
 			Application.persistentDataPath = Path.Combine(folder, "app");
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
 		}
 
@@ -49,19 +50,7 @@ namespace Game.Tests
 
 		static void Until(Func<bool> done)
 		{
-			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(2); return done(); }, 10000), SceneManager.GetActiveScene().name + " " + LoginController.IsGetUserInfo + " " + Player.Screen.Texts());
-		}
-
-		/// <summary>Waits for the live data and the models; a failed download is retried from its popup, as a player would.</summary>
-		static void UntilLoaded(Func<bool> done)
-		{
-			Until(() => {
-				if (Player.Screen.Texts().Contains("detailText: SystemError.DownloadAsset"))
-				{
-					Player.Screen.Click("popupOk");
-				}
-				return done();
-			});
+			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return done(); }, 6000), SceneManager.GetActiveScene().name + " " + Player.Screen.Tree());
 		}
 
 		static void BackToTop(string button)
@@ -90,7 +79,7 @@ namespace Game.Tests
 		public void TheSpecialEffectViewerPlaysAFanServiceThenGoesBackToTheTitle()
 		{
 			Player.Program.Start("SpecialEffectViewer");
-			UntilLoaded(() => Object.FindObjectOfType<LiveUnit>() != null && LiveUnit.EventModel != null && LiveUnit.IsLoadingFinished);
+			Until(() => Object.FindObjectOfType<LiveUnit>() != null && LiveUnit.EventModel != null && LiveUnit.IsLoadingFinished);
 			EngineLoop.Run(5);
 			Player.Screen.Click("playFanserBtn");
 			Until(() => LiveData.ActiveFanserData != null && LiveData.ActiveFanserData.id == 0 && GameObject.Find("canvasGroup") == null);
@@ -102,7 +91,7 @@ namespace Game.Tests
 		public void TheViewerShowsACharacterInItsCostumeOnAStagePlayingAMotion()
 		{
 			Player.Program.Start("Viewer");
-			UntilLoaded(() => Object.FindObjectOfType<LiveUnit>() != null && LiveUnit.OshimenUnit != null && LiveUnit.IsLoadingFinished && Object.FindObjectOfType<TransitionManager>() != null);
+			Until(() => Object.FindObjectOfType<LiveUnit>() != null && LiveUnit.OshimenUnit != null && LiveUnit.IsLoadingFinished && Object.FindObjectOfType<TransitionManager>() != null);
 			// The settings' costume (blank art) is loaded on the model.
 			Assert.False(LiveUnit.IsLoadingError);
 			EngineLoop.Run(5);
