@@ -37,7 +37,6 @@ namespace Game.Tests
 			EngineLoop.Reset();
 			Application.persistentDataPath = Path.Combine(folder, "app");
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
 		}
 
