@@ -22,7 +22,7 @@ namespace Player
 			Placeholders.PrefabFields.Add("Top.registLandalin");
 			Placeholders.PrefabFields.Add("GameGenerator.controller");
 			// The buttons the tutorial picks up carry its marker (object id 0).
-			foreach (string field in new[] { "MenuTop.gachaButton", "Menu.homeButton", "MenuFooter.decisionBtn", "BaseDeckController.recommendButton", "PackBoardController.playButton",
+			foreach (string field in new[] { "MenuTop.gachaButton", "Menu.homeButton", "MenuFooter.decisionBtn", "BaseDeckController.recommendButton", "DeckSelectRecommendPopUpController.yesButton", "PackBoardController.playButton",
 				"ScenarioCornerListItem.readButton", "StoryData.readButton" })
 			{
 				Placeholders.ExtraComponents[field] = new[] { typeof(TutorialObject) };
