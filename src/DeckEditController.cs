@@ -116,7 +116,7 @@ public class DeckEditController : BaseDeckController
 				systemError = SystemErrorType.DownloadAsset;
 			}
 
-			Init(finished);
+			base.Init(finished);
 
 			// ネットワークエラーが発生したとき、初期化に失敗していると思う。
 			if (IsInitFailed)
