@@ -93,15 +93,19 @@ namespace Game.Tests
 		/// <summary>Waits for the tutorial's message and taps it away.</summary>
 		static void TapMessage(string text)
 		{
-			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains(text), 3600), Player.Screen.Texts());
+			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains(text), 3600), text + " " + SceneManager.GetActiveScene().name + " " + Player.Screen.Texts());
 			EngineLoop.Run(200);
 			Input.PressMouseButton(0, Vector3.zero);
 			EngineLoop.Run(2);
 			Input.ReleaseMouseButton(0);
 		}
 
+		/// <summary>
+		/// A new game on the shipped data, typed as the README's first example: home, a live, the
+		/// story, the gacha and home, each save point kept on the way, then the registration and the menu.
+		/// </summary>
 		[Fact]
-		public void ANewGameWalksHomeSavingItsPointsAndOnToTheLiveList()
+		public void ANewGameWalksTheWholeRouteToTheRegistrationAndTheMenu()
 		{
 			File.WriteAllText(dataFile, shippedData);
 			Title();
@@ -109,20 +113,37 @@ namespace Game.Tests
 			TapMessage("This is your home.");
 			Assert.Equal(1, UserDataLoader.SaveData.TutorialSavePointId);
 			TapMessage("Let's play a live.");
-			Assert.Equal(2, UserDataLoader.SaveData.TutorialSavePointId);
-			Click("liveButton");
-			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("musicTitle: Song"), 3600), Player.Screen.Texts());
-		}
-
-		[Fact]
-		public void TakenUpAtItsLastSavePointTheTutorialEndsAtTheRegistrationKeepingThePickedCard()
-		{
-			File.WriteAllText(dataFile, shippedData);
-			UserDataLoader.SaveData.TutorialSavePointId = 6;
-			UserDataLoader.SaveData.TutorialGachaCardIndex = 2;
-			Title();
-			Assert.True(EngineLoop.RunUntil(() => TutorialManager.IsEnd && Player.Screen.Texts().Contains("Top.NickNameInputMessage"), 3600), Player.Screen.Texts());
-			Assert.Equal(2, UserDataLoader.SaveData.TutorialGachaCardIndex);
+			var route = new[] {
+				(2, "click liveButton,click decisionBtn,click rightButton,click closeButton,click recommendButton,click yesButton,click decisionBtn", "Flick the card up"),
+				(3, "press 320 300,move 320 600,release,frames 1800,tap,tap,click decisionBtn,click decisionBtn", "The story opens here."),
+				(4, "click readButton,click readButton,click nextButton,click nextButton,click nextButton,click nextButton,click nextButton,click nextButton", "Let's get a new card."),
+				(5, "click gachaButton,click playButton,click popupOk,frames 120,tap,frames 120,tap", "You got a card!"),
+				(5, "click popupNo,frames 200,click homeButton", "Now register your name."),
+				(6, "frames 300,input inputField Ｈａｎａｋｏ,click nextButton,click okButton", null) };
+			foreach (var (savePoint, commands, message) in route)
+			{
+				Assert.True(EngineLoop.RunUntil(() => savePoint == UserDataLoader.SaveData.TutorialSavePointId, 600), savePoint + " " + Menu.CurMenuType + " " + Player.Screen.Texts());
+				foreach (string command in commands.Split(','))
+				{
+					if (command.StartsWith("click "))
+					{
+						// A pickup arms its button after the step's wait.
+						EngineLoop.Run(90);
+						Click(command.Substring(6));
+					}
+					else
+					{
+						new Player.Screen().Execute(command);
+					}
+				}
+				if (message != null)
+				{
+					TapMessage(message);
+				}
+			}
+			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 1200), Player.Screen.Texts());
+			Assert.True(TutorialManager.IsEnd);
+			Assert.InRange(UserDataLoader.SaveData.TutorialGachaCardIndex, 1, 3);
 		}
 
 		/// <summary>
