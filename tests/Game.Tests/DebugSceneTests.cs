@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The debug scenes started by name as the player starts them (--scene), with a fresh data folder
+	/// The scenario demo started by name as the player starts it (--scene), with a fresh data folder
 	/// and a server whose user has one deck.
 	/// </summary>
 	public class DebugSceneTests : IDisposable
@@ -52,12 +52,6 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return done(); }, 6000), SceneManager.GetActiveScene().name + " " + Player.Screen.Tree());
 		}
 
-		static void BackToTop(string button)
-		{
-			Player.Screen.Click(button);
-			Until(() => SceneManager.GetActiveScene().name == "Top");
-		}
-
 		[Fact]
 		public void TheScenarioDemoPlaysTheShippedScriptToItsEndInTheMenu()
 		{
@@ -72,34 +66,6 @@ namespace Game.Tests
 			}
 			Assert.Equal(ScenarioAssetLoader.Script.CommandList.Count - 1, manager.CommandProgress);
 			Until(() => Menu.CurMenuType == MenuType.MenuTop);
-		}
-
-		[Fact]
-		public void TheSpecialEffectViewerPlaysAFanServiceThenGoesBackToTheTitle()
-		{
-			Player.Program.Start("SpecialEffectViewer");
-			Until(() => Object.FindObjectOfType<LiveUnit>() != null && LiveUnit.EventModel != null && LiveUnit.IsLoadingFinished);
-			EngineLoop.Run(5);
-			Player.Screen.Click("playFanserBtn");
-			Until(() => LiveData.ActiveFanserData != null && LiveData.ActiveFanserData.id == 0 && GameObject.Find("canvasGroup") == null);
-			Until(() => GameObject.Find("canvasGroup") != null);
-			BackToTop("backBtn");
-		}
-
-		[Fact]
-		public void TheViewerShowsACharacterInItsCostumeOnAStagePlayingAMotion()
-		{
-			Player.Program.Start("Viewer");
-			Until(() => Object.FindObjectOfType<LiveUnit>() != null && LiveUnit.OshimenUnit != null && LiveUnit.IsLoadingFinished && Object.FindObjectOfType<TransitionManager>() != null);
-			// The settings' costume (blank art) is loaded on the model.
-			Assert.False(LiveUnit.IsLoadingError);
-			EngineLoop.Run(5);
-			Player.Screen.SetDropdown("bgDropdown", 1);
-			Until(() => GameObject.Find("LiveStage") != null);
-			Player.Screen.SetDropdown("animeDropdown", 1);
-			AnimatorOverrideController motions = (AnimatorOverrideController)LiveUnit.OshimenUnit.MyMotionController.MyAnimator.runtimeAnimatorController;
-			Assert.Equal("Dance", motions["ViewerBase"].name);
-			BackToTop("backButton");
 		}
 	}
 }

@@ -42,12 +42,13 @@ namespace Game.Tests
 			{
 				f.SetValue(null, null);
 			}
-			// The game keeps what it loads for its whole run, and pools its popup windows; a fresh start has neither.
+			// The game keeps what it loads and the bundles it opened for its whole run, and pools its popup windows; a fresh start has none.
 			foreach (FieldInfo f in typeof(ResourceManager).GetFields(Statics).Where(f => typeof(System.Collections.IDictionary).IsAssignableFrom(f.FieldType)))
 			{
 				((System.Collections.IDictionary)f.GetValue(null))?.Clear();
 			}
 			((System.Collections.IList)typeof(PopupWindowManager).GetField("popupInfoList", Statics).GetValue(null)).Clear();
+			AssetBundleBuilder.AssetBundleManager.LoadingAssetList.Clear();
 		}
 
 		static bool IsPlain(Type t)
