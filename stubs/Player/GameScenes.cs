@@ -494,37 +494,17 @@ namespace Player
 			return slider;
 		}
 
-		/// <summary>Joins a button's or a slider's event to a method of a component of the same prefab, as a scene file's listener does.</summary>
+		/// <summary>Joins a button's or a slider's event to a method of a component of the same prefab, as a scene file's persistent listener does.</summary>
 		static void Join(Selectable source, Component target, string method)
 		{
-			PersistentCall call = source.gameObject.AddComponent<PersistentCall>();
-			call.source = source;
-			call.target = target;
-			call.method = method;
-		}
-
-		/// <summary>
-		/// A listener the scene file holds (Unity's persistent call): the object and the method's name are
-		/// kept, so each copy of a prefab joins its own objects when it wakes.
-		/// </summary>
-		public class PersistentCall : MonoBehaviour
-		{
-			public Selectable source;
-			public Component target;
-			public string method;
-
-			void Awake()
+			Slider slider = source as Slider;
+			if (slider != null)
 			{
-				System.Reflection.MethodInfo m = target.GetType().GetMethod(method);
-				Slider slider = source as Slider;
-				if (slider != null)
-				{
-					slider.onValueChanged.AddListener(v => m.Invoke(target, new object[] { v }));
-				}
-				else
-				{
-					((Button)source).onClick.AddListener(() => m.Invoke(target, null));
-				}
+				UnityEditor.Events.UnityEventTools.AddPersistentListener(slider.onValueChanged, (UnityEngine.Events.UnityAction<float>)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction<float>), target, method));
+			}
+			else
+			{
+				UnityEditor.Events.UnityEventTools.AddPersistentListener(((Button)source).onClick, (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, method));
 			}
 		}
 

@@ -12,7 +12,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
-			InvokePersistent();
+			InvokePersistent(typeof(UnityAction));
 			foreach (Delegate call in Calls())
 			{
 				((UnityAction)call)();
@@ -29,6 +29,7 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
+			InvokePersistent(typeof(UnityAction<T0>), arg0);
 			foreach (Delegate call in Calls())
 			{
 				((UnityAction<T0>)call)(arg0);

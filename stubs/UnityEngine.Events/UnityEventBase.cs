@@ -26,14 +26,22 @@ namespace UnityEngine.Events
 			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
 		}
 
-		/// <summary>Raises the persistent calls (those without arguments) whose target still stands.</summary>
-		protected void InvokePersistent()
+		/// <summary>Raises the persistent calls whose target still stands, each with the event's arguments.</summary>
+		protected void InvokePersistent(Type action, params object[] args)
 		{
 			foreach (PersistentCall call in m_PersistentCalls.ToArray())
 			{
 				if (call.target != null)
 				{
-					((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), call.target, call.methodName))();
+					try
+					{
+						Delegate.CreateDelegate(action, call.target, call.methodName).DynamicInvoke(args);
+					}
+					catch (System.Reflection.TargetInvocationException e)
+					{
+						// The listener's own exception, as a direct call would throw it.
+						System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+					}
 				}
 			}
 		}

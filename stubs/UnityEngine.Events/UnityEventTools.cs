@@ -12,5 +12,11 @@ namespace UnityEditor.Events
 		{
 			unityEvent.AddPersistentCall((Object)call.Target, call.Method.Name);
 		}
+
+		/// <summary>Adds a persistent call of the method to the event, raised with the event's argument.</summary>
+		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call)
+		{
+			unityEvent.AddPersistentCall((Object)call.Target, call.Method.Name);
+		}
 	}
 }
