@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using Server;
 using UnityEngine;
@@ -29,12 +27,7 @@ namespace Game.Tests
 		{
 			serverData = Path.Combine(folder, "server");
 			Directory.CreateDirectory(serverData);
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			server = new GameServer(port, serverData);
-			server.Start();
+			server = TestServer.Start(serverData);
 		}
 
 		public void Dispose()

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using CRI.Adx2;
 using Gacha;
@@ -27,12 +25,7 @@ namespace Game.Tests
 		{
 			Directory.CreateDirectory(folder);
 			UserDataLoader.SaveData.TutorialSavePointId = -1;
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			server = new GameServer(port, folder);
-			server.Start();
+			server = TestServer.Start(folder);
 			EngineLoop.Reset();
 			Application.persistentDataPath = folder;
 			typeof(SingletonClass<NetworkSetting>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);

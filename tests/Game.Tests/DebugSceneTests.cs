@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using Scenario;
 using Server;
@@ -28,12 +26,7 @@ namespace Game.Tests
 			Directory.CreateDirectory(Path.Combine(folder, "server", "title"));
 			File.WriteAllText(Path.Combine(folder, "server", "title", "get_user.json"), "{\"card_list\": [{\"card_id\": \"c2\", \"category\": 2, \"pile_count\": 1}, {\"card_id\": \"c3\", \"category\": 4, \"pile_count\": 1}, {\"card_id\": \"c4\", \"category\": 1, \"pile_count\": 1}, {\"card_id\": \"c5\", \"category\": 5, \"pile_count\": 1}],"
 				+ " \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"c2,c3,c5,c4\"}]}");
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			server = new GameServer(port, Path.Combine(folder, "server"));
-			server.Start();
+			server = TestServer.Start(Path.Combine(folder, "server"));
 			EngineLoop.Reset();
 			Application.persistentDataPath = Path.Combine(folder, "app");
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);

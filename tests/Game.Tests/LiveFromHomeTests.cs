@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using Server;
 using UnityEngine;
@@ -26,12 +24,7 @@ namespace Game.Tests
 		{
 			Directory.CreateDirectory(Path.Combine(folder, "server", "live"));
 			File.WriteAllText(Path.Combine(folder, "server", "live", "list.json"), "{\"user_data\": {\"stamina\": 50}, \"music_list\": [{\"music_id\": 1, \"music_type\": 1, \"name\": \"Song\", \"play_mode\": 1, \"genre\": 1, \"level_list\": [{\"master_id\": 7, \"level_type\": 1, \"level\": 1, \"use_stamina\": 10}]}]}");
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			server = new GameServer(port, Path.Combine(folder, "server"));
-			server.Start();
+			server = TestServer.Start(Path.Combine(folder, "server"));
 		}
 
 		public void Dispose()

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using Server;
 using UnityEngine;
@@ -25,12 +23,7 @@ namespace Game.Tests
 		public MenuNavigationTests()
 		{
 			Directory.CreateDirectory(folder);
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			server = new GameServer(port, null);
-			server.Start();
+			server = TestServer.Start(null);
 		}
 
 		public void Dispose()

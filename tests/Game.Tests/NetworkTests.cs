@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -27,12 +25,7 @@ namespace Game.Tests
 			Directory.CreateDirectory(folder);
 			UserDataLoader.SaveData.TutorialSavePointId = -1;
 			
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			server = new GameServer(port, folder);
-			server.Start();
+			server = TestServer.Start(folder);
 			StartClient();
 		}
 

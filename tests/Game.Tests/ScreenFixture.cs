@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using Server;
 using UnityEngine;
@@ -32,12 +30,7 @@ namespace Game.Tests
 			Application.persistentDataPath = folder;
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			UserDataLoader.SaveData.TutorialSavePointId = -1;
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			server = new GameServer(port, folder);
-			server.Start();
+			server = TestServer.Start(folder);
 			Resources.Load<NwConfig>("NwConfig").BaseURL = server.Url;
 			var prefab = (GameController)typeof(Player.SceneList).GetMethod("GameControllerPrefab", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 			SingletonMonoBehaviour<GameController>.MakeInstance(prefab);

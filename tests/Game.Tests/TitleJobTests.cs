@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using Server;
 using UnityEngine;
@@ -27,12 +25,7 @@ namespace Game.Tests
 		public TitleJobTests()
 		{
 			Directory.CreateDirectory(folder);
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			server = new GameServer(port, Path.Combine(folder, "server"));
-			server.Start();
+			server = TestServer.Start(Path.Combine(folder, "server"));
 			Reply("title/bnmigration_info", "{\"landalin_url\": \"https://id.example/migrate\"}");
 			Reply("title/bnlogin_info", "{\"landalin_url\": \"https://id.example/link\"}");
 		}
