@@ -394,6 +394,8 @@ namespace Player
 			Placeholders.Values["LiveSelectJacketManager.revisionRate"] = 10f;
 			// The carousel takes drags over the whole screen.
 			Placeholders.Parts[typeof(LiveSelectJacketManager)] = jackets => ((RectTransform)jackets.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
+			// The event boost popup's row is a button.
+			Placeholders.ExtraComponents["ChangeStaminaRate.listItem"] = new[] { typeof(Button) };
 		}
 
 		/// <summary>
