@@ -19,18 +19,11 @@ namespace Game.Tests
 				+ "{\"exchange_shop_item_id\": 3, \"item_type\": 6, \"limit_count\": 5, \"need_exchange_point\": 20, \"possession_count\": 99},"
 				+ "{\"exchange_shop_item_id\": 4, \"item_type\": 1, \"limit_count\": 5, \"need_exchange_point\": 60, \"possession_count\": 99}]}");
 			Reply("exchange/shop_buy", "{}");
-			ItemExchangeShop shop = Open<ItemExchangeShop>(MenuType.ItemExchangeShop, s => Player.Placeholders.Set(s, "tabButtons", Buttons(s, "tab", 3)));
+			ItemExchangeShop shop = Start<ItemExchangeShop>(MenuType.ItemExchangeShop);
 			var rows = ((Transform)Get(shop, "contentTarget")).GetComponentsInChildren<ItemExchangeShopItemList>();
 			Assert.Equal(new[] { false, true, true, true }, rows.Select(r => ((GameObject)Get(r, "alertObj")).activeSelf));
 			Assert.Equal(new[] { TextType.ExchangeShop.LimitMax, TextType.ExchangeShop.PossessionMax, TextType.ExchangeShop.Shortage }.Select(t => TextManager.Get(t)), rows.Skip(1).Select(r => ((Text)Get(r, "alertText")).text));
 
-			// The confirm and complete prefabs as their files hold them.
-			foreach (string prefab in new[] { "exchangeConfirmPrefab", "exchangeCompletePrefab" })
-			{
-				Component part = (Component)Get(rows[0], prefab);
-				Player.Placeholders.Fill(part.gameObject);
-				Player.Placeholders.Fill(((Component)Get(part, "iconPrefab")).gameObject);
-			}
 			Click((Button)Get(rows[0], "button"));
 			ItemExchangeShopConfirm confirm = Object.FindObjectOfType<ItemExchangeShopConfirm>();
 			Click((Button)Get(confirm, "unitsPlusButton"));

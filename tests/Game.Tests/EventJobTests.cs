@@ -1,7 +1,5 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using VELBEVEX;
 using Xunit;
@@ -9,56 +7,19 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	/// <summary>Event top and rankings: the event's reply, its assets from the event bundle, the ranking lists.</summary>
-	public class EventJobTests : ScreenFixture, System.IDisposable
+	/// <summary>Event top and rankings: the event's reply, its assets from the shipped event bundle, the ranking lists.</summary>
+	public class EventJobTests : ScreenFixture
 	{
-		readonly string bundle = Path.Combine(Resources.RootPath, "eventjobtest_7");
-		readonly AssetName names = GameMaster.GetData<AssetName>();
-		readonly string[] fields = { "eventDataFormat", "eventBackGroundPath", "eventEndBackGroundPath", "eventRuleDataPath", "eventHelpListPath", "eventTransitShopPath", "eventPointTextSpritePath", "eventSelectLiveBackGround" };
-		readonly object[] kept;
-
-		/// <summary>The event's bundle: background, rule data (with its two textures), help list and sprites.</summary>
 		public EventJobTests()
 		{
-			kept = fields.Select(f => Get(names, f)).ToArray();
-			string[] values = { "eventjobtest_{0}", "bg", "endbg", "rule", "help", "shop", "point", "bg" };
-			for (int i = 0; i < fields.Length; i++)
-			{
-				Player.Placeholders.Set(names, fields[i], values[i]);
-			}
-			Directory.CreateDirectory(bundle);
-			foreach (string asset in new[] { "bg", "help", "shop", "point" })
-			{
-				File.WriteAllText(Path.Combine(bundle, asset + ".json"), "{}");
-			}
-			File.WriteAllText(Path.Combine(bundle, "rule.json"), "{\"dedicateCardsTexture\": \"eventjobtest_7/bg\", \"specialAwardsTexture\": \"eventjobtest_7/bg\"}");
-			EventLiveTopController.SelectEventId = 7;
-		}
-
-		public new void Dispose()
-		{
-			for (int i = 0; i < fields.Length; i++)
-			{
-				Player.Placeholders.Set(names, fields[i], kept[i]);
-			}
-			Directory.Delete(bundle, true);
-			base.Dispose();
-		}
-
-		/// <summary>The screen's buttons show their images, as in the scene.</summary>
-		static void Images(Component screen)
-		{
-			foreach (Button button in screen.GetComponentsInChildren<Button>(true))
-			{
-				button.targetGraphic = button.gameObject.AddComponent<Image>();
-			}
+			EventLiveTopController.SelectEventId = 1;
 		}
 
 		[Fact]
 		public void TheEventTopShowsTheEventsRankAndNextReward()
 		{
-			Reply("live/event_info", "{\"user_data\": {\"live_ticket\": 3}, \"event_data\": {\"event_id\": 7, \"event_type\": 2, \"open_type\": 1, \"event_point\": 1200, \"ranking\": 0, \"need_ranking_event_point\": 50, \"is_use_live_ticket\": true, \"point_reward_list\": [{\"event_point\": 1000, \"item_name\": \"a\"}, {\"event_point\": 1500, \"item_name\": \"b\"}]}}");
-			EventLiveTopController top = Open<EventLiveTopController>(MenuType.EventLiveTop, Images);
+			Reply("live/event_info", "{\"user_data\": {\"live_ticket\": 3}, \"event_data\": {\"event_id\": 1, \"event_type\": 2, \"open_type\": 1, \"event_point\": 1200, \"ranking\": 0, \"need_ranking_event_point\": 50, \"is_use_live_ticket\": true, \"point_reward_list\": [{\"event_point\": 1000, \"item_name\": \"a\"}, {\"event_point\": 1500, \"item_name\": \"b\"}]}}");
+			EventLiveTopController top = Start<EventLiveTopController>(MenuType.EventLiveTop);
 			Assert.Equal("b", ((Text)Get(top, "nextRewardName")).text);
 			Assert.Equal(EventLiveTopController.OpenType.Opened, EventLiveTopController.OpenStatus);
 			Assert.True(((Button)Get(top, "moveLive")).enabled);
@@ -66,9 +27,7 @@ namespace Game.Tests
 			Assert.Equal(string.Format(TextManager.Get(TextType.EventRanking.NoRankIn), 50), Get(top, "rankString"));
 
 			Reply("live/event_ranking_info", "{\"event_ranking_data\": {\"ranking\": 0, \"user_ranking_info_list\": [{\"user_code\": \"A1\", \"ranking\": 1}, {\"user_code\": \"B2\", \"ranking\": 2}]}}");
-			SceneManager.SceneBuilder = Player.SceneList.Build;
-			Click((Button)Get(Get(top, "eventRanking"), "detailButton"));
-			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.EventRanking && !Menu.IsChanging, 600));
+			Tap("detailButton", () => Menu.CurMenuType == MenuType.EventRanking && !Menu.IsBusy);
 			EventRanking ranking = Object.FindObjectOfType<EventRanking>();
 			Assert.Equal(2, ((Transform)Get(ranking, "listTarget")).childCount);
 			Assert.Equal(string.Format(TextManager.Get(TextType.EventRanking.NoRankIn), 50), ((Text)Get(ranking, "myNoRankText")).text);
@@ -77,7 +36,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheRankingsShowTheirRowsAndBorderListAndTheScoreRankingItsRewards()
 		{
-			Reply("live/event_info", "{\"event_data\": {\"event_id\": 7, \"event_type\": 2, \"open_type\": 1, \"event_point\": 1200, \"has_score_ranking\": true, \"point_reward_list\": []}}");
+			Reply("live/event_info", "{\"event_data\": {\"event_id\": 1, \"event_type\": 2, \"open_type\": 1, \"event_point\": 1200, \"has_score_ranking\": true, \"point_reward_list\": []}}");
 			Reply("live/event_ranking_info", "{\"event_ranking_data\": {\"ranking\": 3, \"user_ranking_info_list\": [{\"user_name\": \"Aoi\", \"ranking\": 1, \"illust_card_id\": \"\"}, {\"user_name\": \"Beni\", \"ranking\": 2}, {\"user_name\": \"Hanako\", \"ranking\": 3, \"is_my_account\": true}]}, \"ranking_border_data\": {\"border_player_info_list\": [{\"user_name\": \"Dai\", \"ranking\": 100}, {\"user_name\": \"Emi\", \"ranking\": 1000}]}}");
 			string level = "\"score_ranking_data\": {\"score\": 80000, \"ranking\": 12, \"user_ranking_info_list\": [{\"user_name\": \"Aoi\", \"ranking\": 1}]}, \"ranking_border_data\": {\"border_player_info_list\": []}";
 			Reply("live/event_score_ranking_info", "{\"score_ranking_list\": [{\"music_name\": \"Song\", \"level_type\": 2, " + level + "}, {\"level_type\": 3, " + level + "}]}");
@@ -92,6 +51,18 @@ namespace Game.Tests
 			Tap("rewardButton", () => Object.FindObjectsOfType<RankingRewardGroup>().Length == 2);
 			Assert.Contains("rewardItemName: Medal", Player.Screen.Texts());
 			Assert.All(Object.FindObjectsOfType<Icon.IconBoard>(), icon => Assert.NotNull(Get(icon, "iconImage")));
+		}
+
+		[Fact]
+		public void TheBoostRateListCostsRatePercentOfTheTicketsAndGreysOutRowsBeyondTheTickets()
+		{
+			Reply("live/event_info", "{\"event_data\": {\"event_id\": 1, \"event_type\": 2, \"open_type\": 1, \"is_use_live_ticket\": true}}");
+			Reply("live/list", "{\"user_data\": {\"live_ticket\": 40, \"event_boost_second\": 600}, \"music_list\": [{\"music_id\": 1, \"music_type\": 2, \"play_mode\": 1, \"genre\": 1, \"brand\": 1, \"level_list\": [{\"master_id\": 7, \"level_type\": 1, \"level\": 1, \"use_live_ticket\": 20, \"boost_rates\": \"100,150,250\", \"event_point_icon_list\": [{\"item_id\": \"0\"}]}]}]}");
+			Start<EventLiveTopController>(MenuType.EventLiveTop);
+			Tap("moveLive", () => Menu.CurMenuType == MenuType.LiveSelect && !Menu.IsBusy);
+			Tap("decisionBtn", () => Object.FindObjectsOfType<StaminaRateList>().Length == 3);
+			Assert.Equal(new[] { true, true, false }, Object.FindObjectsOfType<StaminaRateList>().Select(r => r.GetComponent<Button>().interactable));
+			Tap("listItem(Clone)#2", () => LivePlayData.SaveData.StaminaRate == 150);
 		}
 	}
 }

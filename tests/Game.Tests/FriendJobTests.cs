@@ -15,7 +15,7 @@ namespace Game.Tests
 		public void TheFriendScreenOpensOnTheListTabWithTheServersFriends()
 		{
 			Reply("friend/list", "{\"friend_list\": [{\"user_code\": \"A1\", \"user_name\": \"Aoi\", \"user_level\": 3}, {\"user_code\": \"B2\", \"user_name\": \"Beni\", \"is_greeting\": true}], \"show_count\": 2, \"friend_count\": 2}");
-			Friend friend = Open<Friend>(MenuType.Friend, f => Player.Placeholders.Set(f, "tabButtons", Buttons(f, "tab", 5)));
+			Friend friend = Start<Friend>(MenuType.Friend);
 			Transform list = (Transform)Get(Get(friend, "viewController"), "listTarget");
 			Assert.Equal(2, list.childCount);
 			Assert.Equal(Friend.TabKind.List, (Friend.TabKind)Get(friend, "selectTab"));
@@ -24,9 +24,8 @@ namespace Game.Tests
 		[Fact]
 		public void TheSearchNameIsCutToTheNicknameLimitAndARefusedNameKeepsThePreviousOne()
 		{
-			Button[] tabs = null;
-			Friend friend = Open<Friend>(MenuType.Friend, f => Player.Placeholders.Set(f, "tabButtons", tabs = Buttons(f, "tab", 5)));
-			Click(tabs[(int)Friend.TabKind.Search]);
+			Friend friend = Start<Friend>(MenuType.Friend);
+			Tap("SearchTab");
 			InputField name = (InputField)Get(Get(friend, "searchController"), "inputNameField");
 			name.text = "\uFF28\uFF41\uFF4E\uFF41\uFF4B\uFF4F\uFF39\uFF41\uFF4D\uFF41\uFF44\uFF41";
 			Assert.Equal("\uFF28\uFF41\uFF4E\uFF41\uFF4B\uFF4F\uFF39\uFF41\uFF4D\uFF41", name.text);
@@ -49,8 +48,7 @@ namespace Game.Tests
 		[Fact]
 		public void RequestAndApprovalLimitsShowTheirMessagesAndACancelledRequestIsRemoved()
 		{
-			UserDataLoader.SaveData.IsReadFriendRule = true;
-			Open<Friend>(MenuType.Friend, f => Player.Placeholders.Set(f, "tabButtons", Buttons(f, "tab", 5)));
+			Start<Friend>(MenuType.Friend);
 			bool succeeded = false;
 			FriendPopup.PopupRequestStatus((int)FriendPopup.RequestStatusCode.Succeed, "Aoi", () => succeeded = true);
 			Assert.True(succeeded);

@@ -23,7 +23,7 @@ namespace Game.Tests
 			var cards = SingletonClass<CardDataManager>.Instance.CardList;
 			cards.Clear();
 			cards.AddRange(new[] { Card("u1", 15, "1"), Card("s1", 11, "1"), Card("u2", 18, "2"), Card("u3", 18, "1") });
-			HomeIllustChangeController screen = OpenScene<HomeIllustChangeController>(MenuType.HomeIllustChange);
+			HomeIllustChangeController screen = Start<HomeIllustChangeController>(MenuType.HomeIllustChange);
 			var shown = ((System.Collections.IList)Get(screen, "illustObjectList")).Cast<IllustCardController>().ToList();
 			Assert.Equal(new[] { "", "u3", "u1" }, shown.Select(i => i.IllustId));
 			Reply("home/change_illust", "{\"illust_card_id\": \"u1\"}");

@@ -15,7 +15,9 @@ namespace Game.Tests
 		public void HomeStartsAndOpensTheEntryPopupsOneAfterAnother()
 		{
 			Reply("home/index", "{\"comeback_item_message\": \"back\", \"approval_count\": 2, \"message_data\": {\"first_voice_id\": 1, \"first_message\": \"hi\"}, \"notification_list\": [{\"message\": \"n1\"}, null, {\"message\": \"n2\"}]}");
-			MenuTop top = Open<MenuTop>(MenuType.MenuTop);
+			UserDataLoader.SaveData.IsManualAlreadys = new bool[0];
+			UserDataLoader.SaveData.IsReadIllustChangeRule = false;
+			MenuTop top = Start<MenuTop>(MenuType.MenuTop);
 			Assert.True(((GameObject)Get(top, "approvalFriendNum")).activeSelf);
 			var shown = new List<string>();
 			MonoBehaviour popup = null;
@@ -36,7 +38,7 @@ namespace Game.Tests
 		public void HomeWithAnEventShowsTheEventButtonWithItsBlankIcon()
 		{
 			Reply("home/index", "{\"event_id\": 3}");
-			MenuTop top = Open<MenuTop>(MenuType.MenuTop);
+			MenuTop top = Start<MenuTop>(MenuType.MenuTop);
 			Button eventButton = (Button)Get(top, "eventButton");
 			Assert.True(eventButton.gameObject.activeSelf);
 			Assert.NotNull(eventButton.image.sprite);

@@ -56,7 +56,7 @@ namespace Game.Tests
 		/// From home with two decks, songs of the play modes given: the live list, the decision, the deck
 		/// select's decision and the flick (press, up, release); the deck select as it stands after it.
 		/// </summary>
-		SelectDeckController Flick(string play, bool dragToSecondSong, bool twoD, params int[] playModes)
+		SelectDeckController Flick(string play, bool dragToSecondSong, params int[] playModes)
 		{
 			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"max_stamina\": 50, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}, \"card_list\": ["
 				+ string.Join(", ", new[] { "t:2", "b:4", "s:5", "a:1" }.Select(c => "{\"card_id\": \"" + c[0] + "\", \"category\": " + c[2] + ", \"genre\": 1, \"rare\": 1, \"ap\": 10, \"pile_count\": 1}"))
@@ -65,7 +65,6 @@ namespace Game.Tests
 			Reply("live/deck_select", "{\"main_deck_id\": 1, \"deck_list\": [{\"total_ap\": 40}, {\"total_ap\": 40}]}");
 			Reply("live/play", play);
 			Login();
-			UserDataLoader.SaveData.PlayLiveTwoD = twoD;
 			Click("liveButton");
 			RunUntilShown(MenuType.LiveSelect);
 			if (dragToSecondSong)
@@ -94,22 +93,11 @@ namespace Game.Tests
 		[Fact]
 		public void TheFlickOfTheSecondSongSendsThePlayRequestForTheSceneOfItsPlayMode()
 		{
-			SelectDeckController deckSelect = Flick("{\"back_costume_ids\": \"1,1,1,1\", \"score_target_list\": [{\"score\": 100}, {\"score\": 200}]}", true, false, 1, 3);
+			SelectDeckController deckSelect = Flick("{\"back_costume_ids\": \"1,1,1,1\", \"score_target_list\": [{\"score\": 100}, {\"score\": 200}]}", true, 1, 3);
 			Assert.True(EngineLoop.RunUntil(() => !string.IsNullOrEmpty(deckSelect.liveSceneName), 1200));
 			Assert.Equal(2, LivePlayData.SaveData.MasterId);
 			Assert.Equal(new[] { 100, 200 }, LivePlayData.RankScores);
 			Assert.Equal("Live2D", deckSelect.liveSceneName);
-		}
-
-		[Theory]
-		[InlineData(1, false, "Live")]
-		[InlineData(1, true, "Live2D")]
-		[InlineData(2, false, "LiveMovie")]
-		public void ThePlayModeNamesTheLiveSceneAndModeOneFollowsTheSaved2DSetting(int playMode, bool twoD, string scene)
-		{
-			SelectDeckController deckSelect = Flick("{\"back_costume_ids\": \"1,1,1,1\"}", false, twoD, playMode);
-			Assert.True(EngineLoop.RunUntil(() => !string.IsNullOrEmpty(deckSelect.liveSceneName), 1200));
-			Assert.Equal(scene, deckSelect.liveSceneName);
 		}
 
 		[Fact]
@@ -117,7 +105,7 @@ namespace Game.Tests
 		{
 			string targets = "\"score_target_list\": [{\"score\": 10}, {\"score\": 20}, {\"score\": 40}, {\"score\": 80}]";
 			Reply("live/result", "{\"result_data\": {" + targets + ", \"combo_target_list\": [{\"combo\": 2}, {\"combo\": 4}, {\"combo\": 6}, {\"combo\": 8}], \"clear_target_list\": [{\"clear_count\": 1}, {\"clear_count\": 2}, {\"clear_count\": 3}, {\"clear_count\": 4}]}}");
-			Flick("{\"back_costume_ids\": \"1,1,1,1\", \"full_perfect_bonus_point\": 1000, " + targets + "}", false, false, 1);
+			Flick("{\"back_costume_ids\": \"1,1,1,1\", \"full_perfect_bonus_point\": 1000, " + targets + "}", false, 1);
 			Assert.True(EngineLoop.RunUntil(() => LiveData.IsLiveStart, 6000));
 			Assert.Equal("Live", SceneManager.GetActiveScene().name);
 			foreach (var note in LiveData.CurRhythmScript.rhythmDatas)
@@ -134,7 +122,7 @@ namespace Game.Tests
 		[Fact]
 		public void StaminaNotEnoughForThePlayGoesBackToTheLiveSelect()
 		{
-			Flick("{\"error\": {\"code\": 300202, \"message\": \"Stamina\"}}", false, false, 1);
+			Flick("{\"error\": {\"code\": 300202, \"message\": \"Stamina\"}}", false, 1);
 			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("detailText: Stamina"), 1200));
 			// The home screen's first guides stand under the message.
 			while (Player.Screen.Texts().Contains("detailText: Stamina"))

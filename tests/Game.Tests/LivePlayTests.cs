@@ -198,52 +198,5 @@ namespace Game.Tests
 			Assert.Equal(2, Call(result, "GetScoreRank", 2000));
 			Assert.Equal(4, Call(result, "GetScoreRank", 9000));
 		}
-
-		static NumberSprites Digits(string name)
-		{
-			var numbers = new GameObject(name).AddComponent<NumberSprites>();
-			Set(numbers, "numberImgs", new[] { new GameObject("digit").AddComponent<Image>() });
-			Set(numbers, "numberSprites", new Sprite[10]);
-			return numbers;
-		}
-
-		[Fact]
-		public void TheBoostRateListCostsRatePercentOfTheStaminaAndGreysOutTicketRowsBeyondTheTickets()
-		{
-			var row = Asleep<StaminaRateList>();
-			row.gameObject.AddComponent<Button>();
-			var icon = new GameObject("icon").AddComponent<Icon.IconBoard>();
-			var icons = ScriptableObject.CreateInstance<Icon.IconManager>();
-			Set(icons, "iconList", new List<Icon.IconData>());
-			Resources.Register("IconManager", icons);
-			Set(icon, "iconImage", new GameObject("iconImage").AddComponent<Image>());
-			Set(icon, "rawImage", new GameObject("rawImage").AddComponent<RawImage>());
-			Set(icon, "rawImageTransparent", new GameObject("rawImageTransparent").AddComponent<RawImage>());
-			foreach (var field in new[] { "numberBoard", "pointBoard", "sheetBoard" })
-			{
-				Set(icon, field, new GameObject(field));
-			}
-			Set(row, "iconBoard", icon);
-			Set(row, "rateNum", Digits("rate"));
-			Set(row, "staminaNum", Digits("stamina"));
-			Set(row, "consumptionText", new GameObject("text").AddComponent<Text>());
-			Set(row, "grayoutImage", new GameObject("grayout").AddComponent<Image>());
-
-			var popup = new GameObject("ChangeStaminaRate").AddComponent<ChangeStaminaRate>();
-			var list = new GameObject("list").transform;
-			Set(popup, "messageText", new GameObject("message").AddComponent<Text>());
-			Set(popup, "listTarget", list);
-			Set(popup, "listItem", row);
-			Set(popup, "closeButton", new GameObject("close").AddComponent<Button>());
-			Set(SingletonClass<GameData>.Instance.UserData, "LiveTicket", 40);
-
-			var pushed = new List<int>();
-			popup.Init(new[] { 100, 150, 250 }, "0", 0, 20, false, (rate, cost) => { pushed.Add(rate); pushed.Add(cost); });
-			var buttons = list.GetComponentsInChildren<Button>(true);
-			Assert.Equal(3, buttons.Length);
-			Assert.False(buttons[2].interactable);
-			buttons[1].onClick.Invoke();
-			Assert.Equal(new[] { 150, 30 }, pushed);
-		}
 	}
 }

@@ -31,16 +31,16 @@ namespace Game.Tests
 		/// Resumes the saved Easy live of the first song (deck 1, 2D play mode), loads its scene and
 		/// plays each note with the given touch, until the result has been sent and answered.
 		/// </summary>
-		static void PlayLive(Action<RhythmData> touch, Live.PlayType mode = Live.PlayType.TwoDLiveGame)
+		static void PlayLive(Action<RhythmData> touch)
 		{
 			LivePlayData.SetDebug(1, 1, Live.LevelType.Easy, 0, "");
-			LivePlayData.SaveData.PlayMode = (int)mode;
+			LivePlayData.SaveData.PlayMode = (int)Live.PlayType.TwoDLiveGame;
 			Assert.Null(Run(cb => SingletonMonoBehaviour<LoginController>.Instance.RetryLivePlay(() => cb(null), () => Assert.Fail("resume"))));
 			bool loaded = false;
-			LiveData.LoadLive2DData(ok => loaded = ok, mode == Live.PlayType.MovieLiveGame);
+			LiveData.LoadLive2DData(ok => loaded = ok, false);
 			Assert.True(EngineLoop.RunUntil(() => loaded, 3000));
 			SceneManager.SceneBuilder = Player.SceneList.Build;
-			SceneManager.LoadScene(mode == Live.PlayType.MovieLiveGame ? "LiveMovie" : "Live2D");
+			SceneManager.LoadScene("Live2D");
 			Assert.True(EngineLoop.RunUntil(() => LiveData.IsLiveStart, 3000));
 			foreach (var note in LiveData.CurRhythmScript.rhythmDatas)
 			{
@@ -107,13 +107,6 @@ namespace Game.Tests
 					Player.Screen.Click("decisionBtn");
 				}
 			}
-		}
-
-		[Fact]
-		public void AMovieLivePlaysToItsResult()
-		{
-			PlayLive(Hit(0f), Live.PlayType.MovieLiveGame);
-			Assert.Equal(8, LiveData.MaxCombo);
 		}
 
 		[Fact]

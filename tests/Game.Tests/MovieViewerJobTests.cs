@@ -15,10 +15,7 @@ namespace Game.Tests
 			Reply("home/index", "{\"event_banner_list\": [{\"banner_id\": 2, \"resource_path\": \"banner/movie.png\", \"link_name\": \"MovieViewer\", \"link_type\": 1}]}");
 			Reply("movieviewer/info", "{\"movie_list\": [{\"movie_id\": 3, \"thumbnail_url\": \"http://127.0.0.1:1/3.png\", \"title\": \"First\"}, {\"movie_id\": 4, \"thumbnail_url\": \"http://127.0.0.1:1/4.png\", \"title\": \"Live\"}]}");
 			Reply("movieviewer/get_url", "{\"movie_url\": \"http://movie/4.mp4\"}");
-			OpenScene<MenuTop>(MenuType.MenuTop);
-			Tap("popupOk");
-			Tap("popupOk");
-			Tap("closeButton");
+			Start<MenuTop>(MenuType.MenuTop);
 			Tap("bannerButton");
 			MovieViewer.MovieViewer viewer = Object.FindObjectOfType<MovieViewer.MovieViewer>();
 			Assert.Equal(MenuType.MovieViewer, Menu.CurMenuType);

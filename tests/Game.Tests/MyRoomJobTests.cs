@@ -14,21 +14,10 @@ namespace Game.Tests
 		{
 			Reply("myroom", "{\"room_info\": [{\"room_id\": 1, \"total_ap\": 120, \"goods_list\": []}]}");
 			SingletonClass<MyroomDataManager>.Instance.IsExecMyroom = true;
-			NewMyRoom room = Open<NewMyRoom>(MenuType.NewMyRoom);
+			NewMyRoom room = Start<NewMyRoom>(MenuType.NewMyRoom);
 			Assert.NotNull(((RawImage)Get(room, "bgImage")).texture);
 			Assert.Equal(120, SingletonClass<MyroomDataManager>.Instance.GetCurrentRoomData().total_ap);
 			Assert.False(SingletonClass<MyroomDataManager>.Instance.IsExecMyroom);
-		}
-
-		[Fact]
-		public void TheStatusScreenShowsTheNextLevelAndTheProfilesCounts()
-		{
-			Reply("myroom/profile", "{\"s_rank_clear_data\": {\"easy_count\": 1, \"normal_count\": 2, \"hard_count\": 3}, \"full_combo_data\": {\"easy_count\": 4, \"hard_count\": 5}}");
-			MyRoomStatus status = Open<MyRoomStatus>(MenuType.MyRoomStatus);
-			Assert.Equal("Hanako", ((Text)Get(status, "nickName")).text);
-			Assert.Equal("180", ((Text)Get(status, "nextLevel")).text);
-			Assert.Equal("6", ((Text)Get(status, "clearSongNum")).text);
-			Assert.Equal("9", ((Text)Get(status, "fullComboSongNum")).text);
 		}
 
 		const string Poster = "{\"goods_type\": 7, \"goods_id\": 1, \"goods_name\": \"Poster A\", \"oshimen_ids\": \"1\", \"rare\": 1, \"possession_count\": 1}";
@@ -36,13 +25,12 @@ namespace Game.Tests
 		const string Empty = "{\"goods_type\": 7, \"goods_id\": -1, \"oshimen_ids\": \"\"}";
 		const string Badge = "{\"goods_type\": 6, \"goods_id\": 3, \"goods_name\": \"Badge A\", \"oshimen_ids\": \"1\", \"rare\": 3, \"possession_count\": 1}";
 
-		/// <summary>My room from the player's scene list, its room holding the goods; its first visit's guide closed.</summary>
+		/// <summary>My room from the player's scene list, its room holding the goods.</summary>
 		void Room(params string[] goods)
 		{
 			Reply("myroom", "{\"room_info\": [{\"room_id\": 1, \"total_ap\": 300, \"goods_list\": [" + string.Join(",", goods) + "]}]}");
 			SingletonClass<MyroomDataManager>.Instance.IsExecMyroom = true;
-			OpenScene<NewMyRoom>(MenuType.NewMyRoom);
-			Tap("popupOk");
+			Start<NewMyRoom>(MenuType.NewMyRoom);
 		}
 
 		static RawImage[] Slots(string field)

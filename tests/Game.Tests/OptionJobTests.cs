@@ -9,15 +9,6 @@ namespace Game.Tests
 	/// <summary>Options: the volume panel and the rhythm adjustment, saved to the user's settings.</summary>
 	public class OptionJobTests : ScreenFixture
 	{
-		static T Panel<T>() where T : MonoBehaviour
-		{
-			GameObject root = new GameObject(typeof(T).Name);
-			root.SetActive(false);
-			T panel = root.AddComponent<T>();
-			Player.Placeholders.Fill(root);
-			return panel;
-		}
-
 		/// <summary>The popup the option screen opened, as the menu scene holds it.</summary>
 		static T PopUp<T>(MenuOption option, string button) where T : Component
 		{
@@ -28,7 +19,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheOptionPopupsSetAndKeepVolumesRhythmBelowZeroAndQualityAndPlayTheSample()
 		{
-			MenuOption option = Open<MenuOption>(MenuType.Option);
+			MenuOption option = Start<MenuOption>(MenuType.Option);
 			MenuVolumeSet volume = PopUp<MenuVolumeSet>(option, "soundButton");
 			((Slider)Get(volume, "bgmSlider")).value = 3;
 			Click(volume.transform.Find("decideButton").GetComponent<Button>());
@@ -52,7 +43,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheHelpListsItsTopicsThenATopicsPagesThenAPage()
 		{
-			MenuOption option = Open<MenuOption>(MenuType.Option);
+			MenuOption option = Start<MenuOption>(MenuType.Option);
 			Click((Button)Get(option, "helpButton"));
 			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("helpItemText: Help.Head2"), 600), Player.Screen.Texts());
 			Player.Screen.Click("helpItem(Clone)");
@@ -66,8 +57,7 @@ namespace Game.Tests
 		public void VolumesShowMuteAndMaxAndAreSavedOnlyOnDecide()
 		{
 			UserDataLoader.SaveData.SoundVolumes = new[] { 0f, 10f, 4f };
-			MenuVolumeSet volume = Panel<MenuVolumeSet>();
-			volume.gameObject.SetActive(true);
+			MenuVolumeSet volume = PopUp<MenuVolumeSet>(Start<MenuOption>(MenuType.Option), "soundButton");
 			Assert.Equal("MUTE", ((Text)Get(volume, "bgmText")).text);
 			Assert.Equal("MAX", ((Text)Get(volume, "seText")).text);
 			Assert.Equal("4", ((Text)Get(volume, "voiceText")).text);
@@ -80,12 +70,8 @@ namespace Game.Tests
 		[Fact]
 		public void TheAdjustValueStaysInTheSliderRangeAndATapIsMeasuredToTheNearestBeat()
 		{
-			MenuRhythmAdjust adjust = Panel<MenuRhythmAdjust>();
-			Slider slider = (Slider)Get(adjust, "slider");
-			slider.minValue = -10;
-			slider.maxValue = 10;
 			UserDataLoader.SaveData.RhythmAdjust = 8;
-			adjust.Init();
+			var adjust = (MenuRhythmAdjust)Get(PopUp<AdjustTopOptionPopUpController>(Start<MenuOption>(MenuType.Option), "rhythmButton"), "adjust");
 			adjust.AddValue(5);
 			Assert.Equal("10", ((Text)Get(adjust, "valueText")).text);
 			adjust.AddValue(-25);

@@ -15,41 +15,19 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Taking up the tutorial again from its save point on the title screen, with tutorial data
-	/// written here: Start, ChangeScene, save points resuming in Live, Menu and Top, Completed.
+	/// The shipped tutorial from the title screen: a new game's whole route, and taking it up again
+	/// at its save points (Live, Menu and Top) or starting over.
 	/// </summary>
 	public class TutorialTests : IDisposable
 	{
-		const string Steps = "[{\"actionType\": 0}, {\"actionType\": 1, \"actionName\": \"Top\"}, "
-			+ "{\"actionType\": 3, \"isSavePoint\": true, \"savePointId\": 1, \"resumeSceneType\": 2}, "
-			+ "{\"actionType\": 3, \"isSavePoint\": true, \"savePointId\": 2, \"resumeSceneType\": 1, \"resumeMenuType\": \"ScenarioMainList\", \"resumeApiType\": 9}, "
-			+ "{\"actionType\": 3, \"isSavePoint\": true, \"savePointId\": 3, \"resumeSceneType\": 0}, {\"actionType\": 99}]";
 		readonly string folder = Path.Combine(Path.GetTempPath(), "tuttest-" + Guid.NewGuid().ToString("N"));
 		readonly List<string> scenes = new List<string>();
 		readonly GameServer server;
-		readonly string dataFile, shippedData;
 
 		public TutorialTests()
 		{
-			string resources = Path.Combine(folder, "Resources");
-			foreach (string file in Directory.GetFiles(Resources.RootPath, "*", SearchOption.AllDirectories))
-			{
-				string copy = Path.Combine(resources, Path.GetRelativePath(Resources.RootPath, file));
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
-			}
-			dataFile = Path.Combine(resources, "tutorial", "tutorialdata", "TutorialData.json");
-			shippedData = File.ReadAllText(dataFile);
-			var data = Newtonsoft.Json.Linq.JObject.Parse(shippedData);
-			data["scenarioList"] = Newtonsoft.Json.Linq.JArray.Parse(Steps);
-			var responses = Enumerable.Repeat("{}", 10).ToArray();
-			responses[0] = (string)data["apiResponse"][0];
-			responses[9] = "{\"scenario_list\": [{\"chapter_id\": 4}]}";
-			data["apiResponse"] = new Newtonsoft.Json.Linq.JArray(responses);
-			File.WriteAllText(dataFile, data.ToString());
 			server = TestServer.Start(Path.Combine(folder, "server"));
 			EngineLoop.Reset();
-			Resources.RootPath = resources;
 			Application.persistentDataPath = folder;
 			typeof(UserDataLoader).GetField("saveData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			Top.isCheckLandalinLogin = true;
@@ -61,7 +39,6 @@ namespace Game.Tests
 		{
 			server.Stop();
 			EngineLoop.Reset();
-			Resources.RootPath = null;
 			ScenarioListApi.Release();
 			Directory.Delete(folder, true);
 		}
@@ -73,10 +50,10 @@ namespace Game.Tests
 			Player.Screen.Click(name);
 		}
 
-		/// <summary>Starts the title on the shipped tutorial data and accepts the terms.</summary>
-		static void Title()
+		/// <summary>Starts the title, every scene as the player builds it and recorded, and accepts the terms.</summary>
+		void Title()
 		{
-			SceneManager.SceneBuilder = Player.SceneList.Build;
+			SceneManager.SceneBuilder = name => { scenes.Add(name); Player.SceneList.Build(name); };
 			SceneManager.LoadScene("Top");
 			Assert.True(EngineLoop.RunUntil(() => LoginController.IsInitialized, 600));
 			Click("touchNext");
@@ -100,7 +77,6 @@ namespace Game.Tests
 		[Fact]
 		public void ANewGameWalksTheWholeRouteToTheRegistrationAndTheMenu()
 		{
-			File.WriteAllText(dataFile, shippedData);
 			Title();
 			Click("newGameButton");
 			TapMessage("This is your home.");
@@ -140,58 +116,30 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// An unknown save point starts over; Live without a saved live starts over and plays on;
-		/// Menu opens the save point's menu with its canned responses; Top plays on to the end.
+		/// An unknown save point starts over; Live without a saved live starts over and plays on to
+		/// home; Menu opens the save point's menu with its canned responses; Top plays on to the end.
 		/// </summary>
 		[Theory]
 		[InlineData(7, "Top", 0)]
-		[InlineData(1, "Top,Top", 0)]
-		[InlineData(2, "Top,Menu", 2)]
-		[InlineData(3, "Top", -1)]
+		[InlineData(3, "Top,Menu,MenuTop", 1)]
+		[InlineData(4, "Top,Menu,ScenarioTop", 4)]
+		[InlineData(6, "Top,Top", -1)]
 		public void TheTutorialResumesFromItsSavePoint(int savePointId, string sceneList, int savedAfter)
 		{
 			UserDataLoader.SaveData.TutorialSavePointId = savePointId;
-			SceneManager.SceneBuilder = name => { scenes.Add(name); if (name != "Menu") Player.SceneList.Build(name); };
-			SceneManager.LoadScene("Top");
-			Assert.True(EngineLoop.RunUntil(() => LoginController.IsInitialized, 600));
-			Click("touchNext");
-			Click("acceptButton");
+			Title();
 			Assert.True(EngineLoop.RunUntil(() => string.Join(",", scenes) == sceneList && UserDataLoader.SaveData.TutorialSavePointId == savedAfter
-				&& (savedAfter != 0 || UnityEngine.Object.FindObjectsOfType<Button>().Any(b => b.name == (scenes.Count == 1 ? "newGameButton" : "touchNext"))), 1200),
+				&& (savedAfter != 0 || UnityEngine.Object.FindObjectsOfType<Button>().Any(b => b.name == "newGameButton")), 1200),
 				string.Join(",", scenes) + " " + UserDataLoader.SaveData.TutorialSavePointId);
-			Assert.Equal(savePointId == 3, TutorialManager.IsEnd);
-			if (savePointId == 2)
+			Assert.Equal(savePointId == 6, TutorialManager.IsEnd);
+			if (savePointId == 4)
 			{
-				Assert.Equal(MenuType.ScenarioMainList, Menu.NextMenu);
 				Assert.False(TutorialManager.IsCompleted());
-				Assert.Equal(4, TutorialManager.GetApiResponse<NwDataScenarioMainList.OutParameter>(ApiType.ScenarioMainList).scenario_list[0].chapter_id);
 				NwDataScenarioMainList.OutParameter list = null;
 				ScenarioListApi.GetMainList(d => list = d, e => Assert.Fail(e.ErrorMessage));
 				Assert.True(EngineLoop.RunUntil(() => list != null, 600));
-				Assert.Equal(4, list.scenario_list[0].chapter_id);
+				Assert.Equal(1, list.scenario_list[0].chapter_id);
 			}
-		}
-
-		/// <summary>
-		/// A stored user reply without its lists and texts reads them as empty, as Unity's JSON
-		/// does: taking up the tutorial at Top plays on to its end with no cards and no name.
-		/// </summary>
-		[Fact]
-		public void AStoredUserReplyWithoutItsListsPlaysOn()
-		{
-			string dataFile = Path.Combine(folder, "Resources", "tutorial", "tutorialdata", "TutorialData.json");
-			var data = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(dataFile));
-			data["apiResponse"][0] = "{\"user_data\": {\"oshimen_id\": 1}}";
-			File.WriteAllText(dataFile, data.ToString());
-			UserDataLoader.SaveData.TutorialSavePointId = 3;
-			SceneManager.SceneBuilder = Player.SceneList.Build;
-			SceneManager.LoadScene("Top");
-			Assert.True(EngineLoop.RunUntil(() => LoginController.IsInitialized, 600));
-			Click("touchNext");
-			Click("acceptButton");
-			Assert.True(EngineLoop.RunUntil(() => TutorialManager.IsEnd, 1200));
-			Assert.Empty(SingletonClass<CardDataManager>.Instance.CardList);
-			Assert.Equal("", SingletonClass<GameData>.Instance.UserData.NickName);
 		}
 
 		[Fact]

@@ -1,26 +1,26 @@
 using System.Linq;
-using UnityEngine;
 using UnityEngine.UI;
 using Vote;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
 	/// <summary>Vote: reached from a home banner; the pick limit and the pairs that may not be voted together.</summary>
 	public class VoteJobTests : ScreenFixture
 	{
-		readonly VoteToggleFunctionManager manager;
-		readonly VoteToggleFunction[] toggles;
+		VoteToggleFunctionManager manager;
+		VoteToggleFunction[] toggles;
 
-		public VoteJobTests()
+		/// <summary>The vote screen from the scene list on a vote of that pick count and NG entries, its rule page closed.</summary>
+		void Open(int picks, string ng)
 		{
-			GameObject root = new GameObject("toggles");
-			root.SetActive(false);
-			manager = root.AddComponent<VoteToggleFunctionManager>();
-			toggles = Enumerable.Range(0, 4).Select(i => (VoteToggleFunction)Player.Placeholders.MakeChild(root.transform, "chara" + (i + 1), typeof(VoteToggleFunction))).ToArray();
-			Player.Placeholders.Set(manager, "toggleFunctions", toggles);
-			root.SetActive(true);
-			EngineLoop.Step();
+			Reply("vote/info", "{\"vote_set_id\": 1, \"vote_list\": [{\"asset_id\": 1, \"select_unit_count\": " + picks + ", \"start_time\": \"2000-01-01 00:00:00\", \"end_time\": \"2099-12-31 23:59:00\", \"open_type\": 1, \"vote_item_data\": {\"item_id\": 5, \"possession_item_count\": 5}, \"decided_unit_list\": [" + ng + "]}]}");
+			VoteController.VoteId = 1;
+			Start<VoteController>(MenuType.Vote);
+			Tap("closeButton");
+			manager = Object.FindObjectOfType<VoteToggleFunctionManager>();
+			toggles = (VoteToggleFunction[])Get(manager, "toggleFunctions");
 		}
 
 		static bool Covered(VoteToggleFunction toggle)
@@ -36,23 +36,23 @@ namespace Game.Tests
 		[Fact]
 		public void TwoPicksCoverTheRestAndAPickCoversItsNgPartner()
 		{
-			manager.Init(new[] { "1,3" }, new[] { "same unit" }, 2);
+			Open(2, "{\"unit_id_list\": \"1,3\", \"description\": \"same unit\"}");
 			Tap(0);
 			Assert.Equal(1, manager.SelectCounter);
-			Assert.Equal(new[] { false, false, true, false }, toggles.Select(Covered));
+			Assert.Equal(new[] { false, false, true, false, false, false, false }, toggles.Select(Covered));
 			Tap(1);
-			Assert.Equal(new[] { 1, 2, 0, 0 }, manager.GetSelectIdArray());
-			Assert.Equal(new[] { false, false, true, true }, toggles.Select(Covered));
+			Assert.Equal(new[] { 1, 2, 0, 0, 0, 0, 0 }, manager.GetSelectIdArray());
+			Assert.Equal(new[] { false, false, true, true, true, true, true }, toggles.Select(Covered));
 			Tap(1);
 			Assert.Equal(1, manager.SelectCounter);
-			Assert.Equal(new[] { false, false, true, false }, toggles.Select(Covered));
+			Assert.Equal(new[] { false, false, true, false, false, false, false }, toggles.Select(Covered));
 		}
 
 		[Fact]
 		public void WithOnePickTheNgIdsAreCoveredAtOnce()
 		{
-			manager.Init(new[] { "2", "4" }, new[] { "a", "b" }, 1);
-			Assert.Equal(new[] { false, true, false, true }, toggles.Select(Covered));
+			Open(1, "{\"unit_id_list\": \"2\"}, {\"unit_id_list\": \"4\"}");
+			Assert.Equal(new[] { false, true, false, true, false, false, false }, toggles.Select(Covered));
 			Tap(0);
 			Assert.Equal(1, manager.GetSelectIdArray()[0]);
 		}
@@ -68,10 +68,7 @@ namespace Game.Tests
 			Reply("vote/cast", "{\"item_id\": 5, \"vote_item_count\": 2}");
 			Reply("vote/history", "{\"vote_history_list\": [{\"unit_id_list\": \"1,3\", \"vote_count\": 3}, {\"unit_id_list\": \"2,4\", \"vote_count\": 1}]}");
 			Reply("vote/result", "{\"vote_result_list\": [{\"unit_id_list\": \"1,3\", \"vote_count\": 1200}, {\"unit_id_list\": \"2,4\", \"vote_count\": 800}, {\"unit_id_list\": \"5,6\", \"vote_count\": 300}]}");
-			OpenScene<MenuTop>(MenuType.MenuTop);
-			Tap("popupOk");
-			Tap("popupOk");
-			Tap("closeButton");
+			Start<MenuTop>(MenuType.MenuTop);
 			Tap("bannerButton");
 			Assert.Equal(MenuType.Vote, Menu.CurMenuType);
 			Tap("closeButton");
