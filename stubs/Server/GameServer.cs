@@ -191,6 +191,7 @@ namespace Server
 		Dictionary<string, object> Answer(string path, Type outType, System.Collections.Specialized.NameValueCollection headers)
 		{
 			object data = Activator.CreateInstance(outType);
+			JsonElement given = default;
 			string file = dataFolder == null ? null : Path.Combine(dataFolder, path.Trim('/') + ".json");
 			if (file != null && File.Exists(file)) {
 				using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file))) {
@@ -199,6 +200,7 @@ namespace Server
 						return Envelope(Error(error.GetProperty("code").GetInt32(), error.GetProperty("message").GetString()), null);
 					}
 					data = JsonSerializer.Deserialize(doc.RootElement.GetRawText(), outType, JsonOptions) ?? data;
+					given = doc.RootElement.Clone();
 				}
 			}
 			FillDefaults(data, 0);
@@ -230,8 +232,10 @@ namespace Server
 				Set(data, "sid", encrypt.EncryptByToken(Guid.NewGuid().ToString("N"), fixedKey));
 				Set(data, "uid", uid);
 				Set(data, "server_date", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-				// An account that logs in has its player registered (entry sends the nickname next).
-				Set(data, "is_login_ktid", true);
+				// The data file's flag stands; without one the account has its player registered.
+				if (given.ValueKind != JsonValueKind.Object || !given.TryGetProperty("is_login_ktid", out _)) {
+					Set(data, "is_login_ktid", true);
+				}
 				break;
 			}
 			return Envelope(null, data);

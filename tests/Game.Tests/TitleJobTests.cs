@@ -159,6 +159,17 @@ namespace Game.Tests
 			RunTo("Menu");
 		}
 
+		[Fact]
+		public void ALoginWhoseAccountHasNoPlayerRegisteredAsksForTheNickname()
+		{
+			Reply("user/login", "{\"is_login_ktid\": false}");
+			Transfer();
+			Popup();
+			Answer("popupOk");
+			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("Top.NickNameInputMessage"), 600), Player.Screen.Texts());
+			Assert.DoesNotContain("Menu", scenes);
+		}
+
 		/// <summary>An account whose last live was cut off (2D live, deck 2), logging in from the title.</summary>
 		void InterruptedLive()
 		{
