@@ -353,12 +353,11 @@ namespace Dress
             }
             else
             {
-                // The dates are formatted with a fixed ja-JP culture. "hh" is a 12-hour clock, so
-                // 15:59 would show as 03:59.
+                // The dates are formatted with a fixed ja-JP culture, the end time on a 24-hour clock.
                 var culture = new CultureInfo("ja-JP");
                 var start = DateTime.Parse(nwdata.start_date);
                 var end = DateTime.Parse(nwdata.end_date);
-                var date = start.ToString("yyyy/MM/dd", culture) + "〜" + end.ToString("yyyy/MM/dd hh:mm", culture);
+                var date = start.ToString("yyyy/MM/dd", culture) + "〜" + end.ToString("yyyy/MM/dd HH:mm", culture);
                 termText.text = string.Format(TextManager.Get(TextType.Dress.OpenTermFormat), date);
 
                 remainCountSprCtrl.SetSprite(nwdata.remind_battle_count);

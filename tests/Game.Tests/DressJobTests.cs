@@ -27,6 +27,7 @@ namespace Game.Tests
 			Reply("dress/battle_history", "{\"history_list\": [{\"battle_result_rank\": 1, \"my_score\": 5200, \"opponent_data\": {\"name\": \"Aoi\", \"chara_id\": 2, \"score\": 4100}}, {\"battle_result_rank\": 4, \"my_score\": 3000, \"opponent_data\": {\"name\": \"Beni\", \"chara_id\": 3, \"score\": 3900}}]}");
 			Dress.DressTop top = Start<Dress.DressTop>(MenuType.DressTop);
 			Assert.Equal("Picnic", ((Text)Get(top, "themeTitleText")).text);
+			Assert.Equal("2020/04/01〜2020/04/15 20:59", TextOf("termText"));
 			Tap("historyButton", () => Object.FindObjectsOfType<DressBattleHistoryList>().Length == 2);
 			Assert.Contains("opNameText: Beni", Player.Screen.Texts());
 		}
