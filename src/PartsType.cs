@@ -3,8 +3,8 @@
 /// </summary>
 public enum PartsType
 {
+	Accessory,
 	Tops,
 	Bottoms,
 	Shoes,
-	Accessory,
 }

@@ -81,7 +81,7 @@ namespace Game.Tests
 				decks.DeckDatas.Add(deck);
 			}
 			decks.SelectIdx = 1;
-			Reply("card/deck_update", "{\"update_deck_list\": [{\"deck_id\": 2, \"card_id_list\": \"t,b,s,a\"}]}");
+			Reply("card/deck_update", "{\"update_deck_list\": [{\"deck_id\": 2, \"card_id_list\": \"a,t,b,s\"}]}");
 			bool saved = false;
 			decks.PushDeckUpdate("a", "t", "b", "s", () => saved = true);
 			Assert.True(EngineLoop.RunUntil(() => saved, 3000));
@@ -98,9 +98,9 @@ namespace Game.Tests
 			deck.BaseDeckData.Set(1, "a1", "t1", "b1", "s1");
 			SingletonClass<DeckDataManager>.Instance.DeckDatas.Add(deck);
 			Reply("card/deck_list", "{\"user_data\": {\"main_deck_id\": 1}}");
-			Reply("card/deck_update", "{\"update_deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"t2,b1,s1,a1\"}]}");
+			Reply("card/deck_update", "{\"update_deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"a1,t2,b1,s1\"}]}");
 			Start<DeckEditController>(MenuType.CardDeck);
-			foreach (string command in new[] { "click BaseCard(Clone)", "click variableButton", "click BaseCard(Clone)#2", "click variableButton" })
+			foreach (string command in new[] { "click BaseCard(Clone)#2", "click variableButton", "click BaseCard(Clone)#2", "click variableButton" })
 			{
 				Do(command);
 			}

@@ -25,7 +25,7 @@ namespace Game.Tests
 		{
 			Directory.CreateDirectory(Path.Combine(folder, "server", "title"));
 			File.WriteAllText(Path.Combine(folder, "server", "title", "get_user.json"), "{\"card_list\": [{\"card_id\": \"c2\", \"category\": 2, \"pile_count\": 1}, {\"card_id\": \"c3\", \"category\": 4, \"pile_count\": 1}, {\"card_id\": \"c4\", \"category\": 1, \"pile_count\": 1}, {\"card_id\": \"c5\", \"category\": 5, \"pile_count\": 1}],"
-				+ " \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"c2,c3,c5,c4\"}]}");
+				+ " \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"c4,c2,c3,c5\"}]}");
 			server = TestServer.Start(Path.Combine(folder, "server"));
 			EngineLoop.Reset();
 			Application.persistentDataPath = Path.Combine(folder, "app");

@@ -18,7 +18,7 @@ namespace Game.Tests
 			bool done = false;
 			SingletonMonoBehaviour<LoginController>.Instance.GetUserInfo(() => done = true);
 			Assert.True(EngineLoop.RunUntil(() => done, 1200));
-			Reply("dress/deck_info", "{\"main_deck_id\": 1, \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"c2,c3,c5,c4\"}]}");
+			Reply("dress/deck_info", "{\"main_deck_id\": 1, \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"c4,c2,c3,c5\"}]}");
 		}
 
 		[Fact]
@@ -60,7 +60,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheFlickFightsTheBattleOnItsStageToTheResultAndBackToTheDressTop()
 		{
-			string unit = "\"deck_card_list\": [{\"card_id\": \"c2\", \"category\": 2, \"costume_id\": 1}, {\"card_id\": \"c3\", \"category\": 4, \"costume_id\": 2}, {\"card_id\": \"c5\", \"category\": 5, \"costume_id\": 3}, {\"card_id\": \"c4\", \"category\": 1, \"costume_id\": 4}], \"style1_match_bonus\": 300";
+			string unit = "\"deck_card_list\": [{\"card_id\": \"c4\", \"category\": 1, \"costume_id\": 4}, {\"card_id\": \"c2\", \"category\": 2, \"costume_id\": 1}, {\"card_id\": \"c3\", \"category\": 4, \"costume_id\": 2}, {\"card_id\": \"c5\", \"category\": 5, \"costume_id\": 3}], \"style1_match_bonus\": 300";
 			Reply("dress/battle", "{\"style1_id\": 1, \"battle_result_id\": 2, \"get_coord_point\": 120, \"unit_info_list\": [{\"total_battle_point\": 5200, \"default_battle_point\": 4900, \"user_data\": {\"user_name\": \"Hanako\", \"model_chara_id\": 1}, " + unit + "}, {\"total_battle_point\": 4100, \"default_battle_point\": 3800, \"user_data\": {\"user_name\": \"Aoi\", \"model_chara_id\": 2}, " + unit + "}]}");
 			Flick();
 			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Stage.LiveStageMain>() != null && Object.FindObjectOfType<Dress.DressBattle>() != null, 1200));

@@ -114,7 +114,7 @@ namespace Game.Tests
 		public void AFriendsRoomShowsTheirDeckAndOpensTheirGoodsRoom()
 		{
 			Reply("friend/list", Rows);
-			Reply("friend/room", "{\"user_name\": \"Aoi\", \"status_code\": 1, \"oshimen_id\": 1, \"deck_card_list\": [{\"card_id\": \"1\", \"category\": 2, \"genre\": 1}, {\"card_id\": \"2\", \"category\": 4, \"genre\": 2}, {\"card_id\": \"3\", \"category\": 5, \"genre\": 3}, {\"card_id\": \"4\", \"category\": 1, \"genre\": 1}],"
+			Reply("friend/room", "{\"user_name\": \"Aoi\", \"status_code\": 1, \"oshimen_id\": 1, \"deck_card_list\": [{\"card_id\": \"4\", \"category\": 1, \"genre\": 1}, {\"card_id\": \"1\", \"category\": 2, \"genre\": 1}, {\"card_id\": \"2\", \"category\": 4, \"genre\": 2}, {\"card_id\": \"3\", \"category\": 5, \"genre\": 3}],"
 				+ " \"room_info\": [{\"goods_list\": [{\"goods_type\": 1, \"goods_id\": 1}, {\"goods_type\": 2, \"goods_id\": 2}]}]}");
 			Start<Friend>(MenuType.Friend);
 			Tap("visitButton", () => Menu.CurMenuType == MenuType.FriendRoom && !Menu.IsBusy);

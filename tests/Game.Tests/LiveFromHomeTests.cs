@@ -52,15 +52,21 @@ namespace Game.Tests
 			File.WriteAllText(Path.Combine(folder, "server", api + ".json"), json);
 		}
 
+		/// <summary>The user's cards ("id:category", genre 1, the one-piece "o" of appeal 30, the others 10) and two decks of a, t, b, s.</summary>
+		void User(params string[] cards)
+		{
+			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"max_stamina\": 50, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}, \"card_list\": ["
+				+ string.Join(", ", cards.Select(c => "{\"card_id\": \"" + c[0] + "\", \"category\": " + c[2] + ", \"genre\": 1, \"rare\": 1, \"ap\": " + (c[0] == 'o' ? 30 : 10) + ", \"pile_count\": 1}"))
+				+ "], \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"a,t,b,s\"}, {\"deck_id\": 2, \"card_id_list\": \"a,t,b,s\"}]}");
+		}
+
 		/// <summary>
 		/// From home with two decks, songs of the play modes given: the live list, the decision, the deck
 		/// select's decision and the flick (press, up, release); the deck select as it stands after it.
 		/// </summary>
 		SelectDeckController Flick(string play, bool dragToSecondSong, bool twoD, params int[] playModes)
 		{
-			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"max_stamina\": 50, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}, \"card_list\": ["
-				+ string.Join(", ", new[] { "t:2", "b:4", "s:5", "a:1" }.Select(c => "{\"card_id\": \"" + c[0] + "\", \"category\": " + c[2] + ", \"genre\": 1, \"rare\": 1, \"ap\": 10, \"pile_count\": 1}"))
-				+ "], \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"t,b,s,a\"}, {\"deck_id\": 2, \"card_id_list\": \"t,b,s,a\"}]}");
+			User("t:2", "b:4", "s:5", "a:1");
 			Reply("live/list", "{\"user_data\": {\"stamina\": 50}, \"music_list\": [" + string.Join(", ", playModes.Select((m, i) => "{\"music_id\": " + (i + 1) + ", \"music_type\": 1, \"name\": \"Song" + (i + 1) + "\", \"play_mode\": " + m + ", \"priority\": " + i + ", \"genre\": 1, \"brand\": 1, \"level_list\": [{\"master_id\": " + (i + 1) + ", \"level_type\": 1, \"level\": 1, \"use_stamina\": 10}]}")) + "]}");
 			Reply("live/deck_select", "{\"main_deck_id\": 1, \"deck_list\": [{\"total_ap\": 40}, {\"total_ap\": 40}]}");
 			Reply("live/play", play);
@@ -129,6 +135,23 @@ namespace Game.Tests
 			Assert.Equal(8 * 4 + 1000, LiveData.Score);  // the deck's appeal 40 at the rate 0.1 a perfect, and the full perfect bonus
 			EngineLoop.Run(60);
 			Assert.Contains("scoreText: 1,032", Player.Screen.Texts());
+		}
+
+		[Fact]
+		public void TheRecommendedDeckTakesAOnePieceCardIntoTheTopsSlotAndLeavesTheBottomsEmpty()
+		{
+			User("t:2", "b:4", "s:5", "a:1", "o:3");
+			Reply("live/deck_select", "{\"main_deck_id\": 1, \"deck_list\": [{\"total_ap\": 40}, {\"total_ap\": 40}]}");
+			Login();
+			Click("liveButton");
+			RunUntilShown(MenuType.LiveSelect);
+			Click("decisionBtn");
+			RunUntilShown(MenuType.SelectDeck);
+			Click("recommendButton");
+			Click("yesButton");
+			Assert.True(EngineLoop.RunUntil(() => SingletonClass<DeckDataManager>.Instance.SelectDeck.BaseDeckData.TopsCardId == "o", 600));
+			DeckCardData deck = SingletonClass<DeckDataManager>.Instance.SelectDeck.BaseDeckData;
+			Assert.Equal(("a", "", "s"), (deck.AccessoryCardId, deck.BottomsCardId, deck.ShoesCardId));
 		}
 
 		[Fact]

@@ -18,7 +18,7 @@ namespace Game.Tests
 			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"max_stamina\": 50, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}," +
 				" \"card_list\": [{\"card_id\": \"t\", \"category\": 2, \"rare\": 1, \"pile_count\": 1}, {\"card_id\": \"b\", \"category\": 4, \"rare\": 1, \"pile_count\": 1}," +
 				" {\"card_id\": \"s\", \"category\": 5, \"rare\": 1, \"pile_count\": 1}, {\"card_id\": \"a\", \"category\": 1, \"rare\": 1, \"pile_count\": 1}]," +
-				" \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"t,b,s,a\"}]}");
+				" \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"a,t,b,s\"}]}");
 			Assert.Null(Run(cb => SingletonMonoBehaviour<LoginController>.Instance.GetUserInfo(() => cb(null))));
 			Reply("live/resume", "{\"full_combo_count\": 8, \"full_combo_bonus_point\": 500, \"full_perfect_bonus_point\": 1000, \"back_costume_ids\": \"1,2,3,4\"," +
 				" \"score_target_list\": [{\"score\": 100}, {\"score\": 200}, {\"score\": 400}, {\"score\": 800}]}");
