@@ -379,7 +379,7 @@ namespace Player
 
 		/// <summary>
 		/// The live select's fixed sets: a level button per difficulty (LevelType 1 up), a music type button per
-		/// MusicType, and the carousel's arc and drag rates.
+		/// MusicType, the carousel's arc and drag rates, and the boost rate rows.
 		/// </summary>
 		static void AddLiveSelectParts()
 		{
@@ -394,6 +394,8 @@ namespace Player
 			Placeholders.Values["LiveSelectJacketManager.revisionRate"] = 10f;
 			// The carousel takes drags over the whole screen.
 			Placeholders.Parts[typeof(LiveSelectJacketManager)] = jackets => ((RectTransform)jackets.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
+			// The event song's boost rate rows, each a button.
+			Placeholders.ExtraComponents["ChangeStaminaRate.listItem"] = new[] { typeof(Button) };
 		}
 
 		/// <summary>

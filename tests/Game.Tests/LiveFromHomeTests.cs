@@ -155,6 +155,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheEventSongsBoostRateListOpensAndTheRateChosenTakesTheSongToTheDeckSelect()
+		{
+			// A normal song, as the list opens on those, and the event song with its boost rates.
+			Reply("live/list", "{\"user_data\": {\"stamina\": 50, \"event_boost_second\": 600}, \"music_list\": [{\"music_type\": 1, \"genre\": 1, \"level_list\": [{\"master_id\": 7, \"level_type\": 1, \"level\": 1}]}, {\"music_id\": 2, \"music_type\": 2, \"name\": \"Event\", \"play_mode\": 1, \"genre\": 1,"
+				+ " \"level_list\": [{\"master_id\": 8, \"level_type\": 1, \"level\": 1, \"use_stamina\": 10, \"boost_rates\": \"200,300\", \"event_point_icon_list\": [{\"item_id\": \"1\", \"item_type\": 1}]}]}]}");
+			Login();
+			Click("liveButton");
+			RunUntilShown(MenuType.LiveSelect);
+			Click("EventMusicButton");
+			Click("decisionBtn");
+			Click("listItem(Clone)");
+			Assert.True(EngineLoop.RunUntil(() => Menu.SelectMenu == MenuType.SelectDeck, 600));
+			Assert.Equal(200, LivePlayData.SaveData.StaminaRate);
+		}
+
+		[Fact]
 		public void StaminaNotEnoughForThePlayGoesBackToTheLiveSelect()
 		{
 			Flick("{\"error\": {\"code\": 300202, \"message\": \"Stamina\"}}", false, false, 1);
