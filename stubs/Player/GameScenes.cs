@@ -87,8 +87,8 @@ namespace Player
 			// The live's two curtains (the loading one and the start one), the 2D monitor's two cards (front and back).
 			Placeholders.ArraySizes["ScreenCurtain.curtains"] = 2;
 			Placeholders.ArraySizes["MonitorCardViewController.showCards"] = 2;
-			// The mini game's effect, voice and face for each grade; its shape textures and the result's character pictures, one for each character.
-			foreach (string texs in new[] { "MiniGameObject.unitTexs", "MiniGameObject.playerTexs", "CharaExpGauge.charaTexs" })
+			// The mini game's effect, voice and face for each grade; its shape textures and the result's character pictures (and their level-up ones), one for each character.
+			foreach (string texs in new[] { "MiniGameObject.unitTexs", "MiniGameObject.playerTexs", "CharaExpGauge.charaTexs", "CharaExpGauge.charaUpTexs" })
 			{
 				Placeholders.Values[texs] = Enum.GetValues(typeof(GameUnit.Name)).Cast<GameUnit.Name>().Select(c => (Texture)new Texture2D(1, 1) { name = texs + c }).ToArray();
 			}
@@ -101,6 +101,14 @@ namespace Player
 			{
 				Placeholders.Values["LiveResult." + sounds] = Enumerable.Repeat(string.Empty, Enum.GetValues(typeof(Live.Rank)).Length).ToArray();
 			}
+			// The menu's results: a slot for each reward of the result (the first plays even for none), the exp gauges filling
+			// a full gauge a second, their level-up effects animated.
+			Placeholders.Parts[typeof(ResultReward)] = reward => Placeholders.ArraySizes["ResultReward.rewardItems"] = Math.Max(1, LiveData.ResultData.result_data.get_item_list.Length);
+			foreach (string gauge in new[] { "PlayerExpGauge", "CharaExpGauge", "CardExpGauge" })
+			{
+				Placeholders.Values[gauge + ".gaugeupSpeed"] = 1f;
+			}
+			Placeholders.ExtraComponents["CharaExpGauge.levelupEffect"] = Placeholders.ExtraComponents["CardExpGauge.levelupEffect"] = new[] { typeof(Animator) };
 			// Number images: ten digits, the comma and the plus sign.
 			Placeholders.Values["ImageValue.valSpr"] = Enumerable.Range(0, 12).Select(i => Sprite.Create(null, new Rect(0f, 0f, 0f, 0f), Vector2.zero)).ToArray();
 			int grades = Enum.GetValues(typeof(Live.MiniGame.EvaluateType)).Length;

@@ -24,7 +24,8 @@ namespace Game.Tests
 				" \"score_target_list\": [{\"score\": 100}, {\"score\": 200}, {\"score\": 400}, {\"score\": 800}]}");
 			Reply("live/result", "{\"result_data\": {\"clear_count\": 1, \"score_target_list\": [{\"score\": 100}, {\"score\": 200}, {\"score\": 400}, {\"score\": 800}]," +
 				" \"combo_target_list\": [{\"combo\": 2}, {\"combo\": 4}, {\"combo\": 6}, {\"combo\": 8}], \"clear_target_list\": [{\"clear_count\": 1}, {\"clear_count\": 2}, {\"clear_count\": 3}, {\"clear_count\": 4}]," +
-				" \"update_card_list\": [{\"card_id\": \"t\", \"before_level\": 1, \"after_level\": 1}], \"unit_exp_list\": [{\"unit_id\": 1, \"before_level\": 1, \"after_level\": 1}]}}");
+				" \"update_card_list\": [{\"card_id\": \"t\", \"before_level\": 1, \"after_level\": 1}], \"unit_exp_list\": [{\"unit_id\": 1, \"before_level\": 1, \"after_level\": 1, \"after_exp_percent\": 50}]," +
+				" \"get_item_list\": [{\"item_name\": \"Drink\"}, {\"item_name\": \"Ticket\"}]}}");
 		}
 
 		/// <summary>
@@ -103,7 +104,9 @@ namespace Game.Tests
 				Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == next && !Menu.IsBusy, 1200), next.ToString());
 				if (next != MenuType.MenuResultTargetList)
 				{
+					// The gauges fill and the rewards show without a tap.
 					Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Any(b => b.name == "decisionBtn" && b.isActiveAndEnabled && b.IsInteractable()), 1200));
+					Assert.Equal(next == MenuType.MenuResult ? 2 : 0, UnityEngine.Object.FindObjectsOfType<ResultRewardItem>().Length);
 					Player.Screen.Click("decisionBtn");
 				}
 			}
