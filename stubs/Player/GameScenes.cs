@@ -556,7 +556,7 @@ namespace Player
 
 		/// <summary>
 		/// The card screens' parts: the close button of the popups that have none of their own, the sort popup's
-		/// buttons, sort keys and filters, the serial entry of the registration screen, the enhance animations'
+		/// buttons, sort keys and filters, the deck edit's appeal displays, the serial entry of the registration screen, the enhance animations'
 		/// material slots (renderers holding a blank material), a star per skill level.
 		/// </summary>
 		static void CardParts()
@@ -573,6 +573,13 @@ namespace Player
 				Placeholders.Set(c, "textObject", Placeholders.MakeChild(content.transform, "textObject", typeof(Text)));
 			};
 			Placeholders.Parts[typeof(SortPopupController)] = SortParts;
+			// The deck edit's appeal displays: the deck's appeal and each bonus the edit computes.
+			Placeholders.Parts[typeof(DeckEditController)] = edit => Placeholders.Set(edit.GetComponent<DeckCostumeController>(), "apControllers",
+				new[] { DeckAPType.Deck, DeckAPType.TotalBonus, DeckAPType.Series, DeckAPType.Brand, DeckAPType.Genre, DeckAPType.Oshimen }.Select(type => {
+					DeckAPController display = (DeckAPController)Placeholders.MakeChild(edit.transform, type + "Ap", typeof(DeckAPController));
+					Placeholders.Set(display, "apType", type);
+					return display;
+				}).ToArray());
 			// A filter's choice draws on the image of the button it requires.
 			Placeholders.Parts[typeof(IconButton)] = c => c.GetComponent<Button>().targetGraphic = c.gameObject.AddComponent<Image>();
 			Placeholders.Parts[typeof(RegistController)] = c => {

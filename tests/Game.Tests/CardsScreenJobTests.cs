@@ -104,6 +104,8 @@ namespace Game.Tests
 			{
 				Do(command);
 			}
+			// The deck's appeal shown follows the tops taken (ap 100 -> 300).
+			Assert.Equal(300, Get(Object.FindObjectsOfType<DeckAPController>().Single(display => display.name == "DeckAp"), "apValue"));
 			Assert.Equal(MenuType.CardDeck, Menu.CurMenuType);
 			Do("click decisionButton");
 			Assert.True(EngineLoop.RunUntil(() => SingletonClass<DeckDataManager>.Instance.CandidateCardList.Count == 0, 600));
