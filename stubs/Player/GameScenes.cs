@@ -590,9 +590,7 @@ namespace Player
 				Placeholders.Set(input, "inputField", Placeholders.MakeChild(serial.transform, "serialInputField", typeof(InputField)));
 				Placeholders.Fill(serial);
 				Placeholders.Set(c, "serialCode", serial);
-				ScrollRect view = (ScrollRect)Placeholders.MakeChild(c.transform, "scrollView", typeof(ScrollRect));
-				view.content = (RectTransform)Placeholders.MakeChild(view.transform, "content", typeof(RectTransform));
-				Placeholders.Set(c, "scrollView", view);
+				Placeholders.Set(c, "scrollView", Placeholders.MakeChild(c.transform, "scrollView", typeof(ScrollRect)));
 			};
 			// The card get animation's spot light, a colour per genre.
 			Placeholders.Values["CardGetAnimationController.spotLightColors"] = Enumerable.Repeat(Color.white, Enum.GetValues(typeof(Card.Genre)).Length - 1).ToArray();

@@ -427,6 +427,11 @@ namespace Player
 				// A button or toggle made in the editor comes with its Image as the target graphic.
 				((UnityEngine.UI.Selectable)c).targetGraphic = go.AddComponent<UnityEngine.UI.Image>();
 			}
+			if (c is UnityEngine.UI.ScrollRect)
+			{
+				// A scroll view made in the editor comes with its content, which holds the rows.
+				((UnityEngine.UI.ScrollRect)c).content = (RectTransform)MakeChild(go.transform, "content", typeof(RectTransform));
+			}
 			if (c is SkinnedMeshRenderer)
 			{
 				// An imported skinned mesh comes with its bones: here the one root bone.

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Movie viewer (MenuType.MovieViewer), reached from a home banner: the list and playing a movie.</summary>
+	/// <summary>Movie viewer (MenuType.MovieViewer), reached from a home banner: the list, once a visit, and playing a movie.</summary>
 	public class MovieViewerJobTests : ScreenFixture
 	{
 		[Fact]
@@ -32,6 +32,11 @@ namespace Game.Tests
 			Assert.Contains("PlayFullScreenMovie: http://movie/4.mp4", log);
 			Assert.Null(Get(viewer, "playMovie"));
 			Assert.False((bool)Get(movies[1], "isPlaying"));
+			// Home holds none of the rows; a second visit lists them once.
+			Tap("homeButton", () => Menu.CurMenuType == MenuType.MenuTop && !Menu.IsBusy);
+			Assert.Empty(Object.FindObjectsOfType<MovieViewer.MovieObject>());
+			Tap("bannerButton", () => Menu.CurMenuType == MenuType.MovieViewer && !Menu.IsBusy);
+			Assert.Equal(2, Object.FindObjectsOfType<MovieViewer.MovieObject>().Length);
 		}
 	}
 }
