@@ -87,8 +87,8 @@ namespace Player
 			// The live's two curtains (the loading one and the start one), the 2D monitor's two cards (front and back).
 			Placeholders.ArraySizes["ScreenCurtain.curtains"] = 2;
 			Placeholders.ArraySizes["MonitorCardViewController.showCards"] = 2;
-			// The mini game's effect, voice and face for each grade; its shape textures and the result's character pictures, one for each character.
-			foreach (string texs in new[] { "MiniGameObject.unitTexs", "MiniGameObject.playerTexs", "CharaExpGauge.charaTexs" })
+			// The mini game's effect, voice and face for each grade; its shape textures and the result's character pictures (and their level-up ones), one for each character.
+			foreach (string texs in new[] { "MiniGameObject.unitTexs", "MiniGameObject.playerTexs", "CharaExpGauge.charaTexs", "CharaExpGauge.charaUpTexs" })
 			{
 				Placeholders.Values[texs] = Enum.GetValues(typeof(GameUnit.Name)).Cast<GameUnit.Name>().Select(c => (Texture)new Texture2D(1, 1) { name = texs + c }).ToArray();
 			}
@@ -101,6 +101,14 @@ namespace Player
 			{
 				Placeholders.Values["LiveResult." + sounds] = Enumerable.Repeat(string.Empty, Enum.GetValues(typeof(Live.Rank)).Length).ToArray();
 			}
+			// The menu's results: a slot for each reward of the result (the first plays even for none), the exp gauges filling
+			// a full gauge a second, their level-up effects animated.
+			Placeholders.Parts[typeof(ResultReward)] = reward => Placeholders.ArraySizes["ResultReward.rewardItems"] = Math.Max(1, LiveData.ResultData.result_data.get_item_list.Length);
+			foreach (string gauge in new[] { "PlayerExpGauge", "CharaExpGauge", "CardExpGauge" })
+			{
+				Placeholders.Values[gauge + ".gaugeupSpeed"] = 1f;
+			}
+			Placeholders.ExtraComponents["CharaExpGauge.levelupEffect"] = Placeholders.ExtraComponents["CardExpGauge.levelupEffect"] = new[] { typeof(Animator) };
 			// Number images: ten digits, the comma and the plus sign.
 			Placeholders.Values["ImageValue.valSpr"] = Enumerable.Range(0, 12).Select(i => Sprite.Create(null, new Rect(0f, 0f, 0f, 0f), Vector2.zero)).ToArray();
 			int grades = Enum.GetValues(typeof(Live.MiniGame.EvaluateType)).Length;
@@ -379,7 +387,7 @@ namespace Player
 
 		/// <summary>
 		/// The live select's fixed sets: a level button per difficulty (LevelType 1 up), a music type button per
-		/// MusicType, and the carousel's arc and drag rates.
+		/// MusicType, the carousel's arc and drag rates, and the boost rate rows.
 		/// </summary>
 		static void AddLiveSelectParts()
 		{
@@ -394,7 +402,7 @@ namespace Player
 			Placeholders.Values["LiveSelectJacketManager.revisionRate"] = 10f;
 			// The carousel takes drags over the whole screen.
 			Placeholders.Parts[typeof(LiveSelectJacketManager)] = jackets => ((RectTransform)jackets.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
-			// The event boost popup's row is a button.
+			// The event song's boost rate rows, each a button.
 			Placeholders.ExtraComponents["ChangeStaminaRate.listItem"] = new[] { typeof(Button) };
 		}
 
@@ -548,7 +556,7 @@ namespace Player
 
 		/// <summary>
 		/// The card screens' parts: the close button of the popups that have none of their own, the sort popup's
-		/// buttons, sort keys and filters, the serial entry of the registration screen, the enhance animations'
+		/// buttons, sort keys and filters, the deck edit's appeal displays, the serial entry of the registration screen, the enhance animations'
 		/// material slots (renderers holding a blank material), a star per skill level.
 		/// </summary>
 		static void CardParts()
@@ -565,6 +573,13 @@ namespace Player
 				Placeholders.Set(c, "textObject", Placeholders.MakeChild(content.transform, "textObject", typeof(Text)));
 			};
 			Placeholders.Parts[typeof(SortPopupController)] = SortParts;
+			// The deck edit's appeal displays: the deck's appeal and each bonus the edit computes.
+			Placeholders.Parts[typeof(DeckEditController)] = edit => Placeholders.Set(edit.GetComponent<DeckCostumeController>(), "apControllers",
+				new[] { DeckAPType.Deck, DeckAPType.TotalBonus, DeckAPType.Series, DeckAPType.Brand, DeckAPType.Genre, DeckAPType.Oshimen }.Select(type => {
+					DeckAPController display = (DeckAPController)Placeholders.MakeChild(edit.transform, type + "Ap", typeof(DeckAPController));
+					Placeholders.Set(display, "apType", type);
+					return display;
+				}).ToArray());
 			// A filter's choice draws on the image of the button it requires.
 			Placeholders.Parts[typeof(IconButton)] = c => c.GetComponent<Button>().targetGraphic = c.gameObject.AddComponent<Image>();
 			Placeholders.Parts[typeof(RegistController)] = c => {
@@ -575,9 +590,7 @@ namespace Player
 				Placeholders.Set(input, "inputField", Placeholders.MakeChild(serial.transform, "serialInputField", typeof(InputField)));
 				Placeholders.Fill(serial);
 				Placeholders.Set(c, "serialCode", serial);
-				ScrollRect view = (ScrollRect)Placeholders.MakeChild(c.transform, "scrollView", typeof(ScrollRect));
-				view.content = (RectTransform)Placeholders.MakeChild(view.transform, "content", typeof(RectTransform));
-				Placeholders.Set(c, "scrollView", view);
+				Placeholders.Set(c, "scrollView", Placeholders.MakeChild(c.transform, "scrollView", typeof(ScrollRect)));
 			};
 			// The card get animation's spot light, a colour per genre.
 			Placeholders.Values["CardGetAnimationController.spotLightColors"] = Enumerable.Repeat(Color.white, Enum.GetValues(typeof(Card.Genre)).Length - 1).ToArray();

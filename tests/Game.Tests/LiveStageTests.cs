@@ -18,13 +18,14 @@ namespace Game.Tests
 			Reply("title/get_user", "{\"user_data\": {\"nick_name\": \"Hanako\", \"max_stamina\": 50, \"oshimen_id\": 1, \"home_illust_list\": [{\"idol_id\": 1, \"illust_card_id\": \"\"}]}," +
 				" \"card_list\": [{\"card_id\": \"t\", \"category\": 2, \"rare\": 1, \"pile_count\": 1}, {\"card_id\": \"b\", \"category\": 4, \"rare\": 1, \"pile_count\": 1}," +
 				" {\"card_id\": \"s\", \"category\": 5, \"rare\": 1, \"pile_count\": 1}, {\"card_id\": \"a\", \"category\": 1, \"rare\": 1, \"pile_count\": 1}]," +
-				" \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"t,b,s,a\"}]}");
+				" \"deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"a,t,b,s\"}]}");
 			Assert.Null(Run(cb => SingletonMonoBehaviour<LoginController>.Instance.GetUserInfo(() => cb(null))));
 			Reply("live/resume", "{\"full_combo_count\": 8, \"full_combo_bonus_point\": 500, \"full_perfect_bonus_point\": 1000, \"back_costume_ids\": \"1,2,3,4\"," +
 				" \"score_target_list\": [{\"score\": 100}, {\"score\": 200}, {\"score\": 400}, {\"score\": 800}]}");
 			Reply("live/result", "{\"result_data\": {\"clear_count\": 1, \"score_target_list\": [{\"score\": 100}, {\"score\": 200}, {\"score\": 400}, {\"score\": 800}]," +
 				" \"combo_target_list\": [{\"combo\": 2}, {\"combo\": 4}, {\"combo\": 6}, {\"combo\": 8}], \"clear_target_list\": [{\"clear_count\": 1}, {\"clear_count\": 2}, {\"clear_count\": 3}, {\"clear_count\": 4}]," +
-				" \"update_card_list\": [{\"card_id\": \"t\", \"before_level\": 1, \"after_level\": 1}], \"unit_exp_list\": [{\"unit_id\": 1, \"before_level\": 1, \"after_level\": 1}]}}");
+				" \"update_card_list\": [{\"card_id\": \"t\", \"before_level\": 1, \"after_level\": 1}], \"unit_exp_list\": [{\"unit_id\": 1, \"before_level\": 1, \"after_level\": 1, \"after_exp_percent\": 50}]," +
+				" \"get_item_list\": [{\"item_name\": \"Drink\"}, {\"item_name\": \"Ticket\"}]}}");
 		}
 
 		/// <summary>
@@ -103,7 +104,9 @@ namespace Game.Tests
 				Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == next && !Menu.IsBusy, 1200), next.ToString());
 				if (next != MenuType.MenuResultTargetList)
 				{
+					// The gauges fill and the rewards show without a tap.
 					Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Any(b => b.name == "decisionBtn" && b.isActiveAndEnabled && b.IsInteractable()), 1200));
+					Assert.Equal(next == MenuType.MenuResult ? 2 : 0, UnityEngine.Object.FindObjectsOfType<ResultRewardItem>().Length);
 					Player.Screen.Click("decisionBtn");
 				}
 			}
