@@ -822,7 +822,7 @@ namespace Player
 			return Enumerable.Range(0, count).Select(i => (ParticleSortingLayer)Placeholders.MakePrefab(name + i, typeof(ParticleSortingLayer))).ToArray();
 		}
 
-		/// <summary>The pause button, and the pause window's buttons: back to the live, retire to the menu.</summary>
+		/// <summary>The pause button, and the pause window (animated in unscaled time) with its buttons: back to the live, retire to the menu.</summary>
 		static void PauseLayout(LivePause pause)
 		{
 			Button pauseButton = (Button)Placeholders.MakeChild(pause.transform, "pauseButton", typeof(Button));
@@ -833,6 +833,10 @@ namespace Player
 			((Button)Placeholders.MakeChild(window.transform, "retireButton", typeof(Button))).onClick.AddListener(pause.OnBackMenu);
 			window.SetActive(false);
 			Placeholders.Set(pause, "pauseWindow", window);
+			// The window's animation plays while the live's time stands still.
+			Animator anime = window.AddComponent<Animator>();
+			anime.updateMode = AnimatorUpdateMode.UnscaledTime;
+			Placeholders.Set(pause, "pauseAnime", anime);
 			Placeholders.Set(pause, "menuSceneName", "Menu");
 		}
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Animator: records the played state and advances its normalized time with
-// engine time (a state lasts its clip's length, or one second when no clip says otherwise); raises
-// the state callbacks of the behaviours asked for with GetBehaviour. Nothing is animated.
+// engine time (unscaled in the UnscaledTime update mode; a state lasts its clip's length, or one second
+// when no clip says otherwise); raises the state callbacks of the behaviours asked for with GetBehaviour.
+// Nothing is animated.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -297,7 +298,7 @@ namespace UnityEngine
 			{
 				if (a != null)
 				{
-					a.Update(Time.deltaTime);
+					a.Update(a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
 				}
 			}
 		}

@@ -120,6 +120,10 @@ namespace Game.Tests
 			Flick("{\"back_costume_ids\": \"1,1,1,1\", \"full_perfect_bonus_point\": 1000, " + targets + "}", false, false, 1);
 			Assert.True(EngineLoop.RunUntil(() => LiveData.IsLiveStart, 6000));
 			Assert.Equal("Live", SceneManager.GetActiveScene().name);
+			// Paused, the live goes on once the pause window has played its hiding in unscaled time.
+			Player.Screen.Click("pauseButton");
+			EngineLoop.Run(30);
+			Player.Screen.Click("resumeButton");
 			foreach (var note in LiveData.CurRhythmScript.rhythmDatas)
 			{
 				LiveStageTests.Hit(0f)(note);
