@@ -212,7 +212,7 @@ namespace Player
 		}
 
 		/// <summary>The scenario screens' parts: a chapter row's story slots, the reader's text rows (as many as a message has) and their
-		/// material, the event chapters' page buttons; each scenario screen comes with the corner effect prefab the corner data refers to.</summary>
+		/// material, the event chapters' page buttons, the reader's canvas; each scenario screen comes with the corner effect prefab the corner data refers to.</summary>
 		static void ScenarioParts()
 		{
 			Placeholders.ArraySizes["ScenarioMainListItem.storyDatas"] = 3;
@@ -232,6 +232,8 @@ namespace Player
 				};
 			}
 			Scenes["ScenarioEventList"] += () => EventChapterBanner(UnityEngine.Object.FindObjectsOfType<Scenario.ScenarioEventList>().Last());
+			// The reader's canvas sorts above the tutorial's blocker (1), which stays up while the tutorial's story is read.
+			Placeholders.Parts[typeof(Scenario.Scenario)] = c => c.gameObject.AddComponent<Canvas>().sortingOrder = 2;
 		}
 
 		/// <summary>The event chapter template: a banner picture as a button, with its New and Lock marks.</summary>
@@ -590,6 +592,11 @@ namespace Player
 			Placeholders.Parts[typeof(Enhance.SkillEnhanceOrEvolution.EvolutionAnimatorController)] = c => {
 				Placeholders.Set(c, "materialRenderers", Enumerable.Range(0, materials).Select(i => Renderer(c.transform, "materialRenderers" + i, 1)).ToArray());
 				Placeholders.Set(c, "cardRenderer", Renderer(c.transform, "cardRenderer", 2));
+				// The background and the spot light lie behind the skip button.
+				foreach (string back in new[] { "backGround", "spotLight", "spotCircle" })
+				{
+					Placeholders.Set(c, back, Placeholders.MakeChild(c.transform, back, back == "backGround" ? typeof(RawImage) : typeof(Image)));
+				}
 				foreach (string stamp in new[] { "frontStamp", "backStamp", "backStampUR" })
 				{
 					Placeholders.Set(c, stamp, Renderer(c.transform, stamp, 1));

@@ -2,10 +2,14 @@
 // fields and show the active objects and texts; between commands the frames run until things settle.
 // A tap (at the screen's centre unless given) goes to the Input stand-in only; the pointer of press,
 // move and release goes to the Input stand-in and to the event handlers of the UI object under it.
-// Under the pointer: a root object covers the screen, centred on its position; any other object
-// covers its RectTransform's rectangle, placed from there. The last such object in `tree` order with
-// an enabled pointer handler is hit, and each event goes to the nearest handler of its kind from
-// there upwards. A drag (a move while pressed) cancels the click.
+// Under the pointer, as Unity's raycast finds it: a root object or root canvas covers the screen,
+// centred on its root's position; any other object covers its RectTransform's rectangle, placed from
+// there. Of the objects there with an enabled pointer handler or raycast-target graphic, none under a
+// CanvasGroup that blocks no raycasts, the one on the canvas sorted highest (by sortingOrder: an
+// overrideSorting canvas by its own, any other by its root canvas, none as 0), then last in `tree`
+// order, is hit, and each event goes to the nearest handler of its kind from there upwards. A drag (a
+// move while pressed) cancels the click. A click reaches only a button that would take the hit at its
+// place from every canvas sorted above its own.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -167,21 +171,22 @@ namespace Player
 			}
 		}
 
-		/// <summary>The N-th (from 1) component of that type on an active object of that name, in tree order.</summary>
+		/// <summary>The N-th (from 1) component of that type on an active object of that name, in tree order; without N the first one not covered, else the first.</summary>
 		static T Find<T>(string name) where T : Component
 		{
 			int hash = name.LastIndexOf('#');
 			int n;
 			if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out n))
 			{
-				n = 1;
+				n = 0;
 				hash = name.Length;
 			}
 			string objectName = name.Substring(0, hash);
-			return ActiveTransforms().Where(t => t.name == objectName).SelectMany(t => t.GetComponents<T>()).Skip(n - 1).FirstOrDefault();
+			IEnumerable<T> found = ActiveTransforms().Where(t => t.name == objectName).SelectMany(t => t.GetComponents<T>());
+			return n > 0 ? found.Skip(n - 1).FirstOrDefault() : found.OrderBy(c => TakesHit(c.transform) ? 0 : 1).FirstOrDefault();
 		}
 
-		/// <summary>A tap reaches only a component that is there, enabled and interactable; else it says why not.</summary>
+		/// <summary>A tap reaches only a component that is there, enabled, interactable and not covered; else it says why not.</summary>
 		static bool Usable(Selectable target, string name, string kind)
 		{
 			if (target == null)
@@ -195,6 +200,10 @@ namespace Player
 			else if (!target.IsInteractable())
 			{
 				Console.WriteLine(name + " is not interactable");
+			}
+			else if (!TakesHit(target.transform))
+			{
+				Console.WriteLine(name + " is covered");
 			}
 			else
 			{
@@ -271,28 +280,84 @@ namespace Player
 			}
 		}
 
-		/// <summary>The last active object in tree order under the screen position with an enabled pointer handler.</summary>
+		/// <summary>The object hit at the screen position: on the canvas sorted highest, the last in tree order with an enabled pointer handler or raycast-target graphic, not blocked by a CanvasGroup.</summary>
 		static GameObject Hit(Vector2 position)
 		{
 			Vector2 centre = new Vector2(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2);
 			GameObject hit = null;
+			int top = int.MinValue;
 			foreach (Transform t in ActiveTransforms())
 			{
 				RectTransform rt = t as RectTransform;
-				if (rt == null || Handlers<IEventSystemHandler>(t.gameObject).Count == 0)
+				Canvas canvas = t.GetComponent<Canvas>();
+				bool screen = t.parent == null || canvas != null && canvas.isRootCanvas;
+				if (rt == null && !screen || Handlers<IEventSystemHandler>(t.gameObject).Count == 0 && !t.GetComponents<Graphic>().Any(g => g.enabled && g.raycastTarget) || Blocked(t))
 				{
 					continue;
 				}
 				Vector2 local = position - centre + (Vector2)t.root.position;
-				Rect r = rt.rect;
+				Rect r = screen ? new Rect() : rt.rect;
 				Vector3 a = t.TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
 				Vector3 b = t.TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-				if (t.parent == null || local.x >= Mathf.Min(a.x, b.x) && local.x <= Mathf.Max(a.x, b.x) && local.y >= Mathf.Min(a.y, b.y) && local.y <= Mathf.Max(a.y, b.y))
+				if ((screen || local.x >= Mathf.Min(a.x, b.x) && local.x <= Mathf.Max(a.x, b.x) && local.y >= Mathf.Min(a.y, b.y) && local.y <= Mathf.Max(a.y, b.y)) && Order(t) >= top)
 				{
 					hit = t.gameObject;
+					top = Order(t);
 				}
 			}
 			return hit;
+		}
+
+		/// <summary>The sorting order of the object's canvas: its nearest overrideSorting canvas's, else its root canvas's; 0 under none.</summary>
+		static int Order(Transform t)
+		{
+			int order = 0;
+			for (; t != null; t = t.parent)
+			{
+				Canvas canvas = t.GetComponent<Canvas>();
+				if (canvas != null)
+				{
+					order = canvas.sortingOrder;
+					if (canvas.overrideSorting)
+					{
+						break;
+					}
+				}
+			}
+			return order;
+		}
+
+		/// <summary>Whether a CanvasGroup at or above the object (up to its overrideSorting canvas) blocks no raycasts.</summary>
+		static bool Blocked(Transform t)
+		{
+			for (; t != null; t = t.parent)
+			{
+				CanvasGroup group = t.GetComponent<CanvasGroup>();
+				if (group != null && group.enabled && (!group.blocksRaycasts || group.ignoreParentGroups))
+				{
+					return !group.blocksRaycasts;
+				}
+				Canvas canvas = t.GetComponent<Canvas>();
+				if (canvas != null && canvas.overrideSorting)
+				{
+					break;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>Whether the object, not blocked, takes the hit at its rectangle's centre from every canvas sorted above its own (the hit is it or below it).</summary>
+		static bool TakesHit(Transform target)
+		{
+			RectTransform rt = target as RectTransform;
+			Vector3 place = rt == null ? target.position : target.TransformPoint(rt.rect.center);
+			GameObject hit = Hit((Vector2)place - (Vector2)target.root.position + new Vector2(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2));
+			Transform t = hit == null || Order(hit.transform) <= Order(target) ? target : hit.transform;
+			while (t != null && t != target)
+			{
+				t = t.parent;
+			}
+			return t != null && !Blocked(target);
 		}
 
 		static List<T> Handlers<T>(GameObject go) where T : class

@@ -87,6 +87,11 @@ namespace Player
 			GameObject root = new GameObject("PopupWindow");
 			root.SetActive(false);
 			PopupWindow window = root.AddComponent<PopupWindow>();
+			// The window's parts sort on its body canvas; the title's image hides with the title.
+			Placeholders.Set(window, "bodyCanvas", root.AddComponent<Canvas>());
+			GameObject title = (GameObject)Placeholders.MakeChild(root.transform, "titleObj", typeof(GameObject));
+			Placeholders.Set(window, "titleObj", title);
+			Placeholders.Set(window, "titleImage", Placeholders.MakeChild(title.transform, "titleImage", typeof(Image)));
 			Placeholders.Set(window, "buttonDatas", new[] { "popupOk", "popupNo" }.Select(name => {
 				PopupWindow.ButtonData data = new PopupWindow.ButtonData();
 				Button button = (Button)Placeholders.MakeChild(root.transform, name, typeof(Button));
@@ -126,9 +131,14 @@ namespace Player
 			GameObject root = new GameObject("TutorialManager");
 			root.SetActive(false);
 			TutorialManager manager = root.AddComponent<TutorialManager>();
+			// The blocker's canvas (its image covering the screen, blocking once a step asks) sorts above
+			// the scenes' canvases (0) and below the popup windows' (2 and up).
 			GameObject blocker = new GameObject("blockerObject", typeof(Canvas), typeof(CanvasGroup), typeof(CanvasCameraSetter));
 			blocker.transform.SetParent(root.transform, false);
+			blocker.GetComponent<Canvas>().sortingOrder = 1;
+			blocker.GetComponent<CanvasGroup>().blocksRaycasts = false;
 			Placeholders.Set(manager, "blockerObject", blocker);
+			Placeholders.Set(manager, "blockerImage", blocker.AddComponent<Image>());
 			// The message board (hidden until a message opens) holds the message text.
 			Component board = Hidden(root.transform, "messageBoardAnime", typeof(Animator));
 			Placeholders.Set(manager, "messageBoardAnime", board);

@@ -140,7 +140,6 @@ namespace Game.Tests
 		{
 			Flick("{\"error\": {\"code\": 300202, \"message\": \"Stamina\"}}", false, false, 1);
 			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("detailText: Stamina"), 1200));
-			// The home screen's first guides stand under the message.
 			while (Player.Screen.Texts().Contains("detailText: Stamina"))
 			{
 				Player.Screen.Click("popupOk");
@@ -161,8 +160,9 @@ namespace Game.Tests
 			Player.Program.Start();
 			Assert.True(EngineLoop.RunUntil(() => LoginController.IsInitialized, 600));
 			Click("touchNext");
-			// A new user taken up at the tutorial's last save point, where it goes back to the title to register.
+			// A new user taken up at the tutorial's last save point, where it goes back to the title to register; the home's guides already read.
 			UserDataLoader.SaveData.TutorialSavePointId = 6;
+			UserDataLoader.SaveData.IsManualAlreadys = Enumerable.Repeat(true, 64).ToArray();
 			Click("acceptButton");
 			EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<InputField>().Any(), 600);
 			Player.Screen.Input("inputField", "Ｈａｎａｋｏ");

@@ -106,8 +106,9 @@ namespace Game.Tests
 			TapMessage("This is your home.");
 			Assert.Equal(1, UserDataLoader.SaveData.TutorialSavePointId);
 			TapMessage("Let's play a live.");
+			// At the live's step the gacha button, not picked up, lies under the tutorial's blocker: its click is refused.
 			var route = new[] {
-				(2, "click liveButton,click decisionBtn,click rightButton,click closeButton,click recommendButton,click yesButton,click decisionBtn", "Flick the card up"),
+				(2, "click gachaButton,click liveButton,click decisionBtn,click rightButton,click closeButton,click recommendButton,click yesButton,click decisionBtn", "Flick the card up"),
 				(3, "press 320 300,move 320 600,release,frames 1800,tap,tap,click decisionBtn,click decisionBtn", "The story opens here."),
 				(4, "click readButton,click readButton,click nextButton,click nextButton,click nextButton,click nextButton,click nextButton,click nextButton", "Let's get a new card."),
 				(5, "click gachaButton,click playButton,click popupOk,frames 120,tap,frames 120,tap", "You got a card!"),
