@@ -114,6 +114,10 @@ namespace Game.Tests
 			Flick("{\"back_costume_ids\": \"1,1,1,1\", \"full_perfect_bonus_point\": 1000, " + targets + "}", false, 1);
 			Assert.True(EngineLoop.RunUntil(() => LiveData.IsLiveStart, 6000));
 			Assert.Equal("Live", SceneManager.GetActiveScene().name);
+			// Paused, the live goes on once the pause window has played its hiding in unscaled time.
+			Player.Screen.Click("pauseButton");
+			EngineLoop.Run(30);
+			Player.Screen.Click("resumeButton");
 			foreach (var note in LiveData.CurRhythmScript.rhythmDatas)
 			{
 				LiveStageTests.Hit(0f)(note);
@@ -147,7 +151,6 @@ namespace Game.Tests
 		{
 			Flick("{\"error\": {\"code\": 300202, \"message\": \"Stamina\"}}", false, 1);
 			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("detailText: Stamina"), 1200));
-			// The home screen's first guides stand under the message.
 			while (Player.Screen.Texts().Contains("detailText: Stamina"))
 			{
 				Player.Screen.Click("popupOk");
@@ -168,8 +171,9 @@ namespace Game.Tests
 			Player.Program.Start();
 			Assert.True(EngineLoop.RunUntil(() => LoginController.IsInitialized, 600));
 			Click("touchNext");
-			// A new user taken up at the tutorial's last save point, where it goes back to the title to register.
+			// A new user taken up at the tutorial's last save point, where it goes back to the title to register; the home's guides already read.
 			UserDataLoader.SaveData.TutorialSavePointId = 6;
+			UserDataLoader.SaveData.IsManualAlreadys = Enumerable.Repeat(true, 64).ToArray();
 			Click("acceptButton");
 			EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<InputField>().Any(), 600);
 			Player.Screen.Input("inputField", "Ｈａｎａｋｏ");
