@@ -186,7 +186,7 @@ public class LiveEffect2D : SingletonMonoBehaviour<LiveEffect2D>
 	public void PlayFeverAnime(FeverType feverType)
 	{
 		if (feverType == FeverType.Normal) return;
-		// feverAnimes is indexed from FeverA. This relies on None being 0 and the fever types
+		// feverAnimes is indexed from FeverA. This relies on Normal being 0 and the fever types
 		// following it in order.
 		var anime = feverAnimes[feverType.GetHashCode() - 1];
 		// 音声再生

@@ -105,7 +105,7 @@ public class LiveEventCharacter2d : MonoBehaviour
         rarity = LiveFanser.GetFanserRarity(getAp, missCount);
         effectAnimator.gameObject.SetActive(true);
 
-        // Rarity0 is the miss path: the voice plays from the CPK after a 0.5 s delay, while star
+        // Failed is the miss path: the voice plays from the CPK after a 0.5 s delay, while star
         // rarities use the local cue in PlaySound.
         if (rarity == LiveFanser.Rarity.Failed)
         {

@@ -120,7 +120,7 @@ public class PremiumLoginBonus : BaseLongTermLoginBonus
         {
             data.bonus_list[i] = new NwDataHome.OutParameter.PremiumLoginBonusData.Bonus();
             // Cell types repeat every 10 cells, so cells 1, 4, 11 and 14 are cards and cell 10 is
-            // overridden to coins.
+            // overridden to fan club points.
             int index = (i % 10);
 
             bool isCard = DummyIsCard(index);

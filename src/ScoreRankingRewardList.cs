@@ -62,7 +62,7 @@ public class ScoreRankingRewardList : MonoBehaviour
             i++;
         }
 
-        // When the level is NONE the window is left without a title, button handler or rows,
+        // When the level is None the window is left without a title, button handler or rows,
         // although levelList is already filled.
         if (this.currentLevelType == LevelType.None)
         {

@@ -234,7 +234,7 @@ namespace Icon
         ExchangePoint = 62,
 
         /// <summary>
-        /// Dress battle points (number inferred: the point kind after ExchangePoint).
+        /// Dress battle points.
         /// </summary>
         DressPoint = 63,
 
