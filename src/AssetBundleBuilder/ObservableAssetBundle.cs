@@ -6,7 +6,7 @@ namespace AssetBundleBuilder
 {
 	/// <summary>
 	/// Opens asset bundles as streams. A bundle is the folder of its name (without the extension)
-	/// under the data folder, holding its assets.
+	/// under the streaming assets folder, holding its assets.
 	/// </summary>
 	public static class ObservableAssetBundle
 	{
@@ -33,7 +33,7 @@ namespace AssetBundleBuilder
 					string folder = assetBundleName.EndsWith(AssetBundleClientSettings.ExtentionName)
 						? assetBundleName.Substring(0, assetBundleName.Length - AssetBundleClientSettings.ExtentionName.Length)
 						: assetBundleName;
-					loaded = new LoadedAssetBundle(AssetBundle.LoadFromFile(Path.Combine(Resources.RootPath, folder)));
+					loaded = new LoadedAssetBundle(AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, folder)));
 					AssetBundleManager.LoadingAssetList[assetBundleName] = loaded;
 				}
 				return loaded.AssetBundle != null ? loaded.AssetBundle.LoadAsset<T>(assetName) : null;

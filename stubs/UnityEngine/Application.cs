@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application: folders, frame rate, reachability, log messages; the paths are settable.
+// Stand-in for UnityEngine.Application: folders, frame rate, reachability, log messages; the data path is settable.
 using System;
 using System.IO;
 
@@ -9,7 +9,6 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
 		private static string persistentPath;
-		private static string streamingPath;
 
 		/// <summary>Raised for every Debug log line.</summary>
 		public static event LogCallback logMessageReceived;
@@ -36,11 +35,10 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Read-only shipped data; by default StreamingAssets beside the program. Settable.</summary>
+		/// <summary>Read-only shipped data: the folder Resources loads from.</summary>
 		public static string streamingAssetsPath
 		{
-			get { return streamingPath ?? Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
-			set { streamingPath = value; }
+			get { return Resources.RootPath; }
 		}
 
 		public static int targetFrameRate { get; set; } = -1;
