@@ -27,7 +27,6 @@ public class ModelData
 	/// The material type the part is drawn with; None = its own materials.
 	/// </summary>
 	public GameUnit.MaterialType MaterialType { get; private set; }
-	public bool IsShadowAvailable { get; private set; }
 
 	/// <summary>
 	/// Keeps the part's own materials (for ResetMaterial) and the skin texture.
@@ -80,7 +79,6 @@ public class ModelData
 	public void ChangeMaterial(GameUnit.MaterialType type, bool isShadowAvailable)
 	{
 		MaterialType = type;
-		IsShadowAvailable = isShadowAvailable;
 	}
 
 	/// <summary>
@@ -110,6 +108,5 @@ public class ModelData
 
 	public void SetShadowAvailable(bool isAvailable)
 	{
-		IsShadowAvailable = isAvailable;
 	}
 }

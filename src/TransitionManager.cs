@@ -13,11 +13,6 @@ public class TransitionManager : SingletonMonoBehaviour<TransitionManager>
 	[SerializeField] private Image fadeImage;
 
 	/// <summary>
-	/// The colour now over the screen; clear when nothing is shown.
-	/// </summary>
-	public Color FadeColor { get; private set; }
-
-	/// <summary>
 	/// Fades from the colour to a clear screen.
 	/// </summary>
 	public void FadeIn(float time, Color color, Action endEvent = null)
@@ -66,7 +61,6 @@ public class TransitionManager : SingletonMonoBehaviour<TransitionManager>
 
 	void SetColor(Color color)
 	{
-		FadeColor = color;
 		if (fadeImage != null)
 		{
 			fadeImage.color = color;

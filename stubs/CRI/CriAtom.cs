@@ -1,5 +1,5 @@
-// Stand-in for CRI ADX2's CriAtom (sound library front): category volumes, cue sheets and bus analysers
-// are held as values; nothing is played, so the analysers read silence.
+// Stand-in for CRI ADX2's CriAtom (sound library front): category volumes and cue sheets are held as
+// values; nothing is played, so the bus analysers read silence.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,13 +14,8 @@ public class CriAtom : MonoBehaviour
 		{
 			categoryVolumes.Clear();
 			cueSheets.Clear();
-			CriAtomEx.acfName = null;
 		};
 	}
-
-	public static string dspBusSetting { get; private set; }
-
-	public static bool busAnalyzerEnabled { get; private set; }
 
 	public static void SetCategoryVolume(string name, float volume)
 	{
@@ -45,11 +40,6 @@ public class CriAtom : MonoBehaviour
 		return sheet;
 	}
 
-	public static CriAtomCueSheet GetCueSheet(string name)
-	{
-		return cueSheets.Find(s => s.name == name);
-	}
-
 	public static void RemoveCueSheet(string name)
 	{
 		foreach (CriAtomCueSheet sheet in cueSheets.FindAll(s => s.name == name))
@@ -62,20 +52,9 @@ public class CriAtom : MonoBehaviour
 		cueSheets.RemoveAll(s => s.name == name);
 	}
 
-	public static void AttachDspBusSetting(string settingName)
-	{
-		dspBusSetting = settingName;
-	}
+	public static void AttachDspBusSetting(string settingName) { }
 
-	public static void DetachDspBusSetting()
-	{
-		dspBusSetting = null;
-	}
-
-	public static void SetBusAnalyzer(bool sw)
-	{
-		busAnalyzerEnabled = sw;
-	}
+	public static void SetBusAnalyzer(bool sw) { }
 
 	public static CriAtomExAsr.BusAnalyzerInfo GetBusAnalyzerInfo(int bus)
 	{
@@ -90,8 +69,4 @@ public class CriAtomCueSheet
 	public string acbFile = string.Empty;
 	public string awbFile = string.Empty;
 	public CriAtomExAcb acb;
-
-	public bool IsLoading { get { return false; } }
-
-	public bool IsError { get { return false; } }
 }

@@ -5,7 +5,6 @@ public static class CriAtomExLatencyEstimator
 	public enum Status
 	{
 		Stop,
-		Processing,
 		Done,
 		Error
 	}

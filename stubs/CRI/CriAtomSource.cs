@@ -22,7 +22,6 @@ public class CriAtomSource : MonoBehaviour
 
 	public string cueSheet = string.Empty;
 	public string cueName = string.Empty;
-	public bool playOnStart;
 	public bool loop;
 	public float volume = 1f;
 	public float pitch;
@@ -55,11 +54,6 @@ public class CriAtomSource : MonoBehaviour
 	internal long PlaybackTime(int id)
 	{
 		return id == playbackId && state == Status.Playing ? time : -1;
-	}
-
-	internal Status PlaybackStatus(int id)
-	{
-		return id == playbackId ? state : Status.PlayEnd;
 	}
 
 	public CriAtomExPlayback Play()
@@ -114,32 +108,14 @@ public struct CriAtomExPlayback
 		this.id = id;
 	}
 
-	public CriAtomSource.Status status
-	{
-		get { return source != null ? source.PlaybackStatus(id) : CriAtomSource.Status.PlayEnd; }
-	}
-
 	/// <summary>Milliseconds played, or -1 when this playback is no longer playing.</summary>
 	public long GetTimeSyncedWithAudio()
 	{
 		return source != null ? source.PlaybackTime(id) : -1;
 	}
-
-	public long GetTime()
-	{
-		return GetTimeSyncedWithAudio();
-	}
-
-	public void Stop()
-	{
-		if (source != null && source.PlaybackStatus(id) == CriAtomSource.Status.Playing)
-		{
-			source.Stop();
-		}
-	}
 }
 
-/// <summary>The player behind a source: settings are held; Stop stops the source.</summary>
+/// <summary>The player behind a source: its settings change nothing, as nothing is heard; Stop stops the source.</summary>
 public class CriAtomExPlayer : System.IDisposable
 {
 	private readonly CriAtomSource source;
@@ -149,22 +125,12 @@ public class CriAtomExPlayer : System.IDisposable
 		this.source = source;
 	}
 
-	public bool isLoop { get; private set; }
-	public int fadeInTime { get; private set; }
-	public int fadeOutTime { get; private set; }
-	public float attackTime { get; private set; }
-	public float releaseTime { get; private set; }
-	public float volume { get; private set; } = 1f;
-	public bool hasFader { get; private set; }
-
-	public void Loop(bool sw) { isLoop = sw; }
-	public void SetFadeInTime(int ms) { fadeInTime = ms; }
-	public void SetFadeOutTime(int ms) { fadeOutTime = ms; }
-	public void SetEnvelopeAttackTime(float time) { attackTime = time; }
-	public void SetEnvelopeReleaseTime(float time) { releaseTime = time; }
-	public void SetVolume(float volume) { this.volume = volume; }
-	public void AttachFader() { hasFader = true; }
-	public void DetachFader() { hasFader = false; }
+	public void Loop(bool sw) { }
+	public void SetFadeInTime(int ms) { }
+	public void SetFadeOutTime(int ms) { }
+	public void SetEnvelopeAttackTime(float time) { }
+	public void SetEnvelopeReleaseTime(float time) { }
+	public void AttachFader() { }
 
 	public void Stop(bool ignoresReleaseTime = false)
 	{

@@ -8,12 +8,10 @@ public class CriFsBinder : System.IDisposable
 {
 	public enum Status
 	{
-		None,
 		Analyze,
 		Complete,
 		Unbind,
 		Removed,
-		Invalid,
 		Error
 	}
 
@@ -31,8 +29,6 @@ public class CriFsBinder : System.IDisposable
 	{
 		EngineLoop.OnReset += () => binds.Clear();
 	}
-
-	public bool isDisposed { get; private set; }
 
 	internal static uint StartBind(string path)
 	{
@@ -68,6 +64,5 @@ public class CriFsBinder : System.IDisposable
 
 	public void Dispose()
 	{
-		isDisposed = true;
 	}
 }

@@ -12,16 +12,8 @@ public class CriFsInstallRequest : CriFsRequest
 
 	internal CriFsInstallRequest(string sourcePath, string destinationPath)
 	{
-		this.sourcePath = sourcePath;
-		this.destinationPath = destinationPath;
 		task = Task.Run(() => Copy(sourcePath, destinationPath));
 	}
-
-	public string sourcePath { get; private set; }
-
-	public string destinationPath { get; private set; }
-
-	public float progress { get { return isDone ? 1f : 0f; } }
 
 	public override bool isDone
 	{

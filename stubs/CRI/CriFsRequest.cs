@@ -9,11 +9,8 @@ public abstract class CriFsRequest : IEnumerator, System.IDisposable
 
 	public string error { get; protected set; }
 
-	public bool isDisposed { get; private set; }
-
 	public virtual void Dispose()
 	{
-		isDisposed = true;
 	}
 
 	public Coroutine WaitForDone(MonoBehaviour mb)

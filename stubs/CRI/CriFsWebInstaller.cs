@@ -3,11 +3,6 @@ public class CriFsWebInstaller : System.IDisposable
 {
 	public static bool isInitialized { get; private set; }
 
-	public static void InitializeModule()
-	{
-		isInitialized = true;
-	}
-
 	public static void FinalizeModule()
 	{
 		isInitialized = false;

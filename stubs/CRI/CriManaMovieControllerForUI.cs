@@ -3,8 +3,6 @@ using UnityEngine;
 
 public class CriManaMovieControllerForUI : MonoBehaviour
 {
-	public string moviePath;
-	public bool loop;
 	public bool playOnStart;
 
 	public CriMana.Player player { get; private set; }
@@ -34,11 +32,6 @@ public class CriManaMovieControllerForUI : MonoBehaviour
 	public void Play()
 	{
 		player.Start();
-	}
-
-	public void Stop()
-	{
-		player.Stop();
 	}
 
 	public void Pause(bool sw)

@@ -10,14 +10,11 @@ namespace CriMana
 		public enum Status
 		{
 			Stop,
-			Dechead,
-			WaitPrep,
 			Prep,
 			Ready,
 			Playing,
 			PlayEnd,
-			Error,
-			StopProcessing
+			Error
 		}
 
 		private const float Length = 1f;
@@ -28,7 +25,6 @@ namespace CriMana
 		private float preparedAt;
 
 		public string file { get; private set; }
-		public float volume { get; private set; } = 1f;
 
 		public Status status
 		{
@@ -103,7 +99,6 @@ namespace CriMana
 
 		public void SetVolume(float volume)
 		{
-			this.volume = volume;
 		}
 
 		public void Dispose()

@@ -4,6 +4,4 @@ using UnityEngine;
 public static class CriWare
 {
 	public static string installTargetPath { get { return Application.persistentDataPath; } }
-
-	public static string streamingAssetsPath { get { return Application.streamingAssetsPath; } }
 }

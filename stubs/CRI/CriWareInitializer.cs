@@ -1,19 +1,12 @@
-// Stand-in for CRIWARE's CriWareInitializer component: the library settings (numbers of binders and so on).
+// Stand-in for CRIWARE's CriWareInitializer component: the library settings (the number of binders).
 using UnityEngine;
 
 public class CriFsConfig
 {
-	public int numberOfLoaders = 16;
 	public int numberOfBinders = 8;
-	public int numberOfInstallers = 2;
-	public int maxPath = 256;
 }
 
 public class CriWareInitializer : MonoBehaviour
 {
-	public bool initializesFileSystem = true;
 	public CriFsConfig fileSystemConfig = new CriFsConfig();
-	public bool initializesAtom = true;
-	public bool initializesMana = true;
-	public bool dontDestroyOnLoad;
 }

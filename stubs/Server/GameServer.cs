@@ -62,12 +62,6 @@ namespace Server
 			get { return "http://127.0.0.1:" + Port; }
 		}
 
-		/// <summary>The API names answered, each with its NwData class's OutParameter type.</summary>
-		public IReadOnlyDictionary<string, Type> Apis
-		{
-			get { return apis; }
-		}
-
 		public void Start()
 		{
 			listener = new HttpListener();

@@ -93,11 +93,6 @@ namespace UniLinq
 			return Linq.Any(source, predicate);
 		}
 
-		public static bool Contains<TSource>(this IEnumerable<TSource> source, TSource value)
-		{
-			return Linq.Contains(source, value);
-		}
-
 		public static TSource Max<TSource>(this IEnumerable<TSource> source)
 		{
 			return Linq.Max(source);

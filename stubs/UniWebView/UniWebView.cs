@@ -1,5 +1,5 @@
 // Stand-in for the UniWebView web view component: Load raises OnLoadBegin, and the page "loads" on the
-// next frame with OnLoadComplete (success); Show and Hide set the visible state and call back. Nothing is shown.
+// next frame with OnLoadComplete (success); Show and Hide call back. Nothing is shown.
 using System;
 using UnityEngine;
 
@@ -30,10 +30,6 @@ public class UniWebView : MonoBehaviour
 
 	private bool loading;
 
-	public bool isShowing { get; private set; }
-
-	public string html { get; private set; }
-
 	public void Load()
 	{
 		Load(url);
@@ -42,7 +38,6 @@ public class UniWebView : MonoBehaviour
 	public void Load(string url)
 	{
 		this.url = url;
-		html = null;
 		loading = true;
 		if (OnLoadBegin != null)
 		{
@@ -52,7 +47,6 @@ public class UniWebView : MonoBehaviour
 
 	public void LoadHTMLString(string htmlString, string baseUrl)
 	{
-		html = htmlString;
 		url = baseUrl;
 		loading = true;
 		if (OnLoadBegin != null)
@@ -68,10 +62,6 @@ public class UniWebView : MonoBehaviour
 			return;
 		}
 		loading = false;
-		if (autoShowWhenLoadComplete)
-		{
-			isShowing = true;
-		}
 		if (OnLoadComplete != null)
 		{
 			OnLoadComplete(this, true, null);
@@ -85,7 +75,6 @@ public class UniWebView : MonoBehaviour
 
 	public void Show(bool fade = false, UniWebViewTransitionEdge direction = UniWebViewTransitionEdge.None, float duration = 0.4f, Action finishAction = null)
 	{
-		isShowing = true;
 		if (finishAction != null)
 		{
 			finishAction();
@@ -94,18 +83,9 @@ public class UniWebView : MonoBehaviour
 
 	public void Hide(bool fade = false, UniWebViewTransitionEdge direction = UniWebViewTransitionEdge.None, float duration = 0.4f, Action finishAction = null)
 	{
-		isShowing = false;
 		if (finishAction != null)
 		{
 			finishAction();
-		}
-	}
-
-	public void EvaluatingJavaScript(string javaScript)
-	{
-		if (OnEvalJavaScriptFinished != null)
-		{
-			OnEvalJavaScriptFinished(this, string.Empty);
 		}
 	}
 }
@@ -113,18 +93,7 @@ public class UniWebView : MonoBehaviour
 /// <summary>A message sent by the page through a uniwebview:// URL.</summary>
 public struct UniWebViewMessage
 {
-	public UniWebViewMessage(string rawMessage)
-	{
-		this.rawMessage = rawMessage;
-		int schemeEnd = rawMessage.IndexOf("://", StringComparison.Ordinal);
-		scheme = schemeEnd >= 0 ? rawMessage.Substring(0, schemeEnd) : string.Empty;
-		string rest = schemeEnd >= 0 ? rawMessage.Substring(schemeEnd + 3) : rawMessage;
-		int query = rest.IndexOf('?');
-		path = query >= 0 ? rest.Substring(0, query) : rest;
-	}
-
 	public string rawMessage { get; private set; }
-	public string scheme { get; private set; }
 	public string path { get; private set; }
 
 	public override string ToString()
@@ -135,31 +104,17 @@ public struct UniWebViewMessage
 
 public class UniWebViewEdgeInsets
 {
-	public int top;
-	public int left;
-	public int bottom;
-	public int right;
-
 	public UniWebViewEdgeInsets(int aTop, int aLeft, int aBottom, int aRight)
 	{
-		top = aTop;
-		left = aLeft;
-		bottom = aBottom;
-		right = aRight;
 	}
 }
 
 public enum UniWebViewTransitionEdge
 {
-	None,
-	Top,
-	Left,
-	Bottom,
-	Right
+	None
 }
 
 public enum UniWebViewOrientation
 {
-	Portrait,
-	LandScape
+	Portrait
 }

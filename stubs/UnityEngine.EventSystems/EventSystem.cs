@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.EventSystem: the current selection; input is sent by calling the handlers.
+// Stand-in for UnityEngine.EventSystems.EventSystem: the current system; input is sent by calling the handlers.
 namespace UnityEngine.EventSystems
 {
 	public class EventSystem : UIBehaviour
@@ -11,10 +11,6 @@ namespace UnityEngine.EventSystems
 			set { currentSystem = value; }
 		}
 
-		public GameObject currentSelectedGameObject { get; private set; }
-
-		public int pixelDragThreshold = 5;
-
 		protected override void OnEnable()
 		{
 			currentSystem = this;
@@ -22,7 +18,6 @@ namespace UnityEngine.EventSystems
 
 		public void SetSelectedGameObject(GameObject selected)
 		{
-			currentSelectedGameObject = selected;
 		}
 	}
 }

@@ -5,9 +5,7 @@ namespace UnityEngine.EventSystems
 	{
 		public enum InputButton
 		{
-			Left,
-			Right,
-			Middle
+			Left
 		}
 
 		public PointerEventData(EventSystem eventSystem)
@@ -15,20 +13,16 @@ namespace UnityEngine.EventSystems
 		{
 		}
 
-		public int pointerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
 		public float clickTime { get; set; }
 		public int clickCount { get; set; }
-		public Vector2 scrollDelta { get; set; }
 		public bool dragging { get; set; }
 		public bool eligibleForClick { get; set; }
 		public InputButton button { get; set; }
 		public GameObject pointerEnter { get; set; }
 		public GameObject pointerPress { get; set; }
 		public GameObject pointerDrag { get; set; }
-		public Camera pressEventCamera { get; set; }
-		public Camera enterEventCamera { get; set; }
 	}
 }

@@ -36,36 +36,4 @@ namespace UnityEngine.Events
 			}
 		}
 	}
-
-	[Serializable]
-	public abstract class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-
-		public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-
-		public void Invoke(T0 arg0, T1 arg1)
-		{
-			foreach (Delegate call in Calls())
-			{
-				((UnityAction<T0, T1>)call)(arg0, arg1);
-			}
-		}
-	}
-
-	[Serializable]
-	public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
-
-		public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
-
-		public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-		{
-			foreach (Delegate call in Calls())
-			{
-				((UnityAction<T0, T1, T2>)call)(arg0, arg1, arg2);
-			}
-		}
-	}
 }

@@ -67,15 +67,5 @@ namespace UnityEngine.Events
 		{
 			return listeners.ToArray();
 		}
-
-		public void RemoveAllListeners()
-		{
-			listeners.Clear();
-		}
-
-		public int GetPersistentEventCount()
-		{
-			return m_PersistentCalls.Count;
-		}
 	}
 }

@@ -9,31 +9,19 @@ namespace UnityEngine.Purchasing
 		{
 			public bool useMockBillingSystem { get; set; }
 
-			public string PublicKey { get; private set; }
-
 			public void SetPublicKey(string key)
 			{
-				PublicKey = key;
 			}
 		}
 
 		private readonly StoreConfiguration configuration = new StoreConfiguration();
 		private readonly List<ProductDefinition> products = new List<ProductDefinition>();
 
-		private ConfigurationBuilder(StandardPurchasingModule module)
-		{
-			this.module = module;
-		}
-
-		public StandardPurchasingModule module { get; private set; }
-
-		public HashSet<ProductDefinition> productDefinitions { get { return new HashSet<ProductDefinition>(products); } }
-
 		internal List<ProductDefinition> Products { get { return products; } }
 
 		public static ConfigurationBuilder Instance(StandardPurchasingModule first, params object[] rest)
 		{
-			return new ConfigurationBuilder(first);
+			return new ConfigurationBuilder();
 		}
 
 		public T Configure<T>() where T : IStoreConfiguration

@@ -3,9 +3,7 @@ namespace UnityEngine.Purchasing
 {
 	public enum ProductType
 	{
-		Consumable,
-		NonConsumable,
-		Subscription
+		Consumable
 	}
 
 	public enum InitializationFailureReason
@@ -17,14 +15,11 @@ namespace UnityEngine.Purchasing
 
 	public enum PurchaseFailureReason
 	{
-		PurchasingUnavailable,
-		ExistingPurchasePending,
 		ProductUnavailable,
 		SignatureInvalid,
 		UserCancelled,
 		PaymentDeclined,
-		DuplicateTransaction,
-		Unknown
+		DuplicateTransaction
 	}
 
 	public enum PurchaseProcessingResult
@@ -35,8 +30,6 @@ namespace UnityEngine.Purchasing
 
 	public enum FakeStoreUIMode
 	{
-		Default,
-		StandardUser,
-		DeveloperUser
+		StandardUser
 	}
 }

@@ -18,8 +18,6 @@ namespace UnityEngine.Purchasing
 
 		void InitiatePurchase(Product product);
 
-		void InitiatePurchase(string productId);
-
 		void ConfirmPendingPurchase(Product product);
 	}
 

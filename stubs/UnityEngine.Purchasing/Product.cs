@@ -6,12 +6,10 @@ namespace UnityEngine.Purchasing
 		public ProductDefinition(string id, ProductType type)
 		{
 			this.id = id;
-			storeSpecificId = id;
 			this.type = type;
 		}
 
 		public string id { get; private set; }
-		public string storeSpecificId { get; private set; }
 		public ProductType type { get; private set; }
 	}
 
@@ -58,18 +56,6 @@ namespace UnityEngine.Purchasing
 		}
 
 		public Product[] all { get; private set; }
-
-		public Product WithID(string id)
-		{
-			foreach (Product p in all)
-			{
-				if (p.definition.id == id)
-				{
-					return p;
-				}
-			}
-			return null;
-		}
 	}
 
 	public class PurchaseEventArgs

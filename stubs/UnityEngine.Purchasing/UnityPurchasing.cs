@@ -52,11 +52,6 @@ namespace UnityEngine.Purchasing
 
 			public ProductCollection products { get; private set; }
 
-			public void InitiatePurchase(string productId)
-			{
-				InitiatePurchase(products.WithID(productId));
-			}
-
 			public void InitiatePurchase(Product product)
 			{
 				if (product == null || !product.availableToPurchase)

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent
@@ -37,11 +37,6 @@ namespace UnityEngine.UI
 			{
 				Press();
 			}
-		}
-
-		public virtual void OnSubmit(BaseEventData eventData)
-		{
-			Press();
 		}
 	}
 }

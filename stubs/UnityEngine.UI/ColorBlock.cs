@@ -5,10 +5,7 @@ namespace UnityEngine.UI
 	{
 		public Color normalColor { get; set; }
 		public Color highlightedColor { get; set; }
-		public Color pressedColor { get; set; }
 		public Color disabledColor { get; set; }
-		public float colorMultiplier { get; set; }
-		public float fadeDuration { get; set; }
 
 		public static ColorBlock defaultColorBlock
 		{
@@ -17,10 +14,7 @@ namespace UnityEngine.UI
 				ColorBlock block = new ColorBlock();
 				block.normalColor = new Color(1f, 1f, 1f, 1f);
 				block.highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f);
-				block.pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1f);
 				block.disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5f);
-				block.colorMultiplier = 1f;
-				block.fadeDuration = 0.1f;
 				return block;
 			}
 		}

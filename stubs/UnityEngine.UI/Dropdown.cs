@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
+	public class Dropdown : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class OptionData
@@ -20,17 +20,6 @@ namespace UnityEngine.UI
 			public OptionData(string text)
 			{
 				this.text = text;
-			}
-
-			public OptionData(Sprite image)
-			{
-				this.image = image;
-			}
-
-			public OptionData(string text, Sprite image)
-			{
-				this.text = text;
-				this.image = image;
 			}
 
 			public string text { get; set; }
@@ -54,8 +43,6 @@ namespace UnityEngine.UI
 		public RectTransform template;
 		public Text captionText;
 		public Image captionImage;
-		public Text itemText;
-		public Image itemImage;
 		public DropdownEvent onValueChanged = new DropdownEvent();
 
 		public List<OptionData> options
@@ -100,24 +87,6 @@ namespace UnityEngine.UI
 		public void AddOptions(List<OptionData> options)
 		{
 			m_Options.AddRange(options);
-			RefreshShownValue();
-		}
-
-		public void AddOptions(List<string> options)
-		{
-			foreach (string text in options)
-			{
-				m_Options.Add(new OptionData(text));
-			}
-			RefreshShownValue();
-		}
-
-		public void AddOptions(List<Sprite> options)
-		{
-			foreach (Sprite image in options)
-			{
-				m_Options.Add(new OptionData(image));
-			}
 			RefreshShownValue();
 		}
 
@@ -189,16 +158,6 @@ namespace UnityEngine.UI
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			Show();
-		}
-
-		public virtual void OnSubmit(BaseEventData eventData)
-		{
-			Show();
-		}
-
-		public virtual void OnCancel(BaseEventData eventData)
-		{
-			Hide();
 		}
 	}
 }

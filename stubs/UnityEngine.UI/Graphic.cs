@@ -34,10 +34,6 @@ namespace UnityEngine.UI
 			set { m_Material = value; }
 		}
 
-		public virtual Material materialForRendering { get { return material; } }
-
-		public virtual Texture mainTexture { get { return null; } }
-
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 
 		/// <summary>The nearest canvas at or above this object.</summary>
@@ -57,16 +53,7 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public virtual void SetAllDirty() { }
-		public virtual void SetLayoutDirty() { }
-		public virtual void SetVerticesDirty() { }
-		public virtual void SetMaterialDirty() { }
 		public virtual void SetNativeSize() { }
-
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-		{
-			color = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, color.a);
-		}
 
 		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
 		{

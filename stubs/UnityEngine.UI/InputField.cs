@@ -6,33 +6,17 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class InputField : Selectable, ISubmitHandler
+	public class InputField : Selectable
 	{
 		public enum ContentType
 		{
 			Standard,
-			Autocorrected,
-			IntegerNumber,
-			DecimalNumber,
-			Alphanumeric,
-			Name,
-			EmailAddress,
-			Password,
-			Pin,
-			Custom
-		}
-
-		public enum LineType
-		{
-			SingleLine,
-			MultiLineSubmit,
-			MultiLineNewline
+			Password
 		}
 
 		public enum InputType
 		{
 			Standard,
-			AutoCorrect,
 			Password
 		}
 
@@ -50,18 +34,13 @@ namespace UnityEngine.UI
 		protected string m_Text = string.Empty;
 
 		public Text textComponent;
-		public Graphic placeholder;
 		public int characterLimit;
 		public ContentType contentType;
-		public LineType lineType;
 		public InputType inputType;
-		public bool readOnly;
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
 		public SubmitEvent onEndEdit = new SubmitEvent();
 
 		public bool isFocused { get; private set; }
-
-		public bool multiLine { get { return lineType != LineType.SingleLine; } }
 
 		public string text
 		{
@@ -108,24 +87,6 @@ namespace UnityEngine.UI
 		{
 			base.OnSelect(eventData);
 			ActivateInputField();
-		}
-
-		public override void OnDeselect(BaseEventData eventData)
-		{
-			DeactivateInputField();
-			base.OnDeselect(eventData);
-		}
-
-		public virtual void OnSubmit(BaseEventData eventData)
-		{
-			if (isFocused)
-			{
-				DeactivateInputField();
-			}
-			else
-			{
-				ActivateInputField();
-			}
 		}
 	}
 }

@@ -5,15 +5,10 @@ namespace UnityEngine.UI
 {
 	public abstract class LayoutGroup : UIBehaviour
 	{
-		public TextAnchor childAlignment;
 	}
 
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
 		public float spacing;
-		public bool childForceExpandWidth = true;
-		public bool childForceExpandHeight = true;
-		public bool childControlWidth = true;
-		public bool childControlHeight = true;
 	}
 }

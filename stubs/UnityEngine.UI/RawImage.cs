@@ -14,8 +14,6 @@ namespace UnityEngine.UI
 			set { m_Texture = value; }
 		}
 
-		public override Texture mainTexture { get { return m_Texture; } }
-
 		/// <summary>Sizes the rectangle to the texture's pixels times the UV rectangle.</summary>
 		public override void SetNativeSize()
 		{

@@ -1,28 +1,14 @@
 // Stand-in for UnityEngine.UI.ScrollRect: holds the scroll position as a normalized position (0..1 on
-// each axis, y = 1 at the top); setting it moves the scrollbars and raises onValueChanged. Drags only
-// record their state; there is no content geometry to move.
+// each axis, y = 1 at the top); setting it moves the scrollbars and raises onValueChanged. Drags move
+// nothing; there is no content geometry to move.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
+	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
-		public enum MovementType
-		{
-			Unrestricted,
-			Elastic,
-			Clamped
-		}
-
-		public enum ScrollbarVisibility
-		{
-			Permanent,
-			AutoHide,
-			AutoHideAndExpandViewport
-		}
-
 		[Serializable]
 		public class ScrollRectEvent : UnityEvent<Vector2>
 		{
@@ -35,20 +21,11 @@ namespace UnityEngine.UI
 		private Scrollbar m_VerticalScrollbar;
 
 		private Vector2 m_Position = new Vector2(0f, 1f);
-		private bool dragging;
 
 		public RectTransform content;
 		public RectTransform viewport;
 		public bool horizontal = true;
 		public bool vertical = true;
-		public MovementType movementType = MovementType.Elastic;
-		public float elasticity = 0.1f;
-		public bool inertia = true;
-		public float decelerationRate = 0.135f;
-		public float scrollSensitivity = 1f;
-		public ScrollbarVisibility horizontalScrollbarVisibility;
-		public ScrollbarVisibility verticalScrollbarVisibility;
-		public Vector2 velocity;
 		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
 		public Scrollbar horizontalScrollbar
@@ -118,22 +95,8 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public virtual void StopMovement()
-		{
-			velocity = Vector2.zero;
-		}
-
-		public virtual void OnInitializePotentialDrag(PointerEventData eventData)
-		{
-			velocity = Vector2.zero;
-		}
-
 		public virtual void OnBeginDrag(PointerEventData eventData)
 		{
-			if (eventData.button == PointerEventData.InputButton.Left && IsActive())
-			{
-				dragging = true;
-			}
 		}
 
 		public virtual void OnDrag(PointerEventData eventData)
@@ -141,11 +104,6 @@ namespace UnityEngine.UI
 		}
 
 		public virtual void OnEndDrag(PointerEventData eventData)
-		{
-			dragging = false;
-		}
-
-		public virtual void OnScroll(PointerEventData data)
 		{
 		}
 	}

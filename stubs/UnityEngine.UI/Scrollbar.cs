@@ -6,14 +6,6 @@ namespace UnityEngine.UI
 {
 	public class Scrollbar : Selectable
 	{
-		public enum Direction
-		{
-			LeftToRight,
-			RightToLeft,
-			BottomToTop,
-			TopToBottom
-		}
-
 		[Serializable]
 		public class ScrollEvent : UnityEvent<float>
 		{
@@ -22,19 +14,8 @@ namespace UnityEngine.UI
 		[SerializeField]
 		private float m_Value;
 
-		[SerializeField]
-		private float m_Size = 0.2f;
-
-		public Direction direction;
-		public RectTransform handleRect;
 		public int numberOfSteps;
 		public ScrollEvent onValueChanged = new ScrollEvent();
-
-		public float size
-		{
-			get { return m_Size; }
-			set { m_Size = Mathf.Clamp01(value); }
-		}
 
 		public float value
 		{

@@ -4,23 +4,14 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
 	{
-		public enum Transition
-		{
-			None,
-			ColorTint,
-			SpriteSwap,
-			Animation
-		}
-
 		[SerializeField]
 		private bool m_Interactable = true;
 
 		[SerializeField]
 		private Graphic m_TargetGraphic;
 
-		public Transition transition = Transition.ColorTint;
 		public ColorBlock colors = ColorBlock.defaultColorBlock;
 
 		public bool interactable
@@ -42,10 +33,6 @@ namespace UnityEngine.UI
 		}
 
 		public Animator animator { get { return GetComponent<Animator>(); } }
-
-		protected bool isPointerDown { get; private set; }
-
-		protected bool hasSelection { get; private set; }
 
 		public virtual bool IsInteractable()
 		{
@@ -84,32 +71,20 @@ namespace UnityEngine.UI
 		{
 			if (IsActive() && IsInteractable())
 			{
-				isPointerDown = true;
 				Select();
 			}
 		}
 
 		public virtual void OnPointerUp(PointerEventData eventData)
 		{
-			isPointerDown = false;
-		}
-
-		public virtual void OnPointerEnter(PointerEventData eventData)
-		{
-		}
-
-		public virtual void OnPointerExit(PointerEventData eventData)
-		{
 		}
 
 		public virtual void OnSelect(BaseEventData eventData)
 		{
-			hasSelection = true;
 		}
 
 		public virtual void OnDeselect(BaseEventData eventData)
 		{
-			hasSelection = false;
 		}
 	}
 }

@@ -6,14 +6,6 @@ namespace UnityEngine.UI
 {
 	public class Slider : Selectable
 	{
-		public enum Direction
-		{
-			LeftToRight,
-			RightToLeft,
-			BottomToTop,
-			TopToBottom
-		}
-
 		[Serializable]
 		public class SliderEvent : UnityEvent<float>
 		{
@@ -31,9 +23,6 @@ namespace UnityEngine.UI
 		[SerializeField]
 		protected float m_Value;
 
-		public Direction direction;
-		public RectTransform fillRect;
-		public RectTransform handleRect;
 		public SliderEvent onValueChanged = new SliderEvent();
 
 		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
@@ -46,12 +35,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
 			set { Set(value, true); }
-		}
-
-		public float normalizedValue
-		{
-			get { return m_MaxValue == m_MinValue ? 0f : (value - m_MinValue) / (m_MaxValue - m_MinValue); }
-			set { this.value = m_MinValue + (m_MaxValue - m_MinValue) * Mathf.Clamp01(value); }
 		}
 
 		protected virtual void Set(float input, bool sendCallback)

@@ -5,14 +5,8 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Toggle : Selectable, IPointerClickHandler
 	{
-		public enum ToggleTransition
-		{
-			None,
-			Fade
-		}
-
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool>
 		{
@@ -24,30 +18,8 @@ namespace UnityEngine.UI
 		[SerializeField]
 		private ToggleGroup m_Group;
 
-		public ToggleTransition toggleTransition = ToggleTransition.Fade;
 		public Graphic graphic;
 		public ToggleEvent onValueChanged = new ToggleEvent();
-
-		public ToggleGroup group
-		{
-			get { return m_Group; }
-			set
-			{
-				if (m_Group != null)
-				{
-					m_Group.UnregisterToggle(this);
-				}
-				m_Group = value;
-				if (m_Group != null && IsActive())
-				{
-					m_Group.RegisterToggle(this);
-					if (m_IsOn)
-					{
-						m_Group.NotifyToggleOn(this);
-					}
-				}
-			}
-		}
 
 		public bool isOn
 		{
@@ -112,11 +84,6 @@ namespace UnityEngine.UI
 			{
 				InternalToggle();
 			}
-		}
-
-		public virtual void OnSubmit(BaseEventData eventData)
-		{
-			InternalToggle();
 		}
 	}
 }

@@ -40,24 +40,5 @@ namespace UnityEngine.UI
 		{
 			return toggles.Any(t => t != null && t.isOn);
 		}
-
-		public IEnumerable<Toggle> ActiveToggles()
-		{
-			return toggles.Where(t => t != null && t.isOn);
-		}
-
-		public void SetAllTogglesOff()
-		{
-			bool keep = allowSwitchOff;
-			allowSwitchOff = true;
-			foreach (Toggle t in toggles.ToArray())
-			{
-				if (t != null)
-				{
-					t.isOn = false;
-				}
-			}
-			allowSwitchOff = keep;
-		}
 	}
 }

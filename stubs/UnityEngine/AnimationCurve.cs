@@ -10,22 +10,6 @@ namespace UnityEngine
 		public float value;
 		public float inTangent;
 		public float outTangent;
-
-		public Keyframe(float time, float value)
-		{
-			this.time = time;
-			this.value = value;
-			inTangent = 0f;
-			outTangent = 0f;
-		}
-
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time;
-			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
-		}
 	}
 
 	[Serializable]
@@ -40,12 +24,6 @@ namespace UnityEngine
 
 		public AnimationCurve() : this(new Keyframe[0])
 		{
-		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float t = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, t), new Keyframe(timeEnd, valueEnd, t, 0f));
 		}
 
 		/// <summary>The value at the time; clamped to the first and last keys.</summary>

@@ -7,13 +7,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum AnimatorCullingMode
-	{
-		AlwaysAnimate,
-		CullUpdateTransforms,
-		CullCompletely
-	}
-
 	public enum AnimatorUpdateMode
 	{
 		Normal,
@@ -28,13 +21,9 @@ namespace UnityEngine
 
 		public float speed = 1f;
 		public RuntimeAnimatorController runtimeAnimatorController;
-		public bool applyRootMotion;
-		public AnimatorCullingMode cullingMode;
 		public AnimatorUpdateMode updateMode;
 
 		private readonly Dictionary<Type, StateMachineBehaviour> behaviours = new Dictionary<Type, StateMachineBehaviour>();
-		private readonly Dictionary<int, float> parameters = new Dictionary<int, float>();
-		private readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
 		private AnimatorStateInfo state = NewState(string.Empty, 0, 0f);
 		private AnimatorStateInfo exited;
 		private bool hasExited;
@@ -55,10 +44,6 @@ namespace UnityEngine
 		}
 
 		public bool isInitialized { get { return true; } }
-
-		public int layerCount { get { return 1; } }
-
-		public bool hasBoundPlayables { get { return runtimeAnimatorController != null; } }
 
 		/// <summary>Unity's hash of a state or parameter name (CRC-32 of its UTF-8 bytes).</summary>
 		public static int StringToHash(string name)
@@ -133,24 +118,9 @@ namespace UnityEngine
 			Enter(stateName, StringToHash(stateName), float.IsNegativeInfinity(fixedTime) ? fixedTime : fixedTime / ClipLength(stateName));
 		}
 
-		public void PlayInFixedTime(int stateNameHash, int layer = -1, float fixedTime = float.NegativeInfinity)
-		{
-			Enter(null, stateNameHash, float.IsNegativeInfinity(fixedTime) ? fixedTime : fixedTime / ClipLength(null));
-		}
-
 		public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
 			Play(stateName, layer, normalizedTime);
-		}
-
-		public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity)
-		{
-			Play(stateNameHash, layer, normalizedTime);
-		}
-
-		public void CrossFadeInFixedTime(string stateName, float transitionDuration, int layer = -1, float fixedTime = 0f)
-		{
-			PlayInFixedTime(stateName, layer, fixedTime);
 		}
 
 		/// <summary>Returns to the default state from its start.</summary>
@@ -170,21 +140,6 @@ namespace UnityEngine
 			return state;
 		}
 
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
-		{
-			return new AnimatorStateInfo();
-		}
-
-		public bool IsInTransition(int layerIndex)
-		{
-			return false;
-		}
-
-		public bool HasState(int layerIndex, int stateID)
-		{
-			return true;
-		}
-
 		/// <summary>One instance per behaviour type, raised as this animator plays.</summary>
 		public T GetBehaviour<T>() where T : StateMachineBehaviour
 		{
@@ -197,41 +152,13 @@ namespace UnityEngine
 			return (T)behaviour;
 		}
 
-		public T[] GetBehaviours<T>() where T : StateMachineBehaviour
-		{
-			return new T[] { GetBehaviour<T>() };
-		}
-
-		public void SetBool(string name, bool value) { parameters[StringToHash(name)] = value ? 1f : 0f; }
-		public void SetBool(int id, bool value) { parameters[id] = value ? 1f : 0f; }
-		public bool GetBool(string name) { return GetParameter(StringToHash(name)) != 0f; }
-		public bool GetBool(int id) { return GetParameter(id) != 0f; }
-		public void SetInteger(string name, int value) { parameters[StringToHash(name)] = value; }
-		public void SetInteger(int id, int value) { parameters[id] = value; }
-		public int GetInteger(string name) { return (int)GetParameter(StringToHash(name)); }
-		public void SetFloat(string name, float value) { parameters[StringToHash(name)] = value; }
-		public void SetFloat(int id, float value) { parameters[id] = value; }
-		public float GetFloat(string name) { return GetParameter(StringToHash(name)); }
-		public void SetTrigger(string name) { parameters[StringToHash(name)] = 1f; }
-		public void SetTrigger(int id) { parameters[id] = 1f; }
-		public void ResetTrigger(string name) { parameters[StringToHash(name)] = 0f; }
-		public void ResetTrigger(int id) { parameters[id] = 0f; }
-
-		private float GetParameter(int id)
-		{
-			float value;
-			return parameters.TryGetValue(id, out value) ? value : 0f;
-		}
+		// Parameters and layer weights drive no transitions here, so they are not kept.
+		public void SetBool(string name, bool value) { }
+		public void SetInteger(string name, int value) { }
+		public void SetTrigger(string name) { }
 
 		public void SetLayerWeight(int layerIndex, float weight)
 		{
-			layerWeights[layerIndex] = weight;
-		}
-
-		public float GetLayerWeight(int layerIndex)
-		{
-			float weight;
-			return layerWeights.TryGetValue(layerIndex, out weight) ? weight : (layerIndex == 0 ? 1f : 0f);
 		}
 
 		private bool IsActive()

@@ -7,15 +7,6 @@ namespace UnityEngine
 	{
 		private readonly Dictionary<string, AnimationClip> overrides = new Dictionary<string, AnimationClip>();
 
-		public AnimatorOverrideController()
-		{
-		}
-
-		public AnimatorOverrideController(RuntimeAnimatorController controller)
-		{
-			runtimeAnimatorController = controller;
-		}
-
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
 		public AnimationClip this[string name]
@@ -29,12 +20,6 @@ namespace UnityEngine
 			{
 				overrides[name] = value;
 			}
-		}
-
-		public AnimationClip this[AnimationClip clip]
-		{
-			get { return clip == null ? null : this[clip.name]; }
-			set { if (clip != null) this[clip.name] = value; }
 		}
 	}
 }

@@ -7,21 +7,14 @@ namespace UnityEngine
 		internal int hash;
 		internal float time;
 		internal float stateLength;
-		internal bool looping;
 
 		public float normalizedTime { get { return time; } }
 
 		public int shortNameHash { get { return hash; } }
 
-		public int nameHash { get { return hash; } }
-
 		public int fullPathHash { get { return name != null ? Animator.StringToHash("Base Layer." + name) : hash; } }
 
 		public float length { get { return stateLength; } }
-
-		public bool loop { get { return looping; } }
-
-		public float speed { get { return 1f; } }
 
 		public bool IsName(string name)
 		{

@@ -45,21 +45,14 @@ namespace UnityEngine
 
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-		/// <summary>The last URL asked to open (nothing is opened).</summary>
-		public static string lastOpenedURL { get; private set; }
-
-		/// <summary>True once Quit was called.</summary>
-		public static bool isQuitRequested { get; private set; }
-
+		/// <summary>Nothing is opened; the URL is logged.</summary>
 		public static void OpenURL(string url)
 		{
-			lastOpenedURL = url;
 			Debug.Log("OpenURL: " + url);
 		}
 
 		public static void Quit()
 		{
-			isQuitRequested = true;
 			PlayerPrefs.Save();
 			if (quitting != null)
 			{
@@ -80,22 +73,18 @@ namespace UnityEngine
 		{
 			targetFrameRate = -1;
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			lastOpenedURL = null;
-			isQuitRequested = false;
 		}
 	}
 
 	public enum NetworkReachability
 	{
 		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
 		ReachableViaLocalAreaNetwork = 2
 	}
 
 	public enum LogType
 	{
 		Error = 0,
-		Assert = 1,
 		Warning = 2,
 		Log = 3,
 		Exception = 4

@@ -90,11 +90,6 @@ namespace UnityEngine
 			return new Hash128 { text = hashString };
 		}
 
-		public bool isValid
-		{
-			get { return !string.IsNullOrEmpty(text); }
-		}
-
 		public override string ToString()
 		{
 			return text ?? "00000000000000000000000000000000";

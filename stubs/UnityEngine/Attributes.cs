@@ -30,13 +30,6 @@ namespace UnityEngine
 			m_Type0 = requiredComponent;
 			m_Type1 = requiredComponent2;
 		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-			m_Type2 = requiredComponent3;
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -61,39 +54,28 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class MultilineAttribute : PropertyAttribute
 	{
-		public readonly int lines;
-
-		public MultilineAttribute() : this(3)
+		public MultilineAttribute()
 		{
 		}
 
 		public MultilineAttribute(int lines)
 		{
-			this.lines = lines;
 		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class HeaderAttribute : PropertyAttribute
 	{
-		public readonly string header;
-
 		public HeaderAttribute(string header)
 		{
-			this.header = header;
 		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class RangeAttribute : PropertyAttribute
 	{
-		public readonly float min;
-		public readonly float max;
-
 		public RangeAttribute(float min, float max)
 		{
-			this.min = min;
-			this.max = max;
 		}
 	}
 }

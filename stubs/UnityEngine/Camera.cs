@@ -3,15 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags
-	{
-		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
-	}
-
 	public class Camera : Behaviour
 	{
 		private static readonly List<Camera> cameras = new List<Camera>();
@@ -22,10 +13,7 @@ namespace UnityEngine
 		public float depth;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public int cullingMask = -1;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public RenderTexture targetTexture;
 
 		public Camera()
@@ -63,8 +51,6 @@ namespace UnityEngine
 
 		public int pixelHeight { get { return Mathf.RoundToInt(Screen.height * rect.height); } }
 
-		public float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
-
 		/// <summary>Half height of the view at the given distance in front of the camera.</summary>
 		private float HalfHeight(float distance)
 		{
@@ -89,17 +75,6 @@ namespace UnityEngine
 				h = 1f;
 			}
 			return new Vector3(pixelWidth * 0.5f + local.x / h * pixelHeight * 0.5f, pixelHeight * 0.5f + local.y / h * pixelHeight * 0.5f, local.z);
-		}
-
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z));
-		}
-
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			Vector3 s = WorldToScreenPoint(position);
-			return new Vector3(pixelWidth == 0 ? 0f : s.x / pixelWidth, pixelHeight == 0 ? 0f : s.y / pixelHeight, s.z);
 		}
 
 		public Ray ScreenPointToRay(Vector3 position)

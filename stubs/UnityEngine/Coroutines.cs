@@ -30,25 +30,6 @@ namespace UnityEngine
 			running.Clear();
 		}
 
-		internal static void Stop(MonoBehaviour owner, Coroutine co)
-		{
-			if (co != null && co.owner == owner)
-			{
-				Finish(co, false);
-			}
-		}
-
-		internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine co in running.ToArray())
-			{
-				if (co.owner == owner && co.routine == routine)
-				{
-					Finish(co, false);
-				}
-			}
-		}
-
 		internal static void StopAll(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in running.ToArray())

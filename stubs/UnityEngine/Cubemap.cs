@@ -1,12 +1,7 @@
-// Stand-in for UnityEngine.Cubemap: a cube texture's size.
+// Stand-in for UnityEngine.Cubemap: a cube texture.
 namespace UnityEngine
 {
 	public class Cubemap : Texture
 	{
-		public Cubemap(int size, TextureFormat format, bool mipmap)
-		{
-			width = size;
-			height = size;
-		}
 	}
 }

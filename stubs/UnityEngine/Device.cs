@@ -18,18 +18,12 @@ namespace UnityEngine
 
 	public enum FullScreenMovieControlMode
 	{
-		Full = 0,
-		Minimal = 1,
-		CancelOnInput = 2,
-		Hidden = 3
+		Minimal = 1
 	}
 
 	public enum FullScreenMovieScalingMode
 	{
-		None = 0,
-		AspectFit = 1,
-		AspectFill = 2,
-		Fill = 3
+		AspectFit = 1
 	}
 
 	public static class Handheld
@@ -77,11 +71,6 @@ namespace UnityEngine
 
 	public enum PrimitiveType
 	{
-		Sphere = 0,
-		Capsule = 1,
-		Cylinder = 2,
-		Cube = 3,
-		Plane = 4,
-		Quad = 5
+		Cube = 3
 	}
 }

@@ -15,12 +15,5 @@ namespace UnityEngine
 		public static void EndArea() { }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
 		public static void EndScrollView() { }
-		public static void BeginHorizontal(params GUILayoutOption[] options) { }
-		public static void EndHorizontal() { }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
-		public static void EndVertical() { }
-		public static void Space(float pixels) { }
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 	}
 }

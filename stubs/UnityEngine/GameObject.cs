@@ -75,11 +75,6 @@ namespace UnityEngine
 			}
 		}
 
-		public UnityEngine.SceneManagement.Scene scene
-		{
-			get { return new UnityEngine.SceneManagement.Scene(transform.root.gameObject.sceneName); }
-		}
-
 		/// <summary>Activates or deactivates the object; OnEnable/OnDisable run on the objects whose state changes.</summary>
 		public void SetActive(bool value)
 		{
@@ -165,11 +160,6 @@ namespace UnityEngine
 			return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		}
 
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
-		{
-			return (Component)(object)GetComponentsInChildren<Component>(includeInactive).FirstOrDefault(c => type.IsInstanceOfType(c));
-		}
-
 		/// <summary>Components of this object and its descendants, depth first; inactive objects only when asked.</summary>
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
@@ -193,35 +183,6 @@ namespace UnityEngine
 			{
 				CollectInChildren(child.gameObject, includeInactive, result);
 			}
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transformComponent; t != null; t = t.parent)
-			{
-				if (t.gameObject.activeInHierarchy || t.gameObject.isAsset)
-				{
-					T c = t.gameObject.GetComponent<T>();
-					if (c != null)
-					{
-						return c;
-					}
-				}
-			}
-			return default(T);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> result = new List<T>();
-			for (Transform t = transformComponent; t != null; t = t.parent)
-			{
-				if (includeInactive || t.gameObject.activeInHierarchy || t.gameObject.isAsset)
-				{
-					result.AddRange(t.gameObject.GetComponents<T>());
-				}
-			}
-			return result.ToArray();
 		}
 
 		/// <summary>Finds an active object by name, or by a path "Root/Child".</summary>

@@ -1,19 +1,18 @@
-// Stand-in for UnityEngine.Input: mouse, key and touch state, fed by the player or tests.
-// Mouse button 0 is also touch 0, as a finger on the device is both.
+// Stand-in for UnityEngine.Input: mouse and touch state, fed by the player; there is no keyboard, so no
+// key is held. Mouse button 0 is also touch 0, as a finger on the device is both.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	/// <summary>
 	/// Press/Release calls between frames take effect in the next frame: GetMouseButtonDown/Up
-	/// are true during that one frame, GetMouseButton/GetKey while held.
+	/// are true during that one frame, GetMouseButton while held.
 	/// </summary>
 	public static class Input
 	{
 		private static readonly Dictionary<int, int> downFrame = new Dictionary<int, int>();
 		private static readonly Dictionary<int, int> upFrame = new Dictionary<int, int>();
 		private static readonly HashSet<int> held = new HashSet<int>();
-		private static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		private static int movedFrame = -1;
 
 		public static Vector3 mousePosition { get; set; }
@@ -61,19 +60,6 @@ namespace UnityEngine
 			upFrame[button] = Time.frameCount + 1;
 		}
 
-		/// <summary>Holds or releases a key.</summary>
-		public static void SetKey(KeyCode key, bool pressed)
-		{
-			if (pressed)
-			{
-				keys.Add(key);
-			}
-			else
-			{
-				keys.Remove(key);
-			}
-		}
-
 		public static bool GetMouseButton(int button)
 		{
 			return held.Contains(button);
@@ -93,7 +79,7 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key)
 		{
-			return keys.Contains(key);
+			return false;
 		}
 
 		internal static void Reset()
@@ -101,7 +87,6 @@ namespace UnityEngine
 			downFrame.Clear();
 			upFrame.Clear();
 			held.Clear();
-			keys.Clear();
 			mousePosition = Vector3.zero;
 			multiTouchEnabled = true;
 			movedFrame = -1;
@@ -128,10 +113,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Return = 13,
-		Escape = 27,
-		Space = 32
+		Escape = 27
 	}
 }

@@ -81,23 +81,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			if (string.IsNullOrEmpty(json))
-			{
-				return;
-			}
-			try
-			{
-				JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
-				FillNulls(objectToOverwrite, 0);
-			}
-			catch (JsonException e)
-			{
-				throw new ArgumentException("JSON parse error: " + e.Message, e);
-			}
-		}
-
 		/// <summary>Fills a data asset from its JSON; Object fields are read as Resources paths.</summary>
 		internal static void FromJsonOverwriteAsset(string json, object asset)
 		{

@@ -63,30 +63,18 @@ namespace UnityEngine
 			Find(name, true).vector = value;
 		}
 
-		public bool HasProperty(string name) { return Find(name, false) != null; }
-
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		public void SetColor(string name, Color value) { Set(name, new Vector4(value.r, value.g, value.b, value.a)); }
-		public Color GetColor(string name) { Vector4 v = Get(name, new Vector4(1f, 1f, 1f, 1f)); return new Color(v.x, v.y, v.z, v.w); }
 		public void SetFloat(string name, float value) { Set(name, new Vector4(value, 0f, 0f, 0f)); }
-		public float GetFloat(string name) { return Get(name, new Vector4(0f, 0f, 0f, 0f)).x; }
-		public void SetInt(string name, int value) { SetFloat(name, value); }
-		public int GetInt(string name) { return (int)GetFloat(name); }
 		public void SetVector(string name, Vector4 value) { Set(name, value); }
-		public Vector4 GetVector(string name) { return Get(name, new Vector4(0f, 0f, 0f, 0f)); }
 		public void SetTexture(string name, Texture value) { Find(name, true).texture = value; }
 		public Texture GetTexture(string name) { Property p = Find(name, false); return p != null ? p.texture : null; }
 		public void SetTextureOffset(string name, Vector2 value) { Set(name + "_ST.offset", new Vector4(value.x, value.y, 0f, 0f)); }
 		public Vector2 GetTextureOffset(string name) { Vector4 v = Get(name + "_ST.offset", new Vector4(0f, 0f, 0f, 0f)); return new Vector2(v.x, v.y); }
 		public void SetTextureScale(string name, Vector2 value) { Set(name + "_ST.scale", new Vector4(value.x, value.y, 0f, 0f)); }
 		public Vector2 GetTextureScale(string name) { Vector4 v = Get(name + "_ST.scale", new Vector4(1f, 1f, 0f, 0f)); return new Vector2(v.x, v.y); }
-
-		public void EnableKeyword(string keyword) { Set("keyword:" + keyword, new Vector4(1f, 0f, 0f, 0f)); }
-		public void DisableKeyword(string keyword) { properties.RemoveAll(p => p.name == "keyword:" + keyword); }
-		public bool IsKeywordEnabled(string keyword) { return HasProperty("keyword:" + keyword); }
 	}
 }

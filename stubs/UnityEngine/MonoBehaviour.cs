@@ -18,37 +18,5 @@ namespace UnityEngine
 			}
 			return Coroutines.Start(this, routine, null);
 		}
-
-		public Coroutine StartCoroutine(string methodName)
-		{
-			System.Reflection.MethodInfo m = LifeCycle.FindMethod(GetType(), methodName);
-			if (m == null)
-			{
-				return null;
-			}
-			object r = m.Invoke(this, null);
-			IEnumerator e = r as IEnumerator;
-			return e == null ? null : StartCoroutine(e);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			Coroutines.Stop(this, routine);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Coroutines.Stop(this, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Coroutines.StopAll(this);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 }

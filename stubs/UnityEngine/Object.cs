@@ -18,11 +18,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return instanceId;
-		}
-
 		public override string ToString()
 		{
 			return (name ?? "") + " (" + GetType().FullName + ")";
@@ -79,19 +74,9 @@ namespace UnityEngine
 			return Cloner.Clone(original, parent, false, null);
 		}
 
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
-		{
-			return Cloner.Clone(original, parent, worldPositionStays, null);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Cloner.Clone(original, null, false, Tuple.Create(position, rotation));
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Cloner.Clone(original, parent, false, Tuple.Create(position, rotation));
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
@@ -104,19 +89,9 @@ namespace UnityEngine
 			return (T)Instantiate((Object)original, parent);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent, worldPositionStays);
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Instantiate((Object)original, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation, parent);
 		}
 
 		/// <summary>Destroys the object at the end of the frame (or after t seconds).</summary>

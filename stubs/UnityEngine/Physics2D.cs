@@ -4,16 +4,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		public int value { get; set; }
-
-		public static implicit operator int(LayerMask mask)
-		{
-			return mask.value;
-		}
-
-		public static implicit operator LayerMask(int value)
-		{
-			return new LayerMask { value = value };
-		}
 	}
 
 	public class Collider2D : Behaviour

@@ -43,11 +43,6 @@ namespace UnityEngine
 			Values[key] = value;
 		}
 
-		public static void SetFloat(string key, float value)
-		{
-			Values[key] = value;
-		}
-
 		public static string GetString(string key, string defaultValue = "")
 		{
 			object v;
@@ -60,25 +55,9 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			object v;
-			return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
-
-		public static bool HasKey(string key)
-		{
-			return Values.ContainsKey(key);
-		}
-
 		public static void DeleteKey(string key)
 		{
 			Values.Remove(key);
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
 		}
 
 		/// <summary>Writes the values to the file.</summary>

@@ -19,9 +19,6 @@ namespace UnityEngine
 			this.height = height;
 		}
 
-		public Vector2 position { get { return new Vector2(x, y); } }
-		public Vector2 size { get { return new Vector2(width, height); } }
-		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
 		public float xMin { get { return Math.Min(x, x + width); } }
 		public float xMax { get { return Math.Max(x, x + width); } }
 		public float yMin { get { return Math.Min(y, y + height); } }
@@ -30,11 +27,6 @@ namespace UnityEngine
 		public bool Contains(Vector2 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			return Contains((Vector2)point);
 		}
 
 		public override string ToString()
@@ -46,17 +38,8 @@ namespace UnityEngine
 	[Serializable]
 	public struct Bounds
 	{
-		public Vector3 center;
-		public Vector3 size;
-
 		public Bounds(Vector3 center, Vector3 size)
 		{
-			this.center = center;
-			this.size = size;
 		}
-
-		public Vector3 extents { get { return size * 0.5f; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
 	}
 }

@@ -67,16 +67,6 @@ namespace UnityEngine
 			set { anchoredPositionValue = value; }
 		}
 
-		public Vector3 anchoredPosition3D
-		{
-			get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-			set
-			{
-				anchoredPositionValue = value;
-				localPositionValue = new Vector3(0f, 0f, value.z);
-			}
-		}
-
 		public Vector2 sizeDelta
 		{
 			get { return sizeDeltaValue; }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Renderer: holds materials, sorting and bounds; draws nothing.
+// Stand-in for UnityEngine.Renderer: holds materials and sorting; draws nothing.
 namespace UnityEngine
 {
 	public class Renderer : Component
@@ -6,13 +6,8 @@ namespace UnityEngine
 		private Material[] mats = new Material[0];
 		private bool instanced;
 
-		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
-		public bool receiveShadows { get; set; } = true;
-		public Bounds bounds { get; set; }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
 		public Material sharedMaterial
 		{

@@ -45,11 +45,6 @@ namespace UnityEngine
 			return Load(path, typeof(T)) as T;
 		}
 
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
-		}
-
 		public static Object Load(string path, Type type)
 		{
 			Object asset;

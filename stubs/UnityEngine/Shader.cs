@@ -10,10 +10,5 @@ namespace UnityEngine
 			shader.name = name;
 			return shader;
 		}
-
-		public static int PropertyToID(string name)
-		{
-			return Animator.StringToHash(name);
-		}
 	}
 }

@@ -7,6 +7,5 @@ namespace UnityEngine
 		public Transform rootBone;
 		public Transform[] bones = new Transform[0];
 		public Bounds localBounds;
-		public bool updateWhenOffscreen;
 	}
 }

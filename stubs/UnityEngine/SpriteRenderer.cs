@@ -1,11 +1,8 @@
-// Stand-in for UnityEngine.SpriteRenderer: holds its sprite and colour.
+// Stand-in for UnityEngine.SpriteRenderer: holds its colour.
 namespace UnityEngine
 {
 	public class SpriteRenderer : Renderer
 	{
-		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX;
-		public bool flipY;
 	}
 }

@@ -3,14 +3,8 @@ namespace UnityEngine
 {
 	public enum TextAnchor
 	{
-		UpperLeft,
 		UpperCenter,
-		UpperRight,
 		MiddleLeft,
-		MiddleCenter,
-		MiddleRight,
-		LowerLeft,
-		LowerCenter,
-		LowerRight
+		MiddleCenter
 	}
 }

@@ -11,10 +11,6 @@ namespace UnityEngine
 		{
 		}
 
-		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text))
-		{
-		}
-
 		internal TextAsset(byte[] data)
 		{
 			this.data = data;
@@ -23,11 +19,6 @@ namespace UnityEngine
 		public string text
 		{
 			get { return Encoding.UTF8.GetString(data); }
-		}
-
-		public byte[] bytes
-		{
-			get { return data; }
 		}
 
 		public override string ToString()

@@ -1,13 +1,8 @@
-// Stand-in for UnityEngine.Texture2D: keeps the encoded image bytes and reads the size from PNG or JPEG headers.
+// Stand-in for UnityEngine.Texture2D: reads the size from PNG or JPEG headers.
 namespace UnityEngine
 {
 	public class Texture2D : Texture
 	{
-		private byte[] encoded;
-
-		public TextureFormat format;
-		public int mipmapCount = 1;
-
 		public Texture2D(int width, int height)
 			: this(width, height, TextureFormat.RGBA32, true)
 		{
@@ -22,12 +17,7 @@ namespace UnityEngine
 		{
 			this.width = width;
 			this.height = height;
-			this.format = format;
 		}
-
-		public static Texture2D whiteTexture { get { return new Texture2D(4, 4); } }
-
-		public static Texture2D blackTexture { get { return new Texture2D(4, 4); } }
 
 		/// <summary>Takes a PNG or JPEG image; the size becomes the image's. False when the bytes are neither.</summary>
 		public bool LoadImage(byte[] data)
@@ -44,23 +34,6 @@ namespace UnityEngine
 			}
 			width = w;
 			height = h;
-			encoded = (byte[])data.Clone();
-			return true;
-		}
-
-		public byte[] EncodeToPNG()
-		{
-			return encoded != null ? (byte[])encoded.Clone() : new byte[0];
-		}
-
-		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
-		{
-		}
-
-		public bool Resize(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
 			return true;
 		}
 

@@ -129,11 +129,6 @@ namespace UnityEngine
 			return b == 0f ? a : a / b;
 		}
 
-		public int GetSiblingIndex()
-		{
-			return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (parentTransform == null)
@@ -252,24 +247,6 @@ namespace UnityEngine
 			set { rotation = Quaternion.FromToRotation(Vector3.forward, value); }
 		}
 
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-		}
-
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-			set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
-		}
-
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-		{
-			this.position = position;
-			this.rotation = rotation;
-		}
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			return position + rotation * Vector3.Scale(lossyScale, p);
@@ -285,16 +262,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d)
 		{
 			return rotation * d;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 d)
-		{
-			return Quaternion.Inverse(rotation) * d;
-		}
-
-		public Vector3 TransformVector(Vector3 v)
-		{
-			return rotation * Vector3.Scale(lossyScale, v);
 		}
 
 		public Vector3 InverseTransformVector(Vector3 v)

@@ -8,15 +8,11 @@ namespace UnityEngine
 	{
 		public float x;
 		public float y;
-		public float z;
-		public float w;
 
 		public Vector4(float x, float y, float z, float w)
 		{
 			this.x = x;
 			this.y = y;
-			this.z = z;
-			this.w = w;
 		}
 	}
 }

@@ -31,10 +31,6 @@ namespace UnityEngine
 		{
 		}
 
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers)
-		{
-		}
-
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;

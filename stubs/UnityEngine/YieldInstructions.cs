@@ -99,11 +99,6 @@ namespace UnityEngine
 		{
 			get { return done; }
 		}
-
-		public float progress
-		{
-			get { return done ? 1f : 0f; }
-		}
 	}
 
 	public class ResourceRequest : AsyncOperation

@@ -26,10 +26,11 @@ namespace Game.Tests
 			EngineLoop.Run(90);
 			Assert.True(root != null);
 
-			animation.Play("Pop");
+			animation.wrapMode = WrapMode.Loop;
 			EngineLoop.Run(30);
 			Assert.True(root != null);
-			EngineLoop.Run(40);
+			animation.enabled = false;
+			EngineLoop.Run(1);
 			Assert.True(root == null);
 		}
 	}

@@ -29,7 +29,7 @@ namespace Game.Tests
 			item.transform.SetParent(scroll.content);
 			new GameObject("Label").AddComponent<Text>().transform.SetParent(item.transform);
 			dropdown.template = (RectTransform)template.transform;
-			dropdown.AddOptions(Enumerable.Range(0, 10).Select(i => "Song" + (char)('A' + i)).ToList());
+			dropdown.AddOptions(Enumerable.Range(0, 10).Select(i => new Dropdown.OptionData("Song" + (char)('A' + i))).ToList());
 			dropdown.value = 6;
 		}
 

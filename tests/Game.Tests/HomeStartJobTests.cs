@@ -62,7 +62,12 @@ namespace Game.Tests
 			int shown = (int)Get(banner, "currentBannerIdx");
 			Player.Screen.Click("arrowRButton");
 			Assert.Equal(1 - shown, Get(banner, "currentBannerIdx"));
-			Tap("bannerButton", () => Application.lastOpenedURL == new[] { "http://a/", "http://b/" }[1 - shown]);
+			var log = new List<string>();
+			Application.LogCallback opened = (text, trace, type) => log.Add(text);
+			Application.logMessageReceived += opened;
+			Tap("bannerButton");
+			Application.logMessageReceived -= opened;
+			Assert.Contains("OpenURL: " + new[] { "http://a/", "http://b/" }[1 - shown], log);
 		}
 
 		[Fact]

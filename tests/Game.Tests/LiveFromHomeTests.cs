@@ -124,7 +124,7 @@ namespace Game.Tests
 			{
 				LiveStageTests.Hit(0f)(note);
 			}
-			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("LiveResult").isLoaded, 6000));
+			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("LiveResult").name != null, 6000));
 			Assert.Equal(8, LiveData.EvaluateTypes[RhythmEvaluateType.Perfect]);
 			Assert.Equal(8 * 4 + 1000, LiveData.Score);  // the deck's appeal 40 at the rate 0.1 a perfect, and the full perfect bonus
 			EngineLoop.Run(60);
@@ -176,7 +176,7 @@ namespace Game.Tests
 			Assert.Contains("musicTitle: Song", Player.Screen.Texts());
 
 			Click("decisionBtn");
-			Assert.True(EngineLoop.RunUntil(() => Menu.SelectMenu == MenuType.SelectDeck && SceneManager.GetSceneByName("SelectDeck").isLoaded, 600));
+			Assert.True(EngineLoop.RunUntil(() => Menu.SelectMenu == MenuType.SelectDeck && SceneManager.GetSceneByName("SelectDeck").name != null, 600));
 			Assert.Equal(7, LiveSelect.CurrentMasterId);
 			Assert.Equal(Live.LevelType.Easy, LiveSelect.SelectLevelType);
 		}

@@ -92,7 +92,7 @@ namespace Game.Tests
 			Assert.Equal(8, LiveData.EvaluateTypes[RhythmEvaluateType.Perfect]);
 			Assert.Equal(8, LiveData.MaxCombo);
 			Assert.Equal(8 * 100 + 1000, LiveData.Score);  // appeal 1000 at the rate 0.1 a perfect, and the full perfect bonus
-			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("LiveResult").isLoaded, 600));
+			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("LiveResult").name != null, 600));
 			EngineLoop.Run(60);
 			Assert.Contains("scoreText: 1,800", Player.Screen.Texts());
 			Tap();

@@ -43,7 +43,7 @@ namespace Game.Tests
 		static void RunUntilShown(MenuType type)
 		{
 			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == type && !Menu.IsBusy, 1200), type.ToString());
-			Assert.True(SceneManager.GetSceneByName(type.ToString()).isLoaded);
+			Assert.NotNull(SceneManager.GetSceneByName(type.ToString()).name);
 		}
 
 		[Fact]
@@ -73,7 +73,7 @@ namespace Game.Tests
 			Menu.Instance.ChangeMenu(MenuType.OptionSupport);
 			RunUntilShown(MenuType.OptionSupport);
 			Assert.Equal(MenuType.Option, Menu.PrevSelectMenu);
-			Assert.False(SceneManager.GetSceneByName("MenuTop").isLoaded);
+			Assert.Null(SceneManager.GetSceneByName("MenuTop").name);
 
 			Menu.Instance.PrevMenu();
 			RunUntilShown(MenuType.Option);

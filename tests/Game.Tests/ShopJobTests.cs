@@ -26,7 +26,7 @@ namespace Game.Tests
 			Reply("shop/list", "{\"user_data\": {\"fan_club_point\": 1000}, \"show_count\": 2, \"item_count\": 3, \"shop_item_list\": [{\"shop_item_id\": 1, \"need_fan_club_point\": 10, \"item_name\": \"Drink\", \"item_type\": 1, \"item_id\": 1, \"possession_count\": 2, \"limit_count\": 5}, {\"shop_item_id\": 2, \"need_fan_club_point\": 50, \"item_name\": \"Poster\", \"item_type\": 2, \"item_id\": 2, \"limit_count\": 1}]}");
 			Reply("shop/buy", "{\"is_succeeded\": true}");
 			Start<Shop>(MenuType.Shop);
-			ShopItemListBoard board = Object.FindObjectsOfType<Button>().First(b => b.name == "button").GetComponentInParent<ShopItemListBoard>();
+			ShopItemListBoard board = Object.FindObjectsOfType<ShopItemListBoard>().First();
 			Tap("button", () => Object.FindObjectOfType<ShopBuyConfirmPopup>() != null);
 			Assert.Equal(new[] { "01", "02", "03", "04", "05", "05" }, Counts("tensPlusButton", "unitsPlusButton", "unitsPlusButton", "unitsPlusButton", "unitsPlusButton", "unitsPlusButton"));
 			Tap("popupOk", () => Object.FindObjectOfType<ShopBuyCompletePopup>() != null);
@@ -40,7 +40,7 @@ namespace Game.Tests
 			Reply("exchange/info", "{\"asset_id\": 1, \"exchange_point_count\": 100, \"open_type\": 1, \"show_card_list\": [{\"card_id\": \"1\"}]}");
 			Start<ItemExchangeTop>(MenuType.ItemExchangeTop);
 			Tap("moveItemExchangeShopButton", () => Object.FindObjectsOfType<ItemExchangeShopItemList>().Length == 2);
-			ItemExchangeShopItemList row = Object.FindObjectsOfType<Button>().First(b => b.name == "button").GetComponentInParent<ItemExchangeShopItemList>();
+			ItemExchangeShopItemList row = Object.FindObjectsOfType<ItemExchangeShopItemList>().First();
 			Tap("button", () => Object.FindObjectOfType<ItemExchangeShopConfirm>() != null);
 			Assert.Equal(new[] { "11", "21", "21", "22", "21", "11" }, Counts("tensPlusButton", "tensPlusButton", "tensPlusButton", "unitsPlusButton", "unitsMinusButton", "tensMinusButton"));
 			Tap("popupOk", () => Object.FindObjectOfType<ItemExchangeShopComplete>() != null);

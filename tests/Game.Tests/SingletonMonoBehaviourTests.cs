@@ -23,12 +23,6 @@ namespace Game.Tests
 			new GameObject("Second").AddComponent<AndroidBack>();
 			Assert.Same(first, AndroidBack.Instance);
 
-			int backs = 0;
-			first.SetBackEvent(() => backs++);
-			Input.SetKey(KeyCode.Escape, true);
-			EngineLoop.Run(2);
-			Assert.Equal(2, backs);
-
 			Object.Destroy(first.gameObject);
 			Assert.NotNull(AndroidBack.Instance);
 			EngineLoop.Step();

@@ -103,9 +103,13 @@ namespace Game.Tests
 			Start();
 			Click("touchNext");
 			Click("acceptButton");
+			var log = new List<string>();
+			Application.LogCallback opened = (text, trace, type) => log.Add(text);
+			Application.logMessageReceived += opened;
 			Click("continueGameButton");
 			Assert.True(EngineLoop.RunUntil(() => UrlSchemeReceiver.BnServerResponseEvent != null, 600));
-			Assert.Equal("https://id.example/migrate", Application.lastOpenedURL);
+			Application.logMessageReceived -= opened;
+			Assert.Contains("OpenURL: https://id.example/migrate", log);
 			Player.Screen.Open("app://landalin?code=MIGRATE1");
 		}
 
@@ -138,9 +142,13 @@ namespace Game.Tests
 			Assert.Equal("Top.TransferMessage2", Popup());
 			Answer("popupOk");
 			Popup();
+			var log = new List<string>();
+			Application.LogCallback opened = (text, trace, type) => log.Add(text);
+			Application.logMessageReceived += opened;
 			Answer("popupOk");
 			Assert.True(EngineLoop.RunUntil(() => UrlSchemeReceiver.BnServerResponseEvent != null, 600));
-			Assert.Equal("https://id.example/link", Application.lastOpenedURL);
+			Application.logMessageReceived -= opened;
+			Assert.Contains("OpenURL: https://id.example/link", log);
 
 			// A launch without the code marker is ignored; the reply decides the message.
 			Player.Screen.Open("app://open");

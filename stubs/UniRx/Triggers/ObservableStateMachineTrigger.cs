@@ -10,16 +10,10 @@ namespace UniRx.Triggers
 		{
 			public OnStateInfo(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 			{
-				Animator = animator;
 				StateInfo = stateInfo;
-				LayerIndex = layerIndex;
 			}
 
-			public Animator Animator { get; private set; }
-
 			public AnimatorStateInfo StateInfo { get; private set; }
-
-			public int LayerIndex { get; private set; }
 		}
 
 		private Subject<OnStateInfo> onStateUpdate;

@@ -38,11 +38,6 @@ namespace UnityEngine.SceneManagement
 			pending.Add(Tuple.Create(sceneName, mode, (AsyncOperation)null));
 		}
 
-		public static AsyncOperation LoadSceneAsync(string sceneName)
-		{
-			return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-		}
-
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
 			AsyncOperation op = new AsyncOperation();
@@ -73,11 +68,6 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetSceneByName(string name)
 		{
 			return loadedScenes.Contains(name) ? new Scene(name) : new Scene(null);
-		}
-
-		internal static bool IsLoaded(string name)
-		{
-			return loadedScenes.Contains(name) || name == DontDestroyOnLoadName;
 		}
 
 		internal static void ProcessPending()
@@ -151,16 +141,6 @@ namespace UnityEngine.SceneManagement
 		public string name
 		{
 			get { return sceneName; }
-		}
-
-		public bool isLoaded
-		{
-			get { return sceneName != null && SceneManager.IsLoaded(sceneName); }
-		}
-
-		public bool IsValid()
-		{
-			return sceneName != null;
 		}
 
 		/// <summary>The scene's root objects, in creation order.</summary>
