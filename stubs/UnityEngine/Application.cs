@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application: folders, frame rate, reachability, log messages; the paths are settable.
+// Stand-in for UnityEngine.Application: folders, frame rate, reachability, log messages; the data path is settable.
 using System;
 using System.IO;
 
@@ -9,7 +9,6 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
 		private static string persistentPath;
-		private static string streamingPath;
 
 		/// <summary>Raised for every Debug log line.</summary>
 		public static event LogCallback logMessageReceived;
@@ -36,32 +35,24 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Read-only shipped data; by default StreamingAssets beside the program. Settable.</summary>
+		/// <summary>Read-only shipped data: the folder Resources loads from.</summary>
 		public static string streamingAssetsPath
 		{
-			get { return streamingPath ?? Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
-			set { streamingPath = value; }
+			get { return Resources.RootPath; }
 		}
 
 		public static int targetFrameRate { get; set; } = -1;
 
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-		/// <summary>The last URL asked to open (nothing is opened).</summary>
-		public static string lastOpenedURL { get; private set; }
-
-		/// <summary>True once Quit was called.</summary>
-		public static bool isQuitRequested { get; private set; }
-
+		/// <summary>Nothing is opened; the URL is logged.</summary>
 		public static void OpenURL(string url)
 		{
-			lastOpenedURL = url;
 			Debug.Log("OpenURL: " + url);
 		}
 
 		public static void Quit()
 		{
-			isQuitRequested = true;
 			PlayerPrefs.Save();
 			if (quitting != null)
 			{
@@ -82,22 +73,18 @@ namespace UnityEngine
 		{
 			targetFrameRate = -1;
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			lastOpenedURL = null;
-			isQuitRequested = false;
 		}
 	}
 
 	public enum NetworkReachability
 	{
 		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
 		ReachableViaLocalAreaNetwork = 2
 	}
 
 	public enum LogType
 	{
 		Error = 0,
-		Assert = 1,
 		Warning = 2,
 		Log = 3,
 		Exception = 4
