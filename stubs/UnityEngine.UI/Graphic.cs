@@ -36,23 +36,6 @@ namespace UnityEngine.UI
 
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 
-		/// <summary>The nearest canvas at or above this object.</summary>
-		public Canvas canvas
-		{
-			get
-			{
-				for (Transform t = transform; t != null; t = t.parent)
-				{
-					Canvas c = t.GetComponent<Canvas>();
-					if (c != null)
-					{
-						return c;
-					}
-				}
-				return null;
-			}
-		}
-
 		public virtual void SetNativeSize() { }
 
 		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)

@@ -23,7 +23,6 @@ namespace UnityEngine.UI
 		private Vector2 m_Position = new Vector2(0f, 1f);
 
 		public RectTransform content;
-		public RectTransform viewport;
 		public bool horizontal = true;
 		public bool vertical = true;
 		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
