@@ -62,7 +62,7 @@ namespace Game.Tests
 		{
 			Reply("home/index", "{\"event_banner_list\": [{\"banner_id\": 1, \"resource_path\": \"banner/vote.png\", \"link_name\": \"1\", \"link_type\": 7}]}");
 			Reply("vote/info", "{\"vote_set_id\": 1, \"vote_list\": ["
-				+ "{\"asset_id\": 1, \"select_unit_count\": 2, \"start_time\": \"2026-12-01 00:00:00\", \"end_time\": \"2026-12-31 23:59:00\", \"open_type\": 1, \"vote_item_data\": {\"item_id\": 5, \"possession_item_count\": 5},"
+				+ "{\"asset_id\": 1, \"select_unit_count\": 2, \"start_time\": \"2000-01-01 00:00:00\", \"end_time\": \"2099-12-31 23:59:00\", \"open_type\": 1, \"vote_item_data\": {\"item_id\": 5, \"possession_item_count\": 5},"
 				+ " \"decided_unit_list\": [{\"unit_id_list\": \"1,2\", \"description\": \"same unit\", \"is_show\": true}]},"
 				+ "{\"asset_id\": 2, \"select_unit_count\": 2, \"start_time\": \"2026-11-01 00:00:00\", \"end_time\": \"2026-11-30 23:59:00\", \"open_type\": 3, \"vote_item_data\": {\"item_id\": 5, \"possession_item_count\": 5}}]}");
 			Reply("vote/cast", "{\"item_id\": 5, \"vote_item_count\": 2}");
