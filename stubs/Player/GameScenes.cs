@@ -68,7 +68,7 @@ namespace Player
 		};
 
 		/// <summary>Screens whose footer shows the decision button beside the back button.</summary>
-		static readonly HashSet<string> DecisionFooters = new HashSet<string> { "LiveSelect", "SelectDeck", "MenuResult", "MenuResultChara" };
+		static readonly HashSet<string> DecisionFooters = new HashSet<string> { "LiveSelect", "SelectDeck", "MenuResultChara" };
 
 		static void AddGameScenes()
 		{
@@ -540,9 +540,9 @@ namespace Player
 			}
 			else
 			{
-				// The other screens show the home button and the footer's back button.
+				// The other screens show the home button and the footer's back button; the result's footer comes when its reward sequence ends.
 				Placeholders.Set(screen, "homeButtonType", Menu.ChangeType.Show);
-				Placeholders.Set(screen, "footerType", DecisionFooters.Contains(name) ? MenuFooter.Type.ReturnDecision : MenuFooter.Type.Return);
+				Placeholders.Set(screen, "footerType", screen is MenuResult ? MenuFooter.Type.None : DecisionFooters.Contains(name) ? MenuFooter.Type.ReturnDecision : MenuFooter.Type.Return);
 			}
 			Action<Component> parts;
 			if (Placeholders.Parts.TryGetValue(type, out parts))
