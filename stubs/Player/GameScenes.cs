@@ -406,6 +406,13 @@ namespace Player
 			Placeholders.Parts[typeof(LiveSelectJacketManager)] = jackets => ((RectTransform)jackets.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
 			// The event song's boost rate rows, each a button.
 			Placeholders.ExtraComponents["ChangeStaminaRate.listItem"] = new[] { typeof(Button) };
+			// The live items' rows hang in their list, which the list window shows.
+			Placeholders.Parts[typeof(LiveSelectItemManager)] = items =>
+			{
+				GameObject list = (GameObject)Placeholders.MakeChild(items.transform, "itemListObj", typeof(GameObject));
+				Placeholders.Set(items, "itemListObj", list);
+				Placeholders.Set(items, "itemTarget", Placeholders.MakeChild(list.transform, "itemTarget", typeof(Transform)));
+			};
 		}
 
 		/// <summary>
@@ -844,7 +851,7 @@ namespace Player
 			return Enumerable.Range(0, count).Select(i => (ParticleSortingLayer)Placeholders.MakePrefab(name + i, typeof(ParticleSortingLayer))).ToArray();
 		}
 
-		/// <summary>The pause button, and the pause window (animated in unscaled time) with its buttons: back to the live, retire to the menu.</summary>
+		/// <summary>The pause button, and the pause window (animated in unscaled time) with its texts and buttons: back to the live, retire to the menu.</summary>
 		static void PauseLayout(LivePause pause)
 		{
 			Button pauseButton = (Button)Placeholders.MakeChild(pause.transform, "pauseButton", typeof(Button));
@@ -853,6 +860,10 @@ namespace Player
 			GameObject window = (GameObject)Placeholders.MakeChild(pause.transform, "pauseWindow", typeof(GameObject));
 			((Button)Placeholders.MakeChild(window.transform, "resumeButton", typeof(Button))).onClick.AddListener(pause.OnPauseEvent);
 			((Button)Placeholders.MakeChild(window.transform, "retireButton", typeof(Button))).onClick.AddListener(pause.OnBackMenu);
+			foreach (string text in new[] { "titleText", "messageText" })
+			{
+				Placeholders.Set(pause, text, Placeholders.MakeChild(window.transform, text, typeof(Text)));
+			}
 			window.SetActive(false);
 			Placeholders.Set(pause, "pauseWindow", window);
 			// The window's animation plays while the live's time stands still.
