@@ -185,7 +185,7 @@ namespace Server
 		Dictionary<string, object> Answer(string path, Type outType, System.Collections.Specialized.NameValueCollection headers)
 		{
 			object data = Activator.CreateInstance(outType);
-			JsonElement given = default;
+			bool loginFlagGiven = false;
 			string file = dataFolder == null ? null : Path.Combine(dataFolder, path.Trim('/') + ".json");
 			if (file != null && File.Exists(file)) {
 				using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file))) {
@@ -194,7 +194,7 @@ namespace Server
 						return Envelope(Error(error.GetProperty("code").GetInt32(), error.GetProperty("message").GetString()), null);
 					}
 					data = JsonSerializer.Deserialize(doc.RootElement.GetRawText(), outType, JsonOptions) ?? data;
-					given = doc.RootElement.Clone();
+					loginFlagGiven = doc.RootElement.ValueKind == JsonValueKind.Object && doc.RootElement.TryGetProperty("is_login_ktid", out _);
 				}
 			}
 			FillDefaults(data, 0);
@@ -227,7 +227,7 @@ namespace Server
 				Set(data, "uid", uid);
 				Set(data, "server_date", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
 				// The data file's flag stands; without one the account has its player registered.
-				if (given.ValueKind != JsonValueKind.Object || !given.TryGetProperty("is_login_ktid", out _)) {
+				if (!loginFlagGiven) {
 					Set(data, "is_login_ktid", true);
 				}
 				break;
