@@ -299,10 +299,11 @@ namespace Player
 				Rect r = screen ? new Rect() : rt.rect;
 				Vector3 a = t.TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
 				Vector3 b = t.TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-				if ((screen || local.x >= Mathf.Min(a.x, b.x) && local.x <= Mathf.Max(a.x, b.x) && local.y >= Mathf.Min(a.y, b.y) && local.y <= Mathf.Max(a.y, b.y)) && Order(t) >= top)
+				int order = Order(t);
+				if ((screen || local.x >= Mathf.Min(a.x, b.x) && local.x <= Mathf.Max(a.x, b.x) && local.y >= Mathf.Min(a.y, b.y) && local.y <= Mathf.Max(a.y, b.y)) && order >= top)
 				{
 					hit = t.gameObject;
-					top = Order(t);
+					top = order;
 				}
 			}
 			return hit;
