@@ -101,9 +101,16 @@ namespace Player
 			{
 				Placeholders.Values["LiveResult." + sounds] = Enumerable.Repeat(string.Empty, Enum.GetValues(typeof(Live.Rank)).Length).ToArray();
 			}
-			// The menu's results: a slot for each reward of the result (the first plays even for none), the exp gauges filling
-			// a full gauge a second, their level-up effects animated.
-			Placeholders.Parts[typeof(ResultReward)] = reward => Placeholders.ArraySizes["ResultReward.rewardItems"] = Math.Max(1, LiveData.ResultData.result_data.get_item_list.Length);
+			// The menu's results: a card gauge per deck slot and three reward slots (each hidden until its card or reward is set),
+			// the reward detail with a text for the item's name, the exp gauges filling a full gauge a second, their level-up effects animated.
+			Placeholders.ArraySizes["ResultReward.cardExpGauges"] = Enum.GetValues(typeof(PartsType)).Length;
+			Placeholders.ArraySizes["ResultReward.rewardItems"] = 3;
+			Placeholders.Parts[typeof(CardExpGauge)] = Placeholders.Parts[typeof(ResultRewardItem)] = slot => slot.gameObject.SetActive(false);
+			Placeholders.Parts[typeof(ResultReward)] = reward => {
+				Animator detail = (Animator)Placeholders.MakeChild(reward.transform, "itemDetailAnime", typeof(Animator));
+				Placeholders.MakeChild(detail.transform, "itemName", typeof(Text));
+				Placeholders.Set(reward, "itemDetailAnime", detail);
+			};
 			foreach (string gauge in new[] { "PlayerExpGauge", "CharaExpGauge", "CardExpGauge" })
 			{
 				Placeholders.Values[gauge + ".gaugeupSpeed"] = 1f;
@@ -195,6 +202,8 @@ namespace Player
 			Placeholders.ArraySizes["ShopBanner.bannerImage"] = 2;
 			// A number's digits, as many as an int shows under the NumberSprites cap; the friend screens' greeting popup, a prefab the code never places.
 			Placeholders.ArraySizes["NumberSprites.numberImgs"] = 9;
+			// A number image's digits, as many as the appeals and counts it shows need.
+			Placeholders.ArraySizes["NumberSpriteController.numberImages"] = 7;
 			foreach (string owner in new[] { "FriendRoomController", "FriendViewController", "FriendViewListItem" })
 			{
 				Placeholders.PrefabFields.Add(owner + ".greetingCompPop");
@@ -589,6 +598,8 @@ namespace Player
 					Placeholders.Set(display, "apType", type);
 					return display;
 				}).ToArray());
+			// The deck select's, as the deck edit's (its genre appeal net of the discordance).
+			Placeholders.Parts[typeof(SelectDeckController)] = Placeholders.Parts[typeof(DeckEditController)];
 			// A filter's choice draws on the image of the button it requires.
 			Placeholders.Parts[typeof(IconButton)] = c => c.GetComponent<Button>().targetGraphic = c.gameObject.AddComponent<Image>();
 			Placeholders.Parts[typeof(RegistController)] = c => {
