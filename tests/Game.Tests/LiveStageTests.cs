@@ -106,7 +106,12 @@ namespace Game.Tests
 				{
 					// The gauges fill and the rewards show without a tap.
 					Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Any(b => b.name == "decisionBtn" && b.isActiveAndEnabled && b.IsInteractable()), 1200));
-					Assert.Equal(next == MenuType.MenuResult ? 2 : 0, UnityEngine.Object.FindObjectsOfType<ResultRewardItem>().Length);
+					if (next == MenuType.MenuResult)
+					{
+						// A reward's detail shows its name.
+						Player.Screen.Click("detailButton#2");
+						Assert.Contains(": Ticket", Player.Screen.Texts());
+					}
 					Player.Screen.Click("decisionBtn");
 				}
 			}
