@@ -466,15 +466,21 @@ namespace Player
 			Type[] popUps = { typeof(MenuVolumeSet), typeof(AdjustTopOptionPopUpController), typeof(AdjustExampleOptionPopUpController), typeof(AdjustTapOptionPopUpController), typeof(PolicyOptionPopUpController), typeof(HelpOptionPopUpController) };
 			GameObject[] popUpList = popUps.Select((t, i) => ((Component)Placeholders.MakePrefab("OptionMenuPopUp" + (Option.MenuPopUp)i, t)).gameObject).ToArray();
 			Placeholders.Set(options, "popUpList", popUpList);
-			// The volume popup: sliders from mute to max and its decide, reset and cancel buttons, joined as the scene joins them.
+			// The volume popup: sliders from mute to max and its decide, reset and cancel buttons, joined as the scene joins them; decide and cancel also close it.
 			MenuVolumeSet volume = popUpList[(int)Option.MenuPopUp.VolumeSetting].GetComponent<MenuVolumeSet>();
+			BaseOptionPopUpController volumePopUp = volume.gameObject.AddComponent<BaseOptionPopUpController>();
 			foreach (string[] slider in new[] { new[] { "bgmSlider", "SetBgmVolume" }, new[] { "seSlider", "SetSeVolume" }, new[] { "voiceSlider", "SetVoiceVolume" } })
 			{
 				Join(Range((Slider)typeof(MenuVolumeSet).GetField(slider[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(volume), 0, 10), volume, slider[1]);
 			}
-			foreach (string[] button in new[] { new[] { "decideButton", "Decide" }, new[] { "resetButton", "Reset" }, new[] { "cancelButton", "Revoke" } })
+			foreach (string[] button in new[] { new[] { "decideButton", "Decide", "Close" }, new[] { "resetButton", "Reset" }, new[] { "cancelButton", "Revoke", "Close" } })
 			{
-				Join((Button)Placeholders.MakeChild(volume.transform, button[0], typeof(Button)), volume, button[1]);
+				Button source = (Button)Placeholders.MakeChild(volume.transform, button[0], typeof(Button));
+				Join(source, volume, button[1]);
+				if (button.Length > 2)
+				{
+					Join(source, volumePopUp, button[2]);
+				}
 			}
 			// The rhythm adjust slider: frames early (below zero) or late.
 			foreach (MenuRhythmAdjust adjust in popUpList.Select(p => p.GetComponentInChildren<MenuRhythmAdjust>(true)).Where(a => a != null))
