@@ -34,7 +34,13 @@ public class AdjustTopOptionPopUpController : BaseOptionPopUpController
 
         // Init consumes any pending measured value.
         adjust.Init();
-        
+    }
+
+    /// <summary>
+    /// The buttons are subscribed once; the popup is only deactivated between openings.
+    /// </summary>
+    private void Awake()
+    {
         // 初期化
         initButton.OnClickAsObservable().Subscribe(_ =>
         {

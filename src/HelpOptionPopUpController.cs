@@ -180,11 +180,6 @@ public class HelpOptionPopUpController : BaseOptionPopUpController
     private bool specialMode;
 
     /// <summary>
-    /// 戻るボタンDispose用
-    /// </summary>
-    private System.IDisposable returnHead2ButtonDisposable;
-
-    /// <summary>
     /// 作成
     /// </summary>
     /// <param name="helpData">ヘルプデータ</param>
@@ -215,7 +210,13 @@ public class HelpOptionPopUpController : BaseOptionPopUpController
         // Builds the level-one list and resets titles, back buttons and the visible scroll view to
         // the top level.
         this.MakeHead1List();
+    }
 
+    /// <summary>
+    /// The buttons are subscribed once; the popup is only deactivated between openings.
+    /// </summary>
+    private void Awake()
+    {
         // 終了ボタン
         this.stopButton.OnClickAsObservable()
             .TakeUntilDestroy(this.gameObject)
@@ -241,15 +242,7 @@ public class HelpOptionPopUpController : BaseOptionPopUpController
             .AddTo(this.gameObject);
 
         // 戻るボタン
-        if (this.returnHead2ButtonDisposable != null)
-        {
-            // Only this back button's subscription is kept and disposed, so repeated setup never
-            // stacks a second handler on it; the stop and level-one back subscriptions are added
-            // again on each call.
-            this.returnHead2ButtonDisposable.Dispose();
-        }
-
-        this.returnHead2ButtonDisposable = this.returnHead2Button.OnClickAsObservable()
+        this.returnHead2Button.OnClickAsObservable()
             .TakeUntilDestroy(this.gameObject)
             .Subscribe(_ =>
             {

@@ -39,7 +39,13 @@ public class PolicyOptionPopUpController : BaseOptionPopUpController
         // データ取得
         var data = SingletonClass<GameData>.Instance.DefaultAsset.GetData<StringBundleData>();
         this.detail.text = data.AcceptableUsePolicyAndroid;
+    }
 
+    /// <summary>
+    /// The stop button is subscribed once; the popup is only deactivated between openings.
+    /// </summary>
+    private void Awake()
+    {
         // 終了ボタン
         this.stopButton.OnClickAsObservable()
             .TakeUntilDestroy(this.gameObject)

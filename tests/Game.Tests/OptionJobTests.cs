@@ -41,6 +41,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheRhythmPopupOpenedAgainAddsOneForAPlus()
+		{
+			Start<MenuOption>(MenuType.Option);
+			foreach (string button in new[] { "rhythmButton", "stopButton", "rhythmButton", "plusButton" })
+			{
+				Do("click " + button);
+			}
+			Assert.Equal("1", TextOf("valueText"));
+		}
+
+		[Fact]
 		public void TheHelpListsItsTopicsThenATopicsPagesThenAPage()
 		{
 			MenuOption option = Start<MenuOption>(MenuType.Option);
