@@ -146,6 +146,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnEvolutionRunsToItsAnimationsEndWithItsStampsAndTheResultReturnsToTheCards()
+		{
+			Cards("{\"card_id\": \"c1\", \"rare\": 11, \"brand_id\": 1, \"level\": 50, \"max_level\": 50, \"pile_count\": 1, \"compatibility\": \"1\", \"create_at\": \"2020-01-01 00:00:00\"}");
+			SingletonClass<CardDataManager>.Instance.GetCardData("c1").Values.EvolutionType = (int)Card.Evolution.Dash;
+			Reply("card/detail", "{\"card_data\": {\"card_id\": \"c1\", \"evolution_data\": {\"next_evolution_type\": 2, \"material_list\": []}}}");
+			Reply("card/evolution_info", "{\"user_data\": {\"fan_club_point\": 100}, \"evolution_card_data\": {\"need_fan_club_point\": 100, \"level\": 50, \"max_level\": 60, \"ap\": 550, \"material_list\": []}}");
+			Reply("card/evolution_play", "{\"base_evolution_card_data\": {\"card_id\": \"c1\"}, \"evolution_card_data\": {\"card_id\": \"c1e\", \"rare\": 12, \"brand_id\": 1, \"evolution_type\": 3, \"level\": 50, \"max_level\": 60, \"pile_count\": 1, \"compatibility\": \"1\", \"illust_chara_id\": \"1\"}}");
+			Enhance.EnhanceTableController.EnhanceType = Enhance.EnhanceType.CardEvolution;
+			Start<Enhance.EnhanceTableController>(MenuType.CardEnhanceTable);
+			foreach (string command in new[] { "click BaseCard(Clone)", "click variableButton", "click evolutionButton", "click popupOk", "tap", "press 320 568", "release" })
+			{
+				Do(command);
+			}
+			var stamps = Object.FindObjectOfType<Enhance.SkillEnhanceOrEvolution.EvolutionAnimatorController>();
+			Assert.True(((MeshRenderer)Get(stamps, "frontStamp")).gameObject.activeSelf && ((MeshRenderer)Get(stamps, "backStamp")).gameObject.activeSelf);
+			Assert.Contains("afterLevel: Lv.50/60", Player.Screen.Texts());
+			Do("click popupOk");
+			Assert.Equal(MenuType.CardEnhanceTable, Menu.CurMenuType);
+		}
+
+		[Fact]
 		public void ASkillEnhanceRunsToItsAnimationsEndAndShowsTheNewLevel()
 		{
 			Cards("{\"card_id\": \"c1\", \"skill_data\": {\"skill_id\": 1, \"skill_level\": 1, \"max_skill_level\": 5}}");
