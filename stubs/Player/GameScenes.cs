@@ -219,11 +219,11 @@ namespace Player
 			Placeholders.ArraySizes["AdjustTapOptionPopUpController.guideAnime"] = 4;
 		}
 
-		/// <summary>The scenario screens' parts: a chapter row's story slots, the reader's text rows (as many as a message has) and their
+		/// <summary>The scenario screens' parts: a chapter row's story slots (built hidden, each a read button holding its new mark and texts), the reader's text rows (as many as a message has) and their
 		/// material, the event chapters' page buttons, the reader's canvas; each scenario screen comes with the corner effect prefab the corner data refers to.</summary>
 		static void ScenarioParts()
 		{
-			Placeholders.ArraySizes["ScenarioMainListItem.storyDatas"] = 3;
+			Placeholders.Parts[typeof(Scenario.ScenarioMainListItem)] = item => Placeholders.Set(item, "storyDatas", Enumerable.Range(0, 3).Select(i => StoryBoard(item)).ToArray());
 			Placeholders.ArraySizes["ScenarioMenu.messageTexts"] = 3;
 			Placeholders.Values["ScenarioMenu.messageBaseMaterial"] = new Material((Shader)null) { name = "messageBaseMaterial" };
 			Placeholders.ArraySizes["ScenarioEventList.pageButtons"] = 10;
@@ -242,6 +242,22 @@ namespace Player
 			Scenes["ScenarioEventList"] += () => EventChapterBanner(UnityEngine.Object.FindObjectsOfType<Scenario.ScenarioEventList>().Last());
 			// The reader's canvas sorts above the tutorial's blocker (1), which stays up while the tutorial's story is read.
 			Placeholders.Parts[typeof(Scenario.Scenario)] = c => c.gameObject.AddComponent<Canvas>().sortingOrder = 2;
+		}
+
+		/// <summary>A chapter row's story slot: its read button, inactive until a shown story sets it, holds the new mark and the texts.</summary>
+		static Scenario.ScenarioMainListItem.StoryData StoryBoard(Component item)
+		{
+			Scenario.ScenarioMainListItem.StoryData story = new Scenario.ScenarioMainListItem.StoryData();
+			Button button = (Button)Placeholders.MakeChild(item.transform, "readButton", typeof(Button));
+			button.gameObject.SetActive(false);
+			// The tutorial picks it up (its marker, object id 0).
+			button.gameObject.AddComponent<Tutorial.TutorialObject>();
+			Placeholders.Set(story, "readButton", button);
+			foreach (string part in new[] { "newImage", "titleText", "storyText" })
+			{
+				Placeholders.Set(story, part, Placeholders.MakeChild(button.transform, part, part == "newImage" ? typeof(Image) : typeof(Text)));
+			}
+			return story;
 		}
 
 		/// <summary>The event chapter template: a banner picture as a button, with its New and Lock marks.</summary>

@@ -23,7 +23,7 @@ namespace Player
 			Placeholders.PrefabFields.Add("GameGenerator.controller");
 			// The buttons the tutorial picks up carry its marker (object id 0).
 			foreach (string field in new[] { "MenuTop.gachaButton", "Menu.homeButton", "MenuFooter.decisionBtn", "BaseDeckController.recommendButton", "DeckSelectRecommendPopUpController.yesButton", "PackBoardController.playButton",
-				"ScenarioCornerListItem.readButton", "StoryData.readButton" })
+				"ScenarioCornerListItem.readButton" })
 			{
 				Placeholders.ExtraComponents[field] = new[] { typeof(TutorialObject) };
 			}
