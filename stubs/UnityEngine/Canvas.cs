@@ -7,12 +7,7 @@ namespace UnityEngine
 		public Camera worldCamera;
 		public int sortingOrder;
 		public string sortingLayerName = "Default";
-		public int sortingLayerID;
 		public bool overrideSorting;
-		public bool pixelPerfect;
-		public float planeDistance = 100f;
-		public float scaleFactor = 1f;
-		public float referencePixelsPerUnit = 100f;
 
 		public bool isRootCanvas { get { return rootCanvas == this; } }
 
@@ -32,10 +27,6 @@ namespace UnityEngine
 				}
 				return root;
 			}
-		}
-
-		public static void ForceUpdateCanvases()
-		{
 		}
 	}
 }
