@@ -51,8 +51,8 @@ namespace Game.Tests
 			{
 				Do(command);
 			}
-			Assert.Equal(new[] { "RegistResult.ResultSucceed", "RegistResult.ResultFailed", "RegistResult.Succeed", "RegistResult.Already" },
-				Object.FindObjectOfType<RegistPopUpController>().GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t.StartsWith("RegistResult")));
+			Assert.Equal(new[] { "1", "1", "ABCDEFGH12345678 c1 RegistResult.New", "QRSTUVWX87654321" },
+				Object.FindObjectOfType<RegistPopUpController>().GetComponentsInChildren<Text>().Where(t => t.name.StartsWith("textObject")).Select(t => t.text));
 		}
 	}
 }

@@ -123,7 +123,7 @@ namespace Game.Tests
 			// A tap starts the reveal, a second skips to its end; the card's popup closes back to the gacha screen.
 			Do("tap");
 			Do("tap");
-			Assert.Contains("DricaShop.GetFormat", Player.Screen.Texts());
+			Assert.Contains("DricaShop.GetAddInfo", Player.Screen.Texts());
 			Do("click popupNo");
 			Assert.Null(Get<GameObject>(gacha, "animationObj"));
 			Assert.True(Get<CanvasGroup>(gacha, "uiCanvas").gameObject.activeSelf);
@@ -147,7 +147,7 @@ namespace Game.Tests
 			Assert.False(GameObject.Find("popupOk").GetComponent<Button>().IsInteractable());
 			Do("input inputField 19900101");
 			Do("click popupOk");
-			Assert.Contains("Purchase.ConfirmBirthday", Player.Screen.Texts());
+			Assert.Contains("confirmText: 1990 1 1", Player.Screen.Texts());
 			Do("click popupOk");
 			Assert.Contains("SystemError.IAPPurchaseFailed", Player.Screen.Texts());
 			Do("click popupOk");

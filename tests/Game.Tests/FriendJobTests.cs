@@ -69,10 +69,10 @@ namespace Game.Tests
 			+ " \"approval_list\": [{\"user_code\": \"100000000004\", \"user_name\": \"Chika\", \"oshimen_id\": 1}, {\"user_code\": \"100000000005\", \"user_name\": \"Dai\", \"oshimen_id\": 2}], \"approval_count\": 2,"
 			+ " \"search_user_list\": [{\"user_code\": \"100000000006\", \"user_name\": \"Emi\", \"oshimen_id\": 1}, {\"user_code\": \"100000000007\", \"user_name\": \"Fumi\", \"oshimen_id\": 2}], \"hit_user_count\": 2}";
 
-		/// <summary>The common popup showing the message.</summary>
-		static Func<bool> Popup(TextType.Friend message)
+		/// <summary>The common popup showing the message about the user, with the button (decideButton for a confirm, closeButton for a result).</summary>
+		static Func<bool> Popup(TextType.Friend message, string user, string button)
 		{
-			return () => Object.FindObjectsOfType<FriendCommonPopup>().Any(p => ((Text)Get(p, "messageText")).text == TextManager.Get(message));
+			return () => Object.FindObjectsOfType<FriendCommonPopup>().Any(p => ((Text)Get(p, "messageText")).text == string.Format(TextManager.Get(message), "<size=36>" + user + "</size>") && ((Button)Get(p, button)).gameObject.activeInHierarchy);
 		}
 
 		[Fact]
@@ -86,12 +86,12 @@ namespace Game.Tests
 			Reply("friend/approval", "{\"status_code\": 1}");
 			Start<Friend>(MenuType.Friend);
 			Tap("greetingButton", () => !Object.FindObjectsOfType<Button>().First(b => b.name == "greetingButton").interactable);
-			Tap("removeButton#2", Popup(TextType.Friend.FriendDeleteConfirm));
-			Tap("decideButton", Popup(TextType.Friend.FriendDeleteFinished));
+			Tap("removeButton#2", Popup(TextType.Friend.FriendDeleteConfirm, "Beni", "decideButton"));
+			Tap("decideButton", Popup(TextType.Friend.FriendDeleteFinished, "Beni", "closeButton"));
 			Tap("closeButton", () => Object.FindObjectOfType<FriendCommonPopup>() == null);
 			Tap("ApprovalTab", () => Object.FindObjectsOfType<FriendApprovalListItem>().Length == 2);
-			Tap("acceptButton#2", Popup(TextType.Friend.ApprovalConfirm));
-			Tap("decideButton", Popup(TextType.Friend.ApprovalFinished));
+			Tap("acceptButton#2", Popup(TextType.Friend.ApprovalConfirm, "Dai", "decideButton"));
+			Tap("decideButton", Popup(TextType.Friend.ApprovalFinished, "Dai", "closeButton"));
 		}
 
 		[Fact]

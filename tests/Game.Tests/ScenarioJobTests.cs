@@ -94,7 +94,7 @@ namespace Game.Tests
 			Click("baseItem(Clone)");
 			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.ScenarioEventStoryList && !Menu.IsBusy, 1200));
 			Click("readButton#2");
-			Assert.Contains("attentionText: " + VELBEVEX.TextManager.Get(VELBEVEX.TextType.ScenarioUnlock.NumShortageMessage), Player.Screen.Texts());
+			Assert.Contains("attentionText: " + string.Format(VELBEVEX.TextManager.Get(VELBEVEX.TextType.ScenarioUnlock.NumShortageMessage), 3), Player.Screen.Texts());
 			Click("transit");
 			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.Shop, 1200));
 		}
