@@ -130,6 +130,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheFlickOfAMovieSongPlaysTheMovieLiveToItsResult()
+		{
+			string targets = "\"score_target_list\": [{\"score\": 10}, {\"score\": 20}, {\"score\": 40}, {\"score\": 80}]";
+			Reply("live/result", "{\"result_data\": {" + targets + ", \"combo_target_list\": [{\"combo\": 2}, {\"combo\": 4}, {\"combo\": 6}, {\"combo\": 8}], \"clear_target_list\": [{\"clear_count\": 1}, {\"clear_count\": 2}, {\"clear_count\": 3}, {\"clear_count\": 4}]}}");
+			Flick("{\"back_costume_ids\": \"1,1,1,1\", " + targets + "}", false, 2);
+			Assert.True(EngineLoop.RunUntil(() => LiveData.IsLiveStart, 6000));
+			Assert.Equal("LiveMovie", SceneManager.GetActiveScene().name);
+			foreach (var note in LiveData.CurRhythmScript.rhythmDatas)
+			{
+				LiveStageTests.Hit(0f)(note);
+			}
+			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("LiveResult").name != null, 6000));
+			EngineLoop.Run(60);
+			Assert.Contains("scoreText: 32", Player.Screen.Texts());
+		}
+
+		[Fact]
 		public void TheRecommendedDeckTakesAOnePieceCardIntoTheTopsSlotAndLeavesTheBottomsEmpty()
 		{
 			User("t:2", "b:4", "s:5", "a:1", "o:3");
