@@ -106,23 +106,38 @@ namespace Game.Tests
 			Assert.Equal("Live2D", deckSelect.liveSceneName);
 		}
 
-		[Fact]
-		public void TheFlickOfA3DSongPlaysTheLiveToItsResult()
+		/// <summary>
+		/// A song of the play mode flicked, its play and result replies with four score, combo and clear targets (the
+		/// play reply's own fields before them), started in its scene.
+		/// </summary>
+		void StartLive(string play, int playMode, string scene)
 		{
 			string targets = "\"score_target_list\": [{\"score\": 10}, {\"score\": 20}, {\"score\": 40}, {\"score\": 80}]";
 			Reply("live/result", "{\"result_data\": {" + targets + ", \"combo_target_list\": [{\"combo\": 2}, {\"combo\": 4}, {\"combo\": 6}, {\"combo\": 8}], \"clear_target_list\": [{\"clear_count\": 1}, {\"clear_count\": 2}, {\"clear_count\": 3}, {\"clear_count\": 4}]}}");
-			Flick("{\"back_costume_ids\": \"1,1,1,1\", \"full_perfect_bonus_point\": 1000, " + targets + "}", false, 1);
+			Flick("{\"back_costume_ids\": \"1,1,1,1\", " + play + targets + "}", false, playMode);
 			Assert.True(EngineLoop.RunUntil(() => LiveData.IsLiveStart, 6000));
-			Assert.Equal("Live", SceneManager.GetActiveScene().name);
-			// Paused, the live goes on once the pause window has played its hiding in unscaled time.
-			Player.Screen.Click("pauseButton");
-			EngineLoop.Run(30);
-			Player.Screen.Click("resumeButton");
+			Assert.Equal(scene, SceneManager.GetActiveScene().name);
+		}
+
+		/// <summary>Every note hit on time; the live runs to its result.</summary>
+		static void HitEveryNoteToTheResult()
+		{
 			foreach (var note in LiveData.CurRhythmScript.rhythmDatas)
 			{
 				LiveStageTests.Hit(0f)(note);
 			}
 			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("LiveResult").name != null, 6000));
+		}
+
+		[Fact]
+		public void TheFlickOfA3DSongPlaysTheLiveToItsResult()
+		{
+			StartLive("\"full_perfect_bonus_point\": 1000, ", 1, "Live");
+			// Paused, the live goes on once the pause window has played its hiding in unscaled time.
+			Player.Screen.Click("pauseButton");
+			EngineLoop.Run(30);
+			Player.Screen.Click("resumeButton");
+			HitEveryNoteToTheResult();
 			Assert.Equal(8, LiveData.EvaluateTypes[RhythmEvaluateType.Perfect]);
 			Assert.Equal(8 * 4 + 1000, LiveData.Score);  // the deck's appeal 40 at the rate 0.1 a perfect, and the full perfect bonus
 			EngineLoop.Run(60);
@@ -132,16 +147,8 @@ namespace Game.Tests
 		[Fact]
 		public void TheFlickOfAMovieSongPlaysTheMovieLiveToItsResult()
 		{
-			string targets = "\"score_target_list\": [{\"score\": 10}, {\"score\": 20}, {\"score\": 40}, {\"score\": 80}]";
-			Reply("live/result", "{\"result_data\": {" + targets + ", \"combo_target_list\": [{\"combo\": 2}, {\"combo\": 4}, {\"combo\": 6}, {\"combo\": 8}], \"clear_target_list\": [{\"clear_count\": 1}, {\"clear_count\": 2}, {\"clear_count\": 3}, {\"clear_count\": 4}]}}");
-			Flick("{\"back_costume_ids\": \"1,1,1,1\", " + targets + "}", false, 2);
-			Assert.True(EngineLoop.RunUntil(() => LiveData.IsLiveStart, 6000));
-			Assert.Equal("LiveMovie", SceneManager.GetActiveScene().name);
-			foreach (var note in LiveData.CurRhythmScript.rhythmDatas)
-			{
-				LiveStageTests.Hit(0f)(note);
-			}
-			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetSceneByName("LiveResult").name != null, 6000));
+			StartLive(string.Empty, 2, "LiveMovie");
+			HitEveryNoteToTheResult();
 			EngineLoop.Run(60);
 			Assert.Contains("scoreText: 32", Player.Screen.Texts());
 		}
