@@ -345,9 +345,9 @@ public class HelpOptionPopUpController : BaseOptionPopUpController
     {
         this.textDetail.gameObject.SetActive(false);
 
-        // Only children that carry a Button are destroyed; Destroy is deferred, so the old items
-        // stay until the end of the frame.
-        var children = this.head2ContentBase.GetComponentsInChildren<Button>();
+        // Only children that carry a Button are destroyed, inactive ones too (the level-two view is
+        // still hidden here); Destroy is deferred, so the old items stay until the end of the frame.
+        var children = this.head2ContentBase.GetComponentsInChildren<Button>(true);
         foreach (var item in children)
         {
             UnityEngine.Object.Destroy(item.gameObject);

@@ -193,17 +193,21 @@ namespace Game.Tests
 		[Fact]
 		public void ReleaseStaysOffUntilCardsArePickedThenSendsThemAndReloadsTheList()
 		{
-			Cards("{\"card_id\": \"c1\", \"rare\": 1, \"pile_count\": 2}", "{\"card_id\": \"c2\", \"rare\": 1, \"pile_count\": 1}");
+			Cards("{\"card_id\": \"c1\", \"rare\": 1, \"pile_count\": 2}", "{\"card_id\": \"c2\", \"rare\": 3, \"pile_count\": 1}");
 			SingletonClass<GameData>.Instance.UserData.Set(new NwDataCardRelease.OutParameter.UserData { card_count = 2 });
 			Reply("card/release_list", "{\"card_count\": 2, \"card_list\": [{\"card_id\": \"c1\", \"code_id\": 11}, {\"card_id\": \"c2\", \"code_id\": 12}]}");
 			Reply("card/release", "{\"user_data\": {\"card_count\": 2}, \"release_card_list\": [{\"card_id\": \"c1\", \"pile_count\": 1}, {\"card_id\": \"c2\", \"pile_count\": 3}]}");
 			ReleaseTableController release = Start<ReleaseTableController>(MenuType.CardRelease);
 			Button releaseButton = (Button)Get(release, "releaseButton");
 			Assert.False(releaseButton.interactable);
-			foreach (string command in new[] { "click BaseCard(Clone)#1", "click variableButton", "click BaseCard(Clone)#2", "click variableButton", "click releaseButton", "click popupOk" })
+			foreach (string command in new[] { "click BaseCard(Clone)#1", "click variableButton", "click BaseCard(Clone)#2", "click variableButton", "click releaseButton" })
 			{
 				Do(command);
 			}
+			// The confirm shows the points the picks bring, a price a card by its rarity (1 and 3).
+			int[] prices = SingletonClass<GameData>.Instance.DefaultAsset.GetData<BasicData>().SaleFPPrices;
+			Assert.Contains(">" + (prices[0] + prices[2]) + "<", TextOf("detailText"));
+			Do("click popupOk");
 			Assert.Equal(3, SingletonClass<CardDataManager>.Instance.GetCardData("c2").Values.PileCount);
 			Assert.False(releaseButton.interactable);
 		}

@@ -52,13 +52,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheHelpListsItsTopicsThenATopicsPagesThenAPage()
+		public void TheHelpListsItsTopicsThenOnlyATopicsOwnPagesAfterAnotherThenAPage()
 		{
 			MenuOption option = Start<MenuOption>(MenuType.Option);
 			Click((Button)Get(option, "helpButton"));
 			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("helpItemText: Help.Head2"), 600), Player.Screen.Texts());
-			Player.Screen.Click("helpItem(Clone)");
-			EngineLoop.Run(5);
+			foreach (string command in new[] { "click helpItem(Clone)#2", "frames 5", "click returnHead1Button", "frames 5", "click helpItem(Clone)#1", "frames 5" })
+			{
+				Do(command);
+			}
+			Assert.DoesNotContain("Help.Head2_", Player.Screen.Texts());
 			Player.Screen.Click("helpItem(Clone)");
 			EngineLoop.Run(5);
 			Assert.Contains("textDetail: Help.Description1_1", Player.Screen.Texts());
