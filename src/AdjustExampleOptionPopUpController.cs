@@ -41,13 +41,13 @@ public class AdjustExampleOptionPopUpController : BaseOptionPopUpController
             guideAnimeInstance[i].SetActive(false);
         }
 
-        stopButton.OnClickAsObservable().TakeUntilDestroy(gameObject).Subscribe(_ =>
+        stopButton.OnClickAsObservable().TakeUntilDisable(gameObject).Subscribe(_ =>
         {
             // Stop returns to the adjustment screen, and decision moves on to the tap measurement.
             SingletonMonoBehaviour<OptionPopUpWindow>.Instance.PopUpAdd(Option.MenuPopUp.AdjustTop);
         }).AddTo(gameObject);
 
-        decisionButton.OnClickAsObservable().TakeUntilDestroy(gameObject).Subscribe(_ =>
+        decisionButton.OnClickAsObservable().TakeUntilDisable(gameObject).Subscribe(_ =>
         {
             SingletonMonoBehaviour<OptionPopUpWindow>.Instance.PopUpAdd(Option.MenuPopUp.AdjustTap);        
         }).AddTo(gameObject);
