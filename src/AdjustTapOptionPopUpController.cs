@@ -50,7 +50,7 @@ public class AdjustTapOptionPopUpController : BaseOptionPopUpController
             guideAnimeInstance[i].SetActive(false);
         }
 
-        stopButton.OnClickAsObservable().TakeUntilDestroy(gameObject).Subscribe(_ =>
+        stopButton.OnClickAsObservable().TakeUntilDisable(gameObject).Subscribe(_ =>
         {
             SingletonMonoBehaviour<OptionPopUpWindow>.Instance.PopUpAdd(Option.MenuPopUp.AdjustTop);
 
