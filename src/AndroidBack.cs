@@ -17,9 +17,9 @@ public class AndroidBack : SingletonMonoBehaviour<AndroidBack>
 	/// </summary>
 	void Update()
 	{
-		// Input.GetKey is true on every frame the key is held, so a held Escape invokes the
-		// handler once per frame until it is released.
-		if ( Input.GetKey( KeyCode.Escape ) )
+		// Input.GetKeyDown is true only on the frame the key is pressed, so a held Escape invokes the
+		// handler once per press.
+		if ( Input.GetKeyDown( KeyCode.Escape ) )
 		{
 			if ( this.BackEvent != null )
 			{

@@ -82,6 +82,11 @@ namespace UnityEngine
 			return false;
 		}
 
+		public static bool GetKeyDown(KeyCode key)
+		{
+			return false;
+		}
+
 		internal static void Reset()
 		{
 			downFrame.Clear();
