@@ -93,9 +93,17 @@ public class AssetBundleDownLoader : BaseLoader
         }
         if (!string.IsNullOrEmpty(manifestWWW.error))
         {
-            // Throwing here ends the coroutine before referenceCount is decremented, so the
-            // manifest stays held.
-            throw new Exception("WWW download had an error : " + manifestWWW.error);
+            // The reference is released before throwing, so a failed manifest is not kept for
+            // later loads.
+            string manifestError = manifestWWW.error;
+            referenceCount--;
+            if (referenceCount == 0)
+            {
+                manifestWWW.Dispose();
+                manifestWWW = null;
+            }
+            ResetOnRequest(fileName);
+            throw new Exception("WWW download had an error : " + manifestError);
         }
         AssetBundle manifestBundle = manifestWWW.assetBundle;
         AssetBundleManifest manifest = manifestBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
@@ -116,6 +124,15 @@ public class AssetBundleDownLoader : BaseLoader
                 }
                 if (!string.IsNullOrEmpty(targetWWW.error))
                 {
+                    downloadingWWWs.Remove(targetUrl);
+                    referenceCount--;
+                    if (referenceCount == 0)
+                    {
+                        manifestBundle.Unload(false);
+                        manifestWWW.Dispose();
+                        manifestWWW = null;
+                    }
+                    ResetOnRequest(fileName);
                     throw new Exception("WWW download had an error : " + targetWWW.error);
                 }
 
