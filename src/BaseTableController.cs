@@ -237,7 +237,7 @@ public class BaseTableController : MenuObject {
     private void OnEnable() {
         // While IsShow is true, returning to this screen rebuilds the table through ReCreateTable;
         // clearing prevEvent stops that callback once the screen is hidden.
-        this.ObserveEveryValueChanged(_ => IsShow).TakeUntilDestroy(gameObject).Subscribe(flag => {
+        this.ObserveEveryValueChanged(_ => IsShow).TakeUntilDisable(gameObject).Subscribe(flag => {
             if(flag) {
                 prevEvent = ReCreateTable;
             } else {
@@ -245,7 +245,7 @@ public class BaseTableController : MenuObject {
             }
         }).AddTo(gameObject);
 
-        this.SortButton.OnClickAsObservable().TakeUntilDestroy(gameObject).Subscribe(_ => {
+        this.SortButton.OnClickAsObservable().TakeUntilDisable(gameObject).Subscribe(_ => {
             OpenSortPopUp();
         }).AddTo(gameObject);
     }
@@ -263,6 +263,7 @@ public class BaseTableController : MenuObject {
     protected virtual bool InitCreateCardTable() {
         // Reset runs before the menu check so icons left over from the previous table are released
         // before a new one is built.
+        this.placementController = this.placementController ?? GetComponent<PlacementController>();
         Reset();
         // Deck editing reserves the first slot of every page for the changed card; this flag
         // drives the page offset, the excluded card and the +1 in the count.
@@ -270,7 +271,6 @@ public class BaseTableController : MenuObject {
             TitleSprite = editTitle;
             isFromEdit = true;
         }
-        this.placementController = this.placementController ?? GetComponent<PlacementController>();
         CreateTable();
 
         return true;
@@ -302,14 +302,14 @@ public class BaseTableController : MenuObject {
     public void PageLeft() {
         // changePageNum is the page being loaded and currentPageNum the page on screen;
         // currentPageNum is updated only after the icons are built.
-        if(currentPageNum == 1) { return; }
+        if(changePageNum == 1) { return; }
 
         changePageNum--;
 
-        CreateCardIcons();
-        // Reset after CreateCardIcons because that call only starts a coroutine, which cannot set
-        // the flag before this line runs.
+        // Reset before CreateCardIcons because the coroutine may run to its end at once and set
+        // the flag during that call.
         this.IsCreatedTable = false;
+        CreateCardIcons();
         this.UpdateAsObservable().Where(_ => IsCreatedTable).Take(1).Subscribe(_ => {
             if(systemError != SystemErrorType.None) {
                 systemError = SystemErrorType.None;
@@ -331,8 +331,8 @@ public class BaseTableController : MenuObject {
 
         changePageNum++;
 
-        CreateCardIcons();
         this.IsCreatedTable = false;
+        CreateCardIcons();
         this.UpdateAsObservable().Where(_ => IsCreatedTable).Take(1).Subscribe(_ => {
             if(systemError != SystemErrorType.None) {
                 systemError = SystemErrorType.None;
@@ -557,9 +557,10 @@ public class BaseTableController : MenuObject {
         currentPageNum = changePageNum = 1;
         this.leftButton.interactable = false;
         this.rightButton.interactable = true;
-        // Example: 61 cards at 30 per page gives ceil(2.03) = 3 pages. This count does not use the
-        // edit mode offset of one card per page.
-        maxPageNum = Mathf.CeilToInt((float)cardNum / (float)MaxShowCardNum);
+        // Example: 61 cards at 30 per page gives ceil(2.03) = 3 pages. In edit mode each page
+        // holds one list card fewer.
+        int perPageNum = isFromEdit ? MaxShowCardNum - 1 : MaxShowCardNum;
+        maxPageNum = Mathf.CeilToInt((float)cardNum / (float)perPageNum);
         // 全ての枚数が0や1枚目のカードが消えていた場合に1を格納
         maxPageNum = maxPageNum == 0 ? 1 : maxPageNum;
         // カードが1ページ分以下だったら左右ページ移動ボタンを非表示
