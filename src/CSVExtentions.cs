@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public static class CSVExtentions
@@ -104,9 +105,9 @@ public static class CSVExtentions
         {
             if (dests[i] != string.Empty)
             {
-                // Parsing uses the current culture, so on a device whose decimal separator is a
-                // comma, "1.5" fails and becomes defaultValue.
-                if (float.TryParse(dests[i], out result[i]) == false)
+                // Parsing uses the invariant culture, so "1.5" reads the same on every device
+                // whatever its decimal separator.
+                if (float.TryParse(dests[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result[i]) == false)
                 {
                     Debug.LogWarning(string.Format("Parser Error: {0}", dests[i]));
                     result[i] = defaultValue;
