@@ -18,6 +18,10 @@ public class CameraSettings : MonoBehaviour
 
     private Rect cameraRect = new Rect(0f, 0f, 0f, 0f);
 
+    private float baseFieldOfView;
+
+    private bool hasBaseFieldOfView;
+
     private void Awake()
     {
 
@@ -90,7 +94,12 @@ public class CameraSettings : MonoBehaviour
         }
         else
         {
-            GetComponent<Camera>().fieldOfView = GetComponent<Camera>().fieldOfView * localRect.height;
+            if (!hasBaseFieldOfView)
+            {
+                baseFieldOfView = GetComponent<Camera>().fieldOfView;
+                hasBaseFieldOfView = true;
+            }
+            GetComponent<Camera>().fieldOfView = baseFieldOfView * localRect.height;
         }
     }
 }
