@@ -1053,9 +1053,9 @@ public class CardDataManager : SingletonClass<CardDataManager>
     {
         foreach (var card in cardList)
         {
-            // This positional argument fills isAlsoExpandTex, not isAlsoSound. Voice cards are
-            // checked for expanded textures, and voice is not part of this check.
-            if (this.CheckEmptyResources(card, card.DetailData.HasVoice))
+            // Voice cards also have their voice data checked. Expanded textures are not part of
+            // this check.
+            if (this.CheckEmptyResources(card, isAlsoSound: card.DetailData.HasVoice))
             {
                 this.LoadBaseData(card);
                 this.LoadNormalSprites(card);
