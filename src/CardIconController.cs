@@ -71,6 +71,8 @@ public class CardIconController : MonoBehaviour
 
     private CheckOpen checkOpenDetail;
 
+    private IDisposable clickSubscription;
+
     public string CardId
     {
         get
@@ -252,8 +254,8 @@ public class CardIconController : MonoBehaviour
 
         cardData = data;
 
-        // The click handler subscribes again on each call with isTapShowDetail, so calling this
-        // repeatedly on one icon adds more handlers.
+        // The click handler is subscribed on each call with isTapShowDetail, replacing any
+        // previous handler on this icon.
         if (isTapShowDetail)
         {
             iconButton = iconButton ?? GetComponent<Button>();
@@ -278,7 +280,9 @@ public class CardIconController : MonoBehaviour
         if (this.cardData.Values.Rare >= Card.Rarity.SuperRare.GetHashCode() &&
             (Menu.SelectMenu != MenuType.CollectionList || 1 < cardData.Values.PossesionType))
         {
-            // A new outline is created on each call, and earlier ones are not destroyed here.
+            // A new outline is created on each call, and the earlier one is destroyed here.
+            if (null != outlineAnimation)
+                Destroy(outlineAnimation.gameObject);
             outlineAnimation = Instantiate<Animator>(SingletonClass<CardDataManager>.Instance.CreateCardOutline(false));
             outlineAnimation.transform.SetParent(gameObject.transform, false);
             outlineAnimation.Play(animationState);
@@ -448,7 +452,9 @@ public class CardIconController : MonoBehaviour
 
     private void PushThisIcon()
     {
-        iconButton.OnClickAsObservable()
+        if (null != clickSubscription)
+            clickSubscription.Dispose();
+        clickSubscription = iconButton.OnClickAsObservable()
         .Where(_ =>
             {
                 // Taps are ignored while the menu is busy or the manager blocks detail display.
