@@ -137,9 +137,9 @@ public class CardOptionGraphicData : ScriptableObject
     public CardPlaceSetting.CardPlace GetPersonalMessage(string compatibility, int rareId)
     {
         var result = charaCardOptionDatas.FirstOrDefault(data => { return data.Compatibility == compatibility; });
-        // Messages start at rarity 2, so rareId 3 reads index 1. With rareId below 2 the index is
-        // negative and indexing throws.
-        if (null != result && null != result.PersonalRarityMessages && result.PersonalRarityMessages.Length > rareId - 2)
+        // Messages start at rarity 2, so rareId 3 reads index 1. With rareId below 2 there is no
+        // message and null is returned.
+        if (null != result && null != result.PersonalRarityMessages && rareId >= 2 && result.PersonalRarityMessages.Length > rareId - 2)
         {
             return result.PersonalRarityMessages[rareId - 2];
         }
