@@ -484,11 +484,14 @@ public class CharaModel : MonoBehaviour
 		}
 
 		// 取得したデータから生成。すでに生成されているものはすべて削除する[前半]。
-		foreach (var acceData in this.AccessoryDatas.Values)
+		if (0 < this.LoadedAccessoryDatas.Count)
 		{
-			acceData.Release ();
+			foreach (var acceData in this.AccessoryDatas.Values)
+			{
+				acceData.Release ();
+			}
+			this.AccessoryDatas.Clear ();
 		}
-		this.AccessoryDatas.Clear ();
 
 		// 取得したデータから生成。すでに生成されているものはすべて削除する[後半]。
 		foreach (KeyValuePair<string, AccessoryMeshData> data in this.LoadedAccessoryDatas)
