@@ -59,7 +59,7 @@ public class ChemicalLight : MonoBehaviour
 		// The sway rotation must be applied before InverseTransformVector so the camera yaw is
 		// measured in the swayed frame. It is then composed on top.
 		transform.localRotation = q1;
-		Vector3 a = transform.InverseTransformVector( CameraWorldPosition );
+		Vector3 a = transform.InverseTransformVector( CameraWorldPosition - transform.position );
 		float angYC = Mathf.Atan2( a.x, a.z ) * DEGREE;
 
 		Quaternion q2 = Quaternion.Euler( 0, angYC, 0 );
