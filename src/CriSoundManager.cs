@@ -374,9 +374,9 @@ public class CriSoundManager : SingletonMonoBehaviour<CriSoundManager>
         }
 
 
-        // Clearing here stops ResumeSounds from unpausing sources that were just stopped; bgmSrc
-        // is left playing.
-        pausedSrcs.Clear();
+        // Removing the stopped sources here stops ResumeSounds from unpausing them; bgmSrc is not
+        // stopped, so it stays recorded.
+        pausedSrcs.RemoveAll(src => src != bgmSrc);
     }
 
     public bool IsPlaying(CriAtomSource src)
