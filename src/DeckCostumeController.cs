@@ -94,7 +94,7 @@ public class DeckCostumeController : MonoBehaviour
 		{
 			var cards = prevCandidateDeckData.GetDeckCards();
 			int[] prevCostumeIds = cards
-				.Select(card => card != null || !prevCandidateDeckData.HasTopsAndBottomsCard() ? card.Values.CostumeId : cards[(int)PartsType.Tops].Values.CostumeId).ToArray();
+				.Select(card => card != null ? card.Values.CostumeId : prevCandidateDeckData.HasTopsAndBottomsCard() ? cards[(int)PartsType.Tops].Values.CostumeId : -1).ToArray();
 
 			foreach (PartsType category in Enum.GetValues(typeof(PartsType)).Cast<PartsType>())
 			{
