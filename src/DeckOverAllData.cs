@@ -282,9 +282,8 @@ public class DeckOverAllData
         {
             foreach (var card in cards)
             {
-                // Unlike the edit version, this does no null check, so every slot must hold a
-                // card.
-                if (card.IsMatchOshimen == true)
+                // Like the edit version, empty slots are skipped.
+                if (card != null && card.IsMatchOshimen == true)
                 {
                     resultList.Add(card.GetPartsType());
                 }
@@ -429,7 +428,7 @@ public class DeckOverAllData
         var idSet = new Dictionary<int, int>();
         for (var i = 0; i < cards.Length; i++)
         {
-            if (isTopsBottoms && i == (int)PartsType.Bottoms)
+            if (cards[i] == null || (isTopsBottoms && i == (int)PartsType.Bottoms))
             {
                 continue;
             }
