@@ -110,7 +110,7 @@ public class DeckSelectController : BaseDeckController
         this.networkError = err;
         base.Init(finished);
       }
-      else if (err.ServerErrorType == NetworkError.OtherErrorType.STAMINA_NOT_ENOUGH)
+      else
         PopupWindowManager.Open(err.ErrorMessage, (Action) (() =>
         {
           this.networkError = err;
