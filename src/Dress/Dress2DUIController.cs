@@ -342,7 +342,7 @@ namespace Dress
 
         public void SetStyleLabel(int leftStyleId, int rightStyleId)
         {
-            if (0 > leftStyleId)
+            if (0 >= leftStyleId)
             {
                 leftStyleLabel.sprite = null;
                 // A fully transparent color hides the Image without disabling it, so the layout
@@ -351,13 +351,13 @@ namespace Dress
             }
             else
             {
-                // Style ids are 1-based here: id 1 maps to StyleLabels[0]. Any negative id clears
-                // the label, while id 0 is not treated as "none" by this check.
+                // Style ids are 1-based here: id 1 maps to StyleLabels[0]. An id of 0 or below
+                // clears the label.
                 leftStyleLabel.sprite = labelsData.StyleLabels[leftStyleId - 1];
                 leftStyleLabel.color = new Color(1f,1f,1f,1f);
             }
 
-            if (0 > rightStyleId)
+            if (0 >= rightStyleId)
             {
                 rightStyleLabel.sprite = null;
                 rightStyleLabel.color = new Color(0f,0f,0f,0f);
