@@ -151,6 +151,7 @@ namespace Dress
                 return false;
             }
             isHomePush = true;
+            isBackPush = false;
             if (SingletonClass<DeckDataManager>.Instance.CheckHasChangeCard())
             {
                 SingletonMonoBehaviour<CardPopUpWindow>.Instance.PopUp(Card.MenuPopUp.DeckConfirm);
