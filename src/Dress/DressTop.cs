@@ -128,7 +128,7 @@ namespace Dress
         /// Each asset field is only assigned when its load returns non-null, so one failed load
         /// leaves this false.
         /// </summary>
-        private bool isSucceedLoad { get { return bgTex != null && rule != null && helpList != null; } }
+        private bool isSucceedLoad { get { return styleDataList != null && bgTex != null && rule != null && helpList != null; } }
         #endregion
 
         private void Start()
