@@ -129,6 +129,9 @@ namespace Dress {
 			yield return new WaitForSeconds(1);
 
 			actionModel.SetSpringEnabled(true);
+			if (seriesCompData == null) {
+				yield break;
+			}
 			SingletonMonoBehaviour<CriSoundManager>.Instance.PlayLocal(SoundSe.se_cheer_02);
 
 			// The completed case holds three seconds instead of one so the voice and series
@@ -139,6 +142,9 @@ namespace Dress {
 				yield return new WaitForSeconds(3);
 			}
 
+			if (seriesCompData == null) {
+				yield break;
+			}
 			startAction.HideSkip();
 			yield return StartCoroutine(startAction.FadeOut(2.0f));
 			// Release runs before EndEvent so the stage is restored and the camera scale reset
