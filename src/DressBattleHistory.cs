@@ -29,7 +29,7 @@ public class DressBattleHistory : MonoBehaviour
                 //バトル情報生成
                 DressBattleHistoryList instance = Instantiate<DressBattleHistoryList>(this.historyPrefab);
                 // Rows keep the prefab order, which follows history_list.
-                instance.transform.SetParent(this.contentRoot);
+                instance.transform.SetParent(this.contentRoot, false);
                 instance.SetData(local, data.history_list[local]);
             }
         }
