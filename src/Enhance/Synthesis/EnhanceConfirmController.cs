@@ -71,7 +71,7 @@ namespace Enhance.Synthesis
         public Action CloseEvent { private get; set; }
         // callback for finishing enhance
         private Action<EnhanceConfirmController> enhanceFinished;
-        private int getExp, currentLevel, afterLevel, maxLevel, currentAp, afterAp;
+        private int getExp, currentLevel, afterLevel, maxLevel, currentAp, afterAp, currentExp;
         private string levelFormat = string.Empty;
 
         private void Awake()
@@ -137,6 +137,7 @@ namespace Enhance.Synthesis
             this.materialItemList = materialItems;
             this.isRarityCheck = isRarityCheck;
             this.getExp = getExp;
+            this.currentExp = currentExp;
             this.currentLevel = this.enhanceCardData.Values.Level;
             this.afterLevel = enhancedLevel;
             this.maxLevel = this.enhanceCardData.Values.MaxLevel;
@@ -272,7 +273,7 @@ namespace Enhance.Synthesis
             // last is the bar fill the animation ends at. It starts as the gain with no level-up
             // and is recomputed each time a level threshold is crossed. For example, with needs of
             // 100 then 200 and a gain of 150: 150 - 100 = 50 remains, so last = 50 / 200 = 0.25.
-            var last = (float)this.getExp / this.needExpTable[this.currentLevel + 1];
+            var last = (float)(this.currentExp + this.getExp) / (this.currentExp + this.needExpTable[this.currentLevel + 1]);
             for (int i = this.currentLevel + 1; i <= maxLevel; ++i)
             {
                 this.getExp -= this.needExpTable[i];
