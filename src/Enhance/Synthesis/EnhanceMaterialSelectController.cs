@@ -119,6 +119,7 @@ namespace Enhance.Synthesis
 
 
 
+				var index = i;
 				var itemId = enhanceItemList[i].ItemId;
 				var getExp = enhanceItemList[i].GetExp;
 				var itemCount2 = enhanceItemList[i].ItemCount;
@@ -137,7 +138,7 @@ namespace Enhance.Synthesis
 					{
                         this.materialSprites.Add(itemId, imageData.Sprite);
 					}
-					clone.SetMaterial(i, itemId, getExp, imageData.Sprite, itemCount2, enableCount, (id, isSelect) =>
+					clone.SetMaterial(index, itemId, getExp, imageData.Sprite, itemCount2, enableCount, (id, isSelect) =>
 					{
 						var currentState = isSelect;
 						isSelect = !isSelect;
