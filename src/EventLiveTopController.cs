@@ -182,9 +182,7 @@ public class EventLiveTopController : MenuObject
                 && eventHelpList != null
                 && bgTexture != null
                 && shopTransitSprite != null
-                && eventPointSprite != null
-                && dedicateCardsTexture != null
-                && specialAwardsTexture != null;
+                && eventPointSprite != null;
         }
     }
 
