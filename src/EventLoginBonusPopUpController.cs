@@ -75,8 +75,8 @@ public class EventLoginBonusPopUpController : MonoBehaviour
     {
         imageBg.enabled = false;
         // There is no preview when the list has one entry or today is the last day. With 7 days
-        // and bonus_id 6, nextIdx is 7, which is not below 7, so no preview is shown.
-        if (bonusList.Length > 1 && nextIdx < bonusList.Length)
+        // and bonus_id 7, nextIdx is 8, which is past 7, so no preview is shown.
+        if (bonusList.Length > 1 && nextIdx <= bonusList.Length)
         {
             imageBg.enabled = true;
             // The lookup index is nextIdx - 1, which equals bonus_id. Ids are treated as 1-based,
