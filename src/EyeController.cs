@@ -124,9 +124,8 @@ public class EyeController : MonoBehaviour
         }
         else
         {
-            // Clearing the target with Immediately would index changeLerpSpeeds[3] and throw with
-            // the default three-entry array.
-            lerpSpeed = changeLerpSpeeds[(int)changeType];
+            // Immediately has no entry in changeLerpSpeeds, so it moves straight to the new angle.
+            lerpSpeed = changeType == ChangeType.Immediately ? 1f : changeLerpSpeeds[(int)changeType];
         }
     }
 
