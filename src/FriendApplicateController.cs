@@ -230,6 +230,9 @@ public class FriendApplicateController : MonoBehaviour {
 
         // フレンド申請一覧取得API
         ExecFriendApplicateListApi(refreshPageIndex, () => {
+            // ページ情報のセット処理
+            currentPageIndex = refreshPageIndex - 1;
+
             // Textureの読み込み
             LoadIllustIconTexture();
 
