@@ -223,6 +223,9 @@ public class FriendApprovalController : MonoBehaviour
                 //削除をする
                 DestroyListItem();
 
+                //ページを更新
+                currentPageIndex = page - 1;
+
                 if (noListFlag)
                 {
                     noListMessage.SetActive(true);
