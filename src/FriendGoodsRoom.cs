@@ -254,10 +254,9 @@ public class FriendGoodsRoom : MenuObject
     /// </summary>
     private void SetPoster()
     {
-        // Dictionary keys are read as 0 to Count-1. If slot 1 of three was -1, the keys are {0, 2}
-        // and Count is 2, so reading key 1 throws and slot 2 is never reached. Slot count must
-        // also not exceed posterImages.Length.
-        for (int i = 0; i < posterTextureList.Count; i++)
+        // Only the slot keys present in the dictionary are read, so empty slots are skipped. Slot
+        // count must also not exceed posterImages.Length.
+        foreach (int i in posterTextureList.Keys)
         {
             if (posterTextureList[i] != null)
             {
@@ -272,7 +271,7 @@ public class FriendGoodsRoom : MenuObject
     /// </summary>
     private void SetBadge()
     {
-        for (int i = 0; i < badgeTextureList.Count; i++)
+        foreach (int i in badgeTextureList.Keys)
         {
             if (badgeTextureList[i] != null)
             {
@@ -287,7 +286,7 @@ public class FriendGoodsRoom : MenuObject
     /// </summary>
     private void SetDoll()
     {
-        for (int i = 0; i < dollTextureList.Count; i++)
+        foreach (int i in dollTextureList.Keys)
         {
             if (dollTextureList[i] != null)
             {
