@@ -446,9 +446,12 @@ public class FriendRoomController : MenuObject {
 		var popup = PopupWindowManager.OpenCustom(friendCommonPop.gameObject);
         friendCommonPop.SetButton(popup, true, actionType, 
             () => {
-                // Every confirmed action, not just greetings, is blocked when remain_count is
-                // zero. The limit message is shown instead.
-                if (nwFriendData.remain_count > 0) {
+                // remain_count limits greetings only, so accept, deny and request always go
+                // through. Any other action is blocked at zero and the limit message is shown.
+                if (actionType == FriendCommonPopup.FriendActionType.Accept ||
+                    actionType == FriendCommonPopup.FriendActionType.Deny ||
+                    actionType == FriendCommonPopup.FriendActionType.Request ||
+                    nwFriendData.remain_count > 0) {
                     completeEvent();
                 } else {
                     var msgFormat = TextManager.Get(TextType.FriendException.LimitGreetCount);
