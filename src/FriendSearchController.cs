@@ -163,9 +163,12 @@ public class FriendSearchController : MonoBehaviour {
 
 		listPop = Instantiate(searchListPop);
 		listPop.Init(id, name, ( bool noListFlag ) => {
-            // No results means no stored search and no callback. The list instance stays assigned
-            // to listPop.
+            // No results means no stored search and only the error callback runs. The list instance
+            // stays assigned to listPop.
             if (noListFlag) {
+                if (errorEvent != null) {
+                    errorEvent();
+                }
                 return;
             }
             searchIdText = id;
