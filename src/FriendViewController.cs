@@ -75,13 +75,19 @@ public class FriendViewController : MonoBehaviour
 
                 LoadFinished((count) =>
                 {
-                    initFinished(count);
+                    if (initFinished != null)
+                    {
+                        initFinished(count);
+                    }
                 });
             }));
         },
         () =>
         {
-            initFinished(0);
+            if (initFinished != null)
+            {
+                initFinished(0);
+            }
         });
     }
 
@@ -125,6 +131,8 @@ public class FriendViewController : MonoBehaviour
             StartCoroutine(WaitLoadTexture(()=>
             {
                 DestroyListItem();
+
+                this.currentPageIndex = refreshPageIndex - 1;
 
                 if (noListFlag)
                 {
