@@ -23,7 +23,7 @@ namespace Gacha
 			foreach(var cardData in rateData.CardList)
 			{
 				var listItemObj = Instantiate(cardListItemPrefab);
-				listItemObj.transform.SetParent(listContentTarget);
+				listItemObj.transform.SetParent(listContentTarget, false);
 				listItemObj.Init(cardData.CardName, cardData.Category, cardData.Genre, cardData.Rate, cardData.IsPickup);
 			}
 		}
