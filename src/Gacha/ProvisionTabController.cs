@@ -75,7 +75,7 @@ namespace Gacha
 
 			// Blocks are appended in server order and never cleared.
 			var provisionListControl = Instantiate(provisionRatePrefab);
-			provisionListControl.transform.SetParent(provisionRateItemTarget);
+			provisionListControl.transform.SetParent(provisionRateItemTarget, false);
 			provisionListControl.Init(rateData);
 		}
 	}
