@@ -194,8 +194,11 @@ public class GachaController : MenuObject
     /// <param name="selectGachaId">Select gacha identifier.</param>
     private void LoadBannerImage(int selectGachaId)
     {
-        // Assumes the selected draw has an event banner. SetGachaData leaves Banner null when the
-        // server sends none, and this line then throws.
+        // SetGachaData leaves Banner null when the server sends none; nothing is loaded then.
+        if (this.gachaList[selectGachaId].Banner == null)
+        {
+            return;
+        }
         var path = string.Format(GameMaster.GetData<AssetName>().BannerPathFormat, this.gachaList[selectGachaId].Banner.ImageId);
         LoaderManager.LoadData<Texture2D>(path, (assetName, asset) =>
            {
@@ -212,6 +215,7 @@ public class GachaController : MenuObject
 
     private void LoadPickUpTextures(int selectGachaId)
     {
+        this.pickUpTextureList.Clear();
         for (int i = 0; i < this.gachaList[selectGachaId].PickUpCardIdList.Length; i++)
         {
             SingletonClass<CardDataManager>.Instance.GetNormalSprites(this.gachaList[selectGachaId].PickUpCardIdList[i], (name, data) =>
@@ -229,7 +233,7 @@ public class GachaController : MenuObject
     private void Init()
     {
 
-        if (GameData.Instance.StateKeyList[GameData.StateKey.WaitingForReview] == true)
+        if (GameData.Instance.StateKeyList[GameData.StateKey.WaitingForReview] == true || this.gachaList[this.selectId].Banner == null)
         {
             // 審査時はバナーを非表示
             this.normalImage.gameObject.SetActive(true);
@@ -244,6 +248,7 @@ public class GachaController : MenuObject
             bannerTextImage.gameObject.SetActive(true);
             this.banner.gameObject.SetActive(true);
             this.banner.OnClickAsObservable()
+                .TakeUntilDisable(gameObject)
                 .Subscribe(_ =>
                 {
                     MenuBanner.ClickBanner(this.gachaList[this.selectId].Banner.BannerId,
@@ -301,15 +306,18 @@ public class GachaController : MenuObject
         var currentPickUpId = 0;
         var maxNum = this.pickUpTextureList.Count;
 
-        // Both slots are filled from the list by index, so this needs at least two loaded featured
-        // textures. With fewer than two it throws before the rotation starts.
-        pickUpCards[0].texture = this.pickUpTextureList[currentPickUpId];
-        pickUpCards[1].texture = this.pickUpTextureList[currentPickUpId + 1];
+        // Both slots are filled from the list by index, wrapping when only one texture is loaded.
+        // With none loaded the slots are left as they are and the rotation does not tick.
+        if (maxNum > 0)
+        {
+            pickUpCards[0].texture = this.pickUpTextureList[currentPickUpId];
+            pickUpCards[1].texture = this.pickUpTextureList[(currentPickUpId + 1) % maxNum];
+        }
 
         // Ticks every waitTime + fadeTime seconds (4 s by default). A tick is skipped while a fade
         // is still running or while the pick-up canvas is hidden during the reveal animation.
         Observable.Interval(System.TimeSpan.FromSeconds(this.waitTime + fadeTime))
-                               .Where(s => !this.isFade && pickUpCanvas.gameObject.activeInHierarchy)
+                               .Where(s => maxNum > 0 && !this.isFade && pickUpCanvas.gameObject.activeInHierarchy)
                                .Subscribe(s =>
                                {
                                    this.isFade = true;
