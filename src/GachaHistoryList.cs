@@ -17,7 +17,7 @@ public class GachaHistoryList : MonoBehaviour
 		{
 			var action = Instantiate(baseItem);
 			action.SetData(data);
-			action.transform.SetParent(targetContent);
+			action.transform.SetParent(targetContent, false);
 		}
 	}
 }
