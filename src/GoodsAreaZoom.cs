@@ -90,6 +90,8 @@ public class GoodsAreaZoom : MenuObject
     {
         // Cleared first so Add does not throw on duplicate keys when loading again.
         goodsTextureList.Clear();
+        int remaining = tempDataList.Count;
+        bool failed = false;
         for (int i = 0; i < tempDataList.Count; i++)
         {
             var idx = i;
@@ -98,15 +100,18 @@ public class GoodsAreaZoom : MenuObject
                 {
                     // Keyed by list position so SetGoodsInfo can map entries to buttons by index.
                     goodsTextureList.Add(idx, item_tex);
+                    if (!failed && --remaining == 0) compEvent();
                 },
                 () => {
+                    if (failed) return;
+                    failed = true;
                     systemError = SystemErrorType.DownloadAsset;
                     errorEvent();
                 }
             );
         }
-        // Called right after the requests are issued, not when the textures have arrived.
-        compEvent();
+        // Called once every texture has arrived; at once when there is nothing to load.
+        if (tempDataList.Count == 0) compEvent();
     }
 
     /// <summary>
