@@ -83,6 +83,7 @@ public class GoodsCollectionList : MenuObject
                 this.CreateGoodsList();
                 // 1ページ表示分のアイテム作成
                 this.SetListIndex(0);
+                bool done = false;
                 // LoadGoods calls its completion callback right after starting the texture
                 // requests, so Initialize has to wait for the loader before it reads textureList.
                 this.LoadGoods(
@@ -93,6 +94,8 @@ public class GoodsCollectionList : MenuObject
                                 this.Initialize(
                                     () =>
                                     {
+                                        if (done) return;
+                                        done = true;
                                         this.goodsAllNum.SetSprite(this.goodsObjList.Count, false, false);
                                         this.SetPage();
                                         finished();
@@ -105,6 +108,8 @@ public class GoodsCollectionList : MenuObject
                     {
                         // A failed texture load reports a download error through the base Init
                         // instead of finishing the page setup.
+                        if (done) return;
+                        done = true;
                         this.systemError = SystemErrorType.DownloadAsset;
                         base.Init(finished);
                     }
@@ -214,9 +219,11 @@ public class GoodsCollectionList : MenuObject
             var goodsItemObj = Instantiate(this.goodsItem);
             var data = this.goodsObjList[i];
             var isOriginal = SingletonClass<MyroomDataManager>.Instance.CheckOriginalCurrentTypeId(data.goods_id);
+            Texture2D itemTex;
+            this.textureList.TryGetValue(index, out itemTex);
             goodsItemObj.Init(
                 isOriginal,
-                this.textureList[index],
+                itemTex,
                 data,
                 () =>
                 {
@@ -377,7 +384,8 @@ public class GoodsCollectionList : MenuObject
     /// </summary>
     private void OriginalTopSort()
     {
-        // Assumes goodsObjList is not empty. If every goods item is filtered out, index 0 throws.
+        // If every goods item is filtered out, there is nothing to move.
+        if (goodsObjList.Count == 0) return;
         NwDataMyroomGoodsList.OutParameter.Goods headGoodsA = goodsObjList[0];
         NwDataMyroom.OutParameter.RoomInfo.Goods originalCurrentGoods = SingletonClass<MyroomDataManager>.Instance.GetOriginalCurrentTypeData();
         for (int i = 0; i < goodsObjList.Count; i++)
