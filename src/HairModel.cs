@@ -93,8 +93,11 @@ public class HairModel : MonoBehaviour
         Data.Remove();
 
         // HairRoot has been reparented to the head, so destroying this object alone would leave it
-        // behind; this line throws if Init ran without a hair root.
-        DestroyImmediate(HairRoot.gameObject);
+        // behind; it is skipped if Init ran without a hair root.
+        if (HairRoot != null)
+        {
+            DestroyImmediate(HairRoot.gameObject);
+        }
         Destroy(gameObject);
     }
 }
