@@ -61,6 +61,7 @@ public class HomeIllustChangeController : MenuObject
 
 	private bool isInitEnd;
 	private bool isSetting;
+	private IDisposable initWaitDisposable;
 
 	void Start()
 	{
@@ -149,7 +150,11 @@ public class HomeIllustChangeController : MenuObject
 		});
 
 		// ユーザーデータの取得を待つ
-		this.UpdateAsObservable()
+		if (initWaitDisposable != null)
+		{
+			initWaitDisposable.Dispose();
+		}
+		initWaitDisposable = this.UpdateAsObservable()
 			.Where(_=>
 			  {
 				  // Waits for both the list to be built and all texture loads to finish, once
