@@ -387,6 +387,7 @@ namespace Icon
       switch (iconData.DataType)
       {
         case DataType.None:
+          RaiseError(errorEvent);
           break;
         case DataType.LocalOne:
           if (iconData.ImgType == ImageType.Sprite)
@@ -395,12 +396,20 @@ namespace Icon
             {
               completedEvent(new ImageData(iconData.Icons[0]));
             }
+            else
+            {
+              RaiseError(errorEvent);
+            }
           }
           else
           {
             if (0 < iconData.Texs.Length)
             {
               completedEvent(new ImageData(iconData.Texs[0]));
+            }
+            else
+            {
+              RaiseError(errorEvent);
             }
           }
           break;
@@ -411,12 +420,20 @@ namespace Icon
             {
               completedEvent(new ImageData(iconData.Icons[index - 1]));
             }
+            else
+            {
+              RaiseError(errorEvent);
+            }
           }
           else
           {
             if (0 < index && index <= iconData.Texs.Length)
             {
               completedEvent(new ImageData(iconData.Texs[index - 1]));
+            }
+            else
+            {
+              RaiseError(errorEvent);
             }
           }
           break;
@@ -462,10 +479,22 @@ namespace Icon
                 {
                   LoadAssetBundle(iconData.ImgType, string.Format(GameMaster.GetData<AssetName>().GiftIconsFormat, iconData.IconType.GetHashCode()), completedEvent, errorEvent);
                 }
+                else
+                {
+                  RaiseError(errorEvent);
+                }
                 break;
             }
             break;
           }
+      }
+    }
+
+    private static void RaiseError(Action errorEvent)
+    {
+      if (errorEvent != null)
+      {
+        errorEvent();
       }
     }
 
