@@ -198,6 +198,7 @@ namespace ItemExchange
         private void OpenConfirm(Action refreshEvent)
         {
             var popup = Instantiate(exchangeConfirmPrefab);
+            buyCount = 1;
             // buyCount is overwritten on every quantity change, so the last accepted value is what
             // gets bought.
             popup.Init(iconId,itemData, count =>
