@@ -18,6 +18,8 @@ public class LetterBoxSettings : MonoBehaviour
 
     private Rect cameraRect = new Rect(0f, 0f, 0f, 0f);
 
+    private float baseFieldOfView;
+
     private void Awake()
     {
         // Same letterbox math as CameraSettings: e.g. 640x960 design on 1080x1920 gives ratio
@@ -43,6 +45,7 @@ public class LetterBoxSettings : MonoBehaviour
             cameraRect.height = 1f;
         }
 
+        baseFieldOfView = GetComponent<Camera>().fieldOfView;
         SetLocalRect(localRect);
     }
 
@@ -87,7 +90,7 @@ public class LetterBoxSettings : MonoBehaviour
         }
         else
         {
-            GetComponent<Camera>().fieldOfView = GetComponent<Camera>().fieldOfView * localRect.height;
+            GetComponent<Camera>().fieldOfView = baseFieldOfView * localRect.height;
         }
     }
 }
