@@ -57,7 +57,7 @@ public class Live2DMonitor : SingletonMonoBehaviour<Live2DMonitor>
         foreach (var data in deckCardData)
         {
             // Rarity is compared by enum value, so every rarity ordered at or above Rare counts.
-            if (data != null && data.BaseRarity.GetHashCode() >= Card.Rarity.Rare.GetHashCode())
+            if (data != null && i < transitTexCnt && data.BaseRarity.GetHashCode() >= Card.Rarity.Rare.GetHashCode())
             {
                 LoadDeckHomeCardTexture(data.Values.CardId);
                 i++;
@@ -66,8 +66,8 @@ public class Live2DMonitor : SingletonMonoBehaviour<Live2DMonitor>
 
         // 画像が足りない場合ダミー画像で対応
         int missCnt = transitTexCnt - i;
-        // Rare cards beyond the expected count make missCnt negative, so no filler is added, but
-        // the count check at the end then never matches.
+        // Card loading stops at the expected count, so missCnt is never negative and no filler is
+        // added when the deck already supplies enough cards.
         if (missCnt > 0)
         {
             var charaIdList = Enum.GetValues(typeof(GameUnit.Name)).Cast<GameUnit.Name>().ToList();
