@@ -104,8 +104,8 @@ public class LiveCard : MonoBehaviour
     }
 
     /// <summary>
-    /// Asynchronous variant for the dressing room. Textures are applied only inside the load
-    /// callback, so when the card's resources are already loaded nothing is changed here.
+    /// Asynchronous variant for the dressing room. Textures are applied inside the load
+    /// callback, or at once when the card's resources are already loaded.
     /// </summary>
     public void SetDataForDress(CardOverAllData cardData)
     {
@@ -146,6 +146,10 @@ public class LiveCard : MonoBehaviour
                     }
                 }
             });
+        }
+        else
+        {
+            SetData(cardData);
         }
     }
 
