@@ -49,6 +49,8 @@ public class LiveScript : ScriptableObject
         this.facialMinChangedTime = clone.facialMinChangedTime;
         this.facialMaxChangedTime = clone.facialMaxChangedTime;
         this.isRandom = clone.isRandom;
+        this.saccadesMinChangedTime = clone.saccadesMinChangedTime;
+        this.saccadesMaxChangedTime = clone.saccadesMaxChangedTime;
     }
 }
 
