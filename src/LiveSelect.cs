@@ -467,6 +467,10 @@ public class LiveSelect : MenuObject
         {
             UpdateLevelList();
         }
+        else
+        {
+            ChangeDecision();
+        }
 
         board.SetMusicData(CurrentMusicData, CurrentLevelList, selectLevelType, OnChangeLevel);
     }
