@@ -225,9 +225,9 @@ public class LiveSelectBoard : MonoBehaviour
 		levelNumImage.sprite = levelNumSprites[levelData.level - 1];
 		for (int i = 0; i < levelStars.Length; i++)
 		{
-			// One star per level value, each star index using its own colored sprite; level 3
-			// fills stars 0 to 2 and leaves the rest empty.
-			levelStars[i].sprite = (i < levelData.level) ? levelStarSprites[i] : levelStarEmptySprite;
+			// One star per level value, each star using the selected difficulty's colored sprite;
+			// level 3 fills stars 0 to 2 and leaves the rest empty.
+			levelStars[i].sprite = (i < levelData.level) ? levelStarSprites[(int)selectLevelType - 1] : levelStarEmptySprite;
 		}
 
 		for (int i = 0; i < levelButtons.Length; i++)
