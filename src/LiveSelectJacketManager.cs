@@ -66,7 +66,8 @@ public class LiveSelectJacketManager : MonoBehaviour, IPointerDownHandler
         this.levelList = levelList;
         this.jacketTexs = jacketTexs;
 
-        if (jackets.Count == 0)
+        bool isNewBoards = jackets.Count == 0;
+        if (isNewBoards)
         {
             CreateBoards();
             CalcJacketElements();
@@ -89,9 +90,12 @@ public class LiveSelectJacketManager : MonoBehaviour, IPointerDownHandler
                 }
             }
         }
-        for (int idx = 0; idx < jacketNum; idx++)
+        if (isNewBoards)
         {
-            jackets[idx].Init(idx, showTargetEvent);
+            for (int idx = 0; idx < jacketNum; idx++)
+            {
+                jackets[idx].Init(idx, showTargetEvent);
+            }
         }
     }
 
