@@ -314,8 +314,11 @@ public class LiveSound : SingletonMonoBehaviour<LiveSound>
     {
         // Snaps to the audio position after a pause before the live time is recomputed, so the
         // clock does not resume out of step with the music.
-        AdjustTime();
-        CurLiveTime = LiveData.StartBgmTime + FinalBgmTime;
+        if (IsStartBgm)
+        {
+            AdjustTime();
+            CurLiveTime = LiveData.StartBgmTime + FinalBgmTime;
+        }
         SingletonMonoBehaviour<LiveMain>.Instance.SyncMusic();
     }
 }
