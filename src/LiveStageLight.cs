@@ -27,7 +27,7 @@ public class LiveStageLight : MonoBehaviour
 		// The rotation is reset first so the camera direction is measured without last frame's
 		// yaw.
 		rayTrans.localRotation = Quaternion.identity;
-		var local = rayTrans.InverseTransformVector( cameraPos );
+		var local = rayTrans.InverseTransformPoint( cameraPos );
 		float angY = Mathf.Atan2( local.x, local.z ) * Mathf.Rad2Deg;
 
 		rayTrans.localRotation = Quaternion.Euler( 0, angY, 0 );
