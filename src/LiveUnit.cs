@@ -82,8 +82,8 @@ public class LiveUnit : SingletonMonoBehaviour<LiveUnit>
 	{
 		get
 		{
-			// Built once and cached, so a later CreateUnit that rebuilds units still hands back
-			// the first list of non-featured models.
+			// Built once and cached; CreateUnit clears the cache when it rebuilds units, so the
+			// list is built again from the new models.
 			if (this.otherUnits == null)
 			{
 				this.otherUnits = this.units.Where(u => u.Index != 0).ToList();
@@ -171,6 +171,11 @@ public class LiveUnit : SingletonMonoBehaviour<LiveUnit>
 						LoadCostumeData(costume, succeededEvent);
 					}
 				}
+				if (0 == LiveUnit.backDancerCostumeList.Count)
+				{
+					// デフォルトの衣装を格納
+					LiveUnit.backDancerCostumeList.Add(new CostumeData(defaultBackDancerCostumeId, 0));
+				}
 			}
 			else
 			{
@@ -251,6 +256,7 @@ public class LiveUnit : SingletonMonoBehaviour<LiveUnit>
 			Destroy(unit.gameObject);
 		}
 		this.units.Clear();
+		this.otherUnits = null;
 
 		for (int i = 0; i < this.UnitNum; i++)
 		{
