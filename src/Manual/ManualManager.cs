@@ -21,15 +21,15 @@ namespace Manual
                 return;
             }
 
-            // 見たことのあるフラグを立てる
-            UserDataLoader.SaveData.IsManualAlreadys[(int)type] = true;
-            UserDataLoader.Save();
-
             // マニュアルを表示する
             var manual = UnityEngine.Object.Instantiate(manualPref);
             var manualData = SingletonClass<GameData>.Instance.DefaultAsset.GetData<ManualList>();
             GetTexture(manualData.param[(int)type].Image, (image) =>
             {
+                // 見たことのあるフラグを立てる
+                UserDataLoader.SaveData.IsManualAlreadys[(int)type] = true;
+                UserDataLoader.Save();
+
                 // マニュアルの中身を設定
                 manual.SetData(manualData.param[(int)type], image);
                 PopupWindowManager.OpenCustom(manual.gameObject, () =>
@@ -93,8 +93,17 @@ namespace Manual
             // Image ids of 0 or below mean no image and are skipped; duplicates are downloaded
             // once.
             var imageIds = data.param.Select(l => l.Image).Where(imageId => 0 < imageId).Distinct().ToArray();
-            // The callbacks are passed to every download, so completedEvent or errorEvent runs
-            // once per image, not once overall.
+            // completedEvent runs once after every started download has completed; errorEvent is
+            // passed to every download.
+            var pending = 1;
+            System.Action onCompleted = () =>
+            {
+                pending--;
+                if(pending == 0)
+                {
+                    completedEvent();
+                }
+            };
             foreach(var imageId in imageIds)
             {
                 var path = string.Format(GameMaster.GetData<AssetName>().ManualPathFormat, imageId);
@@ -103,13 +112,16 @@ namespace Manual
                 var format = path.Trim().Split('.');
                 if(format.Length == 1)
                 {
-                    LoaderManager.DownloadAssetBundle(format[0], completedEvent, errorEvent);
+                    pending++;
+                    LoaderManager.DownloadAssetBundle(format[0], onCompleted, errorEvent);
                 }
                 else if(format.Length == 2)
                 {
-                    LoaderManager.DownloadAssetBundle(format[0], format[1], completedEvent, errorEvent);
+                    pending++;
+                    LoaderManager.DownloadAssetBundle(format[0], format[1], onCompleted, errorEvent);
                 }
             }
+            onCompleted();
         }
     }
 }
