@@ -121,7 +121,7 @@ public class Menu : SingletonMonoBehaviour<Menu> {
 			      .TakeUntilDestroy(gameObject)
 				  .Subscribe(_ => {
 						// The current page can veto going home by returning false.
-						if(currentMenuObj.MoveHome()) {
+						if(currentMenuObj == null || currentMenuObj.MoveHome()) {
 							ChangeMenu(MenuType.MenuTop);
 						}
 				  }).AddTo(gameObject);
@@ -237,7 +237,7 @@ public class Menu : SingletonMonoBehaviour<Menu> {
 		}
 
 		//前のメニューのイベントがあれば実行
-		if (this.currentMenuObj.prevEvent != null && this.currentMenuObj.prevEvent() == true) {
+		if (this.currentMenuObj != null && this.currentMenuObj.prevEvent != null && this.currentMenuObj.prevEvent() == true) {
 			return;
 
 		}
@@ -248,7 +248,7 @@ public class Menu : SingletonMonoBehaviour<Menu> {
 			this.changingFlag = true;
 
 			//戻る前のメニューの終了イベントを実行
-			if (this.currentMenuObj.prevEndEvent != null) {
+			if (this.currentMenuObj != null && this.currentMenuObj.prevEndEvent != null) {
 				this.currentMenuObj.prevEndEvent();
 			}
 
