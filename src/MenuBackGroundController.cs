@@ -127,8 +127,8 @@ public class MenuBackGroundController : SingletonMonoBehaviour<MenuBackGroundCon
 
 		// 背景側に渡されたテクスチャ設定
 		this.bgImage.texture = bgTex;
-		// bgTex must not be null here; its name decides the material as in SetTexture.
-		if(0 <= bgTex.name.IndexOf("CP")) {
+		// bgTex may be null here; otherwise its name decides the material as in SetTexture.
+		if(bgTex != null && 0 <= bgTex.name.IndexOf("CP")) {
 			this.bgImage.material = chromaMaterial;
 		}
 		else {
