@@ -530,9 +530,9 @@ public class MenuTop : MenuObject
         if (!string.IsNullOrEmpty(NwData.comeback_item_message))
         {
             var comebackTitleFile = string.Format(GameMaster.GetData<AssetName>().ComebackTitleFormat);
-            // LoadTexture never calls back when the asset fails to load, so completeEvent is never
-            // called and the later entry popups do not run.
-            LoadTexture(comebackTitleFile, (tex) =>
+            // The texture is loaded directly so that a failed load still calls completeEvent and
+            // the later entry popups run.
+            LoaderManager.LoadData<Texture2D>(comebackTitleFile, (assetName, tex) =>
             {
                 if (tex != null)
                 {
@@ -548,6 +548,10 @@ public class MenuTop : MenuObject
                         Destroy(clone.gameObject);
                         completeEvent();
                     }).AddTo(gameObject);
+                }
+                else
+                {
+                    completeEvent();
                 }
             });
         }
