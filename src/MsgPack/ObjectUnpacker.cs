@@ -218,9 +218,8 @@ namespace MsgPack
 
 					FieldInfo fi;
 					if (!entry.FieldMap.TryGetValue (memberName, out fi)) {
-						// For an unknown member name the loop counter is stepped back without
-						// reading the value, so that value is then read as the next key.
-						i--;
+						// For an unknown member name the value is read and discarded.
+						SkipValue (reader);
 						continue;
 					}
 					
@@ -237,6 +236,27 @@ namespace MsgPack
 				PopIndentLog();
 				
 				return result;
+			}
+		}
+		
+		private void SkipValue (MsgPackReader reader)
+		{
+			if (!reader.Read ()) {
+				throw new FormatException ();
+			}
+			if (reader.IsRaw ()) {
+				CheckBufferSize ((int)reader.Length);
+				reader.ReadValueRaw (_buf, 0, (int)reader.Length);
+			} else if (reader.IsArray ()) {
+				int n = (int)reader.Length;
+				for (int i = 0; i < n; i++) {
+					SkipValue (reader);
+				}
+			} else if (reader.IsMap ()) {
+				int n = (int)reader.Length;
+				for (int i = 0; i < n * 2; i++) {
+					SkipValue (reader);
+				}
 			}
 		}
 		
