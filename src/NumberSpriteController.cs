@@ -468,12 +468,6 @@ public class NumberSpriteController : MonoBehaviour
 		{
 			if (numberSprites != null && numberSprites.Count > 0)
 			{
-				for(var i=0; i < numberSprites.Count; i++)
-				{
-					numberSprites[i] = null;
-				}
-
-				numberSprites.Clear();
 				numberSprites = null;
 			}
 
