@@ -31,6 +31,8 @@ public class NumberSprites : MonoBehaviour
     
     private int tmpNumber;  // 現在の値（退避）
 
+    private float countupRemainder;  // 1未満のカウント端数
+
 	private int curNumber;  // 設定値
 
 	private int prevDigit;  // 以前の表示桁数
@@ -60,10 +62,13 @@ public class NumberSprites : MonoBehaviour
         {
             if (0 < countupSpeed)
             {
-                // Speed is in counts per second, truncated to an int each frame. If deltaTime
-                // times speed is below 1, the frame adds 0. Min stops the value from overshooting
+                // Speed is in counts per second. The fractional part is carried over between
+                // frames, so slow speeds still advance. Min stops the value from overshooting
                 // the target.
-                tmpNumber = Mathf.Min(tmpNumber + (int)(Time.deltaTime * countupSpeed), curNumber);
+                countupRemainder += Time.deltaTime * countupSpeed;
+                int step = (int)countupRemainder;
+                countupRemainder -= step;
+                tmpNumber = Mathf.Min(tmpNumber + step, curNumber);
             }
             else
             {
