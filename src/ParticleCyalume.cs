@@ -51,6 +51,7 @@ public class ParticleCyalume : MonoBehaviour
 	{
 		this.cyalumeData = cyalumeData;
 
+		gameObject.SetActive(true);
 		PlayCyalume(tempo);
 
 		IsEmitting = true;
