@@ -28,7 +28,7 @@ public class ParticleSortingLayer : MonoBehaviour
 	void Awake()
 	{
 		// If no systems are assigned, every ParticleSystem in the children is collected.
-		if (particleSystemArray == null)
+		if (particleSystemArray == null || particleSystemArray.Length == 0)
 		{
 			particleSystemArray = gameObject.GetComponentsInChildren<ParticleSystem>();
 		}
