@@ -67,9 +67,8 @@ public class PlayerExpGauge : MonoBehaviour
                 () =>
                 {
                     currentExpRate = afterExpRate;
-                    // Skip already set the final fill, so the completion path is not repeated
-                    // after a skip.
-                    if (!isCompleted && !isSkip)
+                    // The completion path also runs after a skip, but only once.
+                    if (!isCompleted)
                     {
                         SetCompleted();
                         completedEvent();
