@@ -565,6 +565,7 @@ public class PopupWindow : MonoBehaviour
     {
         isAnime = true;
         isActive = true;
+        isClosing = false;
 
         windowAnime.gameObject.SetActive(true);
         windowAnime.Play("Open");
@@ -598,6 +599,10 @@ public class PopupWindow : MonoBehaviour
     /// </summary>
     public void Close(System.Action endEvent = null)
     {
+        if (isClosing)
+        {
+            return;
+        }
         CloseWebview();
         windowAnime.Play("Close");
 
@@ -606,6 +611,7 @@ public class PopupWindow : MonoBehaviour
         // marked active.
         if(trigger != null)
         {
+            isClosing = true;
             trigger.OnStateUpdateAsObservable()
                 .Where(info => info.StateInfo.normalizedTime > 1)
                 .First()
@@ -630,6 +636,7 @@ public class PopupWindow : MonoBehaviour
     private void ResetContent()
     {
         webviewURL = null;
+        isClosing = false;
 
         detailText.gameObject.SetActive(false);
 		titleObj.SetActive(false);
@@ -674,6 +681,7 @@ public class PopupWindow : MonoBehaviour
         }
 	}
 
+	private bool isClosing = false;
 	private float defaultLineSpacing = 0.95f;
 	private int defaultFontSize = 26;
 	private TextAnchor defaultAlignment = TextAnchor.MiddleCenter;
