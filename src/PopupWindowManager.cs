@@ -131,7 +131,7 @@ public class PopupWindowManager : SingletonMonoBehaviour<PopupWindowManager>
             {
                 CloseWindow(info);
                 UpdatePriority();
-            }, PopupWindow.SizeType.Small);
+            }, sizeType);
         UpdatePriority();
         return info.Window;
     }
