@@ -61,11 +61,11 @@ public class RegistByUserInput : BaseRegist
 		inputField.OnValueChangedAsObservable()
 			.Subscribe(inputText =>
 			{
-				// Overlong input is cut to 16 characters; this branch skips ToUpper, so lowercase
-				// survives here until RegistCard uppercases it.
-				if (inputText.Length > limitCodeCount)
+				// Input with more than 16 non-space characters is cut to its first 16, spaces removed;
+				// this branch skips ToUpper, so lowercase survives here until RegistCard uppercases it.
+				if (inputText.Replace(" ", string.Empty).Length > limitCodeCount)
 				{
-					inputText = inputText.Substring(0, limitCodeCount);
+					inputText = inputText.Replace(" ", string.Empty).Substring(0, limitCodeCount);
 					inputField.text = inputText;
 					serialCode.text = inputText;
 				}
