@@ -41,6 +41,8 @@ public class RegistGame : MonoBehaviour
 
     private string prevName = string.Empty;
 
+    private IDisposable okSubscription = null;
+
     /// <summary>
     /// Read from game data each time, so a data change takes effect without a restart.
     /// </summary>
@@ -119,7 +121,8 @@ public class RegistGame : MonoBehaviour
         this.window = PopupWindowManager.OpenCustom(this.gameObject, null, null, null, PopupWindow.ButtonSpriteType.Close);
 
         // Take(1) with a new subscription on every call, so each open answers one OK press.
-        this.okButton.OnClickAsObservable().Take(1).Subscribe(_ =>
+        if (this.okSubscription != null) this.okSubscription.Dispose();
+        this.okSubscription = this.okButton.OnClickAsObservable().Take(1).Subscribe(_ =>
         {
             SingletonMonoBehaviour<CriSoundManager>.Instance.PlayLocal(CRI.Adx2.SoundSe.se_decision_01);
 
