@@ -63,7 +63,7 @@ public class ResourceManager : MonoBehaviour
     public static IEnumerator LoadAsync<T>(string path, GameObject baseObj, Action<T> loadedEvent) where T : ScriptableObject
     {
         // Two coroutines started for the same uncached path both pass this check while loading,
-        // and the second Add then meets a duplicate key.
+        // and the later one then stores the same asset again under the key.
         if (!loadedScript.ContainsKey(path))
         {
             ResourceRequest resReq = null;
@@ -75,7 +75,7 @@ public class ResourceManager : MonoBehaviour
                 yield return null;
             }
 
-            loadedScript.Add(path, resReq.asset as T);
+            loadedScript[path] = resReq.asset as T;
         }
 
         // A destroyed baseObj compares equal to null under Unity's ==. The callback is then
@@ -221,7 +221,7 @@ public class ResourceManager : MonoBehaviour
                 yield return null;
             }
 
-            loadedSprites.Add(path, resReq.asset as Sprite);
+            loadedSprites[path] = resReq.asset as Sprite;
         }
 
         if (baseObj != null && loadedEvent != null)
