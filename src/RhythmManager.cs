@@ -359,6 +359,7 @@ public class RhythmManager : SingletonMonoBehaviour<RhythmManager>
 			}
 		}
 		this.objs.Clear();
+		this.longTapDatas.Clear();
 		this.saveDatas.Clear();
 		this.historyDatas.Clear();
 		this.curIndex = 0;
