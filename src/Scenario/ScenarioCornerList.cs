@@ -122,10 +122,16 @@ namespace Scenario
 			int[] cornIDs = new List<NwDataScenarioMainList.OutParameter.Scenario>(nwData.scenario_list).Select(l => l.corner_id).Distinct().ToArray();
 
 			var downloadCount = 0;
+			var failed = false;
 			foreach (var cornID in cornIDs) {
 				++downloadCount;
 				var id = cornID;
-				ScenarioAssetLoader.GetMainCornerData(id, (CornerData data) => --downloadCount, errorId => {});
+				ScenarioAssetLoader.GetMainCornerData(id, (CornerData data) => --downloadCount, errorId => {
+					if (!failed) {
+						failed = true;
+						errorEvent();
+					}
+				});
 			}
 			this.UpdateAsObservable().Where(_ => downloadCount == 0).First()
 				.Subscribe(_ => succeededEvent()).AddTo(gameObject);
