@@ -206,8 +206,12 @@ namespace Scenario
 
                 var scrollRect = scrollViewObject.GetComponent<UnityEngine.UI.ScrollRect>();
 
-                // Each call adds a new position observer, and only the latest one is kept in
+                // Any earlier position observer is disposed before the new one is kept in
                 // valueChange to be disposed when the view falls back to the static layout.
+                if (valueChange != null)
+                {
+                    valueChange.Dispose();
+                }
                 valueChange = this.ObserveEveryValueChanged(_ => scrollRect.horizontalNormalizedPosition)
                     .Subscribe((pos) =>
                     {
