@@ -163,7 +163,15 @@ namespace Scenario
         /// </summary>
 		private void InitButtons()
         {
-            // Items are added on every call without clearing storys or the old children first.
+            // Items from a previous call are removed before the list is rebuilt.
+            foreach (ScenarioEventStoryListItem old in storys)
+            {
+                if (old != null)
+                {
+                    Destroy(old.gameObject);
+                }
+            }
+            storys.Clear();
             for (int i = 0; i < ScenarioData.story_list.Length; i++)
             {
                 ScenarioEventStoryListItem item = Instantiate(storyListItem);
