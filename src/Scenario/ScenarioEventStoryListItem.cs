@@ -164,12 +164,13 @@ namespace Scenario
 				PopupWindowManager.Open(message, delegate
 				{
 				}, null, null, PopupWindow.ButtonSpriteType.Close, PopupWindow.SizeType.Small);
-				// The row is updated in place instead of being rebuilt; the cached list entry is
-				// changed the same way by ScenarioListApi.
+				// The row is updated in place; the cached list entry is changed the same way by
+				// ScenarioListApi, and the list is then rebuilt so every row has the current item count.
 				status = ReadType.Unread;
 				readButton.gameObject.GetComponent<Image>().material = unlockedMaterial;
 				lockedImage.gameObject.SetActive(false);
 				newImage.gameObject.SetActive(true);
+				refleshEvent();
 			}, delegate
 			{
 				refleshEvent();
