@@ -344,13 +344,18 @@ namespace Scenario
 
 			for (int i = 0; i < messageTexts.Length; i++)
 			{
-				// Rows past the message's line count keep the text and textNums left from an
-				// earlier message.
+				// Rows past the message's line count are cleared so text and textNums from an
+				// earlier message are not shown.
 				if (i < messageList[data.Index].PureMessages.Length)
 				{
 					messageTexts[i].alignment = data.IsCenter ? TextAnchor.MiddleCenter : TextAnchor.MiddleLeft;
 					messageTexts[i].text = string.Format("<size=26>{0}</size>", messageList[data.Index].GetViewableMessage(i));
 					textNums[i] = messageList[data.Index].MessageCounts[i];
+				}
+				else
+				{
+					messageTexts[i].text = string.Empty;
+					textNums[i] = 0;
 				}
 			}
 
