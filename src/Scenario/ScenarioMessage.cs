@@ -78,10 +78,9 @@ namespace Scenario
 		public string GetViewableMessage(int index)
 		{
 			string message = PureMessages[index];
-			// Only the first size command on this row is applied; if its EndIndex is still -1,
-			// Substring throws.
+			// Only the first size command on this row is applied, and only once it has been closed.
 			var sizeCommand = messageActionEvents.FirstOrDefault(e => e.ActionData.ActionType == ActionType.MessageSize && e.LineCount == index);
-			if (sizeCommand != null)
+			if (sizeCommand != null && sizeCommand.EndIndex >= sizeCommand.Index)
 			{
 				message = string.Format("{0}<size={1}>{2}</size>{3}", message.Substring(0, sizeCommand.Index), sizeCommand.ActionData.ActionSize,
 				                        message.Substring(sizeCommand.Index, sizeCommand.EndIndex - sizeCommand.Index), message.Substring(sizeCommand.EndIndex));
@@ -324,9 +323,8 @@ namespace Scenario
 							{
 								if (commands.Length == 1)
 								{
-									// Closes the first size command of the whole message, which
-									// may sit on an earlier row, not the most recent one.
-									var sizeCommand = messageActionEvents.FirstOrDefault(e => e.ActionData.ActionType == ActionType.MessageSize);
+									// Closes the most recent size command on this row.
+									var sizeCommand = messageActionEvents.LastOrDefault(e => e.ActionData.ActionType == ActionType.MessageSize && e.LineCount == lineCount);
 									if (sizeCommand != null)
 									{
 										sizeCommand.EndIndex = match.Index;

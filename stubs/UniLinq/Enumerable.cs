@@ -78,6 +78,11 @@ namespace UniLinq
 			return Linq.Last(source, predicate);
 		}
 
+		public static TSource LastOrDefault<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
+		{
+			return Linq.LastOrDefault(source, predicate);
+		}
+
 		public static int Count<TSource>(this IEnumerable<TSource> source)
 		{
 			return Linq.Count(source);
