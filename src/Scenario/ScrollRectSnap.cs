@@ -166,6 +166,10 @@ namespace Scenario
 		/// <param name="page">Page.</param>
 		private Vector2 GetTargetPosition(int page)
 		{
+			if (horizontalPages == 0)
+			{
+				return Vector2.zero;
+			}
 			return new Vector2((float) page / (float) horizontalPages, 0);
 		}
 
