@@ -51,28 +51,27 @@ public class ScreenCurtain : SingletonMonoBehaviour<ScreenCurtain>
 
 		curtains[actionId].color = startColor;
 		curtains[actionId].enabled = true;
-		// endColor is shared by all curtains. A later call overwrites the target of a fade already
-		// running.
+		// endColor field holds the most recently requested target; a running fade keeps its own.
 		this.endColor = endColor;
 		if (0 < actionTime)
 		{
-			// While one timed fade runs, other timed fades return after setting the start colour
-			// and never animate.
-			if(isAction)
-				yield break;
+			// While one timed fade runs, other timed fades wait for it to finish
+			// before animating.
+			while(isAction)
+				yield return null;
 
 			isAction = true;
 
 			var time = 0f;
 			while (time < actionTime)
 			{
-				curtains[actionId].color = Color.Lerp(startColor, this.endColor, time / actionTime);
+				curtains[actionId].color = Color.Lerp(startColor, endColor, time / actionTime);
 				time += Time.deltaTime;
 				yield return null;
 			}
-			curtains[actionId].color = this.endColor;
+			curtains[actionId].color = endColor;
 			// A fully transparent curtain is disabled so it doesn't draw.
-			curtains[actionId].enabled = this.endColor.a > 0;
+			curtains[actionId].enabled = endColor.a > 0;
 
 			isAction = false;
 		}
