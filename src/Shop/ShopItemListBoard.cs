@@ -48,6 +48,7 @@ namespace Shop
 
 			button.OnClickAsObservable().Subscribe(x =>
 			{
+				buyCount = 1;
 				ShopBuyConfirmPopup obj = Instantiate(buyPopupPrefab);
 				obj.Init(Icon.IconType.Item.GetHashCode(), itemData, (int count) => 
 				{
