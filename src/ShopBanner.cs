@@ -73,12 +73,12 @@ public class ShopBanner : MonoBehaviour
             {
                 Debug.Log("errorEvent callback");
                 errorEvent();
-                break;
+                yield break;
             }
             yield return null;
         }
-        // A failure sets loadingNum to 0 and ends the loop without the in-loop check, so the error
-        // has to be tested again here.
+        // A failure of the last pending download ends the loop without the in-loop check, so the
+        // error has to be tested again here.
         if (isError)
         {
             Debug.Log("errorEvent callback");
@@ -87,9 +87,11 @@ public class ShopBanner : MonoBehaviour
         }
 
         // With no banners both images stay hidden and no timer starts. currentBannerIndex keeps
-        // its old value, so a reload with fewer banners can point past the new set.
+        // its old value unless a reload with fewer banners leaves it past the new set.
         if (0 < bannerTextures.Count)
         {
+            if (!bannerTextures.ContainsKey(currentBannerIndex))
+                currentBannerIndex = 0;
             //表示ON
             bannerImage[0].enabled = true;
             bannerImage[1].enabled = true;
@@ -198,9 +200,9 @@ public class ShopBanner : MonoBehaviour
             }
             else
             {
-                // One failure marks the whole load as failed; loadingNum is set to 0 so the
-                // waiting coroutine can stop.
-                loadingNum = 0;
+                // One failure marks the whole load as failed; the waiting coroutine stops on
+                // isError.
+                loadingNum--;
                 if (isError == false)
                     isError = true;
             }
