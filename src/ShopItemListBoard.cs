@@ -177,6 +177,7 @@ public class ShopItemListBoard : MonoBehaviour
 		});
 	}
 	private void OpenConfirm(Action refreshEvent){
+		buyCount = 1;
 		ShopBuyConfirmPopup popup = Instantiate(buyPopupPrefab);
 		// The popup reports the chosen count through this callback; the buy call reads buyCount
 		// only when confirmed.
