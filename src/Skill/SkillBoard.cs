@@ -11,6 +11,7 @@ namespace Skill
         [SerializeField] private Text nameText;
         [SerializeField] private Image typeImage;
         [SerializeField] private Sprite[] typeSprites;
+        private System.IDisposable endSubscription;
 
         /// <summary>
         /// Shows the banner for one skill. endEvent receives idx when the animation state has
@@ -26,10 +27,11 @@ namespace Skill
 
             var trigger = GetComponent<Animator>().GetBehaviour<ObservableStateMachineTrigger>();
             // normalizedTime goes above 1 only after one full play of the state. The filter stays
-            // true every update after that, so endEvent can be called on every following frame
-            // until this object is destroyed.
-            trigger.OnStateUpdateAsObservable()
+            // true every update after that, so only the first match is taken.
+            if (endSubscription != null) endSubscription.Dispose();
+            endSubscription = trigger.OnStateUpdateAsObservable()
                 .Where(info => 1f < info.StateInfo.normalizedTime)
+                .Take(1)
                 .Subscribe(_ => { endEvent(idx); })
                 .AddTo(this.gameObject);
         }
