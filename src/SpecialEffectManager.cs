@@ -279,7 +279,7 @@ public class SpecialEffectManager : SingletonMonoBehaviour<SpecialEffectManager>
         foreach (SpecialEffect obj in cloneObjs)
         {
             // Entries may already be destroyed by Stop or by the scene.
-            if (obj.gameObject != null)
+            if (obj != null)
             {
                 Destroy(obj.gameObject);
             }
