@@ -75,14 +75,13 @@ public class TargetListWindow : MonoBehaviour {
 	
     public void SetData(NwDataLiveTargetList.OutParameter targetList, NwDataLiveList.OutParameter.Music musicData, Live.LevelType levelType)
     {
-        // Items are built only on the first call, so the counts come from the first target list;
-        // later lists with longer arrays show no extra rows, and shorter ones would index past
-        // their arrays in InitTargetList.
-        if(!isInitialized)
+        // Items are rebuilt on every call, so the counts always come from the current target list.
+        if(isInitialized)
         {
-            CreateListItems(targetList);
-            isInitialized = true;
+            ClearListItems();
         }
+        CreateListItems(targetList);
+        isInitialized = true;
         musicName.text = musicData.name;
         highScore.text = targetList.high_score.ToString("#,###0");
         combo.text = targetList.high_combo.ToString("#,###0");
@@ -90,6 +89,17 @@ public class TargetListWindow : MonoBehaviour {
         // 難易度確認
         difficultImage.sprite = difficultList[levelType.GetHashCode() - 1]; 
         InitTargetList(targetList);
+    }
+
+    private void ClearListItems()
+    {
+        foreach(TargetListItem item in scoreList.Concat(comboList).Concat(clearList))
+        {
+            Destroy(item.gameObject);
+        }
+        scoreList.Clear();
+        comboList.Clear();
+        clearList.Clear();
     }
 
     private void CreateListItems(NwDataLiveTargetList.OutParameter targetList)
@@ -145,9 +155,12 @@ public class TargetListWindow : MonoBehaviour {
         if(targetList.target_completed_data != null && !string.IsNullOrEmpty(targetList.target_completed_data.item_id))
         {
             completeButton.gameObject.SetActive(true);
-            // The ??= keeps one subscription across repeated SetData calls while the window stays
-            // open.
-            completeStream = completeStream ?? completeButton.OnClickAsObservable().Subscribe(_ =>
+            // Any earlier subscription is replaced so the button always uses the current list.
+            if(completeStream != null)
+            {
+                completeStream.Dispose();
+            }
+            completeStream = completeButton.OnClickAsObservable().Subscribe(_ =>
             {
                 TargetDetail clone = Instantiate(completeDetail);
                 // The completion detail always uses the last grade sprite, so gradeSprites needs
