@@ -105,6 +105,10 @@ public class TipsManager : SingletonMonoBehaviour<TipsManager> {
             // load never shows the window.
             tipsImage.enabled = false;
             GetTipsTexture(tip.Image, tex => {
+                // A Close that came while the texture was loading has already ended the tips.
+                if (!isAction) {
+                    return;
+                }
                 tipsImage.enabled = true;
                 tipsImage.texture = tex;
                 tipsTitle.text = tip.Title;
@@ -151,7 +155,8 @@ public class TipsManager : SingletonMonoBehaviour<TipsManager> {
     /// loop.
     /// </summary>
     public void Close(Action endAct) {
-        if (!isAction) {
+        if (!isAction || !windowAnime.isActiveAndEnabled) {
+            isAction = false;
             endAct();
             return;
         }
