@@ -361,12 +361,9 @@ public class Top : SingletonMonoBehaviour<Top> {
 		System.Action completed = () => {
 			// プレハブとスクリプタブルオブジェクトを開放
 			Resources.UnloadUnusedAssets();
-			var result = false;
-			// Blocks until Caching.CleanCache reports success.
-			while(!result) { 
-				result = Caching.CleanCache();
-				LHDebug.Log("CleanCache is " + result);
-			}
+			// Caching.CleanCache is tried once; it fails while a bundle is loaded or the cache is in use.
+			var result = Caching.CleanCache();
+			LHDebug.Log("CleanCache is " + result);
 			// CRI downloaded files are stored apart from Unity's cache, so they are deleted
 			// separately.
 			CriCpkLoader.DeleteAllDownloadfiles();
