@@ -388,6 +388,10 @@ namespace Tutorial
                                     .Take(1)
                                     .Subscribe(_ =>
                                     {
+                                        if (buttons == null)
+                                        {
+                                            return;
+                                        }
                                         if (buttons != null)
                                         {
                                             foreach (var raycaster in raycasters)
