@@ -46,7 +46,7 @@ namespace UniRxExtension{
 		void OnDisable() {
 			// ポインタが押されたままオブジェクトが非表示になった場合にpointer upの発行者に
 			// 通知する必要があるか判断がつかないので、とりあえず発行しておく
-			if (onPointerUp != null) { onPointerUp.OnNext(Unit.Default); }
+			if (raiseTime != null && onPointerUp != null) { onPointerUp.OnNext(Unit.Default); }
 			raiseTime = null;
 		}
 
