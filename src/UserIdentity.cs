@@ -83,7 +83,7 @@ public class UserIdentity
     public string ShowHomeCardId
     {
         // A first read before any Set creates the dictionary with an empty entry for the current
-        // oshimen, but a later oshimen change can still read a key that was never added and throw.
+        // oshimen; an oshimen with no entry reads as an empty card id.
         get
         {
             if (ShowHomeCardIdList == null)
@@ -91,7 +91,8 @@ public class UserIdentity
                 ShowHomeCardIdList = new Dictionary<GameUnit.Name, string>();
                 ShowHomeCardIdList[OshimenType] = string.Empty;
             }
-            return ShowHomeCardIdList[OshimenType];
+            string cardId;
+            return ShowHomeCardIdList.TryGetValue(OshimenType, out cardId) ? cardId : string.Empty;
         }
         // Writes go to the slot of the current OshimenType, so the oshimen must be set before the
         // card id.
