@@ -204,7 +204,7 @@ namespace VELBEVEX.Network
 
         public void SetPostFloatParam(string name, float value)
         {
-            this.wwwParam.Add(NewPair(name, value.ToString()));
+            this.wwwParam.Add(NewPair(name, value.ToString(System.Globalization.CultureInfo.InvariantCulture)));
         }
 
         public void SetPostBoolParam(string name, bool value)
@@ -350,6 +350,7 @@ namespace VELBEVEX.Network
 			{
 				var key = pair.Key;
 				if ( key.IndexOf('[') >= 0 ) continue;
+				if ( pair.Value == null ) continue;
 				ret.Append(key + ",");
 			}
 
