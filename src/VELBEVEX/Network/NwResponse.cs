@@ -28,9 +28,10 @@ namespace VELBEVEX.Network
 							error = parseClass.Parse (cmd, response);
 						} else {
 							
-							// The local error is still null at this point, so this maintenance
-							// branch never runs and any mismatch becomes ResponseHashError.
-							if((null != error) &&
+							// The body is parsed only when it matches the fixed-key hash used during
+							// maintenance; any other mismatch becomes ResponseHashError.
+							if((cmd.CreateResponseHashByFixedKey(response.Bytes) == hash) &&
+								(null != (error = parseClass.Parse (cmd, response))) &&
 								(error.Type == NetworkError.ErrorType.Maintenance)){
 								// メンテナンスの場合、本来のハッシュキーに合わせたハッシュ値を算出してレスポンスハッシュと比較。
 								localHash = cmd.CreateResponseHashByFixedKey(response.Bytes);
