@@ -646,6 +646,7 @@ public class Viewer : MonoBehaviour
 		}
 
 		var costumeDatas = new List<Dropdown.OptionData>();
+		var costumeRawNames = new List<string>();
 		
 		// The filter matches raw mesh names by prefix, which includes any leading digits, before
 		// ConvertMeshName strips them.
@@ -653,12 +654,14 @@ public class Viewer : MonoBehaviour
 		
 		foreach (var meshName in targetMeshName) {
 			costumeDatas.Add(new Dropdown.OptionData(ConvertMeshName(meshName)));
+			costumeRawNames.Add(meshName);
 		}
 
 		if (costumeDatas.Find(optionData => optionData.text == "default") == null)
 		{
 			// "default" always sits at index 0 unless a mesh already has that name.
 			costumeDatas.Insert( 0, new Dropdown.OptionData( "default" ) );
+			costumeRawNames.Insert( 0, "default" );
 		}
 		
 		costumeDropdown.AddOptions(costumeDatas);
@@ -668,9 +671,9 @@ public class Viewer : MonoBehaviour
 
 			if (text != "default")
 			{
-				// The lookup uses the converted text, so it finds only mesh names that had no
-				// numeric prefix; costumeNames must be parallel to costumeMeshNames.
-				var index = settings.costumeMeshNames.IndexOf(text);
+				// The lookup uses the raw mesh name kept for each option; costumeNames must be
+				// parallel to costumeMeshNames.
+				var index = settings.costumeMeshNames.IndexOf(costumeRawNames[idx]);
 				this.ChangeCostume(settings.costumeNames[index]);
 			}
 			else
@@ -687,10 +690,10 @@ public class Viewer : MonoBehaviour
 	{
 		if (this.acceDispose != null)
 		{
-			this.acceDropdown.value = 0;
-			this.acceDropdown.ClearOptions();
 			this.acceDispose.Dispose();
 			this.acceDispose = null;
+			this.acceDropdown.value = 0;
+			this.acceDropdown.ClearOptions();
 		}
 
 		var acceDatas = new List<Dropdown.OptionData>();
