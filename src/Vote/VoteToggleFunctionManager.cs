@@ -177,8 +177,8 @@ namespace Vote
             }
 
             var selectStringArray = new string[selectArray.Length];
-            // The last slot is not filled from the picks; it is set to "," so the Replace below
-            // strips separators.
+            // The last slot is not filled from the picks; it is set to "," which matches no id in
+            // the split entries below.
             for (int i = 0; i < selectArray.Length - 1; i++)
             {
                 selectStringArray[i] = selectArray[i].ToString();
@@ -188,12 +188,12 @@ namespace Vote
             //絞り込んだリストでチェック
             foreach (var val in ngArray
                 .Where(str => {
-                    // Keeps NG entries that contain every picked id as a substring. Stripping the
-                    // picks and commas then leaves the partner id, e.g. "3,5" with 3 picked leaves
-                    // "5".
+                    // Keeps NG entries that list every picked id as a comma-separated element.
+                    // Dropping the picks and commas then leaves the partner id, e.g. "3,5" with 3
+                    // picked leaves "5".
                     for (int i = 0; i < selectStringArray.Length - 1; i++)
                     {
-                        if (!str.Contains(selectStringArray[i]))
+                        if (!str.Split(',').Contains(selectStringArray[i]))
                         {
                             return false;
                         }
@@ -201,19 +201,15 @@ namespace Vote
                     return true;
                 })
                 .Select(str => {
-                    var ret = str;
-                    for (int i = 0; i < selectStringArray.Length; i++)
-                    {
-                        ret = ret.Replace(selectStringArray[i], string.Empty);
-                    }
-                    return ret;
+                    var ret = str.Split(',').Where(t => !selectStringArray.Contains(t)).ToArray();
+                    return string.Concat(ret);
                 })
                 .ToArray()
             )
             {
                 int num = int.Parse(val);
-                // The partner id is turned into an index by subtracting 1, not idOffset.
-                num--;
+                // The partner id is turned into an index by subtracting idOffset.
+                num -= idOffset;
                 toggleFunctions[num].SetState(VoteToggleFunction.ToggleState.Cover);
             }
         }
