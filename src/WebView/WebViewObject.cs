@@ -31,6 +31,7 @@ namespace WebView
         private static bool isConnection = false;
         //タイムアウト時間
         private float timeoutSeconds = 25f;
+        private IDisposable timeoutWatch;
 
         public void Open(String url, Action<ErrorType> errorEvent)
         {
@@ -77,7 +78,8 @@ namespace WebView
             IsConnection = true;
             float time = 0;
             // time is captured by the lambda, so each Init starts its own 25 s window.
-            this.UpdateAsObservable().TakeWhile(_ => IsConnection && time < this.timeoutSeconds).Subscribe(_ => time += Time.deltaTime, () =>
+            if (this.timeoutWatch != null) this.timeoutWatch.Dispose();
+            this.timeoutWatch = this.UpdateAsObservable().TakeWhile(_ => IsConnection && time < this.timeoutSeconds).Subscribe(_ => time += Time.deltaTime, () =>
             {
                 if (IsConnection)
                 {
