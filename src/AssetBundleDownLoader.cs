@@ -152,6 +152,16 @@ public class AssetBundleDownLoader : BaseLoader
                         }
                         if (!string.IsNullOrEmpty(dependentWWW.error))
                         {
+                            downloadingWWWs.Remove(dependentUrl);
+                            downloadingWWWs.Remove(targetUrl);
+                            referenceCount--;
+                            if (referenceCount == 0)
+                            {
+                                manifestBundle.Unload(false);
+                                manifestWWW.Dispose();
+                                manifestWWW = null;
+                            }
+                            ResetOnRequest(fileName);
                             throw new Exception("WWW download had an error : " + dependentWWW.error);
                         }
 
