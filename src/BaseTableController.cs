@@ -327,7 +327,7 @@ public class BaseTableController : MenuObject {
     public void PageRight() {
         // Mirrors PageLeft; the right button turns off only after the last page has finished
         // building.
-        if(currentPageNum == maxPageNum) { return; }
+        if(changePageNum == maxPageNum) { return; }
 
         changePageNum++;
 
