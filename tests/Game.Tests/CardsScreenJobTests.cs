@@ -64,6 +64,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheTableTurnsToTheNextPageAndBackWhenNothingIsLoading()
+		{
+			Cards(Enumerable.Range(1, 31).Select(i => "{\"card_id\": \"c" + i + "\", \"create_at\": \"2020-01-01 00:00:00\"}").ToArray());
+			BaseTableController table = Start<BaseTableController>(MenuType.CardTable);
+			Do("click rightButton");
+			Do("frames 5");
+			Assert.Equal(2, Get(table, "currentPageNum"));
+			Assert.False(((Button)Get(table, "rightButton")).interactable);
+			Do("click leftButton");
+			Do("frames 5");
+			Assert.Equal(1, Get(table, "currentPageNum"));
+		}
+
+		[Fact]
 		public void ADeckSaveSendsTheSelectedDeckAndTakesTheServersCards()
 		{
 			DeckDataManager decks = SingletonClass<DeckDataManager>.Instance;
