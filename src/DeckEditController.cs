@@ -66,6 +66,7 @@ public class DeckEditController : BaseDeckController
 		}
 
 		isHomePush = true;
+		isBackPush = false;
 		if (SingletonClass<DeckDataManager>.Instance.CheckHasChangeCard())
 		{
 			// Home with unsaved changes opens the confirm popup and returns false so the move
