@@ -136,6 +136,10 @@ public class LiveSeriesComp : SingletonMonoBehaviour<LiveSeriesComp>
         // Springs are switched off during the opening second and turned back on after it.
         yield return new WaitForSeconds(1.0f);
         LiveUnit.EventModel.SetSpringEnabled(true);
+        if (seriesCompData == null)
+        {
+            yield break;
+        }
         SingletonMonoBehaviour<CriSoundManager>.Instance.PlayLocal(SoundSe.se_cheer_02);
 
         // A completed set holds for 3 seconds, otherwise 1, before the fade.
@@ -148,6 +152,10 @@ public class LiveSeriesComp : SingletonMonoBehaviour<LiveSeriesComp>
             yield return new WaitForSeconds(3.0f);
         }
 
+        if (seriesCompData == null)
+        {
+            yield break;
+        }
         if (SingletonMonoBehaviour<LiveStartAction>.Instance != null)
         {
             SingletonMonoBehaviour<LiveStartAction>.Instance.HideSkip();
