@@ -373,7 +373,7 @@ public class DeckOverAllData
         // シリーズIDでまとめる
         var series = new HashSet<int>();
         // Accessory cards never count toward the series combo.
-        var validParts = cards.Where(card => card.Values.Category != (int)CategoryType.Accessory).ToArray();
+        var validParts = cards.Where(card => card != null && card.Values.Category != (int)CategoryType.Accessory).ToArray();
         var comboSeriesParts = validParts.Where(part => part.Values.SeriesId != 0).Select(part => part.Values.SeriesId).ToArray();
         // The count starts at 1 when any series card exists, and each repeated id adds 1. For
         // example, series 5,5,7 gives 2, and 5,5,5 gives 3.
