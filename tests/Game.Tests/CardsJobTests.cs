@@ -232,6 +232,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SynthesisWithoutALevelUpEndsTheBarAtTheExpReached()
+		{
+			var synthesis = Synthesis(1000);
+			Serve("card/enhance_play", "{\"user_data\": {\"fan_club_point\": 900}, \"update_card_list\": [{\"card_id\": \"1\", \"rare\": 3, \"level\": 2, \"max_level\": 30, \"pile_count\": 1}]}");
+			ItemSlots(synthesis)[0].onClick.Invoke();
+			EngineLoop.Run(2);
+			Get<Button>(synthesis, "decideButton").onClick.Invoke();
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<Enhance.Synthesis.EnhanceConfirmController>() != null, 3000));
+			EngineLoop.Run(2);
+			var confirm = UnityEngine.Object.FindObjectOfType<Enhance.Synthesis.EnhanceConfirmController>();
+			Get<Button>(confirm, "enhanceButton").onClick.Invoke();
+			Assert.True(EngineLoop.RunUntil(() => Player.Screen.Texts().Contains("afterLevel: Lv.2/30"), 3000), Player.Screen.Texts());
+			// 30 of the level's 100 exp were held and 10 gained, so the bar ends at 40 of 100.
+			Assert.Equal(0.4f, Get<Image>(confirm, "expBar").fillAmount, 3);
+		}
+
+		[Fact]
 		public void PresentBoxPagesThenClaimsOneAndAllIntoTheCardList()
 		{
 			Serve("present/list", "{\"show_count\": 10, \"present_count\": 25, \"present_list\": [{\"present_id\": 7, \"item_type\": 5, \"create_at\": \"2020-01-02 03:04:05\"}]}");
