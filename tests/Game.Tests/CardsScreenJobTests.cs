@@ -120,6 +120,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void HomeWithAnUnsavedDeckAfterAClosedBackPopupSavesAndGoesHome()
+		{
+			Cards("{\"card_id\": \"t1\", \"category\": 2, \"ap\": 100, \"create_at\": \"2020-01-01 00:00:00\"}",
+				"{\"card_id\": \"t2\", \"category\": 2, \"ap\": 300, \"create_at\": \"2020-01-02 00:00:00\"}",
+				"{\"card_id\": \"b1\", \"category\": 4}", "{\"card_id\": \"s1\", \"category\": 5}", "{\"card_id\": \"a1\", \"category\": 1}");
+			DeckOverAllData deck = new DeckOverAllData();
+			deck.BaseDeckData.Set(1, "a1", "t1", "b1", "s1");
+			SingletonClass<DeckDataManager>.Instance.DeckDatas.Add(deck);
+			Reply("card/deck_list", "{\"user_data\": {\"main_deck_id\": 1}}");
+			Reply("card/deck_update", "{\"update_deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"a1,t2,b1,s1\"}]}");
+			// Opened from the card menu, so back leads there and home elsewhere.
+			Start<CardMenu>(MenuType.CardSelect);
+			Menu.Instance.ChangeMenu(MenuType.CardDeck);
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.CardDeck && !Menu.IsBusy, 3000));
+			foreach (string command in new[] { "click BaseCard(Clone)#2", "click variableButton", "click BaseCard(Clone)#2", "click variableButton" })
+			{
+				Do(command);
+			}
+			Tap("returnBtn", () => Object.FindObjectOfType<DeckConfirmPopUpController>() != null);
+			Tap("closeButton", () => Object.FindObjectOfType<DeckConfirmPopUpController>() == null && !Menu.IsBusy);
+			Tap("homeButton", () => Object.FindObjectOfType<DeckConfirmPopUpController>() != null);
+			Tap("yesButton", () => Menu.CurMenuType != MenuType.CardDeck && !Menu.IsBusy);
+			Assert.Equal((MenuType.MenuTop, "t2"), (Menu.CurMenuType, deck.BaseDeckData.TopsCardId));
+		}
+
+		[Fact]
 		public void TheCollectionPagesAsTheServerCountsAndStopsAtTheLastPage()
 		{
 			Reply("card/collection_list", "{\"card_count\": 25, \"show_count\": 10, \"card_list\": [{\"card_id\": \"c1\", \"possession_type\": 2}]}");
