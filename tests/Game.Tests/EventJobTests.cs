@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,6 +32,31 @@ namespace Game.Tests
 			EventRanking ranking = Object.FindObjectOfType<EventRanking>();
 			Assert.Equal(2, ((Transform)Get(ranking, "listTarget")).childCount);
 			Assert.Equal(string.Format(TextManager.Get(TextType.EventRanking.NoRankIn), 50), ((Text)Get(ranking, "myNoRankText")).text);
+		}
+
+		[Fact]
+		public void AnEventWithoutDedicateCardsOrSpecialAwardsShowsItsTopWithoutThoseButtons()
+		{
+			string shipped = Resources.RootPath, root = Path.Combine(folder, "Resources");
+			foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(root, Path.GetRelativePath(shipped, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			File.WriteAllText(Path.Combine(root, "event/event_001/EventRuleData.json"), "{\"m_Script\": \"EventRuleData\", \"eventRule\": \"event/event_001/EventRule\"}");
+			Resources.RootPath = root;
+			try
+			{
+				Reply("live/event_info", "{\"event_data\": {\"event_id\": 1, \"event_type\": 1, \"open_type\": 1}}");
+				EventLiveTopController top = Start<EventLiveTopController>(MenuType.EventLiveTop);
+				Assert.False(((Button)Get(top, "dedicateCardsButton")).gameObject.activeSelf);
+				Assert.False(((Button)Get(top, "specialAwardsButton")).gameObject.activeSelf);
+			}
+			finally
+			{
+				Resources.RootPath = null;
+			}
 		}
 
 		[Fact]
