@@ -119,5 +119,25 @@ namespace Game.Tests
 			Assert.Equal(4, Object.FindObjectOfType<DeckSettingController>().GetComponentsInChildren<CardIconController>().Length);
 			Tap("roomButton", () => Menu.CurMenuType == MenuType.FriendGoodsRoom && !Menu.IsBusy);
 		}
+
+		[Fact]
+		public void AnEmptyGoodsSlotBeforeAPlacedPosterLeavesOnlyThatSlotBlank()
+		{
+			Reply("friend/list", Rows);
+			Reply("friend/room", "{\"user_name\": \"Aoi\", \"status_code\": 1, \"oshimen_id\": 1, \"deck_card_list\": [{\"card_id\": \"4\", \"category\": 1, \"genre\": 1}, {\"card_id\": \"1\", \"category\": 2, \"genre\": 1}, {\"card_id\": \"2\", \"category\": 4, \"genre\": 2}, {\"card_id\": \"3\", \"category\": 5, \"genre\": 3}], \"room_info\": [{\"goods_list\": [{\"goods_type\": 7, \"goods_id\": -1}, {\"goods_type\": 7, \"goods_id\": 1}]}]}");
+			Player.Placeholders.ArraySizes["FriendGoodsRoom.posterImages"] = 2;
+			try
+			{
+				Start<Friend>(MenuType.Friend);
+				Tap("visitButton", () => Menu.CurMenuType == MenuType.FriendRoom && !Menu.IsBusy);
+				Tap("roomButton", () => Menu.CurMenuType == MenuType.FriendGoodsRoom && !Menu.IsBusy);
+				RawImage[] posters = (RawImage[])Get(Object.FindObjectOfType<FriendGoodsRoom>(), "posterImages");
+				Assert.Equal(new[] { false, true }, posters.Select(p => p.enabled));
+			}
+			finally
+			{
+				Player.Placeholders.ArraySizes.Remove("FriendGoodsRoom.posterImages");
+			}
+		}
 	}
 }
