@@ -109,6 +109,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFoundUserWithoutGreetingsLeftGetsTheRequestAndAnEmptiedSearchStillReopensTheScreen()
+		{
+			Reply("friend/search", Rows);
+			Reply("friend/room", "{\"user_name\": \"Emi\", \"status_code\": 4, \"remain_count\": 0, \"oshimen_id\": 1, \"deck_card_list\": [{\"card_id\": \"4\", \"category\": 1, \"genre\": 1}, {\"card_id\": \"1\", \"category\": 2, \"genre\": 1}, {\"card_id\": \"2\", \"category\": 4, \"genre\": 2}, {\"card_id\": \"3\", \"category\": 5, \"genre\": 3}], \"room_info\": [{\"goods_list\": []}]}");
+			Reply("friend/request", "{\"status_code\": 1}");
+			Start<Friend>(MenuType.Friend);
+			Tap("SearchTab");
+			((InputField)Get(Object.FindObjectOfType<FriendSearchController>(), "inputIdField")).text = "100000000006";
+			Tap("searchIdButton", () => Object.FindObjectsOfType<FriendRequestListItem>().Length == 2);
+			Tap("transitButton", () => Menu.CurMenuType == MenuType.FriendRoom && !Menu.IsBusy);
+			Tap("variableButton", Popup(TextType.Friend.RequestConfirm, "Emi", "decideButton"));
+			Tap("decideButton", Popup(TextType.Friend.RequestFinished, "Emi", "closeButton"));
+			Assert.False(Shows(TextManager.Get(TextType.FriendException.LimitGreetCount)));
+			Tap("closeButton", () => Object.FindObjectOfType<FriendCommonPopup>() == null);
+			Reply("friend/search", "{\"search_user_list\": []}");
+			Tap("returnBtn", () => Menu.CurMenuType == MenuType.Friend && !Menu.IsBusy);
+		}
+
+		[Fact]
 		public void AFriendsRoomShowsTheirDeckAndOpensTheirGoodsRoom()
 		{
 			Reply("friend/list", Rows);
