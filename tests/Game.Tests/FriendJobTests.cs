@@ -95,6 +95,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void RemovingTheLastFriendOfAPageStepsBackAndTheNextRemovalStaysOnThatPage()
+		{
+			const string Aoi = "{\"user_code\": \"100000000002\", \"user_name\": \"Aoi\", \"oshimen_id\": 1}", Beni = "{\"user_code\": \"100000000003\", \"user_name\": \"Beni\", \"oshimen_id\": 2}";
+			Reply("friend/list", "{\"friend_list\": [" + Aoi + ", " + Beni + "], \"show_count\": 2, \"friend_count\": 3}");
+			Friend friend = Start<Friend>(MenuType.Friend);
+			Reply("friend/list", "{\"friend_list\": [{\"user_code\": \"100000000004\", \"user_name\": \"Chika\", \"oshimen_id\": 1}], \"show_count\": 2, \"friend_count\": 3}");
+			Tap("nextButton", () => Object.FindObjectsOfType<FriendViewListItem>().Length == 1);
+			Reply("friend/list", "{\"friend_list\": [" + Aoi + ", " + Beni + "], \"show_count\": 2, \"friend_count\": 2}");
+			Tap("removeButton", Popup(TextType.Friend.FriendDeleteConfirm, "Chika", "decideButton"));
+			Tap("decideButton", Popup(TextType.Friend.FriendDeleteFinished, "Chika", "closeButton"));
+			Tap("closeButton", () => Object.FindObjectsOfType<FriendViewListItem>().Length == 2);
+			Reply("friend/list", "{\"friend_list\": [" + Aoi + "], \"show_count\": 2, \"friend_count\": 1}");
+			Tap("removeButton#2", Popup(TextType.Friend.FriendDeleteConfirm, "Beni", "decideButton"));
+			Tap("decideButton", Popup(TextType.Friend.FriendDeleteFinished, "Beni", "closeButton"));
+			Tap("closeButton", () => Object.FindObjectsOfType<FriendViewListItem>().Length == 1);
+			Assert.Equal(0, Get(friend, "currentPageIndex"));
+		}
+
+		[Fact]
 		public void UsersAreFoundByIdAndByName()
 		{
 			Reply("friend/search", Rows);
