@@ -46,5 +46,21 @@ namespace Game.Tests
 			Tap("popupOk", () => Object.FindObjectOfType<ItemExchangeShopComplete>() != null);
 			Assert.Equal(11, Get(row, "buyCount"));
 		}
+
+		[Fact]
+		public void AnExchangeReopenedAfterACancelTakesTheOneItShows()
+		{
+			Reply("exchange/shop_list", "{\"item_count\": 1, \"show_count\": 1, \"exchange_point_count\": 100, \"exchange_item_list\": [{\"exchange_shop_item_id\": 1, \"item_id\": \"1\", \"item_name\": \"Drink\", \"item_type\": 1, \"limit_count\": 25, \"need_exchange_point\": 2, \"possession_count\": 3}]}");
+			Reply("exchange/info", "{\"asset_id\": 1, \"exchange_point_count\": 100, \"open_type\": 1, \"show_card_list\": [{\"card_id\": \"1\"}]}");
+			Start<ItemExchangeTop>(MenuType.ItemExchangeTop);
+			Tap("moveItemExchangeShopButton", () => Object.FindObjectsOfType<ItemExchangeShopItemList>().Length == 1);
+			ItemExchangeShopItemList row = Object.FindObjectOfType<ItemExchangeShopItemList>();
+			Tap("button", () => Object.FindObjectOfType<ItemExchangeShopConfirm>() != null);
+			Assert.Equal(new[] { "11" }, Counts("tensPlusButton"));
+			Tap("popupNo", () => Object.FindObjectOfType<ItemExchangeShopConfirm>() == null);
+			Tap("button", () => Object.FindObjectOfType<ItemExchangeShopConfirm>() != null);
+			Tap("popupOk", () => Object.FindObjectOfType<ItemExchangeShopComplete>() != null);
+			Assert.Equal(1, Get(row, "buyCount"));
+		}
 	}
 }
