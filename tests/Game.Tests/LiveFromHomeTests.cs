@@ -183,6 +183,32 @@ namespace Game.Tests
 			RunUntilShown(MenuType.LiveSelect);
 		}
 
+		[Fact]
+		public void AfterALevelChangeTheTargetButtonOfAJacketAnswersOnce()
+		{
+			Reply("live/list", "{\"user_data\": {\"stamina\": 50}, \"music_list\": [{\"music_id\": 1, \"music_type\": 1, \"name\": \"Song1\", \"play_mode\": 1, \"genre\": 1, \"level_list\": [{\"master_id\": 1, \"level_type\": 1, \"level\": 1, \"use_stamina\": 10}, {\"master_id\": 2, \"level_type\": 2, \"level\": 2, \"use_stamina\": 10}]}, {\"music_id\": 2, \"music_type\": 1, \"name\": \"Song2\", \"play_mode\": 1, \"priority\": 1, \"genre\": 1, \"level_list\": [{\"master_id\": 3, \"level_type\": 1, \"level\": 1, \"use_stamina\": 10}]}]}");
+			Login();
+			Click("liveButton");
+			RunUntilShown(MenuType.LiveSelect);
+			Click("NormalButton");
+			EngineLoop.Run(30);
+			// The second song has no Normal level, so its jacket's target button answers with a log line.
+			LiveSelectJacket jacket = UnityEngine.Object.FindObjectsOfType<LiveSelectJacket>().First(j => typeof(LiveSelectJacket).GetField("levelData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(j) == null);
+			int answers = 0;
+			Application.LogCallback onLog = (message, trace, type) => answers += message == "ShowMusicTargetList levelData is null." ? 1 : 0;
+			Application.logMessageReceived += onLog;
+			try
+			{
+				((Button)typeof(LiveSelectJacket).GetField("targetButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(jacket)).onClick.Invoke();
+				EngineLoop.Run(5);
+			}
+			finally
+			{
+				Application.logMessageReceived -= onLog;
+			}
+			Assert.Equal(1, answers);
+		}
+
 		void Login()
 		{
 			EngineLoop.Reset();
