@@ -209,6 +209,25 @@ namespace Game.Tests
 			Assert.Equal(1, answers);
 		}
 
+		[Fact]
+		public void TheDecisionFollowsTheCostOfTheSongTurnedTo()
+		{
+			Reply("live/list", "{\"user_data\": {\"stamina\": 50, \"live_ticket\": 0}, \"music_list\": [{\"music_id\": 1, \"music_type\": 1, \"name\": \"Song1\", \"play_mode\": 1, \"genre\": 1, \"level_list\": [{\"master_id\": 1, \"level_type\": 1, \"level\": 1, \"use_live_ticket\": 1}]}, {\"music_id\": 2, \"music_type\": 1, \"name\": \"Song2\", \"play_mode\": 1, \"priority\": 1, \"genre\": 1, \"level_list\": [{\"master_id\": 2, \"level_type\": 1, \"level\": 1, \"use_stamina\": 10}]}]}");
+			Login();
+			Click("liveButton");
+			RunUntilShown(MenuType.LiveSelect);
+			Func<bool> decision = () => UnityEngine.Object.FindObjectsOfType<Button>().Any(b => b.name == "decisionBtn" && b.IsInteractable());
+			Assert.False(decision());
+			Player.Screen.Press(new Vector2(100, 500));
+			EngineLoop.Run(5);
+			Player.Screen.Move(new Vector2(100, 600));
+			EngineLoop.Run(5);
+			Player.Screen.Release();
+			EngineLoop.Run(120);
+			Assert.Contains("musicTitle: Song2", Player.Screen.Texts());
+			Assert.True(decision());
+		}
+
 		void Login()
 		{
 			EngineLoop.Reset();
