@@ -60,6 +60,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACollectionWithEveryGoodsFilteredOutOpensEmpty()
+		{
+			Room(Poster, Empty, Badge);
+			Reply("myroom/goods_list", "{\"goods_list\": [" + Poster + "]}");
+			Tap("posterButtons1");
+			Tap("okButton", () => Menu.CurMenuType == MenuType.PosterCollectionList && !Menu.IsBusy);
+			Assert.Empty(Object.FindObjectsOfType<GoodsListItem>());
+		}
+
+		[Fact]
 		public void TheStatusPopupShowsClearsPerLevelAndARefusedNameKeepsTheOldOne()
 		{
 			Reply("myroom/profile", "{\"s_rank_clear_data\": {\"easy_count\": 4, \"normal_count\": 2, \"hard_count\": 1}, \"full_combo_data\": {\"easy_count\": 3}, \"user_comment\": \"\"}");
