@@ -133,7 +133,7 @@ public class ResourceManager : MonoBehaviour
                 yield return null;
             }
 
-            loadedObjects.Add(path, resReq.asset as GameObject);
+            loadedObjects[path] = resReq.asset as GameObject;
         }
 
         if (baseObj != null && loadedEvent != null)
@@ -177,7 +177,7 @@ public class ResourceManager : MonoBehaviour
                 yield return null;
             }
 
-            loadedTextures.Add(path, resReq.asset as Texture2D);
+            loadedTextures[path] = resReq.asset as Texture2D;
         }
 
         if (baseObj != null && loadedEvent != null)
@@ -290,7 +290,7 @@ public class ResourceManager : MonoBehaviour
                 yield return null;
             }
 
-            loadedController.Add(path, resReq.asset as AnimatorOverrideController);
+            loadedController[path] = resReq.asset as AnimatorOverrideController;
         }
 
         if (baseObj != null && loadedEvent != null)
