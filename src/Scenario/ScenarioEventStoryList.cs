@@ -104,8 +104,7 @@ namespace Scenario
         /// </summary>
         private void Reflesh()
         {
-			// Reflesh does not update haveItemCount, so rebuilt items get the count from the
-			// previous fetch.
+			// Reflesh updates haveItemCount too, so rebuilt items get the current count.
 			ScenarioListApi.GetEventList(ScenarioEventList.CurrentPage, (data) =>
 			{
                 ScenarioEventList.UpdateUnreadFlag(data);
@@ -113,6 +112,7 @@ namespace Scenario
 
 				if (ScenarioData != null)
 				{
+					haveItemCount = data.possession_unlock_item_count;
 					LoadAssetData(() =>
 					{
 						InitButtons();
