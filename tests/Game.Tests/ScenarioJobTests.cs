@@ -100,6 +100,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AfterAnUnlockTheNextLockedStoryOffersOnlyTheItemsLeft()
+		{
+			Serve("event_list", "{\"scenario_count\": 1, \"show_count\": 3, \"possession_unlock_item_count\": 5, \"scenario_list\": [{\"chapter_id\": 1, \"story_list\": [{\"story_id\": 1}, {\"story_id\": 2, \"status_code\": 2, \"need_unlock_item_count\": 3}, {\"story_id\": 3, \"status_code\": 2, \"need_unlock_item_count\": 3}]}]}");
+			Serve("event_unlock", "{\"possession_item_count\": 2}");
+			SceneManager.SceneBuilder = Player.SceneList.Build;
+			Menu.NextMenu = MenuType.ScenarioEventList;
+			SceneManager.LoadScene("Menu");
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.ScenarioEventList && !Menu.IsBusy, 1200));
+			Click("baseItem(Clone)");
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.ScenarioEventStoryList && !Menu.IsBusy, 1200));
+			Click("readButton#2");
+			string done = VELBEVEX.TextManager.Get(VELBEVEX.TextType.ScenarioUnlock.SuccessedMessage);
+			Tap("popupOk", () => Shows(done));
+			Tap("popupOk", () => !Shows(done));
+			Click("readButton#3");
+			Assert.Contains("haveText: " + string.Format(VELBEVEX.TextManager.Get(VELBEVEX.TextType.ScenarioUnlock.HaveNum), 2), Player.Screen.Texts());
+			Assert.Contains("attentionText: " + string.Format(VELBEVEX.TextManager.Get(VELBEVEX.TextType.ScenarioUnlock.NumShortageMessage), 3), Player.Screen.Texts());
+		}
+
+		[Fact]
 		public void TheMainListIsCachedUntilReleased()
 		{
 			Serve("main_list", "{\"scenario_list\": [{\"chapter_id\": 1, \"story_list\": [{\"story_id\": 2, \"status_code\": 1}]}]}");
