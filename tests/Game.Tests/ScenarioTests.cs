@@ -35,6 +35,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASizeTagSizesOnlyTheTextItClosesOnItsOwnLine()
+		{
+			ScenarioMessage message = new ScenarioMessage(Message("<size:40>Big</size> one\ntwo <size:30>small</size>!\n<size:20>open"));
+
+			Assert.Equal("<size=40>Big</size> one", message.GetViewableMessage(0));
+			Assert.Equal("two <size=30>small</size>!", message.GetViewableMessage(1));
+			Assert.Equal("open", message.GetViewableMessage(2));
+		}
+
+		[Fact]
 		public void UnknownOrMalformedCommandsAreDroppedWithoutAnAction()
 		{
 			ScenarioMessage message = new ScenarioMessage(Message("a<jump>b<bgmplay>c<bgmplay:theme:x>", "<size=20>Mob</size>"));
