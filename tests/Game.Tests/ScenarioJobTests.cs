@@ -84,6 +84,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACornerThatFailsToLoadEndsTheCornerListWithAnError()
+		{
+			Serve("main_list", "{\"scenario_list\": [{\"chapter_id\": 1, \"corner_id\": 1, \"story_list\": []}, {\"chapter_id\": 2, \"corner_id\": 999, \"story_list\": []}]}");
+			SceneManager.SceneBuilder = Player.SceneList.Build;
+			Menu.NextMenu = MenuType.ScenarioTop;
+			SceneManager.LoadScene("Menu");
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<PopupWindow>().Any(w => w.IsActive), 1200), Player.Screen.Texts());
+		}
+
+		[Fact]
 		public void ALockedEventStoryWithTooFewItemsOffersTheShop()
 		{
 			Serve("event_list", "{\"scenario_count\": 1, \"show_count\": 3, \"possession_unlock_item_count\": 1, \"scenario_list\": [{\"chapter_id\": 1, \"story_list\": [{\"story_id\": 1}, {\"story_id\": 2, \"status_code\": 2, \"need_unlock_item_count\": 3}]}]}");
