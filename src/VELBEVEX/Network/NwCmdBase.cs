@@ -251,7 +251,7 @@ namespace VELBEVEX.Network
 
         public void SetHeaderFloatParam(string name, float value)
         {
-            this.headerParam.Add(name, value.ToString());
+            this.headerParam.Add(name, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public void SetHeaderBoolParam(string name, bool value)
