@@ -267,7 +267,7 @@ namespace Vote
             int reasonIdx = Array.IndexOf(ngArray, ngArray.FirstOrDefault(str => {
                 for (int i = 0; i < selectStringArray.Length; i++)
                 {
-                    if (!str.Contains(selectStringArray[i]))
+                    if (!str.Split(',').Contains(selectStringArray[i]))
                     {
                         return false;
                     }
