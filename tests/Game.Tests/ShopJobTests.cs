@@ -34,6 +34,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACountLeftInACancelledPopupIsNotBoughtWhenItOpensAgain()
+		{
+			Reply("shop/list", "{\"user_data\": {\"fan_club_point\": 1000}, \"show_count\": 1, \"item_count\": 1, \"shop_item_list\": [{\"shop_item_id\": 1, \"need_fan_club_point\": 10, \"item_name\": \"Drink\", \"item_type\": 1, \"item_id\": 1, \"limit_count\": 5}]}");
+			Reply("shop/buy", "{\"is_succeeded\": true}");
+			Start<Shop>(MenuType.Shop);
+			ShopItemListBoard board = Object.FindObjectsOfType<ShopItemListBoard>().First();
+			Tap("button", () => Object.FindObjectOfType<ShopBuyConfirmPopup>() != null);
+			Assert.Equal(new[] { "02", "03" }, Counts("unitsPlusButton", "unitsPlusButton"));
+			Tap("popupNo", () => Object.FindObjectOfType<ShopBuyConfirmPopup>() == null);
+			Tap("button", () => Object.FindObjectOfType<ShopBuyConfirmPopup>() != null);
+			Tap("popupOk", () => Object.FindObjectOfType<ShopBuyCompletePopup>() != null);
+			Assert.Equal(1, Get(board, "buyCount"));
+		}
+
+		[Fact]
 		public void AnExchangeTakesTensAndUnitsWithinItsLimit()
 		{
 			Reply("exchange/shop_list", "{\"item_count\": 2, \"show_count\": 2, \"exchange_point_count\": 100, \"exchange_item_list\": [{\"exchange_shop_item_id\": 1, \"item_id\": \"1\", \"item_name\": \"Drink\", \"item_type\": 1, \"limit_count\": 25, \"need_exchange_point\": 2, \"possession_count\": 3}, {\"exchange_shop_item_id\": 2, \"item_id\": \"2\", \"item_name\": \"Material\", \"item_type\": 2, \"limit_count\": 3, \"need_exchange_point\": 5}]}");
