@@ -135,5 +135,17 @@ namespace Game.Tests
 			MyRoomOshimenLevel levels = Object.FindObjectOfType<MyRoomOshimenLevel>();
 			Assert.Equal(0.4f, ((Image[])Get(levels, "expGauge"))[0].fillAmount, 3);
 		}
+
+		[Fact]
+		public void HomeOpensAfterAChangeToAnOshimenWithNoHomeCard()
+		{
+			Reply("myroom/oshimen_change", "{\"oshimen_id\": 2}");
+			Room();
+			Tap("button#1");
+			Tap("Shin");
+			Tap("popupOk#1");
+			Start<MenuTop>(MenuType.MenuTop);
+			Assert.Equal(string.Empty, SingletonClass<GameData>.Instance.UserData.ShowHomeCardId);
+		}
 	}
 }
