@@ -116,6 +116,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AMaintenanceReplySignedWithTheFixedKeyReachesTheCallerAsMaintenance()
+		{
+			Directory.CreateDirectory(Path.Combine(folder, "gacha"));
+			File.WriteAllText(Path.Combine(folder, "gacha", "list.json"), "{\"error\": {\"code\": 500003, \"message\": \"closed\"}}");
+			Assert.Null(Run(NetworkManager.Initialize));
+			Auth.Token = "another key";
+
+			NetworkError error = Run(e => NetworkManager.ExecCmd(new NwCmdGachaList(), e));
+			Assert.Equal(NetworkError.ErrorType.Maintenance, error.Type);
+		}
+
+		[Fact]
 		public void TheRequestIsSignedOverItsHeadersInHkeysOrderThenTheApiName()
 		{
 			var cmd = new NwCmdCardList(new System.Collections.Generic.List<string> { "a", "b c" });
