@@ -41,6 +41,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASerialTypedWithSeparatingSpacesIsListed()
+		{
+			Start<RegistController>(MenuType.CardRegist);
+			Do("input serialInputField abcd efgh ijkl mnop");
+			Do("click registButton");
+			Assert.Contains("ABCD  EFGH  IJKL  MNOP", Object.FindObjectsOfType<InputSerialController>().Select(b => b.InputSerial));
+		}
+
+		[Fact]
 		public void TwoSentSerialsShowTheNewCardThenTheResultOfEach()
 		{
 			Reply("card/entry", "{\"user_data\": {\"total_card_count\": 1}, \"regist_list\": [{\"code\": \"ABCDEFGH12345678\", \"card_id\": \"c1\", \"status_code\": 1, \"is_initial_entry\": true}, {\"code\": \"QRSTUVWX87654321\", \"status_code\": 2}],"
