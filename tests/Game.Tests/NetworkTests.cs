@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using MsgPack;
 using Server;
 using UnityEngine;
 using VELBEVEX.Network;
@@ -90,6 +92,13 @@ namespace Game.Tests
 			Assert.Equal(42, data.user_data.stamina);
 			Assert.Equal("shop", data.event_banner_list[0].link_name);
 			Assert.Empty(data.event_login_bonus_list);
+		}
+
+		[Fact]
+		public void AReplyFieldTheClientDoesNotKnowIsSkippedWithItsValue()
+		{
+			byte[] reply = new ObjectPacker().Pack(new Dictionary<string, object> { { "new_list", new object[] { 1, 2 } }, { "event_id", 7 } });
+			Assert.Equal(7, new NwParse().ToObject<NwDataHome.OutParameter>(reply).event_id);
 		}
 
 		[Fact]
