@@ -35,6 +35,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ANoticeTappedTwiceWhileClosingShowsTheNextNoticeBeforeTheGuides()
+		{
+			Reply("home/index", "{\"notification_list\": [{\"message\": \"n1\"}, {\"message\": \"n2\"}]}");
+			UserDataLoader.SaveData.IsManualAlreadys = new bool[0];
+			Start<MenuTop>(MenuType.MenuTop);
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<PopupWindow>().Any(w => w.IsActive && !w.IsAnime && w.DetailText.text == "n1"), 600));
+			Player.Screen.Click("popupOk");
+			Player.Screen.Click("popupOk");
+			Assert.True(EngineLoop.RunUntil(() => Shows("n2"), 120));
+			EngineLoop.Run(60);
+			Assert.Null(Object.FindObjectOfType<Manual.ManualCustomParts>());
+		}
+
+		[Fact]
 		public void HomeWithAnEventShowsTheEventButtonWithItsBlankIcon()
 		{
 			Reply("home/index", "{\"event_id\": 3}");
