@@ -108,8 +108,7 @@ public class LiveUI : SingletonMonoBehaviour<LiveUI>
 		skillBoardContainer = new bool[skillBoardHeight.Length];
 		if (LiveMain.IsViewerMode)
 		{
-			GameObject[] array = disableViewerModeObjs;
-			foreach (GameObject obj in array)
+			foreach (GameObject obj in disableViewerModeObjs)
 			{
 				obj.SetActive(false);
 			}
@@ -198,8 +197,7 @@ public class LiveUI : SingletonMonoBehaviour<LiveUI>
 	{
 		if (!LiveMain.IsViewerMode)
 		{
-			GameObject[] array = targetUIs;
-			foreach (GameObject obj in array)
+			foreach (GameObject obj in targetUIs)
 			{
 				obj.SetActive(true);
 			}
@@ -226,8 +224,7 @@ public class LiveUI : SingletonMonoBehaviour<LiveUI>
 				{
 					ui2.alpha = 1f;
 				}
-				GameObject[] array2 = targetUIs;
-				foreach (GameObject obj2 in array2)
+				foreach (GameObject obj2 in targetUIs)
 				{
 					Animator[] animes = obj2.GetComponentsInChildren<Animator>();
 					foreach (Animator anime in animes)
@@ -242,8 +239,7 @@ public class LiveUI : SingletonMonoBehaviour<LiveUI>
 			{
 				ui3.alpha = 1f;
 			}
-			GameObject[] array3 = targetUIs;
-			foreach (GameObject obj3 in array3)
+			foreach (GameObject obj3 in targetUIs)
 			{
 				Animator[] animes2 = obj3.GetComponentsInChildren<Animator>();
 				foreach (Animator anime2 in animes2)
@@ -262,8 +258,7 @@ public class LiveUI : SingletonMonoBehaviour<LiveUI>
 	{
 		if (!LiveMain.IsViewerMode)
 		{
-			GameObject[] array = targetUIs;
-			foreach (GameObject obj in array)
+			foreach (GameObject obj in targetUIs)
 			{
 				Animator[] animes = obj.GetComponentsInChildren<Animator>();
 				foreach (Animator anime in animes)
@@ -292,8 +287,7 @@ public class LiveUI : SingletonMonoBehaviour<LiveUI>
 				{
 					ui2.alpha = 0f;
 				}
-				GameObject[] array2 = targetUIs;
-				foreach (GameObject obj2 in array2)
+				foreach (GameObject obj2 in targetUIs)
 				{
 					obj2.SetActive(false);
 				}
@@ -303,8 +297,7 @@ public class LiveUI : SingletonMonoBehaviour<LiveUI>
 			{
 				ui3.alpha = 0f;
 			}
-			GameObject[] array3 = targetUIs;
-			foreach (GameObject obj3 in array3)
+			foreach (GameObject obj3 in targetUIs)
 			{
 				obj3.SetActive(false);
 			}

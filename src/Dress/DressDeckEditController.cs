@@ -513,8 +513,7 @@ namespace Dress
                        select card).Count();
             if (num > 0)
             {
-                CardOverAllData[] array2 = array;
-                foreach (CardOverAllData cardOverAllData in array2)
+                foreach (CardOverAllData cardOverAllData in array)
                 {
                     if (cardOverAllData != null)
                     {

@@ -93,8 +93,7 @@ namespace MyRoom
 			}).AddTo(base.gameObject);
 			curPage.SetScore(1, -1f);
 			maxPage.SetScore(1, -1f);
-			Button[] array = tabButtons;
-			foreach (Button button in array)
+			foreach (Button button in tabButtons)
 			{
 				button.gameObject.SetActive(true);
 			}
