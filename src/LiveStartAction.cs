@@ -114,7 +114,7 @@ public class LiveStartAction : SingletonMonoBehaviour<LiveStartAction>
 
             mainCards[0].SetData(cards[1]);
 
-            isTopsAndBottoms = cards[1].Values.Category == 3;
+            isTopsAndBottoms = cards[1].Values.Category == (int)CategoryType.TopsBottoms;
 
             if (!isTopsAndBottoms)
             {

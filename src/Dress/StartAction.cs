@@ -118,7 +118,7 @@ namespace Dress {
 
 			// Category 3 in slot 1 is treated as a combined tops-and-bottoms card, so only three
 			// cards are shown and slot 2 is not used.
-			isTopsAndBottoms = deckCards[1].Values.Category == 3;
+			isTopsAndBottoms = deckCards[1].Values.Category == (int)CategoryType.TopsBottoms;
 			if (!isTopsAndBottoms) {
 				mainCards[1].SetDataForDress(deckCards[2]);
 				mainCards[2].SetDataForDress(deckCards[3]);
