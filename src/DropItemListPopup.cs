@@ -58,7 +58,7 @@ public class DropItemListPopup : MonoBehaviour
                     }
                     // Entries with no item ID or with type 0 leave an empty slot, and the later
                     // items keep their positions.
-                    if (!string.IsNullOrEmpty(itemList[itemIndex].item_id) && itemList[itemIndex].item_type != 0)
+                    if (!string.IsNullOrEmpty(itemList[itemIndex].item_id) && itemList[itemIndex].item_type != (int)IconType.None)
                     { 
                         var drop = Instantiate(itemIcon);
                         drop.transform.SetParent(dropGroup.transform);

@@ -217,7 +217,7 @@ public class ExchangeConfirm : MonoBehaviour {
         havePointText.text = string.Format(TextManager.Get(TextType.Dress.ExchangeValue), this.havePoint);
 
         // Item type 4 shows a hyphen instead of a held count.
-        possessionCountText.text = (itemData.item_type != 4) ? itemData.have_count.ToString() : Hyphen;
+        possessionCountText.text = (itemData.item_type != (int)IconType.FcPoint) ? itemData.have_count.ToString() : Hyphen;
 
         // ポイントでの上限を計算
         pointMaxCount = havePoint / this.unitPoint;

@@ -90,7 +90,7 @@ public class MenuResultTargetList : MenuObject
 
         NwDataLiveResult.OutParameter.ResultData.TargetReward itemData = LiveData.ResultData.result_data.target_reward_list[idx];
 
-        if (itemData.item_type == 71)
+        if (itemData.item_type == (int)Icon.IconType.ReleaseMusic)
         {
             SingletonMonoBehaviour<CriSoundManager>.Instance.PlayLocal(CRI.Adx2.SoundSe.se_unlock_01);
 
@@ -124,7 +124,7 @@ public class MenuResultTargetList : MenuObject
         {
             foreach (NwDataLiveResult.OutParameter.ResultData.TargetReward targetReward in LiveData.ResultData.result_data.target_reward_list)
             {
-                if (targetReward.item_type == 81)
+                if (targetReward.item_type == (int)Icon.IconType.ReleaseMainScenario)
                 {
                     builder.AppendFormat(VELBEVEX.TextManager.Get(VELBEVEX.TextType.MenuResult.OpenedMainScenario), targetReward.item_name);
                     builder.AppendLine();
@@ -143,7 +143,7 @@ public class MenuResultTargetList : MenuObject
         {
             foreach (NwDataLiveResult.OutParameter.ResultData.EventReward eventReward in LiveData.ResultData.result_data.event_reward_list)
             {
-                if (eventReward.item_type == 83)
+                if (eventReward.item_type == (int)Icon.IconType.ReleaseEventScenario)
                 {
                     builder.AppendFormat(VELBEVEX.TextManager.Get(VELBEVEX.TextType.MenuResult.OpenedEventScenario), eventReward.item_name);
                     builder.AppendLine();

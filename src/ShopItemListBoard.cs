@@ -204,8 +204,8 @@ public class ShopItemListBoard : MonoBehaviour
 			alertText.text = TextManager.Get(TextType.Shop.DontBuyLimitMax);
 			return true;
 		}
-		if((itemData.item_type != 1 && (itemData.possession_count >= maxGoodsCount))
-			|| (itemData.item_type == 1 && (itemData.possession_count >= maxItemCount))){
+		if((itemData.item_type != (int)Icon.IconType.Item && (itemData.possession_count >= maxGoodsCount))
+			|| (itemData.item_type == (int)Icon.IconType.Item && (itemData.possession_count >= maxItemCount))){
 			alertObj.SetActive(true);
 			alertText.text = TextManager.Get(TextType.Shop.DontBuyItemMax);
 			return true;

@@ -83,7 +83,7 @@ namespace ItemExchange
             nameText.text = data.item_name;
             havePoint = ItemExchangeShop.pointCount;
             havePointText.text = string.Format(TextManager.Get(TextType.ExchangeShop.Value), havePoint);
-            possessionCountText.text = data.item_type != 4 ? data.possession_count.ToString () : "-";
+            possessionCountText.text = data.item_type != (int)IconType.FcPoint ? data.possession_count.ToString () : "-";
             // Integer division rounds down, e.g. 250 points at 60 each gives 4. A unitPoint of
             // zero would throw here.
             pointMaxCount = havePoint / unitPoint;
