@@ -362,7 +362,7 @@ public class EventLiveTopController : MenuObject
 
         // Live selection is usable only while open_type is Initial (0) or Opened (1); any later
         // state greys the button out.
-        var enable = eventData.open_type == 0 || eventData.open_type == 1;
+        var enable = eventData.open_type == (int)OpenType.Initial || eventData.open_type == (int)OpenType.Opened;
         // openStatus is static so other screens can read the state of the last opened event.
         openStatus = (OpenType)eventData.open_type;
 
@@ -442,7 +442,7 @@ public class EventLiveTopController : MenuObject
                 // finishes initialising and the error can be reported.
                 base.Init(finished);
 
-                if(eventData.open_type == 0 || eventData.open_type == 1)
+                if(eventData.open_type == (int)OpenType.Initial || eventData.open_type == (int)OpenType.Opened)
                 {
                     if(!boostTime.IsFinishedBoostTime)
                     {

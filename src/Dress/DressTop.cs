@@ -531,7 +531,7 @@ namespace Dress
         private NwDataDressInfo.OutParameter CreateDummy()
         {
             var d = new NwDataDressInfo.OutParameter();
-            d.open_type = 2;
+            d.open_type = (int)OpenType.Close;
             d.dress_point = 12345678;
             d.max_battle_count = 3;
             d.remind_battle_count = 5;
