@@ -39,7 +39,7 @@ public class ChangeStaminaRate : MonoBehaviour
         for (int i = 0; i < rates.Length; i++)
         {
             var ptIntRate = rates[i];
-            var rate = (float)(ptIntRate / 100f);
+            var rate = ptIntRate / 100f;
             var useStamina = (int)(rate * stamina);
 
             var item = Instantiate(this.listItem);
