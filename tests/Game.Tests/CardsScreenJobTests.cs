@@ -95,8 +95,8 @@ namespace Game.Tests
 			Assert.Equal(("", "t"), (decks.DeckDatas[0].BaseDeckData.TopsCardId, decks.DeckDatas[1].BaseDeckData.TopsCardId));
 		}
 
-		[Fact]
-		public void TheDeckEditTakesACardChosenFromTheTableForASlotAndSavesTheDeck()
+		/// <summary>One deck (a1, t1, b1, s1) and a second tops t2 with more appeal; the save replies with t2 in place of t1.</summary>
+		private DeckOverAllData ADeckWhoseTopsTheEditSwapsForT2()
 		{
 			Cards("{\"card_id\": \"t1\", \"category\": 2, \"ap\": 100, \"create_at\": \"2020-01-01 00:00:00\"}",
 				"{\"card_id\": \"t2\", \"category\": 2, \"ap\": 300, \"create_at\": \"2020-01-02 00:00:00\"}",
@@ -106,6 +106,13 @@ namespace Game.Tests
 			SingletonClass<DeckDataManager>.Instance.DeckDatas.Add(deck);
 			Reply("card/deck_list", "{\"user_data\": {\"main_deck_id\": 1}}");
 			Reply("card/deck_update", "{\"update_deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"a1,t2,b1,s1\"}]}");
+			return deck;
+		}
+
+		[Fact]
+		public void TheDeckEditTakesACardChosenFromTheTableForASlotAndSavesTheDeck()
+		{
+			DeckOverAllData deck = ADeckWhoseTopsTheEditSwapsForT2();
 			Start<DeckEditController>(MenuType.CardDeck);
 			foreach (string command in new[] { "click BaseCard(Clone)#2", "click variableButton", "click BaseCard(Clone)#2", "click variableButton" })
 			{
@@ -122,14 +129,7 @@ namespace Game.Tests
 		[Fact]
 		public void HomeWithAnUnsavedDeckAfterAClosedBackPopupSavesAndGoesHome()
 		{
-			Cards("{\"card_id\": \"t1\", \"category\": 2, \"ap\": 100, \"create_at\": \"2020-01-01 00:00:00\"}",
-				"{\"card_id\": \"t2\", \"category\": 2, \"ap\": 300, \"create_at\": \"2020-01-02 00:00:00\"}",
-				"{\"card_id\": \"b1\", \"category\": 4}", "{\"card_id\": \"s1\", \"category\": 5}", "{\"card_id\": \"a1\", \"category\": 1}");
-			DeckOverAllData deck = new DeckOverAllData();
-			deck.BaseDeckData.Set(1, "a1", "t1", "b1", "s1");
-			SingletonClass<DeckDataManager>.Instance.DeckDatas.Add(deck);
-			Reply("card/deck_list", "{\"user_data\": {\"main_deck_id\": 1}}");
-			Reply("card/deck_update", "{\"update_deck_list\": [{\"deck_id\": 1, \"card_id_list\": \"a1,t2,b1,s1\"}]}");
+			DeckOverAllData deck = ADeckWhoseTopsTheEditSwapsForT2();
 			// Opened from the card menu, so back leads there and home elsewhere.
 			Start<CardMenu>(MenuType.CardSelect);
 			Menu.Instance.ChangeMenu(MenuType.CardDeck);

@@ -93,16 +93,22 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<PopupWindow>().Any(w => w.IsActive), 1200), Player.Screen.Texts());
 		}
 
-		[Fact]
-		public void ALockedEventStoryWithTooFewItemsOffersTheShop()
+		/// <summary>The event list from the scene list, then the first event's stories.</summary>
+		private void OpenTheFirstEventsStories()
 		{
-			Serve("event_list", "{\"scenario_count\": 1, \"show_count\": 3, \"possession_unlock_item_count\": 1, \"scenario_list\": [{\"chapter_id\": 1, \"story_list\": [{\"story_id\": 1}, {\"story_id\": 2, \"status_code\": 2, \"need_unlock_item_count\": 3}]}]}");
 			SceneManager.SceneBuilder = Player.SceneList.Build;
 			Menu.NextMenu = MenuType.ScenarioEventList;
 			SceneManager.LoadScene("Menu");
 			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.ScenarioEventList && !Menu.IsBusy, 1200));
 			Click("baseItem(Clone)");
 			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.ScenarioEventStoryList && !Menu.IsBusy, 1200));
+		}
+
+		[Fact]
+		public void ALockedEventStoryWithTooFewItemsOffersTheShop()
+		{
+			Serve("event_list", "{\"scenario_count\": 1, \"show_count\": 3, \"possession_unlock_item_count\": 1, \"scenario_list\": [{\"chapter_id\": 1, \"story_list\": [{\"story_id\": 1}, {\"story_id\": 2, \"status_code\": 2, \"need_unlock_item_count\": 3}]}]}");
+			OpenTheFirstEventsStories();
 			Click("readButton#2");
 			Assert.Contains("attentionText: " + string.Format(VELBEVEX.TextManager.Get(VELBEVEX.TextType.ScenarioUnlock.NumShortageMessage), 3), Player.Screen.Texts());
 			Click("transit");
@@ -114,12 +120,7 @@ namespace Game.Tests
 		{
 			Serve("event_list", "{\"scenario_count\": 1, \"show_count\": 3, \"possession_unlock_item_count\": 5, \"scenario_list\": [{\"chapter_id\": 1, \"story_list\": [{\"story_id\": 1}, {\"story_id\": 2, \"status_code\": 2, \"need_unlock_item_count\": 3}, {\"story_id\": 3, \"status_code\": 2, \"need_unlock_item_count\": 3}]}]}");
 			Serve("event_unlock", "{\"possession_item_count\": 2}");
-			SceneManager.SceneBuilder = Player.SceneList.Build;
-			Menu.NextMenu = MenuType.ScenarioEventList;
-			SceneManager.LoadScene("Menu");
-			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.ScenarioEventList && !Menu.IsBusy, 1200));
-			Click("baseItem(Clone)");
-			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.ScenarioEventStoryList && !Menu.IsBusy, 1200));
+			OpenTheFirstEventsStories();
 			Click("readButton#2");
 			string done = VELBEVEX.TextManager.Get(VELBEVEX.TextType.ScenarioUnlock.SuccessedMessage);
 			Tap("popupOk", () => Shows(done));
