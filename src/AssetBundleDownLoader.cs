@@ -125,14 +125,7 @@ public class AssetBundleDownLoader : BaseLoader
                 if (!string.IsNullOrEmpty(targetWWW.error))
                 {
                     downloadingWWWs.Remove(targetUrl);
-                    referenceCount--;
-                    if (referenceCount == 0)
-                    {
-                        manifestBundle.Unload(false);
-                        manifestWWW.Dispose();
-                        manifestWWW = null;
-                    }
-                    ResetOnRequest(fileName);
+                    ReleaseManifest(manifestBundle, fileName);
                     throw new Exception("WWW download had an error : " + targetWWW.error);
                 }
 
@@ -154,14 +147,7 @@ public class AssetBundleDownLoader : BaseLoader
                         {
                             downloadingWWWs.Remove(dependentUrl);
                             downloadingWWWs.Remove(targetUrl);
-                            referenceCount--;
-                            if (referenceCount == 0)
-                            {
-                                manifestBundle.Unload(false);
-                                manifestWWW.Dispose();
-                                manifestWWW = null;
-                            }
-                            ResetOnRequest(fileName);
+                            ReleaseManifest(manifestBundle, fileName);
                             throw new Exception("WWW download had an error : " + dependentWWW.error);
                         }
 
@@ -177,6 +163,14 @@ public class AssetBundleDownLoader : BaseLoader
             }
         }
 
+        ReleaseManifest(manifestBundle, fileName);
+    }
+
+    /// <summary>
+    /// Releases this run's manifest reference and its request slot.
+    /// </summary>
+    void ReleaseManifest(AssetBundle manifestBundle, string fileName)
+    {
         referenceCount--;
 
         // The last run out releases the manifest bundle and clears the field, so the next load
