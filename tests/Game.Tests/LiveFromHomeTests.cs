@@ -75,12 +75,7 @@ namespace Game.Tests
 			RunUntilShown(MenuType.LiveSelect);
 			if (dragToSecondSong)
 			{
-				Player.Screen.Press(new Vector2(100, 500));
-				EngineLoop.Run(5);
-				Player.Screen.Move(new Vector2(100, 600));
-				EngineLoop.Run(5);
-				Player.Screen.Release();
-				EngineLoop.Run(120);
+				TurnToTheNextSong();
 			}
 			Click("decisionBtn");
 			RunUntilShown(MenuType.SelectDeck);
@@ -218,14 +213,20 @@ namespace Game.Tests
 			RunUntilShown(MenuType.LiveSelect);
 			Func<bool> decision = () => UnityEngine.Object.FindObjectsOfType<Button>().Any(b => b.name == "decisionBtn" && b.IsInteractable());
 			Assert.False(decision());
+			TurnToTheNextSong();
+			Assert.Contains("musicTitle: Song2", Player.Screen.Texts());
+			Assert.True(decision());
+		}
+
+		/// <summary>Drags the song list up by one song.</summary>
+		static void TurnToTheNextSong()
+		{
 			Player.Screen.Press(new Vector2(100, 500));
 			EngineLoop.Run(5);
 			Player.Screen.Move(new Vector2(100, 600));
 			EngineLoop.Run(5);
 			Player.Screen.Release();
 			EngineLoop.Run(120);
-			Assert.Contains("musicTitle: Song2", Player.Screen.Texts());
-			Assert.True(decision());
 		}
 
 		void Login()
