@@ -57,6 +57,7 @@ namespace Dress {
 
 		private bool isSkip = false;
 		private bool isTopsAndBottoms;
+		private bool isSeriesCompFailed;
 		private CriAtomSource jinSrc;
 
 		private event System.Action EndEvent = () => { };
@@ -88,7 +89,7 @@ namespace Dress {
 
 		public void LoadData(int seriesCompId, Card.Rarity rarity) {
 			seriesComp.SetData(seriesCompId, rarity);
-			seriesComp.LoadData(() => { });
+			seriesComp.LoadData(() => { isSeriesCompFailed = true; });
 		}
 
 		public void Play(Action endEvent) {
@@ -230,6 +231,11 @@ namespace Dress {
 			yield return StartCoroutine(FadeOut(0.3f));
 			yield return new WaitForSeconds(0.25f);
 			if (isSkip) yield break;
+			// Without its data the series effect is left out and the sequence ends as a skip does.
+			if (isSeriesCompFailed) {
+				EndTransform();
+				yield break;
+			}
 			// EndTransform is also the skip handler, so normal completion and skipping end in the
 			// same way.
 			seriesComp.Play(EndTransform);

@@ -58,16 +58,30 @@ namespace Game.Tests
 			Player.Screen.Release();
 		}
 
+		/// <summary>The battle's reply: the user wins, both units in the same four cards; the series effect of that id.</summary>
+		static string Battle(int seriesCompAnimeId)
+		{
+			string unit = "\"deck_card_list\": [{\"card_id\": \"c4\", \"category\": 1, \"costume_id\": 4}, {\"card_id\": \"c2\", \"category\": 2, \"costume_id\": 1}, {\"card_id\": \"c3\", \"category\": 4, \"costume_id\": 2}, {\"card_id\": \"c5\", \"category\": 5, \"costume_id\": 3}], \"style1_match_bonus\": 300";
+			return "{\"style1_id\": 1, \"battle_result_id\": 2, \"get_coord_point\": 120, \"series_comp_anime_id\": " + seriesCompAnimeId + ", \"unit_info_list\": [{\"total_battle_point\": 5200, \"default_battle_point\": 4900, \"user_data\": {\"user_name\": \"Hanako\", \"model_chara_id\": 1}, " + unit + "}, {\"total_battle_point\": 4100, \"default_battle_point\": 3800, \"user_data\": {\"user_name\": \"Aoi\", \"model_chara_id\": 2}, " + unit + "}]}";
+		}
+
 		[Fact]
 		public void TheFlickFightsTheBattleOnItsStageToTheResultAndBackToTheDressTop()
 		{
-			string unit = "\"deck_card_list\": [{\"card_id\": \"c4\", \"category\": 1, \"costume_id\": 4}, {\"card_id\": \"c2\", \"category\": 2, \"costume_id\": 1}, {\"card_id\": \"c3\", \"category\": 4, \"costume_id\": 2}, {\"card_id\": \"c5\", \"category\": 5, \"costume_id\": 3}], \"style1_match_bonus\": 300";
-			Reply("dress/battle", "{\"style1_id\": 1, \"battle_result_id\": 2, \"get_coord_point\": 120, \"unit_info_list\": [{\"total_battle_point\": 5200, \"default_battle_point\": 4900, \"user_data\": {\"user_name\": \"Hanako\", \"model_chara_id\": 1}, " + unit + "}, {\"total_battle_point\": 4100, \"default_battle_point\": 3800, \"user_data\": {\"user_name\": \"Aoi\", \"model_chara_id\": 2}, " + unit + "}]}");
+			Reply("dress/battle", Battle(0));
 			Flick();
 			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Stage.LiveStageMain>() != null && Object.FindObjectOfType<Dress.DressBattle>() != null, 1200));
 			Dress.Dress2DUIController ui = Object.FindObjectOfType<Dress.Dress2DUIController>();
 			Assert.True(EngineLoop.RunUntil(() => ui.IsReflected, 3000));
 			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.DressTop && !Menu.IsBusy, 3000), Player.Screen.Texts());
+		}
+
+		[Fact]
+		public void ABattleWhoseSeriesEffectFailsToLoadStillEndsAtTheDressTop()
+		{
+			Reply("dress/battle", Battle(9));
+			Flick();
+			Assert.True(EngineLoop.RunUntil(() => Menu.CurMenuType == MenuType.DressTop && !Menu.IsBusy, 6000), Player.Screen.Texts());
 		}
 
 		[Fact]
