@@ -58,13 +58,20 @@ public class FriendSearchList : MonoBehaviour
     }
 
     /// <summary>
-    /// Requests the remembered page, loads icons, then builds the list. initFinished(true) means
-    /// the search found nobody, and in that case no items are created.
+    /// Requests the remembered page when the screen is being restored, else the first page, loads
+    /// icons, then builds the list. initFinished(true) means the search found nobody, and in that
+    /// case no items are created.
     /// </summary>
     public void Init(string id, string name, Action<bool> initFinished, Action<NetworkError> initError)
     {
         this.searchId = id;
         this.searchName = name;
+
+        // A search that does not restore the screen starts at the first page and the top.
+        if (!Friend.isRemainSetting)
+        {
+            ResetRemainValue();
+        }
 
         //リスト情報の取得
         this.ExecFriendSearchApi(remainPage, () =>
@@ -348,7 +355,8 @@ public class FriendSearchList : MonoBehaviour
     }
 
     /// <summary>
-    /// Call before leaving the screen so the next Init reopens the same page and scroll position.
+    /// Call before leaving the screen so the next Init that restores it reopens the same page and
+    /// scroll position.
     /// </summary>
     public void SetRemainValue()
     {

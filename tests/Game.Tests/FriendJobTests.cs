@@ -147,6 +147,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ANewSearchAfterLeavingTheListOnItsSecondPageStartsOnTheFirstPage()
+		{
+			Reply("friend/search", "{\"search_user_list\": [{\"user_code\": \"100000000006\", \"user_name\": \"Emi\", \"oshimen_id\": 1}, {\"user_code\": \"100000000007\", \"user_name\": \"Fumi\", \"oshimen_id\": 2}], \"hit_user_count\": 3, \"show_count\": 2}");
+			Reply("friend/room", "{\"user_name\": \"Emi\", \"status_code\": 4, \"oshimen_id\": 1, \"deck_card_list\": [{\"card_id\": \"4\", \"category\": 1, \"genre\": 1}, {\"card_id\": \"1\", \"category\": 2, \"genre\": 1}, {\"card_id\": \"2\", \"category\": 4, \"genre\": 2}, {\"card_id\": \"3\", \"category\": 5, \"genre\": 3}], \"room_info\": [{\"goods_list\": []}]}");
+			Start<Friend>(MenuType.Friend);
+			Tap("SearchTab");
+			((InputField)Get(Object.FindObjectOfType<FriendSearchController>(), "inputIdField")).text = "100000000006";
+			Tap("searchIdButton", () => Object.FindObjectsOfType<FriendRequestListItem>().Length == 2);
+			Tap("nextButton", () => (int)Get(Object.FindObjectOfType<FriendSearchList>(), "currentPageIndex") == 1);
+			Tap("transitButton", () => Menu.CurMenuType == MenuType.FriendRoom && !Menu.IsBusy);
+			Tap("homeButton", () => Menu.CurMenuType == MenuType.MenuTop && !Menu.IsBusy);
+			Tap("friendButton", () => Menu.CurMenuType == MenuType.Friend && !Menu.IsBusy);
+			Tap("SearchTab");
+			((InputField)Get(Object.FindObjectOfType<FriendSearchController>(), "inputIdField")).text = "100000000006";
+			Tap("searchIdButton", () => Object.FindObjectsOfType<FriendRequestListItem>().Length == 2);
+			Assert.Equal(0, Get(Object.FindObjectOfType<FriendSearchList>(), "currentPageIndex"));
+		}
+
+		[Fact]
 		public void AFriendsRoomShowsTheirDeckAndOpensTheirGoodsRoom()
 		{
 			Reply("friend/list", Rows);
