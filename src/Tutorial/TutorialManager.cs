@@ -619,6 +619,11 @@ namespace Tutorial
                 foreach (var resourcePath in resourcePaths)
                 {
                     var pathHash = resourcePath.Trim().Split(',');
+                    if (pathHash.Length < 2)
+                    {
+                        // A blank line or a line without its hash names no banner.
+                        continue;
+                    }
                     var url = string.Format("{0}/{1}", VELBEVEX.Network.NetworkSetting.ResourceServerAddress, pathHash[0]);
                     LoaderManager.DownLoadTextureDirect(url, pathHash[0], pathHash[1],
                         completedEvent, errorEvent);

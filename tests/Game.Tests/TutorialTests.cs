@@ -116,6 +116,25 @@ namespace Game.Tests
 			Assert.InRange(UserDataLoader.SaveData.TutorialGachaCardIndex, 1, 3);
 		}
 
+		/// <summary>A banner list ending in a blank line: the listed banner downloads and the tutorial goes on to home.</summary>
+		[Fact]
+		public void TheTutorialDownloadPassesOverABlankLineInTheBannerList()
+		{
+			Title();
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Button>().Any(b => b.name == "newGameButton"), 600));
+			TutorialManager.TutorialData.ResourcePathsWithHash = "banner/1.png,1\n";
+			try
+			{
+				Click("newGameButton");
+				TapMessage("This is your home.");
+				Assert.True(File.Exists(Path.Combine(folder, "banner", "1.png")));
+			}
+			finally
+			{
+				TutorialManager.TutorialData.ResourcePathsWithHash = null;
+			}
+		}
+
 		/// <summary>
 		/// An unknown save point starts over; Live without a saved live starts over and plays on to
 		/// home; Menu opens the save point's menu with its canned responses; Top plays on to the end.
