@@ -55,12 +55,12 @@ public class MusicInfo : MonoBehaviour
         // away.
         if (0 < detail.bonus_series_list.Length)
         {
+            // Counts card loads, not series rows: each series' SetData fires completedEvent once
+            // per card id. Every card is counted before the first load starts, so loads that
+            // finish at once cannot report completion early.
+            loadingCount += detail.bonus_series_list.Sum(d => CSVExtentions.CSVSplit(d.series_card_ids).Length);
             foreach (var d in detail.bonus_series_list)
             {
-                // Counts card loads, not series rows. Each series' SetData fires completedEvent
-                // once per card id. A series with no ids adds 1 here and never calls back, so
-                // completion would not fire.
-                loadingCount++;
                 var series = Instantiate(seriesInfoBase);
                 series.transform.SetParent(musicDetailRoot);
                 series.transform.localPosition = Vector3.zero;

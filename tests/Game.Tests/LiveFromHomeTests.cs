@@ -218,6 +218,33 @@ namespace Game.Tests
 			Assert.True(decision());
 		}
 
+		/// <summary>
+		/// The song's detail with two bonus series of two cards each, the cards read straight from the
+		/// shipped data (the local mode), where none of them is: one report, failed, after the last card.
+		/// </summary>
+		[Fact]
+		public void TheSongDetailReportsOnceAfterTheLastCardOfEverySeries()
+		{
+			Login();
+			Click("liveButton");
+			RunUntilShown(MenuType.LiveSelect);
+			MusicInfo info = (MusicInfo)typeof(LiveSelect).GetField("musicInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UnityEngine.Object.FindObjectOfType<LiveSelect>());
+			var detail = new NwDataLiveDetail.OutParameter { description = "About", bonus_series_list = new[] {
+				new NwDataLiveDetail.OutParameter.BonusSeries { series_name = "A", brand_id = 1, series_card_ids = "1,2" },
+				new NwDataLiveDetail.OutParameter.BonusSeries { series_name = "B", brand_id = 1, series_card_ids = "3,4" } } };
+			var reports = new System.Collections.Generic.List<bool>();
+			NetworkSetting.Config.IsLocalConnect = true;
+			try
+			{
+				info.SetData(detail, new NwDataLiveList.OutParameter.Music { name = "Song", genre = 1 }, null, reports.Add);
+			}
+			finally
+			{
+				NetworkSetting.Config.IsLocalConnect = false;
+			}
+			Assert.Equal(new[] { false }, reports);
+		}
+
 		/// <summary>Drags the song list up by one song.</summary>
 		static void TurnToTheNextSong()
 		{
