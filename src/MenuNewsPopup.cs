@@ -92,13 +92,11 @@ public class MenuNewsPopup : SingletonMonoBehaviour<MenuNewsPopup>
                     });
                     var decision = new Action(() => 
                     {
-                        Application.OpenURL(news.link_name);
                         var kpicmd = new NwCmdKpiExternalTransition(bannerId); 
                         NetworkManager.ExecCmd(kpicmd, _error =>
                         {
-                            // The link is opened once before the KPI call and once more when it
-                            // ends, whether or not the call succeeded. The window is closed only
-                            // after that second step.
+                            // The link is opened once the KPI call ends, whether or not the call
+                            // succeeded. The window is closed only after that.
                             Application.OpenURL(news.link_name);
                             Destroy(newsInfoWindow.gameObject);
                             newsPopupWindow = null;

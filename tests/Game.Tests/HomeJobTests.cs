@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +18,21 @@ namespace Game.Tests
 			Assert.Equal(2, Get(banner, "currentBannerIdx"));
 			Tap("bannerButton", () => Menu.CurMenuType == MenuType.EventLiveTop);
 			Assert.Equal(1, EventLiveTopController.SelectEventId);
+		}
+
+		[Fact]
+		public void ANewsBannerOpensItsNewsAndTheNewsLinkOpensOnce()
+		{
+			Reply("home/index", "{\"event_banner_list\": [{\"banner_id\": 4, \"link_name\": \"9\", \"link_type\": 4}]}");
+			Reply("home/news_info", "{\"caption\": \"Sale\", \"message\": \"Details\", \"link_name\": \"http://n/\"}");
+			Start<MenuTop>(MenuType.MenuTop);
+			Tap("bannerButton", () => Object.FindObjectOfType<MenuNewsInfo>() != null);
+			var log = new List<string>();
+			Application.LogCallback opened = (text, trace, type) => log.Add(text);
+			Application.logMessageReceived += opened;
+			Tap("popupNo", () => Object.FindObjectOfType<MenuNewsInfo>() == null);
+			Application.logMessageReceived -= opened;
+			Assert.Single(log.Where(text => text == "OpenURL: http://n/"));
 		}
 
 		[Fact]
