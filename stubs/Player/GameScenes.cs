@@ -414,7 +414,8 @@ namespace Player
 
 		/// <summary>
 		/// The live select's fixed sets: a level button per difficulty (LevelType 1 up), a music type button per
-		/// MusicType, the carousel's arc and drag rates, and the boost rate rows.
+		/// MusicType, the carousel's arc and drag rates, the boost rate rows and a card image per part in a song
+		/// detail's series row.
 		/// </summary>
 		static void AddLiveSelectParts()
 		{
@@ -427,6 +428,7 @@ namespace Player
 			Placeholders.Values["LiveSelectJacketManager.radiusDist"] = new Vector2(400f, 600f);
 			Placeholders.Values["LiveSelectJacketManager.dragRate"] = 0.002f;
 			Placeholders.Values["LiveSelectJacketManager.revisionRate"] = 10f;
+			Placeholders.ArraySizes["MusicSeriesInfo.cardImage"] = Enum.GetValues(typeof(PartsType)).Length;
 			// The carousel takes drags over the whole screen.
 			Placeholders.Parts[typeof(LiveSelectJacketManager)] = jackets => ((RectTransform)jackets.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
 			// The event song's boost rate rows, each a button.
