@@ -640,12 +640,14 @@ public class CriCpkLoader : MonoBehaviour
                 installRequest.Dispose();
             }
 
-            // One failed install fails the whole queue; other waiting items are dropped without
-            // their callbacks being called.
-            queItem.EndEvent( ErrorStatus.Download );
+            // One failed install fails the whole queue; every dropped item's callback gets the
+            // error too, once the queue is empty.
+            var dropped = this.queList.Where(que => que != queItem).ToList();
             this.queList.RemoveAll(que => que != null);
             this.queList.Clear();
             this.queCount = 0;
+            queItem.EndEvent( ErrorStatus.Download );
+            dropped.ForEach(que => que.EndEvent(ErrorStatus.Download));
             yield break;
         }
 
@@ -697,10 +699,14 @@ public class CriCpkLoader : MonoBehaviour
         }
         else
         {
-            item.EndEvent(ErrorStatus.Download);
+            // One failed download fails the whole queue; every dropped item's callback gets the
+            // error too, once the queue is empty.
+            var dropped = this.queList.Where(que => que != item).ToList();
             this.queList.RemoveAll(que => que != null);
             this.queList.Clear();
             this.queCount = 0;
+            item.EndEvent(ErrorStatus.Download);
+            dropped.ForEach(que => que.EndEvent(ErrorStatus.Download));
             return;
         }
 
