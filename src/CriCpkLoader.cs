@@ -263,35 +263,50 @@ public class CriCpkLoader : MonoBehaviour
             else
             {
                 int cnt = 0;
-                // Names already mounted but still analyzing are never counted, so the completion
-                // callback below only fires once every name has reached Complete.
+                var error = ErrorStatus.None;
+                void OnBind(ErrorStatus err){
+                    if(err == ErrorStatus.None)
+                    {
+                        cnt++;
+                    }
+                    else
+                    {
+                        error = err;
+                    }
+                }
+
+                // Names already mounted but still analyzing are counted once that bind has
+                // finished, so the completion callback below fires once every name has reached
+                // Complete.
                 foreach (string fileName in fileNames)
                 {
                     if (!this.BindList.ContainsKey(fileName))
                     {
-                        void OnBind(ErrorStatus err){
-                            if(err == ErrorStatus.None)
-                            {
-                                cnt++;
-                            }
-                        }
-
                         Bind(filePath, fileName, OnBind);
                     }
                     else if (CriFsBinder.GetStatus(this.BindList[fileName]) == CriFsBinder.Status.Complete)
                     {
                         ++cnt;
                     }
+                    else
+                    {
+                        var bindId = this.BindList[fileName];
+                        this.UpdateAsObservable()
+                            .Where(_ => CriFsBinder.GetStatus(bindId) != CriFsBinder.Status.Analyze)
+                            .Take(1)
+                            .Subscribe(_ => OnBind(CriFsBinder.GetStatus(bindId) == CriFsBinder.Status.Complete ? ErrorStatus.None : ErrorStatus.Bind))
+                            .AddTo(this.gameObject);
+                    }
                 }
 
-                // Waits across frames for all binds to finish; if any bind fails, cnt never
-                // reaches the total and endEvent is never called.
+                // Waits across frames for all binds to finish; the first bind that fails ends the
+                // wait with its error.
                 this.UpdateAsObservable()
-                    .Where(_ => cnt == fileNames.Length)
+                    .Where(_ => cnt == fileNames.Length || error != ErrorStatus.None)
                     .Take(1)
                     .Subscribe(_ =>
                     {
-                        endEvent(ErrorStatus.None);
+                        endEvent(error);
                     })
                     .AddTo(this.gameObject);
             }

@@ -1,9 +1,10 @@
+using CRI.Adx2;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Bundle assets through LoaderManager: a drawn card's art and voice.</summary>
+	/// <summary>Bundle assets and sound packs through LoaderManager: a drawn card's art and voice.</summary>
 	public class AssetLoadTests : ScreenFixture
 	{
 		[Fact]
@@ -15,6 +16,19 @@ namespace Game.Tests
 			SingletonClass<CardDataManager>.Instance.LoadCardResources(new System.Collections.Generic.List<GetCardData> { drawn }, cards => loaded = cards);
 			Assert.True(EngineLoop.RunUntil(() => loaded != null, 600));
 			Assert.False(SingletonClass<CardDataManager>.Instance.CheckEmptyResources(loaded[0].CardData, isAlsoSound: true));
+		}
+
+		[Fact]
+		public void TwoLoadsOfADownloadedVoiceInOneFrameAreBothAnswered()
+		{
+			bool downloaded = false;
+			LoaderManager.DownloadCpkData("voice/card_25", () => downloaded = true);
+			Assert.True(EngineLoop.RunUntil(() => downloaded, 600));
+			bool? first = null, second = null;
+			LoaderManager.LoadCpkData(BinderType.Menu, "voice/card_25", "25", ok => first = ok);
+			LoaderManager.LoadCpkData(BinderType.Menu, "voice/card_25", "25", ok => second = ok);
+			Assert.True(EngineLoop.RunUntil(() => first != null && second != null, 600));
+			Assert.True(first.Value && second.Value);
 		}
 	}
 }
