@@ -579,9 +579,9 @@ public class CriCpkLoader : MonoBehaviour
     public bool UnBindSafe(string sheetName)
     {
         var cueSheet = this.cueSheetList.FirstOrDefault(sheet => sheet.name == sheetName);
-        // A sheet that is not registered, or whose ACB is not loaded yet, is not released;
-        // ExecBind keeps retrying every frame until this returns true.
-        if (cueSheet == null || cueSheet.acb == null)
+        // A registered sheet whose ACB is not loaded yet is not released; ExecBind keeps retrying
+        // every frame until this returns true. A pack bound without a registered sheet is released.
+        if (cueSheet != null && cueSheet.acb == null)
         {
             return false;
         }

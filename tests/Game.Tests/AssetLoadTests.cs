@@ -30,5 +30,16 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => first != null && second != null, 600));
 			Assert.True(first.Value && second.Value);
 		}
+
+		[Fact]
+		public void AVoiceDownloadedAgainAfterTheCacheIsClearedIsAnswered()
+		{
+			int downloads = 0;
+			LoaderManager.DownloadCpkData("voice/card_25", () => downloads++);
+			Assert.True(EngineLoop.RunUntil(() => downloads == 1, 600));
+			CriCpkLoader.DeleteAllDownloadfiles();
+			LoaderManager.DownloadCpkData("voice/card_25", () => downloads++);
+			Assert.True(EngineLoop.RunUntil(() => downloads == 2, 600));
+		}
 	}
 }
