@@ -238,6 +238,15 @@ public class CriCpkLoader : MonoBehaviour
                 }
             }
         }
+        else if (this.queList.Any(que => que.FilePath == filePath))
+        {
+            // A pack already queued is not fetched twice: this request follows that download and
+            // is then served from the saved file.
+            this.queList.First(que => que.FilePath == filePath).EndEvent += err =>
+            {
+                if (err == ErrorStatus.Download) endEvent(err); else Request(filePath, fileName, endEvent, isBind);
+            };
+        }
         else
         {
             var item = new QueListItem(filePath, endEvent, isBind);
@@ -310,6 +319,15 @@ public class CriCpkLoader : MonoBehaviour
                     })
                     .AddTo(this.gameObject);
             }
+        }
+        else if (this.queList.Any(que => que.FilePath == filePath))
+        {
+            // A pack already queued is not fetched twice: this request follows that download and
+            // is then served from the saved file.
+            this.queList.First(que => que.FilePath == filePath).EndEvent += err =>
+            {
+                if (err == ErrorStatus.Download) endEvent(err); else Request(filePath, fileNames, endEvent, isBind);
+            };
         }
         else
         {

@@ -41,5 +41,18 @@ namespace Game.Tests
 			LoaderManager.DownloadCpkData("voice/card_25", () => downloads++);
 			Assert.True(EngineLoop.RunUntil(() => downloads == 2, 600));
 		}
+
+		[Fact]
+		public void TwoDownloadsOfOneVoiceInOneFrameFetchAndBindItOnce()
+		{
+			CriCpkLoader loader = SingletonMonoBehaviour<LoaderManager>.Instance.CpkLoaderList[(int)BinderType.Menu];
+			uint firstBind = 0;
+			int downloads = 0;
+			LoaderManager.DownloadCpkData("voice/card_25", () => { firstBind = loader.BindList["card_25"]; downloads++; });
+			LoaderManager.DownloadCpkData("voice/card_25", () => downloads++);
+			Assert.True(EngineLoop.RunUntil(() => downloads == 2, 600));
+			EngineLoop.Run(10);
+			Assert.Equal(firstBind, loader.BindList["card_25"]);
+		}
 	}
 }
