@@ -376,9 +376,16 @@ public class CriCpkLoader : MonoBehaviour
                 endEvent(ErrorStatus.None);
             }
         }
-        else if (endEvent != null)
+        else
         {
-            endEvent(ErrorStatus.Bind);
+            // A failed bind is released and leaves the list, so a later request binds the name
+            // again.
+            CriFsBinder.Unbind(request.bindId);
+            this.BindList.Remove(fileName);
+            if (endEvent != null)
+            {
+                endEvent(ErrorStatus.Bind);
+            }
         }
     }
 
