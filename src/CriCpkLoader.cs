@@ -48,6 +48,12 @@ public class CriCpkLoader : MonoBehaviour
             set;
         }
 
+        public string[] FileNames
+        {
+            get;
+            set;
+        }
+
         public bool BindFlag
         {
             get;
@@ -331,7 +337,7 @@ public class CriCpkLoader : MonoBehaviour
         }
         else
         {
-            var item = new QueListItem(filePath, endEvent, isBind);
+            var item = new QueListItem(filePath, endEvent, isBind) { FileNames = fileNames };
             this.queList.Add(item);
 
             this.loadingCount = this.queList.Count + this.analyzeCount;
@@ -727,10 +733,23 @@ public class CriCpkLoader : MonoBehaviour
 
             if (item.BindFlag)
             {
-                // The mount name is the last path segment, for example "bgm/title" gives "title".
+                // The mount names are the sheet names the request gave, else the last path
+                // segment, for example "bgm/title" gives "title". The caller hears once: at the
+                // first failed bind, or when every name is mounted.
                 int index  = item.FilePath.LastIndexOf('/');
                 string str = item.FilePath.Substring(index+1);
-                Bind(item.FilePath, str, item.EndEvent);
+                var names = item.FileNames ?? new[] { str };
+                int cnt = 0;
+                bool failed = false;
+                foreach (string name in names)
+                {
+                    Bind(item.FilePath, name, err =>
+                    {
+                        if (failed) return;
+                        failed = err != ErrorStatus.None;
+                        if (failed || ++cnt == names.Length) item.EndEvent(err);
+                    });
+                }
             }
             else
             {

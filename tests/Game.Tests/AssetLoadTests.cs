@@ -54,5 +54,14 @@ namespace Game.Tests
 			EngineLoop.Run(10);
 			Assert.Equal(firstBind, loader.BindList["card_25"]);
 		}
+
+		[Fact]
+		public void ACardVoicePlayedBeforeItIsDownloadedIsBoundUnderItsSheetName()
+		{
+			CriCpkLoader loader = SingletonMonoBehaviour<LoaderManager>.Instance.CpkLoaderList[(int)BinderType.Menu];
+			SingletonClass<CardDataManager>.Instance.PlayCardVoice("25");
+			Assert.True(EngineLoop.RunUntil(() => !LoaderManager.IsLoading, 600));
+			Assert.True(loader.BindList.ContainsKey("25"));
+		}
 	}
 }
