@@ -7,7 +7,7 @@ public static class InputStringUtility
 	private static string[] pattern = {
 		@"[ぁ-ん]",
 		@"[ァ-ヶ]",
-		@"[！ -＠]",
+		@"[！-＠]",
 		@"[\[-`]",
 		@"[☇-☿]",
 		@"[♃-♨]",

@@ -29,7 +29,7 @@ namespace Game.Tests
 			InputField name = (InputField)Get(Get(friend, "searchController"), "inputNameField");
 			name.text = "\uFF28\uFF41\uFF4E\uFF41\uFF4B\uFF4F\uFF39\uFF41\uFF4D\uFF41\uFF44\uFF41";
 			Assert.Equal("\uFF28\uFF41\uFF4E\uFF41\uFF4B\uFF4F\uFF39\uFF41\uFF4D\uFF41", name.text);
-			name.text = "Hanako";
+			name.text = "\u306F\u306A\u3053";
 			Assert.Equal("\uFF28\uFF41\uFF4E\uFF41\uFF4B\uFF4F\uFF39\uFF41\uFF4D\uFF41", name.text);
 		}
 

@@ -79,7 +79,7 @@ namespace Game.Tests
 			Tap("button#3");
 			Assert.Equal(new[] { "4", "2", "1", "3", "0", "0" }, new[] { "clearTextList0", "clearTextList1", "clearTextList2", "fullComboTextList0", "fullComboTextList1", "fullComboTextList2" }.Select(TextOf));
 			Tap("nameChangeButton");
-			Player.Screen.Input("nameField", "Bob");
+			Player.Screen.Input("nameField", "\u30DC\u30D6");
 			Tap("decideButton");
 			Assert.Equal("\uff28\uff41\uff4e\uff41\uff4b\uff4f", TextOf("nameText"));
 			Tap("noButton");
