@@ -36,7 +36,7 @@ namespace Gacha
 
 		public int Rare { get; private set; }
 		public string Rate { get; private set; }
-		public Card[] CardList { get; private set; }
+		public Card[] CardList { get; private set; } = new Card[0];
 
 		/// <summary>
 		/// CardList is only replaced when the response has cards, so a tier with a null or empty

@@ -154,6 +154,16 @@ namespace Game.Tests
 			Assert.Empty(SingletonClass<CardDataManager>.Instance.CardList);
 		}
 
+		[Fact]
+		public void TheOddsPopupOpensWithARarityThatHasNoCards()
+		{
+			Serve("gacha/list", "{\"gacha_list\": [{\"gacha_id\": 6, \"gacha_type\": 2, \"pack_list\": [{\"pack_id\": 1, \"use_ticket_count\": 1, \"get_card_count\": 1}]}]}");
+			Serve("gacha/info", "{\"rare_rate_list\": [{\"rare\": 1, \"rate\": \"100%\", \"card_list\": [{\"card_id\": \"c1\", \"card_name\": \"Card\", \"category\": 1, \"genre\": 1, \"rate\": \"100%\"}]}], \"super_rare_rate_list\": [{\"rare\": 11, \"rate\": \"0%\", \"card_list\": []}]}");
+			Gacha();
+			Do("click lineUp");
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<PopupWindow>(), window => window.IsActive);
+		}
+
 		/// <summary>The synthesis screen on base card "1" (level 2 of 30) with material cards "2" (rare 1) and "3" (rare 2), as the enhance table leaves it.</summary>
 		Enhance.Synthesis.EnhanceController Synthesis(int fanClubPoint)
 		{
