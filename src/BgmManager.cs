@@ -94,7 +94,7 @@ public class BgmManager : SingletonMonoBehaviour<BgmManager>
                     string.Format(GameMaster.GetData<AssetName>().CommonBgmFileFormat, list[i].ToString().ToLower()))) continue;
 
             LoaderManager.DownloadCpkData(
-                string.Format(GameMaster.GetData<AssetName>().CommonBgmFileFormat, list[i].ToString().ToLower()), null, null);
+                string.Format(GameMaster.GetData<AssetName>().CommonBgmFileFormat, list[i].ToString().ToLower()), completedEvent, errorEvent);
         }
     }
 

@@ -178,6 +178,18 @@ namespace Game.Tests
 			Assert.DoesNotContain("Menu", scenes);
 		}
 
+		[Fact]
+		public void AMusicPackThatCannotBeSavedOffersTheRetryInsteadOfTheMenu()
+		{
+			// A folder in the place of the pack's file: the download cannot be saved.
+			Directory.CreateDirectory(Path.Combine(folder, "cpk_bgm_bgm_coordinate_battle.cpk"));
+			Transfer();
+			Popup();
+			Answer("popupOk");
+			Assert.Equal("Top.LoadAssetFailedMessage", Popup());
+			Assert.DoesNotContain("Menu", scenes);
+		}
+
 		/// <summary>An account whose last live was cut off (2D live, deck 2), logging in from the title.</summary>
 		void InterruptedLive()
 		{
