@@ -75,6 +75,14 @@ namespace Game.Tests
 			return () => Object.FindObjectsOfType<FriendCommonPopup>().Any(p => ((Text)Get(p, "messageText")).text == string.Format(TextManager.Get(message), "<size=36>" + user + "</size>") && ((Button)Get(p, button)).gameObject.activeInHierarchy);
 		}
 
+		/// <summary>The search tab's search by Emi's id, until the reply's two rows are listed.</summary>
+		static void SearchEmisId()
+		{
+			Tap("SearchTab");
+			((InputField)Get(Object.FindObjectOfType<FriendSearchController>(), "inputIdField")).text = "100000000006";
+			Tap("searchIdButton", () => Object.FindObjectsOfType<FriendRequestListItem>().Length == 2);
+		}
+
 		[Fact]
 		public void AFriendIsGreetedAndDeletedAndARequestIsApproved()
 		{
@@ -134,9 +142,7 @@ namespace Game.Tests
 			Reply("friend/room", "{\"user_name\": \"Emi\", \"status_code\": 4, \"remain_count\": 0, \"oshimen_id\": 1, \"deck_card_list\": [{\"card_id\": \"4\", \"category\": 1, \"genre\": 1}, {\"card_id\": \"1\", \"category\": 2, \"genre\": 1}, {\"card_id\": \"2\", \"category\": 4, \"genre\": 2}, {\"card_id\": \"3\", \"category\": 5, \"genre\": 3}], \"room_info\": [{\"goods_list\": []}]}");
 			Reply("friend/request", "{\"status_code\": 1}");
 			Start<Friend>(MenuType.Friend);
-			Tap("SearchTab");
-			((InputField)Get(Object.FindObjectOfType<FriendSearchController>(), "inputIdField")).text = "100000000006";
-			Tap("searchIdButton", () => Object.FindObjectsOfType<FriendRequestListItem>().Length == 2);
+			SearchEmisId();
 			Tap("transitButton", () => Menu.CurMenuType == MenuType.FriendRoom && !Menu.IsBusy);
 			Tap("variableButton", Popup(TextType.Friend.RequestConfirm, "Emi", "decideButton"));
 			Tap("decideButton", Popup(TextType.Friend.RequestFinished, "Emi", "closeButton"));
@@ -152,16 +158,12 @@ namespace Game.Tests
 			Reply("friend/search", "{\"search_user_list\": [{\"user_code\": \"100000000006\", \"user_name\": \"Emi\", \"oshimen_id\": 1}, {\"user_code\": \"100000000007\", \"user_name\": \"Fumi\", \"oshimen_id\": 2}], \"hit_user_count\": 3, \"show_count\": 2}");
 			Reply("friend/room", "{\"user_name\": \"Emi\", \"status_code\": 4, \"oshimen_id\": 1, \"deck_card_list\": [{\"card_id\": \"4\", \"category\": 1, \"genre\": 1}, {\"card_id\": \"1\", \"category\": 2, \"genre\": 1}, {\"card_id\": \"2\", \"category\": 4, \"genre\": 2}, {\"card_id\": \"3\", \"category\": 5, \"genre\": 3}], \"room_info\": [{\"goods_list\": []}]}");
 			Start<Friend>(MenuType.Friend);
-			Tap("SearchTab");
-			((InputField)Get(Object.FindObjectOfType<FriendSearchController>(), "inputIdField")).text = "100000000006";
-			Tap("searchIdButton", () => Object.FindObjectsOfType<FriendRequestListItem>().Length == 2);
+			SearchEmisId();
 			Tap("nextButton", () => (int)Get(Object.FindObjectOfType<FriendSearchList>(), "currentPageIndex") == 1);
 			Tap("transitButton", () => Menu.CurMenuType == MenuType.FriendRoom && !Menu.IsBusy);
 			Tap("homeButton", () => Menu.CurMenuType == MenuType.MenuTop && !Menu.IsBusy);
 			Tap("friendButton", () => Menu.CurMenuType == MenuType.Friend && !Menu.IsBusy);
-			Tap("SearchTab");
-			((InputField)Get(Object.FindObjectOfType<FriendSearchController>(), "inputIdField")).text = "100000000006";
-			Tap("searchIdButton", () => Object.FindObjectsOfType<FriendRequestListItem>().Length == 2);
+			SearchEmisId();
 			Assert.Equal(0, Get(Object.FindObjectOfType<FriendSearchList>(), "currentPageIndex"));
 		}
 
